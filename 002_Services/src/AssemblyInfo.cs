@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	internal class AssemblyInfoAttribute : System.Attribute
+	{
+		public AssemblyInfoAttribute(string str)
+		{
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+
+namespace App.Connections
+{
+    public static class FileSerializer
+    {
+        public static T Load<T>()
+        {
+            if (File.Exists(AppPaths.LogFilePath))
+            {
+                try
+                {
+                    return (T)Serializer.DeserializeFromFile(AppPaths.LogFilePath, typeof(T));
+                }
+                catch (Exception exception)
+                {
+                    ConnectionLogHelper.LogError(exception, true);
+                }
+            }
+
+            return default(T);
+        }
+
+        public static void Save<T>(T value)
+        {
+            try
+            {
+                Serializer.SerializeToFile(AppPaths.LogFilePath, value);
+            }
+            catch (Exception exception)
+            {
+                ConnectionLogHelper.LogError(exception, true);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace App.Connections
+{
+    public static partial class Catalog
+    {
+        private static List<int> integers;
+    }
+}

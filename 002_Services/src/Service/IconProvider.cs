@@ -1,0 +1,153 @@
+using System;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace App.Connections
+{
+    public class IconProvider : IIconCache, INamed
+    {
+        /// <summary>
+        /// Get the large image list
+        /// </summary>
+        public IconList LargeIcons
+        {
+            get { return ChangeNotifier.LargeImageList; }
+        }
+
+        public string SpecialFolderPath
+        {
+            get { return StringTable.ReadString(40); }
+        }
+
+        /// <summary>
+        /// Get the small image list
+        /// </summary>
+        public IconList SmallIcons
+        {
+            get { return ChangeNotifier.SmallImageList; }
+        }
+
+        public ImageResource GetIcon(ConnectionType type, string key)
+        {
+            return ChangeNotifier.GetIcon(type, key);
+        }
+
+        public ImageResource GetIcon(ContactConnectionType type, string key)
+        {
+            return ChangeNotifier.GetIcon(type, key);
+        }
+        public ImageResource GetIcon(DataEntryConnectionType type, string key)
+        {
+            return ChangeNotifier.GetIcon(type, key);
+        }
+
+        public ImageResource GetIcon(GroupConnectionType type, string key)
+        {
+            return ChangeNotifier.GetIcon(type, key);
+        }
+
+        public ImageResource GetIcon(CredentialResolverConnectionType type, string key)
+        {
+            return ChangeNotifier.GetIcon(type, key);
+        }
+        public ImageResource GetIcon(SessionToolConnectionType type, string key)
+        {
+            return ChangeNotifier.GetIcon(type, key);
+        }
+
+        public ImageResource GetIcon(DocumentConnectionType type, string url)
+        {
+            return ChangeNotifier.GetIcon(type, url);
+        }
+
+        public ImageResource GetIcon(VPNApplication type, string key)
+        {
+            return ChangeNotifier.GetIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(ConnectionType type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(ContactConnectionType type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(DocumentConnectionType type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(DataEntryConnectionType type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(GroupConnectionType type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(CredentialResolverConnectionType type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(SessionToolConnectionType type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource GetStatusIcon(VPNApplication type, string key)
+        {
+            return ChangeNotifier.GetStatusIcon(type, key);
+        }
+
+        public ImageResource LoadIconWithTimeout(string key, ImageResource defaultIcon, int timeout = 2000)
+        {
+            return ChangeNotifier.LoadIconWithTimeout(key, defaultIcon, timeout);
+        }
+
+        public ImageResource GetIconByIndex(string fileName, int index)
+        {
+            return ChangeNotifier.GetIconByIndex(fileName, index);
+        }
+
+        public ImageResource GetIconFromFile(string fileName)
+        {
+            return ChangeNotifier.GetIconFromFile(fileName);
+        }
+
+        public int GetConnectionIconIndex(Connection connection)
+        {
+            return ChangeNotifier.GetConnectionIconIndex(connection);
+        }
+
+        public ImageResource GetConnectionIcon(Connection connection)
+        {
+            return ChangeNotifier.GetConnectionIcon(connection);
+        }
+
+        public ImageResource GetConnectionOverlay(Connection connection)
+        {
+            return ChangeNotifier.GetConnectionOverlay(connection);
+        }
+    }
+
+    public class ProviderEventArgs : EventArgs
+    {
+        private readonly INamed _provider;
+
+        public ProviderEventArgs(INamed provider)
+        {
+            _provider = provider;
+        }
+
+        public INamed Provider
+        {
+            get { return _provider; }
+        }
+    }
+}

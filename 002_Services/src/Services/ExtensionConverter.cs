@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+    public class WebPage : TodoRepository
+    {
+        public WebPage()
+        {
+        }
+    }
+}

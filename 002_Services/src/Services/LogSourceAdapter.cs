@@ -1,0 +1,48 @@
+using System.Windows.Forms;
+using System.ServiceModel;
+using System.ServiceModel.Description;
+using System.ServiceModel.Channels;
+using Daldevel.Cloud.ApiWrapper;
+using Daldevel.Cloud.ApiWrapper.DTO;
+using Daldevel.Cloud.ApiWrapper.Enums;
+using Daldevel.Cloud.ApiWrapper.Exceptions;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Connections.Misc;
+using Daldevel.RemoteDesktopManager.Data;
+using Daldevel.RemoteDesktopManager.Extensions.Data;
+using Daldevel.RemoteDesktopManager.Tasks;
+using RestSharp;
+using Daldevel.Utils;
+
+namespace App.Connections
+{
+	public class LogSourceAdapter : ILogEntrySource, INamed
+	{
+		#region Constructor
+
+		public LogSourceAdapter()
+		{
+		}
+
+		#endregion
+
+        #region Properties
+
+		public IConnectionSerializer Entry
+		{
+			get { return SecurityProviders.ActiveProvider; }
+		}
+
+		public IConnectionSerializer[] Entries
+		{
+			get { return SecurityProviders.AllProviders; }
+		}
+        
+        public string Name 
+        {
+			get { return StringTable.ReadString(589551); }
+        }
+
+        #endregion
+	}
+}

@@ -1,0 +1,13 @@
+namespace App.Connections
+{
+	public class DisabledFeature : FeatureBase
+	{
+		public override bool IsEnabled
+		{
+			get
+			{
+				return false;
+			}
+		}
+	}
+}

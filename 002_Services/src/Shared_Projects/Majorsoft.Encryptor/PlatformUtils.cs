@@ -1,0 +1,29 @@
+namespace App.Connections
+{
+	public class EditionPolicyAdapter : EditionPolicyBase, INamed
+	{
+		public bool IsFeatureLocked
+		{
+			get
+			{
+				return ConnectionEvents.IsFeatureLocked;
+			}
+		}
+
+		public bool IsSubConnectionAllowed
+		{
+			get
+			{
+				return ConnectionEvents.IsSubConnectionAllowed;
+			}
+		}
+
+		public string DisplayName
+		{
+			get
+			{
+				return StringTable.ReadString(592026);
+			}
+		}
+	}
+}

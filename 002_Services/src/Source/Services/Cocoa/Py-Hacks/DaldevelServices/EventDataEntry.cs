@@ -1,0 +1,11 @@
+using System;
+
+namespace App.Connections
+{
+	public struct EventDataEntry
+	{
+		public uint TypeCode;
+
+		public EventDataUnion Payload;
+	}
+}

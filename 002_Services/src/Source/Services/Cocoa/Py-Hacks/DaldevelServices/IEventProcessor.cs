@@ -1,0 +1,7 @@
+namespace App.Connections
+{
+	public interface IEventProcessor
+	{
+		uint ProcessEvents(EventDataEntry[] events);
+	}
+}

@@ -1,0 +1,4 @@
+namespace App.Connections
+{
+	public delegate void ProviderEventHandler(ProviderEventArgs args);
+}
