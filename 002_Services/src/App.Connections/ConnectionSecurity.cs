@@ -1,0 +1,11 @@
+using System;
+
+namespace App.Connections
+{
+	public class ConnectionSecurity
+	{
+		public virtual void Persist()
+		{
+		}
+	}
+}

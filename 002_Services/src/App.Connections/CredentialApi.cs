@@ -1,0 +1,10 @@
+using System;
+
+namespace App.Connections
+{
+	public enum CredentialApi
+	{
+		CRED_PERSIST,
+		CRED_TYPE
+	}
+}

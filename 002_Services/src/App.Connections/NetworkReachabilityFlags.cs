@@ -1,0 +1,10 @@
+using System;
+
+namespace App.Connections
+{
+	public enum NetworkReachabilityFlags
+	{
+		ConnectionRequired,
+		Reachable
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace App.Connections
+{
+	public class StringBuilder
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace App.Connections
+{
+	public enum ViewMode
+	{
+		None
+	}
+}

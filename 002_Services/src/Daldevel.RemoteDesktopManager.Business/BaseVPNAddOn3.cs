@@ -1,0 +1,71 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class BaseVPNAddOn3
+	{
+		public virtual string GetDomain(string parameters)
+		{
+			return default(string);
+		}
+
+		public virtual string GetHost(string parameters)
+		{
+			return default(string);
+		}
+
+		public virtual string GetPassword(string parameters)
+		{
+			return default(string);
+		}
+
+		public virtual string GetUserName(string parameters)
+		{
+			return default(string);
+		}
+
+		public virtual HostAvailabilityResult Open(string parameters)
+		{
+			return default(HostAvailabilityResult);
+		}
+
+		public virtual string AddOnDescription { get; set; }
+
+		public virtual string SetDomain(string parameters, string domain)
+		{
+			return default(string);
+		}
+
+		public virtual string SetHost(string parameters, string host)
+		{
+			return default(string);
+		}
+
+		public virtual string SetPassword(string parameters, string password)
+		{
+			return default(string);
+		}
+
+		public virtual string SetUserName(string parameters, string userName)
+		{
+			return default(string);
+		}
+
+		public virtual Guid AddOnID { get; set; }
+
+		public virtual string AddOnVersion { get; set; }
+
+		public virtual ImageResource LargeImage { get; set; }
+
+		public virtual string Name { get; set; }
+
+		public virtual ImageResource SmallImage { get; set; }
+
+		public virtual bool SupportCredentials { get; set; }
+
+		public virtual bool Close(string vpnName, string parameters)
+		{
+			return default(bool);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.RDMOProxy
+{
+	public interface IRDMOClient
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.RDMOProxy
+{
+	public enum RDMOApplyLicenseResult
+	{
+		Failed
+	}
+}

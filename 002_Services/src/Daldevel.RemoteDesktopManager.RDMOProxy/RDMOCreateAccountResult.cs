@@ -1,0 +1,10 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.RDMOProxy
+{
+	public enum RDMOCreateAccountResult
+	{
+		Error,
+		UnableToCreate
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.RDMOProxy
+{
+	public enum RDMOMessageCode
+	{
+		InfoOtherBETA,
+		PressReleaseErrorWarning,
+		PressReleaseVersionWarning
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.RDMOProxy
+{
+	public enum RDMOSaveBackupResult
+	{
+		Error,
+		NotSaved,
+		UnableToSave,
+		UnableToSaveNotFound
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum AuthAnvilPasswordServerListMode
+	{
+		PersonalAndPrivate,
+		PersonalOnly,
+		PrivateOnly
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum CredentialRepositoryDestination
+	{
+		DataEntry,
+		Default,
+		Gateway,
+		PuttyProxy,
+		Vpn
+	}
+}

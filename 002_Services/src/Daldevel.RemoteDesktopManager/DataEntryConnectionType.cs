@@ -1,0 +1,13 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum DataEntryConnectionType
+	{
+		Credential,
+		MicrosoftDotNetFrameworkAssemblyExe,
+		MicrosoftDotNetSoftwareSerial,
+		None,
+		Web
+	}
+}

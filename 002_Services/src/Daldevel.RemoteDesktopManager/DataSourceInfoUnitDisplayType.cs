@@ -1,0 +1,13 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum DataSourceInfoUnitDisplayType
+	{
+		Attachment,
+		KiloByte,
+		Number,
+		Percentage,
+		PercentageKiloByte
+	}
+}

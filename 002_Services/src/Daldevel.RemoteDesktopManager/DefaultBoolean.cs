@@ -1,0 +1,11 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum DefaultBoolean
+	{
+		Default,
+		Inherit,
+		True
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum DocumentConnectionType
+	{
+		KeePassItem,
+		Other
+	}
+}

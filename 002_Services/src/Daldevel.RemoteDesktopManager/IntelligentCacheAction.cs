@@ -1,0 +1,13 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum IntelligentCacheAction
+	{
+		Delete,
+		Deleted,
+		NotSpecified,
+		Remove,
+		Update
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum JumpType
+	{
+		Chain,
+		Mapping,
+		None,
+		SSHTunnel
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum OfflineEngineType
+	{
+		EntitlementCheck,
+		Legacy,
+		None,
+		Standard
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public class RDMOLoginParameters
+	{
+	}
+}

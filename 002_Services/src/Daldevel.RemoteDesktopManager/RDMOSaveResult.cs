@@ -1,0 +1,16 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum RDMOSaveResult
+	{
+		AccessDenied,
+		AlreadyExists,
+		Error,
+		InvalidData,
+		LicenseExpired,
+		MaximumReached,
+		NotFound,
+		Success
+	}
+}

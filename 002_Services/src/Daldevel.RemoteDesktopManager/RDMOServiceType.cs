@@ -1,0 +1,12 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum RDMOServiceType
+	{
+		Asmx,
+		Web,
+		WebApi,
+		WebService
+	}
+}

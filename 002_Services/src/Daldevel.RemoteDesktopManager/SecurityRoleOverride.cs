@@ -1,0 +1,13 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum SecurityRoleOverride
+	{
+		AllowAll,
+		AllowAllNoInherited,
+		Custom,
+		DenyAll,
+		None
+	}
+}

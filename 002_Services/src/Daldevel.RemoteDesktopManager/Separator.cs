@@ -1,0 +1,9 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum Separator
+	{
+		BACK_SLASH
+	}
+}

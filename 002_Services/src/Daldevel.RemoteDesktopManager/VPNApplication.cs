@@ -1,0 +1,17 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum VPNApplication
+	{
+		Cisco,
+		Custom,
+		Existing,
+		ExistingSession,
+		FortinetFortiClient,
+		None,
+		PaloAlto,
+		RdmAgent,
+		TheGreenBow
+	}
+}

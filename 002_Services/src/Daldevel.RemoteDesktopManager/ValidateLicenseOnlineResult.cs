@@ -1,0 +1,12 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum ValidateLicenseOnlineResult
+	{
+		False,
+		NoResult,
+		True,
+		True_UnsupportedEdition
+	}
+}

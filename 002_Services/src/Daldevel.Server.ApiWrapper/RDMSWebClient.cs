@@ -1,0 +1,8 @@
+using System;
+
+namespace Daldevel.Server.ApiWrapper
+{
+	public class RDMSWebClient
+	{
+	}
+}

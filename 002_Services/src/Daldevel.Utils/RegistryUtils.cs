@@ -1,0 +1,8 @@
+using System;
+
+namespace Daldevel.Utils
+{
+	public static class RegistryUtils
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace RemoteDesktopManager.AddOn
+{
+	public enum ConnectionLogCloseMode
+	{
+		None,
+		SwitchOffLine
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace RemoteDesktopManager.AddOn
+{
+	public interface IAddOn
+	{
+	}
+}

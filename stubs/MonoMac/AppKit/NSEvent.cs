@@ -1,0 +1,9 @@
+// Stand-in for MonoMac's AppKit.NSEvent: macOS Cocoa is the host and is not rebuilt.
+using System;
+
+namespace MonoMac.AppKit
+{
+	public class NSEvent
+	{
+	}
+}

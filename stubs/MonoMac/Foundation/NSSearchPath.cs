@@ -1,0 +1,9 @@
+// Stand-in for MonoMac's Foundation.NSSearchPath: macOS Cocoa is the host and is not rebuilt.
+using System;
+
+namespace MonoMac.Foundation
+{
+	public class NSSearchPath
+	{
+	}
+}

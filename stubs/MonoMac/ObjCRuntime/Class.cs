@@ -1,0 +1,9 @@
+// Stand-in for MonoMac's ObjCRuntime.Class: macOS Cocoa is the host and is not rebuilt.
+using System;
+
+namespace MonoMac.ObjCRuntime
+{
+	public class Class
+	{
+	}
+}

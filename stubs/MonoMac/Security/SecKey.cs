@@ -1,0 +1,9 @@
+// Stand-in for MonoMac's Security.SecKey: macOS Cocoa is the host and is not rebuilt.
+using System;
+
+namespace MonoMac.Security
+{
+	public class SecKey
+	{
+	}
+}
