@@ -6,7 +6,6 @@ using System.Linq;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.ConnectionManagement;
 
 namespace App.Connections {
 	

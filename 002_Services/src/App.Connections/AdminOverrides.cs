@@ -1,8 +1,183 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 
 namespace App.Connections
 {
+	/// <summary>
+	/// The private vault of the user: its data source and its entries, which receive the entries saved while it is in use.
+	/// </summary>
 	public static class AdminOverrides
 	{
+		#region Fields
+
+		private static readonly List<Connection> connections = new List<Connection>();
+
+		#endregion
+
+		#region Data sources
+
+		/// <summary>The private vault data source of the user; null when there is none.</summary>
+		public static DataSource2 AlternateDataSource { get; set; }
+
+		/// <summary>Same as <see cref="AlternateDataSource"/>: the data source the entries are saved to while the private vault is in use.</summary>
+		public static DataSource2 OverrideDataSource
+		{
+			get { return AlternateDataSource; }
+		}
+
+		/// <summary>A data source on this computer that receives the entries saved for this computer only; null when none.</summary>
+		public static DataSource2 LocalDataSource { get; set; }
+
+		public static bool IsUsingLocalStore
+		{
+			get { return LocalDataSource != null; }
+		}
+
+		/// <summary>The private vault is in use.</summary>
+		public static bool IsEnabled
+		{
+			get { return AlternateDataSource != null; }
+		}
+
+		/// <summary>Same as <see cref="IsEnabled"/>.</summary>
+		public static bool IsActive
+		{
+			get { return IsEnabled; }
+		}
+
+		/// <summary>Same as <see cref="IsEnabled"/>: the entries go to the private vault.</summary>
+		public static bool UseAlternateDataSource
+		{
+			get { return IsEnabled; }
+		}
+
+		/// <summary>The user owns the private vault and may do anything in it.</summary>
+		public static bool IsAdministrator
+		{
+			get { return IsActive; }
+		}
+
+		/// <summary>The private vault may only be changed while off line.</summary>
+		public static bool IsOfflineOnly { get; set; }
+
+		#endregion
+
+		#region Entries
+
+		/// <summary>The entries of the private vault in use are held.</summary>
+		public static bool IsLoaded
+		{
+			get { return IsEnabled && HasOfflineData; }
+		}
+
+		/// <summary>Entries of the private vault are held (loaded from its data source or from the offline cache).</summary>
+		public static bool HasOfflineData
+		{
+			get
+			{
+				lock (connections)
+				{
+					return connections.Count > 0;
+				}
+			}
+		}
+
+		/// <summary>All the entries of the private vault.</summary>
+		public static Connection[] AllConnections
+		{
+			get
+			{
+				lock (connections)
+				{
+					return connections.ToArray();
+				}
+			}
+		}
+
+		/// <summary>The entries of the private vault that are not being removed.</summary>
+		public static Connection[] ActiveConnections
+		{
+			get
+			{
+				lock (connections)
+				{
+					return connections.Where(IsActiveEntry).ToArray();
+				}
+			}
+		}
+
+		/// <summary>The entry comes from the private vault.</summary>
+		public static bool IsPrivateVault(Connection connection)
+		{
+			if (connection == null)
+			{
+				return false;
+			}
+			if (connection.IsPrivate)
+			{
+				return true;
+			}
+			return AlternateDataSource != null && connection.DataSourceID != Guid.Empty && connection.DataSourceID == AlternateDataSource.ID;
+		}
+
+		public static Connection FindConnectionById(Guid id, string mainGroupName)
+		{
+			foreach (Connection connection in AllConnections)
+			{
+				if (connection == null)
+				{
+					continue;
+				}
+				if (connection.ID == id && (mainGroupName == null || connection.GroupMain == mainGroupName))
+				{
+					return connection;
+				}
+				foreach (Connection child in connection.Children)
+				{
+					if (child != null && child.ID == id)
+					{
+						return child;
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Saves the entries of the private vault to its data source (after the offline copy won over the online one).</summary>
+		/// <param name="cacheLabel">Name of the offline cache the entries come from, for the log.</param>
+		public static void SavePrivateVault(string cacheLabel)
+		{
+			DataSource2 dataSource = AlternateDataSource;
+			if (dataSource == null)
+			{
+				return;
+			}
+
+			foreach (Connection connection in AllConnections)
+			{
+				if (connection == null)
+				{
+					continue;
+				}
+				connection.IsPrivate = true;
+				if (dataSource.SaveConnection(connection) != true)
+				{
+					ConnectionLogHelper.LogError(string.Format("The private vault entry \"{0}\" of {1} could not be saved.", connection.Name, cacheLabel));
+				}
+			}
+		}
+
+		private static bool IsActiveEntry(Connection connection)
+		{
+			return connection != null
+				&& connection.IntelligentCacheAction != IntelligentCacheAction.Remove
+				&& connection.IntelligentCacheAction != IntelligentCacheAction.Delete
+				&& connection.IntelligentCacheAction != IntelligentCacheAction.Deleted;
+		}
+
+		#endregion
 	}
 }

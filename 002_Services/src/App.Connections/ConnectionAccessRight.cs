@@ -1,8 +1,27 @@
-using System;
+using Daldevel.RemoteDesktopManager.Business;
 
 namespace App.Connections
 {
-	public class ConnectionAccessRight
+	/// <summary>
+	/// A kind of item the application knows (a session type, a contact, credential or document type, a VPN program,
+	/// an application group...): what the data source rights and the excluded types are checked against.
+	/// </summary>
+	public interface ConnectionAccessRight
 	{
+		/// <summary>
+		/// ID of the type (what DataSourceSettings.ExcludedTypes lists).
+		/// </summary>
+		string TypeID { get; }
+
+		bool IsEnabled { get; }
+
+		/// <summary>
+		/// Outside applications of this kind (for an application group).
+		/// </summary>
+		ApplicationInfo2[] Applications { get; }
+
+		ImageResource DefaultSmallImage { get; }
+
+		ImageResource DefaultLargeImage { get; }
 	}
 }

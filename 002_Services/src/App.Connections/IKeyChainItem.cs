@@ -1,8 +1,10 @@
-using System;
-
 namespace App.Connections
 {
+	/// <summary>
+	/// An item of the keychain.
+	/// </summary>
 	public interface IKeyChainItem
 	{
+		string Name { get; }
 	}
 }

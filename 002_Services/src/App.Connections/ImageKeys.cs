@@ -1,8 +1,154 @@
-using System;
-
 namespace App.Connections
 {
+	/// <summary>
+	/// Keys of the program's images (ImageLoader.LoadImage).
+	/// </summary>
 	public static class ImageKeys
 	{
+		public const string AdsenseLarge = "AdsenseLarge";
+
+		public const string AmazonLarge = "AmazonLarge";
+
+		public const string AolLarge = "AolLarge";
+
+		public const string AppleLarge = "AppleLarge";
+
+		public const string BankofAmericaLarge = "BankofAmericaLarge";
+
+		public const string BarclaysLarge = "BarclaysLarge";
+
+		public const string BloggerLarge = "BloggerLarge";
+
+		public const string CIBCLarge = "CIBCLarge";
+
+		public const string ChaseLarge = "ChaseLarge";
+
+		public const string CiscoAnyConnectVPNLarge = "CiscoAnyConnectVPNLarge";
+
+		public const string CiscoAnyConnectVPNSmall = "CiscoAnyConnectVPNSmall";
+
+		public const string CitigroupLarge = "CitigroupLarge";
+
+		public const string CraigslistLarge = "CraigslistLarge";
+
+		public const string DailyMotionLarge = "DailyMotionLarge";
+
+		public const string DashboardRDMOLarge = "DashboardRDMOLarge";
+
+		public const string DashboardRDMSLarge = "DashboardRDMSLarge";
+
+		public const string DataSourceRDMOLarge = "DataSourceRDMOLarge";
+
+		public const string DataSourceRDMOSmall = "DataSourceRDMOSmall";
+
+		public const string DataSourceRDMSLarge = "DataSourceRDMSLarge";
+
+		public const string DataSourceRDMSSmall = "DataSourceRDMSSmall";
+
+		public const string DeliciousLarge = "DeliciousLarge";
+
+		public const string DellLarge = "DellLarge";
+
+		public const string DiggLarge = "DiggLarge";
+
+		public const string DropBoxLarge = "DropBoxLarge";
+
+		public const string EbayLarge = "EbayLarge";
+
+		public const string EvernoteLarge = "EvernoteLarge";
+
+		public const string FacebookLarge = "FacebookLarge";
+
+		public const string FlickrLarge = "FlickrLarge";
+
+		public const string GMailLarge = "GMailLarge";
+
+		public const string GoDaddyLarge = "GoDaddyLarge";
+
+		public const string GoldmanSachsLarge = "GoldmanSachsLarge";
+
+		public const string GoogleAppsLarge = "GoogleAppsLarge";
+
+		public const string HSBCLarge = "HSBCLarge";
+
+		public const string ICloudLarge = "ICloudLarge";
+
+		public const string INGLarge = "INGLarge";
+
+		public const string ImdbLarge = "ImdbLarge";
+
+		public const string ItuneLarge = "ItuneLarge";
+
+		public const string LastFmLarge = "LastFmLarge";
+
+		public const string LinkedInLarge = "LinkedInLarge";
+
+		public const string LiveLarge = "LiveLarge";
+
+		public const string LiveMailLarge = "LiveMailLarge";
+
+		public const string MetlifeLarge = "MetlifeLarge";
+
+		public const string MorganStanleyLarge = "MorganStanleyLarge";
+
+		public const string MySpaceLarge = "MySpaceLarge";
+
+		public const string NetflixLarge = "NetflixLarge";
+
+		public const string Office365Large = "Office365Large";
+
+		public const string OrkutLarge = "OrkutLarge";
+
+		public const string PandoraLarge = "PandoraLarge";
+
+		public const string PaypalLarge = "PaypalLarge";
+
+		public const string PicasaLarge = "PicasaLarge";
+
+		public const string RedditLarge = "RedditLarge";
+
+		public const string RegnowLarge = "RegnowLarge";
+
+		public const string RoyalBankLarge = "RoyalBankLarge";
+
+		public const string SalesforceLarge = "SalesforceLarge";
+
+		public const string SecureCRTLarge = "SecureCRTLarge";
+
+		public const string SecureCRTSmall = "SecureCRTSmall";
+
+		public const string SessionExplorerLarge = "SessionExplorerLarge";
+
+		public const string SessionExplorerSmall = "SessionExplorerSmall";
+
+		public const string SessionLogMeInLarge = "SessionLogMeInLarge";
+
+		public const string SessionPowerShellLarge = "SessionPowerShellLarge";
+
+		public const string SessionRDPLarge = "SessionRDPLarge";
+
+		public const string SessionRDPSmall = "SessionRDPSmall";
+
+		public const string ShareitLarge = "ShareitLarge";
+
+		public const string SkypeLarge = "SkypeLarge";
+
+		public const string SkypeSmall = "SkypeSmall";
+
+		public const string SteamLarge = "SteamLarge";
+
+		public const string StumbleUponLarge = "StumbleUponLarge";
+
+		public const string TDBankLarge = "TDBankLarge";
+
+		public const string TumblrLarge = "TumblrLarge";
+
+		public const string TwitterLarge = "TwitterLarge";
+
+		public const string VimeoLarge = "VimeoLarge";
+
+		public const string WellsFargoLarge = "WellsFargoLarge";
+
+		public const string YahooLarge = "YahooLarge";
 	}
 }

@@ -1,8 +1,12 @@
-using System;
-
 namespace App.Connections
 {
-	public class PopupLicenseExpirationType
+	/// <summary>
+	/// Who is told that the server licence is about to expire.
+	/// </summary>
+	public enum PopupLicenseExpirationType
 	{
+		Everyone,
+		AdministratorOnly,
+		Never
 	}
 }

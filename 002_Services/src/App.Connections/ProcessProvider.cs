@@ -1,8 +1,64 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using Daldevel.RemoteDesktopManager;
 
 namespace App.Connections
 {
+	/// <summary>
+	/// Facts about the running process.
+	/// </summary>
 	public static class ProcessProvider
 	{
+		public static Process CurrentProcess
+		{
+			get { return Process.GetCurrentProcess(); }
+		}
+
+		/// <summary>
+		/// The folder of the program's data.
+		/// </summary>
+		public static string DataPath
+		{
+			get { return AppPaths.ApplicationFolder; }
+		}
+
+		public static string ExecutablePath
+		{
+			get { return Path.Combine(ApplicationHost.Application.InstallPath, ApplicationHost.Application.ExecutableName); }
+		}
+
+		/// <summary>
+		/// Name of this instance when several instances of the program run side by side; empty for the default one.
+		/// </summary>
+		public static string InstanceName { get; set; }
+
+		public static bool IsDebugMode
+		{
+			get { return Debugger.IsAttached; }
+		}
+
+		public static bool IsDeveloperMode
+		{
+			get { return IsDebugMode; }
+		}
+
+		/// <summary>
+		/// Exceptions are logged once the program runs (not while it is being designed).
+		/// </summary>
+		public static bool IsExceptionLoggable
+		{
+			get { return !ApplicationHost.InDesign; }
+		}
+
+		public static string OSFlavour
+		{
+			get { return Environment.OSVersion.VersionString; }
+		}
+
+		public static string Version
+		{
+			get { return ApplicationHost.Application.Version; }
+		}
 	}
 }

@@ -425,7 +425,7 @@ namespace App.Connections
                     return true;
                 }
 
-                return !ConnectionHelper.Settings.AllowRevealPassword;
+                return ConnectionHelper.Settings == null || !ConnectionHelper.Settings.AllowRevealPassword;
             }
         }
 
@@ -589,7 +589,7 @@ namespace App.Connections
                 return result;
             }
 
-            if (ConnectionPermissions.CanEdit(connection))
+            if (ConnectionPermissions.CanDelete(connection))
             {
                 return CreateAllowedResult(saveMode);
             }
@@ -654,7 +654,7 @@ namespace App.Connections
                 return result;
             }
 
-            if (ConnectionPermissions.CanDelete(connection))
+            if (ConnectionPermissions.CanEdit(connection))
             {
                 return CreateAllowedResult(saveMode);
             }
@@ -706,9 +706,9 @@ namespace App.Connections
 
         public static AccessResult ValidateCanDelete(string groupName)
         {
-            if (!CanEdit)
+            if (!CanDelete)
             {
-                return CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Edit, AccessResult.ValidationError.SecurityPrevent);
+                return CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Delete, AccessResult.ValidationError.SecurityPrevent);
             }
 
             AccessResult result = ConnectionValidator.ValidateCanDelete(groupName);
@@ -720,19 +720,19 @@ namespace App.Connections
 
             if (!ConnectionPermissions.CanDeleteByName(groupName))
             {
-                result = CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Edit, AccessResult.ValidationError.SecurityDeny);
+                result = CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Delete, AccessResult.ValidationError.SecurityDeny);
                 result.IsDeniedInGroup = true;
                 return result;
             }
 
-            return CreateAllowedResult(Daldevel.RemoteDesktopManager.SaveMode.Edit);
+            return CreateAllowedResult(Daldevel.RemoteDesktopManager.SaveMode.Delete);
         }
 
         public static AccessResult ValidateCanEditFolder(string groupName)
         {
-            if (!CanDelete)
+            if (!CanEdit)
             {
-                return CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Delete, AccessResult.ValidationError.SecurityPrevent);
+                return CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Edit, AccessResult.ValidationError.SecurityPrevent);
             }
 
             AccessResult result = ConnectionValidator.ValidateCanEditFolder(groupName);
@@ -744,12 +744,12 @@ namespace App.Connections
 
             if (!ConnectionPermissions.CanEditByName(groupName))
             {
-                result = CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Delete, AccessResult.ValidationError.SecurityDeny);
+                result = CreateDeniedResult(Daldevel.RemoteDesktopManager.SaveMode.Edit, AccessResult.ValidationError.SecurityDeny);
                 result.IsDeniedInGroup = true;
                 return result;
             }
 
-            return CreateAllowedResult(Daldevel.RemoteDesktopManager.SaveMode.Delete);
+            return CreateAllowedResult(Daldevel.RemoteDesktopManager.SaveMode.Edit);
         }
 
         public static bool CanRevealConnectionPassword(Daldevel.RemoteDesktopManager.Business.Connection connection)
@@ -2027,6 +2027,7 @@ namespace App.Connections
             CanDelete = user.UserSecurity.CanDelete || IsAdministrator;
             CanEdit = user.UserSecurity.CanEdit || IsAdministrator;
             IsChangePasswordAllowed = user.UserAccount.IsChangePasswordAllowed;
+            CustomSecurity = new Daldevel.RemoteDesktopManager.Business.CustomSecurity(IsAdministrator);
             UserInfoID = user.UserSecurity.ID;
             OverrideApplier.UserOverrides = user.UserAccount.ConnectionOverrides;
 
@@ -2056,11 +2057,12 @@ namespace App.Connections
 
         public static bool HasRepositoryForUser(string name, System.Guid repositoryId, DataSourceSecurity dataSourceSecurity)
         {
-            AppSettings.CurrentDataSource.BeginUpdate();
             if (dataSourceSecurity == null)
             {
                 return false;
             }
+
+            AppSettings.CurrentDataSource.BeginUpdate();
 
             Daldevel.RemoteDesktopManager.Business.Entities.RepositoryEntity[] repositories = dataSourceSecurity.LoadRepositories(true);
             AppSettings.CurrentDataSource.EndUpdate();
@@ -2075,11 +2077,12 @@ namespace App.Connections
 
         public static bool HasRepositoryById(System.Guid repositoryId, DataSourceSecurity dataSourceSecurity)
         {
-            AppSettings.CurrentDataSource.BeginUpdate();
             if (dataSourceSecurity == null)
             {
                 return false;
             }
+
+            AppSettings.CurrentDataSource.BeginUpdate();
 
             Daldevel.RemoteDesktopManager.Business.Entities.RepositoryEntity[] repositories = dataSourceSecurity.LoadRepositories(true);
             AppSettings.CurrentDataSource.EndUpdate();
@@ -2184,7 +2187,7 @@ namespace App.Connections
                     System.IO.File.Encrypt(fileName);
                 }
             }
-            catch (System.IO.IOException exception)
+            catch (System.Exception exception)
             {
                 ConnectionLogHelper.LogError(exception, true);
             }

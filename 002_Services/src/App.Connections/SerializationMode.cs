@@ -1,8 +1,14 @@
-using System;
-
 namespace App.Connections
 {
-	public class SerializationMode
+	/// <summary>
+	/// How much of an entry is written when it is serialized.
+	/// </summary>
+	public enum SerializationMode
 	{
+		/// <summary>Everything is written.</summary>
+		Default = 0,
+
+		/// <summary>The flat properties that a database keeps in their own columns are left out of the data.</summary>
+		ExcludeFlatRdmProperties = 1
 	}
 }

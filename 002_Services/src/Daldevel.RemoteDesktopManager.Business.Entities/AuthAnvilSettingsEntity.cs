@@ -2,7 +2,14 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
+	/// <summary>
+	/// AuthAnvil two-factor settings kept by the server.
+	/// </summary>
+	[Serializable]
 	public class AuthAnvilSettingsEntity
 	{
+		public string ServerUrl { get; set; }
+
+		public int SiteID { get; set; }
 	}
 }

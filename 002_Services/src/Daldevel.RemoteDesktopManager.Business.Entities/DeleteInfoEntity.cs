@@ -2,7 +2,12 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
-	public class DeleteInfoEntity
+	/// <summary>
+	/// Answer of a delete on the server: the outcome and the id of the deleted item.
+	/// </summary>
+	[Serializable]
+	public class DeleteInfoEntity : BaseResultEntity
 	{
+		public Guid? ID { get; set; }
 	}
 }

@@ -2,7 +2,12 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
-	public class InfoMultipleDataEntity<T>
+	/// <summary>
+	/// Answer of a server call that returns a list of values.
+	/// </summary>
+	[Serializable]
+	public class InfoMultipleDataEntity<T> : BaseResultEntity
 	{
+		public T[] Data { get; set; }
 	}
 }

@@ -2,7 +2,44 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
+	/// <summary>
+	/// An entry as it is stored on a server (RDMS, RDMO): its serialized data, its readable meta data and its counters.
+	/// </summary>
+	[Serializable]
 	public class RDMOConnectionInfo
 	{
+		public Guid ID { get; set; }
+
+		/// <summary>
+		/// The entry serialized (and encrypted) by the security provider.
+		/// </summary>
+		public string Data { get; set; }
+
+		public RDMOConnectionMetaData MetaData { get; set; }
+
+		public Guid SecurityGroup { get; set; }
+
+		public int AttachmentCount { get; set; }
+
+		public int AttachmentPrivateCount { get; set; }
+
+		public int TodoOpenCount { get; set; }
+
+		public IntelligentCacheAction IntelligentCacheAction { get; set; }
+
+		public ConnectionInfoEntity ToConnectionInfoEntity()
+		{
+			return new ConnectionInfoEntity
+			{
+				ID = ID,
+				Data = Data,
+				MetaData = ConnectionMetaDataEntity.FromRdmo(MetaData),
+				SecurityGroup = SecurityGroup,
+				AttachmentCount = AttachmentCount,
+				AttachmentPrivateCount = AttachmentPrivateCount,
+				TodoOpenCount = TodoOpenCount,
+				IntelligentCacheAction = IntelligentCacheAction
+			};
+		}
 	}
 }

@@ -2,7 +2,20 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
-	public class RDMOGroupInfo
+	/// <summary>
+	/// A security group as sent to and read from a server (RDMS, RDMO).
+	/// </summary>
+	[Serializable]
+	public class RDMOGroupInfo : GroupInfoEntity
 	{
+		public static RDMOGroupInfo FromEntity(GroupInfoEntity entity)
+		{
+			if (entity == null)
+			{
+				return null;
+			}
+
+			return new RDMOGroupInfo { ID = entity.ID, Name = entity.Name, Description = entity.Description };
+		}
 	}
 }

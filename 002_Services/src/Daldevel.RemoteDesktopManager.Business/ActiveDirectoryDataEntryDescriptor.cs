@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ActiveDirectoryDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: ActiveDirectory.
+	/// </summary>
+	public class ActiveDirectoryDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public ActiveDirectoryDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "ActiveDirectory")
+		{
+		}
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class AppleAppIDDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: AppleAppID.
+	/// </summary>
+	public class AppleAppIDDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public AppleAppIDDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "AppleAppID")
+		{
+		}
 	}
 }

@@ -2,7 +2,19 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class AuthenticationException
+	/// <summary>
+	/// Raised when the user of a data source cannot be authenticated.
+	/// </summary>
+	[Serializable]
+	public class AuthenticationException : Exception
 	{
+		public AuthenticationException()
+		{
+		}
+
+		public AuthenticationException(string message)
+			: base(message)
+		{
+		}
 	}
 }

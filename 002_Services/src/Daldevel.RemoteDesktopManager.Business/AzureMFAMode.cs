@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class AzureMFAMode
+	/// <summary>
+	/// How Azure Multi-Factor Authentication confirms a login.
+	/// </summary>
+	public enum AzureMFAMode
 	{
+		PhoneCall,
+		Sms,
+		MobileApp,
+		OneTimePassword
 	}
 }

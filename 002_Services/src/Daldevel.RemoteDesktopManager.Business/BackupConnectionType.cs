@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class BackupConnectionType
+	/// <summary>
+	/// Where the automatic backups of a data source go.
+	/// </summary>
+	public enum BackupConnectionType
 	{
+		None = 0,
+		Online = 1,
+		FileExport = 2,
+		HtmlExport = 3
 	}
 }

@@ -1,80 +1,60 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class BaseSessionAddOn4
+	/// <summary>
+	/// Base of the session add-ons that also keep credentials (host, user name, domain, password) in their parameters
+	/// and may show their session inside the application window.
+	/// </summary>
+	public abstract class BaseSessionAddOn4 : BaseSessionAddOn3
 	{
-		public virtual IEmbeddedSessionUserControl CreateEmbeddedFrame(string parameters)
+		#region Properties
+
+		/// <summary>The credentials can come from a credential entry.</summary>
+		public virtual bool SupportCredentialRepository
 		{
-			return default(IEmbeddedSessionUserControl);
+			get { return false; }
 		}
 
-		public virtual ISessionEditorUserControl CreateEditor()
+		/// <summary>The parameters hold credentials (see GetUserName / SetUserName...).</summary>
+		public virtual bool SupportCredentials
 		{
-			return default(ISessionEditorUserControl);
+			get { return false; }
+		}
+
+		#endregion
+
+		#region Methods
+
+		/// <summary>Gives the view that shows the session inside the application window; none by default.</summary>
+		public virtual IEmbeddedSessionUserControl CreateEmbeddedFrame(string parameters)
+		{
+			return null;
 		}
 
 		public virtual string GetDomain(string parameters)
 		{
-			return default(string);
-		}
-
-		public virtual string GetHost(string parameters)
-		{
-			return default(string);
+			return string.Empty;
 		}
 
 		public virtual string GetPassword(string parameters)
 		{
-			return default(string);
+			return string.Empty;
 		}
 
 		public virtual string GetUserName(string parameters)
 		{
-			return default(string);
+			return string.Empty;
 		}
 
 		public virtual string SetDomain(string parameters, string domain)
 		{
-			return default(string);
+			return parameters;
 		}
 
 		public virtual string SetHost(string parameters, string host)
 		{
-			return default(string);
+			return parameters;
 		}
 
-		public virtual string SetPassword(string parameters, string password)
-		{
-			return default(string);
-		}
-
-		public virtual string SetUserName(string parameters, string userName)
-		{
-			return default(string);
-		}
-
-		public virtual string AddOnDescription { get; set; }
-
-		public virtual Guid AddOnID { get; set; }
-
-		public virtual string[] Keywords { get; set; }
-
-		public virtual ImageResource LargeImage { get; set; }
-
-		public virtual string Name { get; set; }
-
-		public virtual ImageResource SmallImage { get; set; }
-
-		public virtual bool SupportCredentialRepository { get; set; }
-
-		public virtual bool SupportCredentials { get; set; }
-
-		public virtual bool SupportEmbedded { get; set; }
-
-		public virtual Process ConnectExternal(string parameters)
-		{
-			return default(Process);
-		}
+		#endregion
 	}
 }

@@ -1,8 +1,10 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class CatalogBase<T1, T2>
+	/// <summary>
+	/// A catalogue of the handlers of one family of entry types.
+	/// </summary>
+	public interface CatalogBase<TConnectionType, THandler>
 	{
+		THandler[] Handlers { get; }
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ChangeMasterPasswordDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: ChangeMasterPassword.
+	/// </summary>
+	public class ChangeMasterPasswordDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public ChangeMasterPasswordDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "ChangeMasterPassword")
+		{
+		}
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class CommandLineAppDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: CommandLineApp.
+	/// </summary>
+	public class CommandLineAppDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public CommandLineAppDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "CommandLineApp")
+		{
+		}
 	}
 }

@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
+	/// <summary>
+	/// What the entry editor answered.
+	/// </summary>
 	public class ConnectionEditResult
 	{
+		/// <summary>The entry was changed and the change accepted.</summary>
+		public bool Edited { get; set; }
+
+		public Connection Connection { get; set; }
 	}
 }

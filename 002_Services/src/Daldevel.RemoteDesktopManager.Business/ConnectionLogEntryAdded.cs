@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ConnectionLogEntryAdded
+	/// <summary>
+	/// Logged when an entry is added.
+	/// </summary>
+	public class ConnectionLogEntryAdded : ConnectionClosedEvent
 	{
+		public ConnectionLogEntryAdded(Connection connection, string dataSourceID)
+			: base(connection, dataSourceID, "Entry added")
+		{
+		}
 	}
 }

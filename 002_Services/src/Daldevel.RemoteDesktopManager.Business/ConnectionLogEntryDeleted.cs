@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ConnectionLogEntryDeleted
+	/// <summary>
+	/// Logged when an entry is deleted.
+	/// </summary>
+	public class ConnectionLogEntryDeleted : ConnectionClosedEvent
 	{
+		public ConnectionLogEntryDeleted(Connection connection, string dataSourceID)
+			: base(connection, dataSourceID, "Entry deleted")
+		{
+		}
 	}
 }

@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ConnectionLogEntryEdited
+	/// <summary>
+	/// Logged when an entry is edited.
+	/// </summary>
+	public class ConnectionLogEntryEdited : ConnectionClosedEvent
 	{
+		public ConnectionLogEntryEdited(Connection connection, string dataSourceID)
+			: base(connection, dataSourceID, "Entry edited")
+		{
+		}
 	}
 }

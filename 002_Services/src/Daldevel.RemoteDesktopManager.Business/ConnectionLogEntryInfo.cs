@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ConnectionLogEntryInfo
+	/// <summary>
+	/// An information message logged about an entry.
+	/// </summary>
+	public class ConnectionLogEntryInfo : ConnectionClosedEvent
 	{
+		public ConnectionLogEntryInfo(Connection connection, string dataSourceID, string info)
+			: base(connection, dataSourceID, info)
+		{
+		}
 	}
 }

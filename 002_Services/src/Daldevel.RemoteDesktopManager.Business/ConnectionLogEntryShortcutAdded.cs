@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ConnectionLogEntryShortcutAdded
+	/// <summary>
+	/// Logged when an entry is shortcut added.
+	/// </summary>
+	public class ConnectionLogEntryShortcutAdded : ConnectionClosedEvent
 	{
+		public ConnectionLogEntryShortcutAdded(Connection connection, string dataSourceID)
+			: base(connection, dataSourceID, "Entry shortcut added")
+		{
+		}
 	}
 }

@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ConnectionLogEntryShortcutDeleted
+	/// <summary>
+	/// Logged when an entry is shortcut deleted.
+	/// </summary>
+	public class ConnectionLogEntryShortcutDeleted : ConnectionClosedEvent
 	{
+		public ConnectionLogEntryShortcutDeleted(Connection connection, string dataSourceID)
+			: base(connection, dataSourceID, "Entry shortcut deleted")
+		{
+		}
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ContactHandlerFive
+	/// <summary>
+	/// Handler of the Family contact type.
+	/// </summary>
+	public class ContactHandlerFive : IContactHandler
 	{
+		public ContactHandlerFive()
+			: base(ContactConnectionType.Family, "Family")
+		{
+		}
 	}
 }

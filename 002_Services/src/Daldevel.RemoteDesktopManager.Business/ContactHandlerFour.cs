@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ContactHandlerFour
+	/// <summary>
+	/// Handler of the Employee contact type.
+	/// </summary>
+	public class ContactHandlerFour : IContactHandler
 	{
+		public ContactHandlerFour()
+			: base(ContactConnectionType.Employee, "Employee")
+		{
+		}
 	}
 }

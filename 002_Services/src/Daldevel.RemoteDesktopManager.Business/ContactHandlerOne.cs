@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ContactHandlerOne
+	/// <summary>
+	/// Handler of the Generic contact type.
+	/// </summary>
+	public class ContactHandlerOne : IContactHandler
 	{
+		public ContactHandlerOne()
+			: base(ContactConnectionType.Generic, "Generic contact")
+		{
+		}
 	}
 }

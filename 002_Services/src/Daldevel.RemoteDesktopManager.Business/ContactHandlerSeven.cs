@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ContactHandlerSeven
+	/// <summary>
+	/// Handler of the Supplier contact type.
+	/// </summary>
+	public class ContactHandlerSeven : IContactHandler
 	{
+		public ContactHandlerSeven()
+			: base(ContactConnectionType.Supplier, "Supplier")
+		{
+		}
 	}
 }

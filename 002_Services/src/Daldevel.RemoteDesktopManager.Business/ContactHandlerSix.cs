@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ContactHandlerSix
+	/// <summary>
+	/// Handler of the Friend contact type.
+	/// </summary>
+	public class ContactHandlerSix : IContactHandler
 	{
+		public ContactHandlerSix()
+			: base(ContactConnectionType.Friend, "Friend")
+		{
+		}
 	}
 }

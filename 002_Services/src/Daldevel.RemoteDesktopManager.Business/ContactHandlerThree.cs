@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ContactHandlerThree
+	/// <summary>
+	/// Handler of the Customer contact type.
+	/// </summary>
+	public class ContactHandlerThree : IContactHandler
 	{
+		public ContactHandlerThree()
+			: base(ContactConnectionType.Customer, "Customer")
+		{
+		}
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ContactHandlerTwo
+	/// <summary>
+	/// Handler of the Business contact type.
+	/// </summary>
+	public class ContactHandlerTwo : IContactHandler
 	{
+		public ContactHandlerTwo()
+			: base(ContactConnectionType.Business, "Business contact")
+		{
+		}
 	}
 }

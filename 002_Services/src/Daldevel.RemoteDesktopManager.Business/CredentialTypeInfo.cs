@@ -1,8 +1,20 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class CredentialTypeInfo
+	/// <summary>
+	/// Description of one credential type.
+	/// </summary>
+	public class CredentialTypeInfo : SubTypeContactHandler
 	{
+		public CredentialTypeInfo(CredentialResolverConnectionType credentialType, string subType, string description)
+			: base(credentialType, subType, description)
+		{
+		}
+
+		public new CredentialResolverConnectionType TypeValue
+		{
+			get { return (CredentialResolverConnectionType)base.TypeValue; }
+		}
 	}
 }

@@ -1,8 +1,53 @@
 using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
+	/// <summary>
+	/// Settings of a credential entry.
+	/// </summary>
+	[Serializable]
 	public class CredentialsConnection
 	{
+		/// <summary>Kind of the credential entry (None for a user name and password).</summary>
+		public CredentialResolverConnectionType CredentialType { get; set; }
+
+		public string ConnectionSubType { get; set; } = string.Empty;
+
+		public string UserName { get; set; } = string.Empty;
+
+		public string Domain { get; set; } = string.Empty;
+
+		public string Password { get; set; } = string.Empty;
+
+		public bool PromptForPassword { get; set; }
+
+		/// <summary>The private key (PEM text) of an SSH key credential.</summary>
+		public string PrivateKeyData { get; set; } = string.Empty;
+
+		public string PrivateKeyPassPhrase { get; set; } = string.Empty;
+
+		/// <summary>The connection string of a connection string credential.</summary>
+		public string ConnectionString { get; set; } = string.Empty;
+
+		/// <summary>Take the AuthAnvil settings from the user's account settings.</summary>
+		public bool UseMyAccountSettings { get; set; }
+
+		public string AuthAnvilPasswordServerWebUrl { get; set; } = string.Empty;
+
+		public string AuthAnvilPasswordServerCertificatePathMac { get; set; } = string.Empty;
+
+		public int AuthAnvilPasswordServerOrganizationID { get; set; }
+
+		public string AuthAnvilPasswordServerUsername { get; set; } = string.Empty;
+
+		public string AuthAnvilPasswordServerPassword { get; set; } = string.Empty;
+
+		public AuthAnvilPasswordServerListMode AuthAnvilPasswordServerListMode { get; set; }
+
+		public string AuthAnvilPasswordServerPrivateVaultKey { get; set; } = string.Empty;
+
+		/// <summary>Id of the password record on the AuthAnvil password server.</summary>
+		public string AuthAnvilPasswordServerPasswordGuid { get; set; } = string.Empty;
 	}
 }

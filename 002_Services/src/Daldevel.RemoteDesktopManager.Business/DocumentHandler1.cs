@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler1
+	/// <summary>
+	/// Handler of the Other document type.
+	/// </summary>
+	public class DocumentHandler1 : ConnectionItem
 	{
+		public DocumentHandler1()
+			: base(DocumentConnectionType.Other, "Other document", new[] { "*.*" }, false, true)
+		{
+		}
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler10
+	/// <summary>
+	/// Handler of the KeePassItem document type.
+	/// </summary>
+	public class DocumentHandler10 : ConnectionItem
 	{
+		public DocumentHandler10()
+			: base(DocumentConnectionType.KeePassItem, "KeePass item", new[] { "*.kdbx", "*.kdb" }, false, true)
+		{
+		}
 	}
 }

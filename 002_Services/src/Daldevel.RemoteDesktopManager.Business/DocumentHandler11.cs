@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler11
+	/// <summary>
+	/// Handler of the Archive document type.
+	/// </summary>
+	public class DocumentHandler11 : ConnectionItem
 	{
+		public DocumentHandler11()
+			: base(DocumentConnectionType.Archive, "Archive", new[] { "*.zip", "*.tar", "*.gz", "*.7z" }, false, true)
+		{
+		}
 	}
 }

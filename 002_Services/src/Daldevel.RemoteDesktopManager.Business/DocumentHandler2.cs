@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler2
+	/// <summary>
+	/// Handler of the Pdf document type.
+	/// </summary>
+	public class DocumentHandler2 : ConnectionItem
 	{
+		public DocumentHandler2()
+			: base(DocumentConnectionType.Pdf, "PDF document", new[] { "*.pdf" }, true, true)
+		{
+		}
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler3
+	/// <summary>
+	/// Handler of the Word document type.
+	/// </summary>
+	public class DocumentHandler3 : ConnectionItem
 	{
+		public DocumentHandler3()
+			: base(DocumentConnectionType.Word, "Word document", new[] { "*.doc", "*.docx" }, false, true)
+		{
+		}
 	}
 }

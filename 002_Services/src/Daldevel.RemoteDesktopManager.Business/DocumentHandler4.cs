@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler4
+	/// <summary>
+	/// Handler of the Excel document type.
+	/// </summary>
+	public class DocumentHandler4 : ConnectionItem
 	{
+		public DocumentHandler4()
+			: base(DocumentConnectionType.Excel, "Excel workbook", new[] { "*.xls", "*.xlsx" }, false, true)
+		{
+		}
 	}
 }

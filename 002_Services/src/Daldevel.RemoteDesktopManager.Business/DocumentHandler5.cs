@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler5
+	/// <summary>
+	/// Handler of the PowerPoint document type.
+	/// </summary>
+	public class DocumentHandler5 : ConnectionItem
 	{
+		public DocumentHandler5()
+			: base(DocumentConnectionType.PowerPoint, "PowerPoint presentation", new[] { "*.ppt", "*.pptx" }, false, true)
+		{
+		}
 	}
 }

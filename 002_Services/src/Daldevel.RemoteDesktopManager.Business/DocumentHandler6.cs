@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler6
+	/// <summary>
+	/// Handler of the Image document type.
+	/// </summary>
+	public class DocumentHandler6 : ConnectionItem
 	{
+		public DocumentHandler6()
+			: base(DocumentConnectionType.Image, "Image", new[] { "*.png", "*.jpg", "*.jpeg", "*.gif", "*.bmp", "*.tif", "*.tiff" }, true, true)
+		{
+		}
 	}
 }

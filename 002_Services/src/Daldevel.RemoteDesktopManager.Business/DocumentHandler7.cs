@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler7
+	/// <summary>
+	/// Handler of the Text document type.
+	/// </summary>
+	public class DocumentHandler7 : ConnectionItem
 	{
+		public DocumentHandler7()
+			: base(DocumentConnectionType.Text, "Text document", new[] { "*.txt", "*.log" }, true, true)
+		{
+		}
 	}
 }

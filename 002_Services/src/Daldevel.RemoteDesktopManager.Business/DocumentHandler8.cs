@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler8
+	/// <summary>
+	/// Handler of the Rtf document type.
+	/// </summary>
+	public class DocumentHandler8 : ConnectionItem
 	{
+		public DocumentHandler8()
+			: base(DocumentConnectionType.Rtf, "Rich text document", new[] { "*.rtf" }, true, true)
+		{
+		}
 	}
 }

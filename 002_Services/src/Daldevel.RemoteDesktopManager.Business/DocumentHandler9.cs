@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentHandler9
+	/// <summary>
+	/// Handler of the Html document type.
+	/// </summary>
+	public class DocumentHandler9 : ConnectionItem
 	{
+		public DocumentHandler9()
+			: base(DocumentConnectionType.Html, "Web page", new[] { "*.htm", "*.html" }, true, true)
+		{
+		}
 	}
 }

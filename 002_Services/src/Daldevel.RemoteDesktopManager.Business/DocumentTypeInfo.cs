@@ -1,8 +1,20 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DocumentTypeInfo
+	/// <summary>
+	/// Description of one document type.
+	/// </summary>
+	public abstract class DocumentTypeInfo : SubTypeContactHandler
 	{
+		protected DocumentTypeInfo(DocumentConnectionType documentType, string subType, string description)
+			: base(documentType, subType, description)
+		{
+		}
+
+		public new DocumentConnectionType TypeValue
+		{
+			get { return (DocumentConnectionType)base.TypeValue; }
+		}
 	}
 }

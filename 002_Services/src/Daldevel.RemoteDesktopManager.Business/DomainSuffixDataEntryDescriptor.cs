@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DomainSuffixDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: DomainSuffix.
+	/// </summary>
+	public class DomainSuffixDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public DomainSuffixDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "DomainSuffix")
+		{
+		}
 	}
 }

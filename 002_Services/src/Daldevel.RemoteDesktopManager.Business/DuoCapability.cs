@@ -1,8 +1,14 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class DuoCapability
+	/// <summary>
+	/// Ways a Duo device can confirm a login (the factors of the Duo Auth API).
+	/// </summary>
+	public enum DuoCapability
 	{
+		Auto,
+		Push,
+		Phone,
+		Sms,
+		Passcode
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class FormFillDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: FormFill.
+	/// </summary>
+	public class FormFillDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public FormFillDataEntryDescriptor()
+			: base(DataEntryConnectionType.Web, string.Empty, "FormFill")
+		{
+		}
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class GenericCredentialDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: GenericCredential.
+	/// </summary>
+	public class GenericCredentialDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public GenericCredentialDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "")
+		{
+		}
 	}
 }

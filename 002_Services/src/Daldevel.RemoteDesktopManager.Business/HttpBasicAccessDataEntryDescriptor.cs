@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class HttpBasicAccessDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: HttpBasicAccess.
+	/// </summary>
+	public class HttpBasicAccessDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public HttpBasicAccessDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "HttpBasicAccess")
+		{
+		}
 	}
 }

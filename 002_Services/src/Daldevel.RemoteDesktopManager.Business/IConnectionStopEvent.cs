@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class IConnectionStopEvent
+	/// <summary>
+	/// Logged when a VPN of an entry is opened.
+	/// </summary>
+	public class IConnectionStopEvent : IConnectionEvent
 	{
+		public IConnectionStopEvent(Connection connection, string dataSourceID)
+			: base(connection, dataSourceID)
+		{
+		}
 	}
 }

@@ -1,8 +1,20 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public interface IContactHandler
+	/// <summary>
+	/// Handler of one contact type.
+	/// </summary>
+	public abstract class IContactHandler : SubTypeContactHandler
 	{
+		protected IContactHandler(ContactConnectionType contactType, string description)
+			: base(contactType, string.Empty, description)
+		{
+		}
+
+		public ContactConnectionType ContactType
+		{
+			get { return (ContactConnectionType)TypeValue; }
+		}
 	}
 }

@@ -1,8 +1,16 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
+	/// <summary>
+	/// Credentials found by a credential provider; <see cref="Result"/> is false when none were found.
+	/// </summary>
 	public interface ICredentialResult
 	{
+		bool Result { get; }
+
+		string UserName { get; }
+
+		string Domain { get; }
+
+		string Password { get; }
 	}
 }

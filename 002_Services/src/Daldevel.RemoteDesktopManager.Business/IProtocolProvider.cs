@@ -1,8 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
+	/// <summary>
+	/// Builds the links of the program's URL protocol.
+	/// </summary>
 	public interface IProtocolProvider
 	{
+		string ProtocolName { get; }
+
+		string BuildConnectionLink(Connection connection);
 	}
 }

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class InfoOnlyDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: InfoOnly.
+	/// </summary>
+	public class InfoOnlyDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public InfoOnlyDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "InfoOnly")
+		{
+		}
 	}
 }

@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class LogConnectionExportedFormat
+	/// <summary>
+	/// Format an entry was exported to.
+	/// </summary>
+	public enum LogConnectionExportedFormat
 	{
+		Rdm,
+		Xml,
+		Csv,
+		Html
 	}
 }

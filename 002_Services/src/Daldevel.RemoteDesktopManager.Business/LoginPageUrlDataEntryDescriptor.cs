@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class LoginPageUrlDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: LoginPageUrl.
+	/// </summary>
+	public class LoginPageUrlDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public LoginPageUrlDataEntryDescriptor()
+			: base(DataEntryConnectionType.Web, string.Empty, "")
+		{
+		}
 	}
 }

@@ -1,8 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class NoBackupDescriptor
+	/// <summary>
+	/// No backup.
+	/// </summary>
+	public class NoBackupDescriptor : BackupDescriptor
 	{
+		public override BackupConnectionType BackupConnectionType
+		{
+			get { return BackupConnectionType.None; }
+		}
 	}
 }

@@ -1,8 +1,7 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ProgressCallback
-	{
-	}
+	/// <summary>
+	/// Told how far a long task (sending a report, a support request) has gone.
+	/// </summary>
+	public delegate void ProgressCallback(string message, int percent);
 }

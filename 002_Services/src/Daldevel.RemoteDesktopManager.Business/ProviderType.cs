@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
+	/// <summary>
+	/// Marks the application descriptors that the remote application catalogue provides.
+	/// </summary>
 	public class ProviderType
 	{
 	}

@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class RemoteConnectionDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: RemoteConnection.
+	/// </summary>
+	public class RemoteConnectionDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public RemoteConnectionDataEntryDescriptor()
+			: base(DataEntryConnectionType.Credential, string.Empty, "RemoteConnection")
+		{
+		}
 	}
 }

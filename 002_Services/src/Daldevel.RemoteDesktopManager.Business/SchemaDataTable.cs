@@ -1,8 +1,19 @@
-using System;
+using System.Data;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class SchemaDataTable
+	/// <summary>
+	/// A table of rows with named text columns (schema dumps, lists shown in a grid).
+	/// </summary>
+	public class SchemaDataTable : DataTable
 	{
+		public SchemaDataTable()
+		{
+		}
+
+		public SchemaDataTable(string tableName)
+			: base(tableName)
+		{
+		}
 	}
 }

@@ -1,9 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
+	/// <summary>
+	/// The kind of session a session add-on opens.
+	/// </summary>
 	public enum SessionAddOnConnectionCategory
 	{
-		Terminal
+		Remote,
+		Terminal,
+		Document,
+		File
 	}
 }

@@ -1,8 +1,20 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class SessionToolDescriptor
+	/// <summary>
+	/// Description of one session tool type.
+	/// </summary>
+	public class SessionToolDescriptor : SubTypeContactHandler
 	{
+		public SessionToolDescriptor(SessionToolConnectionType toolType, string description)
+			: base(toolType, string.Empty, description)
+		{
+		}
+
+		public SessionToolConnectionType ToolType
+		{
+			get { return (SessionToolConnectionType)TypeValue; }
+		}
 	}
 }

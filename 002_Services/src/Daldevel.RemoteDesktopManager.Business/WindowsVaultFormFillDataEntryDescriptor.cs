@@ -1,8 +1,15 @@
-using System;
+using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class WindowsVaultFormFillDataEntryDescriptor
+	/// <summary>
+	/// Built-in data entry type: WindowsVaultFormFill.
+	/// </summary>
+	public class WindowsVaultFormFillDataEntryDescriptor : DataEntryConnectionTypeDescriptor
 	{
+		public WindowsVaultFormFillDataEntryDescriptor()
+			: base(DataEntryConnectionType.Web, string.Empty, "WindowsVaultFormFill")
+		{
+		}
 	}
 }

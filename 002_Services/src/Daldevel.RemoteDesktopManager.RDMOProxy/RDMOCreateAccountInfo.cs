@@ -2,7 +2,32 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
+	/// <summary>
+	/// A new Remote Desktop Manager Online account: contact details, company and newsletter choice.
+	/// </summary>
+	[Serializable]
 	public class RDMOCreateAccountInfo
 	{
+		public string Email { get; set; }
+
+		public string Password { get; set; }
+
+		public string FirstName { get; set; }
+
+		public string LastName { get; set; }
+
+		public string CompanyName { get; set; }
+
+		public string CompanySize { get; set; }
+
+		public string Market { get; set; }
+
+		public string Address { get; set; }
+
+		public string CountryCode { get; set; }
+
+		public string CountryName { get; set; }
+
+		public bool Newsletter { get; set; }
 	}
 }

@@ -1,10 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
+	/// <summary>
+	/// Result of an account creation on Remote Desktop Manager Online.
+	/// </summary>
 	public enum RDMOCreateAccountResult
 	{
-		Error,
-		UnableToCreate
+		Error = 0,
+		Created = 1,
+		UnableToCreate = 2,
+		AlreadyExists = 3
 	}
 }

@@ -1,11 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
+	/// <summary>
+	/// Result of a delete on Remote Desktop Manager Online.
+	/// </summary>
 	public enum RDMODeleteResult
 	{
-		Deleted,
-		Ok,
-		UnableToDelete
+		UnableToDelete = 0,
+		Deleted = 1,
+		Ok = Deleted
 	}
 }

@@ -1,9 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
+	/// <summary>
+	/// Priority of a message sent by Remote Desktop Manager Online.
+	/// </summary>
 	public enum RDMOMessagePriority
 	{
-		High
+		Low = 0,
+		Normal = 1,
+		High = 2
 	}
 }

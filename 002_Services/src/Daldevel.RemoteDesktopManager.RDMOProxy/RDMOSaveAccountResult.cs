@@ -1,10 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
+	/// <summary>
+	/// Result of an account save on Remote Desktop Manager Online.
+	/// </summary>
 	public enum RDMOSaveAccountResult
 	{
-		Ok,
-		UnableToSave
+		UnableToSave = 0,
+		Ok = 1
 	}
 }

@@ -1,12 +1,14 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
+	/// <summary>
+	/// Result of an online backup save on Remote Desktop Manager Online.
+	/// </summary>
 	public enum RDMOSaveBackupResult
 	{
-		Error,
-		NotSaved,
-		UnableToSave,
-		UnableToSaveNotFound
+		Error = 0,
+		Saved = 1,
+		NotSaved = 2,
+		UnableToSave = 3,
+		UnableToSaveNotFound = 4
 	}
 }

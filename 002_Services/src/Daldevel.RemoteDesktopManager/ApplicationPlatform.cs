@@ -1,8 +1,14 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
-	public class ApplicationPlatform
+	/// <summary>
+	/// Operating system family of the client application.
+	/// </summary>
+	public enum ApplicationPlatform
 	{
+		Windows,
+		Mac,
+		Linux,
+		IOS,
+		Android
 	}
 }

@@ -1,8 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
-	public class ApplicationSource
+	/// <summary>
+	/// How the client application was obtained.
+	/// </summary>
+	public enum ApplicationSource
 	{
+		Website,
+		AppStore
 	}
 }

@@ -1,11 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Where the clear-text copy of an entry password comes from.
+	/// </summary>
 	public enum ClearTextPasswordMode
 	{
+		None,
 		Connection,
-		DataSource,
-		None
+		DataSource
 	}
 }

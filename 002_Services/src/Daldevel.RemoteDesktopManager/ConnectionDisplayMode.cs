@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How an entry is shown when it opens.
+	/// </summary>
 	public enum ConnectionDisplayMode
 	{
 		Default,

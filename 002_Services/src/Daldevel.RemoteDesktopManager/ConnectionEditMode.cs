@@ -1,11 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How the entry editor is shown.
+	/// </summary>
 	public enum ConnectionEditMode
 	{
 		Default,
-		EditWindow,
-		Normal
+		Normal,
+		EditWindow
 	}
 }

@@ -1,9 +1,16 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Kind of a contact entry.
+	/// </summary>
 	public enum ContactConnectionType
 	{
-		Generic
+		Generic,
+		Business,
+		Customer,
+		Employee,
+		Family,
+		Friend,
+		Supplier
 	}
 }

@@ -1,13 +1,14 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Which credentials of an entry a credential repository fills.
+	/// </summary>
 	public enum CredentialRepositoryDestination
 	{
-		DataEntry,
 		Default,
+		Vpn,
 		Gateway,
-		PuttyProxy,
-		Vpn
+		DataEntry,
+		PuttyProxy
 	}
 }

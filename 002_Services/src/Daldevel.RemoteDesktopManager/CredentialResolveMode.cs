@@ -1,10 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How linked credentials are resolved.
+	/// </summary>
 	public enum CredentialResolveMode
 	{
-		FileSystem,
-		Silent
+		Default,
+		Silent,
+		FileSystem
 	}
 }

@@ -1,15 +1,16 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Default action of a data entry.
+	/// </summary>
 	public enum DataEntryAction
 	{
-		Connect,
-		ExecuteAndManageCredentials,
-		ExecuteAndPostFormFill,
-		ExecuteAndPreFormFill,
-		NativePostFormFill,
 		Nothing,
-		OpenUrl
+		Connect,
+		OpenUrl,
+		ExecuteAndPreFormFill,
+		ExecuteAndPostFormFill,
+		ExecuteAndManageCredentials,
+		NativePostFormFill
 	}
 }

@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Group of a web login template.
+	/// </summary>
 	public enum DataEntryTemplateGroup
 	{
 		BankingCreditCard,

@@ -1,9 +1,16 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Group under which a data source type is offered.
+	/// </summary>
 	public enum DataSourceCategory
 	{
-		Daldevel
+		File,
+		Advanced,
+		Daldevel,
+		Session,
+		Connection,
+		Server,
+		FILE = File
 	}
 }

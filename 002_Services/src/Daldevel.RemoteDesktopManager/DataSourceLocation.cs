@@ -1,8 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
-	public class DataSourceLocation
+	/// <summary>
+	/// Where the data source configuration is kept: in the local or in the roaming application settings folder.
+	/// </summary>
+	public enum DataSourceLocation
 	{
+		Local,
+		Roaming
 	}
 }

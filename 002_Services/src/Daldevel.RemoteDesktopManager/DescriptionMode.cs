@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Where the description of an entry is kept.
+	/// </summary>
 	public enum DescriptionMode
 	{
 		NONE,

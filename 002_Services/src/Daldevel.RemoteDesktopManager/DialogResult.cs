@@ -1,11 +1,14 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Answer given to a dialog.
+	/// </summary>
 	public enum DialogResult
 	{
-		Cancel,
+		None,
 		OK,
-		Yes
+		Cancel,
+		Yes,
+		No
 	}
 }

@@ -1,11 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Where the content of a document entry is kept: a file path, the data source or an attachment.
+	/// </summary>
 	public enum DocumentDataMode
 	{
-		Connection,
+		Link,
 		Database,
-		Link
+		Connection
 	}
 }

@@ -1,9 +1,10 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
-	public enum EmptyValues
+	/// <summary>
+	/// Shared empty values.
+	/// </summary>
+	public static class EmptyValues
 	{
-		StringArray
+		public static readonly string[] StringArray = new string[0];
 	}
 }

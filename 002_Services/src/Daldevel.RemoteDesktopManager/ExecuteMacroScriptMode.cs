@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// When a macro or script tool runs.
+	/// </summary>
 	public enum ExecuteMacroScriptMode
 	{
 		PreConnection

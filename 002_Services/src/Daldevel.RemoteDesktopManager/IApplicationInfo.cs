@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Marks the descriptions of an application.
+	/// </summary>
 	public interface IApplicationInfo
 	{
 	}

@@ -1,12 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How an entry is reached through a jump host.
+	/// </summary>
 	public enum JumpType
 	{
+		None,
 		Chain,
 		Mapping,
-		None,
 		SSHTunnel
 	}
 }

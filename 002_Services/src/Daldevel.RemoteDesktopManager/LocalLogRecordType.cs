@@ -1,11 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Where the local application log is recorded.
+	/// </summary>
 	public enum LocalLogRecordType
 	{
-		Both,
+		FileOnly,
 		DatabaseOnly,
-		FileOnly
+		Both
 	}
 }

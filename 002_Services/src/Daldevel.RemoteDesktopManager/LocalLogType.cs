@@ -1,11 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Kind of an entry of the local application log.
+	/// </summary>
 	public enum LocalLogType
 	{
-		Error,
-		Exception,
-		Information
+		Information = 0,
+		Error = 1,
+		Exception = 2
 	}
 }

@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How a logged session was closed.
+	/// </summary>
 	public enum LogConnectionClosedMode
 	{
-		Forced
+		Normal = 0,
+		Forced = 1
 	}
 }

@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Whether entry activity is also written to the local connection log file.
+	/// </summary>
 	public enum LogConnectionType
 	{
-		Activated
+		Deactivated = 0,
+		Activated = 1
 	}
 }

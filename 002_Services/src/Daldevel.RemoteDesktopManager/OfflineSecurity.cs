@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How the offline cache is protected.
+	/// </summary>
 	public enum OfflineSecurity
 	{
+		None,
 		Password
 	}
 }

@@ -1,29 +1,31 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How an entry is opened.
+	/// </summary>
 	public enum OpenConnectionMode
 	{
-		AlternateHost,
-		Console,
-		ConsolePromptCredentials,
 		Default,
-		EmbeddedPromptCredentials,
-		ExecuteBatch,
-		ExternalBrowser,
-		FromLocal,
-		Jump,
-		NativePostFormFill,
-		NewTab,
-		OpenFileTransferBrowse,
-		PopUp,
-		PreFormFill,
-		PromptCredentials,
-		PromptForConnections,
-		QuickConnect,
 		Tab,
 		Tabbed,
+		NewTab,
+		PopUp,
+		ExternalBrowser,
+		Console,
+		QuickConnect,
+		PromptCredentials,
+		ConsolePromptCredentials,
+		EmbeddedPromptCredentials,
+		AlternateHost,
 		Verified,
+		Jump,
+		FromLocal,
+		ExecuteBatch,
+		ExecuteQuiet,
+		PromptForConnections,
+		OpenFileTransferBrowse,
+		PreFormFill,
+		NativePostFormFill,
 		WebBrowserPostFormFill
 	}
 }

@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// When the administrator overrides apply.
+	/// </summary>
 	public enum OverrideMode
 	{
 		Open

@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Phone book of a VPN entry.
+	/// </summary>
 	public enum PhonebookTypeList
 	{
 		None,

@@ -1,10 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Kind of a private vault.
+	/// </summary>
 	public enum PrivateVaultConnectionType
 	{
-		DaldevelOnlineDrive,
-		Password
+		Password,
+		DaldevelOnlineDrive
 	}
 }

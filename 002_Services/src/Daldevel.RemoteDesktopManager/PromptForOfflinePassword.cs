@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// When the offline password of a data source is asked for.
+	/// </summary>
 	public enum PromptForOfflinePassword
 	{
-		Always
+		Never = 0,
+		Always = 1
 	}
 }

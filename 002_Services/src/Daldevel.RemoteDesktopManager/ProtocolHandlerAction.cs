@@ -1,16 +1,17 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// What a command line or a protocol URL asks to do with the entries it names.
+	/// </summary>
 	public enum ProtocolHandlerAction
 	{
-		Add,
-		Assisted,
-		Edit,
-		Interactive,
+		None,
+		Open,
 		Launch,
 		LaunchAndStayOpen,
-		None,
-		Open
+		Edit,
+		Add,
+		Assisted,
+		Interactive
 	}
 }

@@ -1,11 +1,12 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Which proxy the application uses for web requests.
+	/// </summary>
 	public enum ProxySettingType
 	{
-		Custom,
+		System,
 		IE,
-		System
+		Custom
 	}
 }

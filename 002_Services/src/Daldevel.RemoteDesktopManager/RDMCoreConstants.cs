@@ -1,9 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
-	public enum RDMCoreConstants
+	/// <summary>
+	/// Constants shared by the server clients.
+	/// </summary>
+	public static class RDMCoreConstants
 	{
-		RDMOUrlEnd
+		/// <summary>
+		/// End of the web API address of Remote Desktop Manager Online, appended to the server address.
+		/// </summary>
+		public const string RDMOUrlEnd = "/api/";
 	}
 }

@@ -1,16 +1,17 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Result of a save on Remote Desktop Manager Online.
+	/// </summary>
 	public enum RDMOSaveResult
 	{
-		AccessDenied,
-		AlreadyExists,
-		Error,
-		InvalidData,
-		LicenseExpired,
-		MaximumReached,
-		NotFound,
-		Success
+		Error = 0,
+		Success = 1,
+		AccessDenied = 2,
+		AlreadyExists = 3,
+		InvalidData = 4,
+		LicenseExpired = 5,
+		MaximumReached = 6,
+		NotFound = 7
 	}
 }

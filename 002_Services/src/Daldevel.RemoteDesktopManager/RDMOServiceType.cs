@@ -1,12 +1,14 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Transport used to reach Remote Desktop Manager Online: its REST web API or its SOAP (ASMX) web service.
+	/// </summary>
 	public enum RDMOServiceType
 	{
-		Asmx,
-		Web,
-		WebApi,
-		WebService
+		WebApi = 0,
+		Web = WebApi,
+		RestWebAPi = WebApi,
+		WebService = 1,
+		Asmx = WebService
 	}
 }

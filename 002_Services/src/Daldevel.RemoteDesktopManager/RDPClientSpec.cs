@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Remote Desktop client version an entry asks for.
+	/// </summary>
 	public enum RDPClientSpec
 	{
 		ClientSpec7,

@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Remote Desktop gateway profile usage (the values of the "gatewayprofileusagemethod" setting).
+	/// </summary>
 	public enum RDPGatewayProfileUsageMethod
 	{
-		Explicit
+		Default = 0,
+		Explicit = 1
 	}
 }

@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Kind of a Remote Desktop entry.
+	/// </summary>
 	public enum RDPType
 	{
+		Normal,
 		HYPER_V
 	}
 }

@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Remote Desktop video playback (the values of the "videoplaybackmode" setting).
+	/// </summary>
 	public enum RDPVideoPlaybackMode
 	{
-		Default
+		Disabled = 0,
+		Default = 1
 	}
 }

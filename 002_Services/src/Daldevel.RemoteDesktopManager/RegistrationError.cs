@@ -1,9 +1,14 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Outcome of a registration (serial) check.
+	/// </summary>
 	public enum RegistrationError
 	{
+		None,
+		InvalidSerial,
+		MissingName,
+		Expired,
 		LicenseCountExceeded,
 		RegistrationApiLicenseCountExceeded
 	}

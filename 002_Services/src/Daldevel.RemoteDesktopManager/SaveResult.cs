@@ -1,17 +1,22 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Result of a save sent to a server (RDMS, RDMO). The aliases are the names some callers use for the same result.
+	/// </summary>
 	public enum SaveResult
 	{
-		AttachmentSizeExceeded,
-		Error,
-		LoginRequired,
-		NotSaved,
-		Ok,
-		RESULT_OK,
-		ServerUpdateRequired,
-		Success,
-		Successful
+		Error = 0,
+		NotSaved = Error,
+		Success = 1,
+		Successful = Success,
+		Saved = Success,
+		Ok = Success,
+		OK = Success,
+		RESULT_OK = Success,
+		LoginRequired = 2,
+		ServerUpdateRequired = 3,
+		AttachmentSizeExceeded = 4,
+		MaximumAttachmentSizeReached = AttachmentSizeExceeded,
+		DuplicateLoginEmail = 5
 	}
 }

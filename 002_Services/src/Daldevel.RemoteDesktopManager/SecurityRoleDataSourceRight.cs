@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Rights set on the data source (root) level.
+	/// </summary>
 	public enum SecurityRoleDataSourceRight
 	{
 		ConnectionEditAdd,

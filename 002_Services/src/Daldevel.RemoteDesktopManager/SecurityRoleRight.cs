@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Rights that can be set on an entry or a folder.
+	/// </summary>
 	public enum SecurityRoleRight
 	{
 		AddConnection,

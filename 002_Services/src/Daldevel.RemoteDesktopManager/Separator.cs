@@ -1,9 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
-	public enum Separator
+	/// <summary>
+	/// Separator characters of entry paths.
+	/// </summary>
+	public static class Separator
 	{
-		BACK_SLASH
+		/// <summary>
+		/// Separates the folder (group) names of an entry's group path.
+		/// </summary>
+		public const char BACK_SLASH = '\\';
 	}
 }

@@ -1,9 +1,11 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Which credentials a session tool uses.
+	/// </summary>
 	public enum ToolCredentialSource
 	{
-		ConnectionSetup
+		ConnectionSetup,
+		None
 	}
 }

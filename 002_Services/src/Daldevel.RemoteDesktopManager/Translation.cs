@@ -1,10 +1,10 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
-	public enum Translation
+	/// <summary>
+	/// Messages of the server clients.
+	/// </summary>
+	public static class Translation
 	{
-		CannotConnectModif,
-		StateUpgrade_
+		public const string CannotConnectModif = "Unable to reach the server: the changes could not be sent.";
 	}
 }

@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Why a second factor is asked for.
+	/// </summary>
 	public enum TwoFactorUsageMode
 	{
 		Login

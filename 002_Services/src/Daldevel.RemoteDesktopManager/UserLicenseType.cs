@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Kind of licence held by an online account.
+	/// </summary>
 	public enum UserLicenseType
 	{
 		ApplicationSerial

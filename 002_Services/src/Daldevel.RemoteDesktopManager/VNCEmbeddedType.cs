@@ -1,7 +1,8 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Engine of an embedded VNC session.
+	/// </summary>
 	public enum VNCEmbeddedType
 	{
 		Integrated

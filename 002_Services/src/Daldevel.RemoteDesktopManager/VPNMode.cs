@@ -1,17 +1,18 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// When the VPN of an entry is opened.
+	/// </summary>
 	public enum VPNMode
 	{
+		None,
 		Automatic,
 		Connection,
-		CustomCommands,
-		DetectNetworkAdapter,
-		None,
-		OpenIfHostUnreachable,
 		Prompt,
+		OpenIfHostUnreachable,
 		PromptIfHostUnreachable,
-		StaticRouting
+		DetectNetworkAdapter,
+		StaticRouting,
+		CustomCommands
 	}
 }

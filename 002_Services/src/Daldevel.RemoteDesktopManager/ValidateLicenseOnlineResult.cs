@@ -1,12 +1,13 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Answer of the online licence validation.
+	/// </summary>
 	public enum ValidateLicenseOnlineResult
 	{
-		False,
-		NoResult,
-		True,
-		True_UnsupportedEdition
+		NoResult = 0,
+		True = 1,
+		True_UnsupportedEdition = 2,
+		False = 3
 	}
 }

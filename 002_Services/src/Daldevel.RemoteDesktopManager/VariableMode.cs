@@ -1,22 +1,23 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Which entry a variable is read from.
+	/// </summary>
 	public enum VariableMode
 	{
-		AddHoc,
-		Contact,
-		Credential,
 		Default,
-		Gateway,
-		Inventory,
-		JumpHost,
-		Parent,
-		PreConnection,
 		Session,
+		Parent,
+		Credential,
 		Vpn,
+		Gateway,
+		JumpHost,
+		Contact,
+		Inventory,
+		PreConnection,
+		AddHoc,
 		Web,
-		WebWithPassword,
-		WebWithUserName
+		WebWithUserName,
+		WebWithPassword
 	}
 }

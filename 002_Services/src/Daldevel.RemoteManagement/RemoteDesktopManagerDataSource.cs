@@ -1,12 +1,8 @@
 using Daldevel.Cloud.ApiWrapper;
-using Daldevel.Password;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Business.Entities.Web;
-using Daldevel.RemoteDesktopManager.Business.Sdk;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Server.ApiWrapper;
 using Daldevel.Utils;
 using Newtonsoft.Json;

@@ -373,7 +373,7 @@ namespace App.Connections
             var hasRecord = SecurityContext.HasRecord(group);
             var groupId = group.Id;
             var groupInfo = DataTableConverter.ToRdmoGroupInfo(group);
-            var result = this.RdmoDataSource.Client.SaveGroupInfo(groupId, groupInfo);
+            var result = this.RdmoDataSource.Client.SaveGroupInfo(groupId.ToString(), groupInfo);
             var success = (result == Daldevel.RemoteDesktopManager.SaveResult.Success);
             if (success)
             {

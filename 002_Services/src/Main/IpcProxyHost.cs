@@ -1,5 +1,4 @@
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using System;
 using System.Runtime.Remoting;

@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using RemoteDesktopManager.PluginEngine;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Security.Cryptography.X509Certificates;
 using Daldevel.RemoteDesktopManager.Business.Entities;
@@ -9,7 +8,6 @@ using System.Xml.Serialization;
 
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
-    [XmlSerializerAssembly("Services.XmlSerializers")]
     public class RDMOClientServices : RDMServices
     {
         public RDMOClientServices()

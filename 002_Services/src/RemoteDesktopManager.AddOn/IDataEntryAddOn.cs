@@ -1,8 +1,9 @@
-using System;
-
 namespace RemoteDesktopManager.AddOn
 {
-	public interface IDataEntryAddOn
+	/// <summary>
+	/// An add-on that brings a data entry type.
+	/// </summary>
+	public interface IDataEntryAddOn : IAddOn
 	{
 	}
 }

@@ -146,7 +146,7 @@ namespace RemoteDesktopManager.AddOn.SecureCRTAddOn
         public override Process[] GetOpenedConnections()
         {
             List<Process> processList = new List<Process>();
-            Process[] procList = Process.GetProcessesByName("SecureCRT.exe");
+            Process[] procList = Process.GetProcessesByName("SecureCRT");
             if (procList.Length > 0)
             {
                 processList.AddRange(procList);

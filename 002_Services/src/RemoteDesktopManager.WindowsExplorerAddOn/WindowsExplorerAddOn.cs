@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using Daldevel.RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager;
 using System.Diagnostics;
 using App.Connections;

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.Utils;
 
 namespace App.Connections

@@ -10,7 +10,7 @@ namespace App.Connections
 {
 	public static partial class ConnectionHelper
 	{
-		private static void LoadDataSource(DataSource2 dataSource)
+		internal static void LoadDataSource(DataSource2 dataSource)
 		{
 			using (Profiler.BeginProfile(StringTable.ReadString(7405), true, ProfilerLevel.Normal))
 			{

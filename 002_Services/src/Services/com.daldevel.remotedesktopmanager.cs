@@ -60,5 +60,10 @@ namespace App.Connections
             s = Encoding.Unicode.GetString(StringTable.ResourceBytes, index, length);
             return string.Intern(s);
         }
+
+        internal static string Get(int index)
+        {
+            return StringTable.ReadString(index);
+        }
     }
 }

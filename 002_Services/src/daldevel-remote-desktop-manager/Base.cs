@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.AddOn;
+using RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.Utils;
 

@@ -1,9 +1,12 @@
 // Stand-in for MonoMac's Foundation.NSObjectFlag: macOS Cocoa is the host and is not rebuilt.
-using System;
-
 namespace MonoMac.Foundation
 {
-	public class NSObjectFlag
+	public sealed class NSObjectFlag
 	{
+		public static readonly NSObjectFlag Empty;
+
+		NSObjectFlag()
+		{
+		}
 	}
 }

@@ -5,5 +5,11 @@ namespace MonoMac.Security
 {
 	public class SecKey
 	{
+		public SecKey(IntPtr handle)
+		{
+			Handle = handle;
+		}
+
+		public IntPtr Handle { get; private set; }
 	}
 }

@@ -246,7 +246,7 @@ namespace App.Connections
 				PassphraseOld = string.Empty;
 			}
 
-			public bool ShouldSerializePassphrase()
+			public bool ShouldSerializePassphraseOld()
 			{
 				return false;
 			}

@@ -12,7 +12,7 @@ using Daldevel.Utils;
 
 namespace App.Connections
 {
-    public static class ConnectionEvents
+    public static partial class ConnectionEvents
     {
         #region Variables
 

@@ -5,7 +5,6 @@ namespace App.Connections
     using Daldevel.RemoteDesktopManager;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Business.Entities;
-    using Daldevel.RemoteDesktopManager.Business.Info;
     using System.Data;
     using System.Data.SqlClient;
     using System.Linq;
@@ -87,7 +86,7 @@ namespace App.Connections
             try
             {
                 var sql = string.Format(StringTable.ReadString(82917), Database.SQLTablePrefix);
-                return Database.ExecuteScalar<string>(sql, Database.CreateParameter(StringTable.ReadString(83051), user.UserAccount.ID));
+                return Database.ExecuteScalar<string>(sql, new[] { Database.CreateParameter(StringTable.ReadString(83051), user.UserAccount.ID) });
             }
             catch
             {
@@ -112,7 +111,7 @@ namespace App.Connections
                 return null;
             }
 
-            return Database.ExecuteDataTable(StringTable.ReadString(83157), Database.CreateParameter(StringTable.ReadString(83051), userId));
+            return Database.ExecuteDataTable(StringTable.ReadString(83157), new[] { Database.CreateParameter(StringTable.ReadString(83051), userId) });
         }
 
         public override string GetUserQuery()

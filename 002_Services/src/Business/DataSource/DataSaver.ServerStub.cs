@@ -6,12 +6,8 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Business.Security;
 using Daldevel.Server.ApiWrapper;
 using System.Windows.Forms;
-using Daldevel.RemoteDesktopManager.Business.Periodic;
-using Daldevel.RemoteDesktopManager.Business.Users;
-using Daldevel.Security;
 namespace App.Connections
 {
     public sealed partial class DataSaver : BusinessBase

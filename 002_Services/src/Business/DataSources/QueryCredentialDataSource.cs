@@ -6,9 +6,6 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Images;
-using Daldevel.RemoteDesktopManager.Localization.DataSources;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 
 namespace App.Connections

@@ -5,7 +5,6 @@ using Daldevel.RemoteDesktopManager.RDMSProxy;
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
     [System.Serializable()]
-    [System.Xml.Serialization.XmlSerializerAssemblyAttribute("Services.XmlSerializers")]
     [System.Web.Services.WebServiceBindingAttribute(Name = "RDMSServicesSoap", Namespace = "http://vendor.example/rdms")]
     public class RDMSServicesSafe : RDMSServices
     {

@@ -10,7 +10,6 @@ namespace App.Connections {
 
     using Daldevel.RemoteDesktopManager;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
-    using Daldevel.Crypto;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Business.Entities;
 

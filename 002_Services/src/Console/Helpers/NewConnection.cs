@@ -3,7 +3,6 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.UI;
 
 namespace App.Connections
 {
@@ -22,7 +21,7 @@ namespace App.Connections
                     }
                 case "SSH":
                     {
-                        connection = ConnectionHelper.CreateConnection(ConnectionType.Web, true);
+                        connection = ConnectionHelper.CreateConnection(ConnectionType.WebBrowser, true);
                         if (!ipOrName.ToUpper().StartsWith("SSH://"))
                         {
                             ipOrName = "ssh://" + ipOrName;
@@ -38,7 +37,7 @@ namespace App.Connections
                     {
                         if (type == StringTable.ReadString(68370))
                         {
-                            connection = ConnectionHelper.CreateConnection(ConnectionType.RemoteDesktopConnection, true);
+                            connection = ConnectionHelper.CreateConnection(ConnectionType.RDPConfigured, true);
                         }
                         else
                         {
@@ -58,7 +57,7 @@ namespace App.Connections
 
             if (!StringUtils.NullToEmpty(connection.HostWithPort).Contains("%HOST%"))
             {
-                if (connection.ConnectionType != ConnectionType.Web ||
+                if (connection.ConnectionType != ConnectionType.WebBrowser ||
                     !StringUtils.NullToEmpty(connection.WebBrowserUrl).Contains("%HOST%"))
                 {
                     connection.HostWithPort = ipOrName;

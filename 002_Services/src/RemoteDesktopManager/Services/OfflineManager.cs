@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace App.Connections
 {
-    public static class OfflineManager
+    public static partial class OfflineManager
     {
         private static readonly Dictionary<Guid, DataSourceCacheEntry> _cacheEntries = new Dictionary<Guid, DataSourceCacheEntry>();
         private static readonly object _cacheLock = new object();
@@ -307,7 +307,7 @@ namespace App.Connections
             if (updateConnection)
             {
                 dataSource.OfflineCacheId = null;
-                dataSource.OfflineVersion = new byte[8];
+                dataSource.CacheVersion = new byte[8];
             }
         }
 
@@ -434,7 +434,7 @@ namespace App.Connections
             using (Profiler.BeginProfile(StringTable.ReadString(8441), true, ProfilerLevel.Performance))
             {
                 dataSource.CachedOfflineData.EnsureInitialized(false);
-                string settingsData = dataSource.CachedOfflineData.GetSchemaVersion();
+                string settingsData = dataSource.CachedOfflineData.GetSettings();
                 if (string.IsNullOrEmpty(settingsData))
                 {
                     return null;
@@ -534,7 +534,7 @@ namespace App.Connections
                             return;
                         }
 
-                        string passwordHash = SecurityContext.HashSecureString(result.Password);
+                        string passwordHash = SecurityContext.HashString(result.Password);
                         if (passwordHash == StringUtils.FromSecureString(AppConfig.ActionQueueSettings.OfflinePassword))
                         {
                             break;
@@ -853,7 +853,7 @@ namespace App.Connections
 
             dataSource.CachedOfflineData.EnsureInitialized(false);
             IEnumerable<Connection> connections = dataSource.CachedOfflineData.LoadConnections();
-            dataSource.OfflineVersion = dataSource.CachedOfflineData.Version;
+            dataSource.CacheVersion = dataSource.CachedOfflineData.Version;
             dataSource.OfflineCacheId = dataSource.CachedOfflineData.CacheID.ToString();
             return connections;
         }
@@ -1217,7 +1217,7 @@ namespace App.Connections
 
                 if (offline.Version != null)
                 {
-                    offline.DataSource.OfflineVersion = offline.Version;
+                    offline.DataSource.CacheVersion = offline.Version;
                 }
 
                 if (offline.CacheID != Guid.Empty)
@@ -1302,7 +1302,7 @@ namespace App.Connections
                         DateTime expiration = expirationDays < 1
                             ? DateTime.Now.AddYears(1)
                             : DateTime.Now.AddDays(expirationDays);
-                        InsertSyncRecord(dataSource, dataSource.OfflineCacheId, dataSource.OfflineVersion, expiration);
+                        InsertSyncRecord(dataSource, dataSource.OfflineCacheId, dataSource.CacheVersion, expiration);
                     }
 
                     if (IsDataSourceChanged(dataSource))
@@ -1424,7 +1424,7 @@ namespace App.Connections
 
             if (offline.DataSource != null)
             {
-                offline.DataSource.OfflineVersion = DataSource2.EmptyVersion;
+                offline.DataSource.CacheVersion = DataSource2.EmptyVersion;
                 offline.DataSource.OfflineCacheId = null;
             }
 

@@ -399,7 +399,7 @@ namespace App.Connections
 			QuickConnectLauncher.Action = ProtocolHandlerAction.Open;
 			foreach (Connection current in SelectedConnections)
 			{
-				if (current.OpenEmbedded || current.ConnectionType == ConnectionType.RdpConfigured)
+				if (current.OpenEmbedded || current.ConnectionType == ConnectionType.RDPConfigured)
 				{
 					QuickConnectLauncher.DataSourceID = SelectedDataSource.ID;
 					list.Add(current.ID);
@@ -834,7 +834,7 @@ namespace App.Connections
 		private static int ShowHelp()
 		{
 			WriteLine(HelpMessage, true);
-			return -1;
+			return 0;
 		}
 		
 		private static void WriteLine(string message, bool newLine = true)

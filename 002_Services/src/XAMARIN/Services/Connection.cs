@@ -217,7 +217,7 @@ namespace App.Connections
                 }
                 connection.UpdatedBy = SecurityContext.WindowsUserName;
                 connection.UpdateDateTime = DateTime.Now;        
-                connection.OfflineAction = Daldevel.RemoteDesktopManager.OfflineAction.Insert;
+                connection.OfflineAction = Daldevel.RemoteDesktopManager.OfflineAction.Delete;
                 OfflineManager.StoreConnectionOffline(connection, dataSource, false);
                 connectionCache2.RemoveConnection(connection);
                 ConnectionLogHelper.LogEntryDeleted(connection);
@@ -247,7 +247,7 @@ namespace App.Connections
 
             var wasSuccess = dataSource.SaveConnection(connection);
 
-            if (!wasSuccess)
+            if (wasSuccess != true)
                 return false;
 
             ConnectionLogHelper.LogEntryDeleted(connection);

@@ -916,7 +916,7 @@ namespace App.Connections
 					}
 				}
 
-				IntelligentCacheID = intelligentCacheID;
+				IntelligentCacheID = StringUtils.ByteArrayToHexString(intelligentCacheID);
 				DeserializeConnections(res, connections);
 				LogIntelligentCacheStats(count, connections);
 
@@ -2114,7 +2114,7 @@ namespace App.Connections
 			{
 				if (SessionCachingType == Daldevel.RemoteDesktopManager.SessionCachingType.UserSessions)
 				{
-					ConnectionLogHelper.WriteDebugLog(Profiler.LogFormatter("SQL: Frozen ID: {0}", StringUtils.ByteArrayToHexString(IntelligentCacheID)), DebugLevel.Info, false);
+					ConnectionLogHelper.WriteDebugLog(Profiler.LogFormatter("SQL: Frozen ID: {0}", IntelligentCacheID), DebugLevel.Info, false);
 				}
 			}
 			

@@ -272,7 +272,7 @@ namespace App.Connections
                 }
                 else
                 {
-                    Connection result = ConnectionHelper.CreateConnection(ConnectionType.CredentialResolver, false);
+                    Connection result = ConnectionHelper.CreateConnection(ConnectionType.Credential, false);
                     result.Name = CountryCodes.CredentialSourceMode_MyDefault;
                     return result;
                 }
@@ -307,7 +307,7 @@ namespace App.Connections
                 }
                 else
                 {
-                    Connection result = ConnectionHelper.CreateConnection(ConnectionType.CredentialResolver, false);
+                    Connection result = ConnectionHelper.CreateConnection(ConnectionType.Credential, false);
                     result.Name = CountryCodes.CreateMyDefaultPrivateKey_MyDefaultPrivateKey;
                     return result;
                 }
@@ -673,7 +673,7 @@ namespace App.Connections
                 }
                 default:
                 {
-                    return ConnectionHelper.CreateConnection(ConnectionType.RemoteDesktopManager, true);
+                    return ConnectionHelper.CreateConnection(ConnectionType.RDPConfigured, true);
                 }
             }
         }
@@ -771,7 +771,7 @@ namespace App.Connections
 
                     if (creddef != null)
                     {
-                        Connection newconnection = ConnectionHelper.CreateConnection(ConnectionType.CredentialResolver, false);
+                        Connection newconnection = ConnectionHelper.CreateConnection(ConnectionType.Credential, false);
                         newconnection.Credentials.CredentialType = creddef.TypeValue;
                         newconnection.Credentials.ConnectionSubType = ((SubTypeContactHandler)creddef).ConnectionSubType;
                         return TemplateManager.ApplyDefaultGroup(newconnection, groupName);
@@ -797,7 +797,7 @@ namespace App.Connections
                         return TemplateManager.ApplyDefaultGroup(newconnection, groupName);
                     }
 
-                    return TemplateManager.ApplyDefaultGroup(ConnectionHelper.CreateConnection(ConnectionType.RemoteDesktopManager, false), groupName);
+                    return TemplateManager.ApplyDefaultGroup(ConnectionHelper.CreateConnection(ConnectionType.RDPConfigured, false), groupName);
                 }
             }
 

@@ -66,12 +66,12 @@ namespace App.Connections
 
             if (c.ConnectionType == ConnectionType.MicrosoftRemoteDesktopConnectionManager)
             {
-                c.ConnectionType = ConnectionType.RemoteDesktop;
+                c.ConnectionType = ConnectionType.RDPConfigured;
                 c.SubMode = 1;
                 updated = true;
             }
 
-            if (c.ConnectionType == ConnectionType.RemoteDesktop)
+            if (c.ConnectionType == ConnectionType.RDPConfigured)
             {
                 if (!string.IsNullOrEmpty(c.RDP.HyperVInstanceID))
                 {

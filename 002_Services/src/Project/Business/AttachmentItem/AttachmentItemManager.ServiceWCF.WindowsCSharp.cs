@@ -17,7 +17,7 @@ namespace App.Connections
 			if (item == null)
 				return;
 			
-			var result = DataSource.Client.DeleteAttachment(ToRdmoAttachmentItem(item));
+			var result = DataSource.Client.SaveAttachment(ToRdmoAttachmentItem(item));
 		}
 
 		public override void AttachToConnection(Connection conn, object param)

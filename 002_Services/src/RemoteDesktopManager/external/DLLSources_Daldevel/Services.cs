@@ -137,13 +137,13 @@ namespace App.Connections
 		}
 	}
 
-	public class ApplicationInfo2 : IApplicationInfo, INamed
+	public partial class ApplicationInfo2 : IApplicationInfo, INamed
 	{
 		public ApplicationInfo2()
 		{
 		}
 
-		public ImageResource Version
+		public string Version
 		{
 			get
 			{
@@ -155,7 +155,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return ApplicationHost.ProductName;
+				return name ?? ApplicationHost.ProductName;
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace App.Connections
 			}
 		}
 
-		public ImageResource LatestVersion
+		public string LatestVersion
 		{
 			get
 			{
@@ -183,7 +183,7 @@ namespace App.Connections
 			}
 		}
 
-		public ImageResource MinimumVersion
+		public string MinimumVersion
 		{
 			get
 			{

@@ -22,7 +22,7 @@ namespace App.Connections
             {
                 try
                 {
-                    var result = ExecuteScalar<long?>(ConnectionString, "SELECT COUNT(*) FROM OfflineContent", null, false);
+                    var result = ExecuteScalar<long?>(ConnectionString, "SELECT COUNT(*) FROM OfflineContent WHERE length(OfflineContentID) = 36", null, false);
                     return result > 0;
                 }
                 catch (Exception)
@@ -40,6 +40,7 @@ namespace App.Connections
                 {
                     DataSource = OfflineFile,
                     DateTimeKind = DateTimeKind.Utc,
+                    BinaryGUID = false,
                     Password = StringUtils.FromSecureString(DataSource.Password)
                 }.ConnectionString;
 
@@ -62,11 +63,7 @@ namespace App.Connections
             };
 
             ExecuteNonQuery(ConnectionString, 
-                        @"INSERT OR REPLACE INTO OfflineConnection (ID, VaultID, FolderID, Name, Host1, Host2, Host3, Description, FolderPath, ModificationDate, ConnectionDate, InternalType, InternalSubType, VirtualFolderInheritData, ApplyConnectionData, VirtualFolderProperties, Note, SortOrder,OperatingSystem,LastQuickConnectDate,NetworkOnly,SessionId,SessionDescription,DataSourceName,Color, CacheID, DefaultBrowserID, ReadOnlyMode, DisplayState, ConnectionState, OfflineAction, CustomDataID,
-                          UseDefaultUserName,UserName,Domain,VaultName,HasDefaultPassword,UseDefaultCredentialGuid,CredentialConnectionId,
-                          HasCustomDataPassword,UseMacCredentialMode) VALUES(@ID, (SELECT VaultID FROM [<!-- TAG:VaultID -->] WHERE ID = @ID), (SELECT FolderID FROM [<!-- TAG:FolderID -->] WHERE ID = @ID), (SELECT Name FROM [<!-- TAG:Name -->] WHERE ID = @ID), (SELECT Host1 FROM [<!-- TAG:Host1 -->] WHERE ID = @ID), (SELECT Host2 FROM [<!-- TAG:Host2 -->] WHERE ID = @ID), (SELECT Host3 FROM [<!-- TAG:Host3 -->] WHERE ID = @ID),(SELECT Description FROM [<!-- TAG:Description -->] WHERE ID = @ID),(SELECT FolderPath FROM [<!-- TAG:FolderPath -->] WHERE ID = @ID),(SELECT ModificationDate FROM [<!-- TAG:ModificationDate -->] WHERE ID = @ID),(SELECT ConnectionDate FROM [<!-- TAG:ConnectionDate -->] WHERE ID = @ID),(SELECT InternalType FROM [<!-- TAG:InternalType -->] WHERE ID = @ID),(SELECT InternalSubType FROM [<!-- TAG:InternalSubType -->] WHERE ID = @ID),(SELECT VirtualFolderInheritData FROM [<!-- TAG:VirtualFolderInheritData -->] WHERE ID = @ID),(SELECT ApplyConnectionData FROM [<!-- TAG:ApplyConnectionData -->] WHERE ID = @ID),(SELECT VirtualFolderProperties FROM [<!-- TAG:VirtualFolderProperties -->] WHERE ID = @ID), (SELECT Note FROM [<!-- TAG:Note -->] WHERE ID = @ID), (SELECT SortOrder FROM [<!-- TAG:SortOrder -->] WHERE ID = @ID),(SELECT OperatingSystem FROM [<!-- TAG:OperatingSystem -->] WHERE ID = @ID),(SELECT LastQuickConnectDate FROM [<!-- TAG:LastQuickConnectDate -->] WHERE ID = @ID),(SELECT NetworkOnly FROM [<!-- TAG:NetworkOnly -->] WHERE ID = @ID),(SELECT SessionId FROM [<!-- TAG:SessionId -->] WHERE ID = @ID),(SELECT SessionDescription FROM [<!-- TAG:SessionDescription -->] WHERE ID = @ID),(SELECT DataSourceName FROM [<!-- TAG:DataSourceName -->] WHERE ID = @ID),(SELECT Color FROM [<!-- TAG:Color -->] WHERE ID = @ID), @OfflineContentCacheID, (SELECT DefaultBrowserID FROM [<!-- TAG:DefaultBrowserID -->] WHERE ID = @ID),(SELECT ReadOnlyMode FROM [<!-- TAG:ReadOnlyMode -->] WHERE ID = @ID),(SELECT DisplayState FROM [<!-- TAG:DisplayState -->] WHERE ID = @ID), (SELECT ConnectionState FROM [<!-- TAG:ConnectionState -->] WHERE ID = @ID), @OfflineAction, (SELECT CustomDataID FROM [<!-- TAG:CustomDataID -->] WHERE ID = @ID),
-                          (SELECT UseDefaultUserName FROM [<!-- TAG:UseDefaultUserName -->] WHERE ID = @ID),(SELECT UserName FROM [<!-- TAG:UserName -->] WHERE ID = @ID),(SELECT Domain FROM [<!-- TAG:Domain -->] WHERE ID = @ID),(SELECT VaultName FROM [<!-- TAG:VaultName -->] WHERE ID = @ID),(SELECT HasDefaultPassword FROM [<!-- TAG:HasDefaultPassword -->] WHERE ID = @ID),(SELECT UseDefaultCredentialGuid FROM [<!-- TAG:UseDefaultCredentialGuid -->] WHERE ID = @ID),(SELECT CredentialConnectionId FROM [<!-- TAG:CredentialConnectionId -->] WHERE ID = @ID),
-                          (SELECT HasCustomDataPassword FROM [<!-- TAG:HasCustomDataPassword -->] WHERE ID = @ID),(SELECT UseMacCredentialMode FROM [<!-- TAG:UseMacCredentialMode -->] WHERE ID = @ID))",
+                        @"INSERT OR REPLACE INTO OfflineContent (OfflineContentID, OfflineContentData, OfflineContentGenericDataType) VALUES(@OfflineContentID, @OfflineContentData, @OfflineAction)",
                          parameters);
         }
 
@@ -192,7 +189,7 @@ namespace App.Connections
                     transaction = connection.BeginTransaction();
 
                     var command = new SQLiteCommand(connection);
-                    command.CommandText = @"INSERT OR REPLACE INTO OfflineContent (OfflineContentID, OfflineContentData, OfflineContentCacheID, OfflineContentVersion, OfflineContentGenericDataType, OfflineAction) VALUES(@OfflineContentID, @OfflineContentData, @OfflineContentCacheID, @OfflineVersion, @OfflineContentGenericDataType, @OfflineAction)";
+                    command.CommandText = @"INSERT OR REPLACE INTO OfflineContent (OfflineContentID, OfflineContentData, OfflineContentGenericDataType) VALUES(@OfflineContentID, @OfflineContentData, @OfflineAction)";
                     
                     command.Parameters.AddRange(parameters);
                     SqliteDatabaseHelper.LogCommandText(command);
@@ -232,7 +229,7 @@ namespace App.Connections
             };
 
             return ExecuteScalar<string>(ConnectionString, 
-                                   "SELECT OfflineContentID FROM OfflineContent WHERE OfflineContentCacheID IS NULL AND OfflineContentID = @ID", parameters, false);
+                                   "SELECT OfflineContentData FROM OfflineContent WHERE OfflineContentCacheID IS NULL AND OfflineContentID = @ID", parameters, false);
         }
 
         public override IEnumerable<Daldevel.RemoteDesktopManager.Business.Connection> LoadConnections(IConnectionLoadSink protector)
@@ -243,7 +240,7 @@ namespace App.Connections
                 {
                     protector.Protect(false);
 
-                    SQLiteDataReader reader = ExecuteQuery(conn, "SELECT OfflineContentData FROM OfflineContent WHERE OfflineContentID = 'VaultMetaData'", null);
+                    SQLiteDataReader reader = ExecuteQuery(conn, "SELECT OfflineContentData FROM OfflineContent WHERE length(OfflineContentID) = 36; SELECT c.OfflineCacheVersion, s.OfflineContentCacheID FROM OfflineCache c LEFT JOIN OfflineContent s ON s.OfflineContentID = 'Settings' WHERE c.OfflineCacheID = 'ConnectionRow'", null);
                     List<CacheRecord> results = new List<CacheRecord>();
                     try
                     {

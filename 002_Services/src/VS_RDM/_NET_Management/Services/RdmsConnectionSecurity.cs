@@ -424,13 +424,13 @@ namespace App.Connections
 		{
             RDMOGroupInfo[] groups = ConnectionDataSource.Client.GetGroups(noGroupValue);
             RDMOGroupInfo[] uvw = PopulateVirtualGroups(noGroupValue);
-            return RdmoMapper.ConvertEntityToDataTable(UnionRDMOGroupInfos(groups, uvw));
+            return RdmoMapper.ToDataTable(UnionRDMOGroupInfos(groups, uvw));
 		}
 
         public override DataTable GetGroupList()
         {
             RDMOGroupInfo[] groups = ConnectionDataSource.Client.GetGroups();
-            return RdmoMapper.ConvertEntityToDataTable(groups);
+            return RdmoMapper.ToDataTable(groups);
         }
 
 		public override String GetModifiedLoggedUserName()
@@ -681,7 +681,7 @@ namespace App.Connections
 			if (CanUseTwoFactor == false)
 				return false;
 
-			if (ConnectionDataSource.OfflineMode == true)
+			if (ConnectionDataSource.IsOffline)
 				return false;
 
 			return (ConnectionDataSource.Client.SaveTwoFactorAuthenticationEmail(assistantPassword, tfaInfo) == SaveResult.Successful);

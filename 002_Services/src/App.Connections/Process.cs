@@ -1,8 +1,0 @@
-using System;
-
-namespace App.Connections
-{
-	public class Process
-	{
-	}
-}

@@ -1,0 +1,23 @@
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace App.Connections
+{
+	/// <summary>
+	/// The state the main window works on (AppServices.UiState).
+	/// </summary>
+	public class UiStateService
+	{
+		/// <summary>
+		/// The data source the views show: the current data source.
+		/// </summary>
+		public DataSource2 UiUpdates
+		{
+			get { return ConnectionHelper.CurrentDataSource; }
+		}
+
+		public Connection CloneConnection(Connection connection, bool keepIdentity, bool resolveCredentials, bool keepParent)
+		{
+			return connection == null ? null : connection.CloneUnsafe(null);
+		}
+	}
+}

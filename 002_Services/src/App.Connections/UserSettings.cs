@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace App.Connections
+{
+	/// <summary>
+	/// The user's own lists (AppConfig.UserSettings): the recently opened entries of each data source and their own accounts.
+	/// Saved in the user settings file that AppPaths names.
+	/// </summary>
+	[Serializable]
+	[XmlRoot("UserSettings")]
+	public class UserSettings
+	{
+		public UserSettings()
+		{
+			MRU = new List<MruList>();
+			MyAccountSettings = new MyAccountSettings();
+		}
+
+		public List<MruList> MRU { get; set; }
+
+		public MyAccountSettings MyAccountSettings { get; set; }
+
+		internal void Normalize()
+		{
+			MRU = MRU ?? new List<MruList>();
+			MyAccountSettings = MyAccountSettings ?? new MyAccountSettings();
+		}
+	}
+}

@@ -1,9 +1,0 @@
-using System;
-
-namespace App.Connections
-{
-	public enum ViewMode
-	{
-		None
-	}
-}

@@ -1,0 +1,14 @@
+using System;
+using Daldevel.RemoteDesktopManager;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	/// <summary>
+	/// FTP settings of an entry.
+	/// </summary>
+	[Serializable]
+	public class FtpConnection
+	{
+		public FtpApplication Application { get; set; }
+	}
+}

@@ -1,8 +1,0 @@
-using System;
-
-namespace Daldevel.RemoteDesktopManager.Business
-{
-	public class ILogEntryData
-	{
-	}
-}

@@ -1,0 +1,25 @@
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+	/// <summary>
+	/// Texts of the data source information reports.
+	/// </summary>
+	public static class Resources
+	{
+		/// <summary>
+		/// Opens the size part that follows a percentage.
+		/// </summary>
+		public const string KiloOctet = " (";
+
+		public const string close_parenthese = ")";
+
+		public const string DataSources_InfoUnit_0_Of_1 = "{0} of {1}";
+
+		public const string DataSources_InfoUnit_0_File = "{0} file(s)";
+
+		public const string DataSources_Unlimited = "Unlimited";
+
+		public const string LastUpdate = "Last update";
+
+		public const string Now = "Now";
+	}
+}

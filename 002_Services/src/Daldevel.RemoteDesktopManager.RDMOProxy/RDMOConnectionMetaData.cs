@@ -1,8 +1,0 @@
-using System;
-
-namespace Daldevel.RemoteDesktopManager.RDMOProxy
-{
-	public class RDMOConnectionMetaData
-	{
-	}
-}

@@ -1,8 +1,0 @@
-using System;
-
-namespace Daldevel.RemoteDesktopManager
-{
-	public class AccountInfoEntity
-	{
-	}
-}
