@@ -27,6 +27,11 @@ namespace App.Connections
 
 		public static KeychainCertificate GetCertificate(string name)
 		{
+			if (string.IsNullOrEmpty(name))
+			{
+				return null;
+			}
+
 			lock (certificateCache)
 			{
 				if (certificateCache.ContainsKey(name))

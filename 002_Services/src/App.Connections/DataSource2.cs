@@ -578,10 +578,17 @@ namespace App.Connections
 			}
 		}
 
+		/// <summary>
+		/// Password of the offline cache file; null when there is none (the file is then not encrypted).
+		/// </summary>
 		[XmlIgnore]
 		public SecureString Password
 		{
-			get { return OfflinePassword; }
+			get
+			{
+				SecureString password = OfflinePassword;
+				return password == null || password.Length == 0 ? null : password;
+			}
 		}
 
 		public void ClearOfflinePassword()

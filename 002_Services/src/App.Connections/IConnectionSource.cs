@@ -1,18 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace App.Connections
 {
+	/// <summary>
+	/// Something that opens a session from a host and credentials (the quick-connect opener).
+	/// </summary>
 	public interface IConnectionSource
 	{
 	}

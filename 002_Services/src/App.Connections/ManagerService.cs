@@ -23,14 +23,17 @@ namespace App.Connections
 			return SecurityContext.DecryptBase64String(value, key, salt ?? string.Empty);
 		}
 
+		/// <summary>
+		/// Deterministic: the same text and key give the same cipher text on every machine (shared passphrase stamps rely on it).
+		/// </summary>
 		public string EncryptWithKey(string value, string key)
 		{
-			return SecurityContext.EncryptString(value, key);
+			return SecurityContext.EncryptToBase64String(value, key, Guid.Empty.ToString());
 		}
 
 		public string DecryptWithKey(string value, string key)
 		{
-			return SecurityContext.DecryptString(value, key);
+			return SecurityContext.DecryptBase64String(value, key, Guid.Empty.ToString());
 		}
 
 		public bool SaveUserData(string id, string category, object data, string ownerId)

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 using RemoteDesktopManager.AddOn.SecureCRTAddOn;
 using RemoteDesktopManager.AddOn.WindowsExplorerAddOn;
 
@@ -25,6 +27,13 @@ namespace App.Connections
 							new SessionAddOnWrapper(new SecureCRTAddOn()),
 							new SessionAddOnWrapper(new WindowsExplorerAddOn())
 						};
+						foreach (ConnectionTypeInfo typeInfo in ConnectionLabels.ConnectionTypeDescriptors)
+						{
+							if (typeInfo.ConnectionType != ConnectionType.AddOn && string.IsNullOrEmpty(typeInfo.SubType))
+							{
+								entries.Add(new SessionScreenEntry(typeInfo));
+							}
+						}
 					}
 
 					return entries.ToArray();

@@ -138,6 +138,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		/// <summary>
 		/// Schema version of the database file, read from its Version table (0 for a new file).
 		/// </summary>
+		[XmlIgnore]
 		public override int DatabaseVersion
 		{
 			get

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Reflection;
@@ -14,7 +15,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// It offers the calls the data source and its security, log, attachment and to-do parts make through
 	/// <c>RDMSConnectionDataSource.Client</c>. Each call runs its protected <c>...Core</c> member: a client overrides it,
 	/// or else the client's own public method of the same name and parameters serves the call; a call the client
-	/// does not offer raises <see cref="NotSupportedException"/>.
+	/// does not offer raises <see cref="NotSupportedException"/>. The legacy client names some calls differently
+	/// (its names are listed in <see cref="LegacyNames"/>).
 	/// </summary>
 	public abstract class BusinessBase
 	{
@@ -1071,25 +1073,90 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		#region Forwarding to the client's own methods
 
+		/// <summary>
+		/// Names under which the legacy SOAP client offers the same calls.
+		/// </summary>
+		private static readonly Dictionary<string, string> LegacyNames = new Dictionary<string, string>
+		{
+			{ "CleanVaultCache", "SaveUserSettings" },
+			{ "DeleteLogs", "DeleteHistory" },
+			{ "DeleteRole", "DeleteRoleInfo" },
+			{ "DeleteUser", "DeleteUserInfo" },
+			{ "EmailTwoFactorCode", "SendTwoFactorEmail" },
+			{ "EnsureWebClient", "EnsureConnected" },
+			{ "GetAllAttachmentItems", "GetAttachments" },
+			{ "GetAttachmentFile", "GetAttachmentDocument" },
+			{ "GetCacheValues", "GetConnectionCacheIDAndVersion" },
+			{ "GetConnectionHistory", "GetHistory" },
+			{ "GetDataSourceHistory", "GetDataSourceSettingHistory" },
+			{ "GetEmailTwoFactorInterval", "GetTwoFactorEmailInterval" },
+			{ "GetGroupHistory", "GetGroupInfoHistory" },
+			{ "GetGroups", "GetGroupInfos" },
+			{ "GetGroupsAndChildrenForUser", "GetUserGroupInfos" },
+			{ "GetHistory", "GetHistoryText" },
+			{ "GetIsWebCommunicationProxyValid", "IsConnectionAvailable" },
+			{ "GetLogDetails", "GetHistoryData" },
+			{ "GetLogs", "GetLogEntries|GetLogMessages" },
+			{ "GetMyRoles", "GetRoleInfos" },
+			{ "GetMyUsers", "GetUserInfos" },
+			{ "GetTodo", "GetTodoData" },
+			{ "GetTwoFactorEmailInfo", "GetTwoFactorInfo" },
+			{ "GetTwoFactorEmailInfoByLogin", "GetTwoFactorInfoByUserName" },
+			{ "GetTwoFactorServerInfo", "GetTwoFactorServerType" },
+			{ "GetUserHistory", "GetUserInfoHistory" },
+			{ "GetUserLogin", "GetUserInfoText" },
+			{ "GetWebServerInfo", "GetTwoFactorServerType" },
+			{ "GetWebUserType", "GetSupportedServerUserTypes" },
+			{ "IsWebClientReady", "IsConnectionAvailable" },
+			{ "LoadDataSourceSettings", "GetData" },
+			{ "LoginUser", "GetCurrentUser" },
+			{ "LoginWithDefaults", "Login" },
+			{ "LoginWithParameters", "Login2" },
+			{ "OnLoginCompleted", "SetSessionHeader" },
+			{ "PingServer", "KeepAlive" },
+			{ "RecordConnectionEnd", "UpdateLogEntryEnd" },
+			{ "RecordConnectionError", "AddLogEntry" },
+			{ "RecordConnectionStatus", "UpdateLogEntry" },
+			{ "Register", "ChangeSecurityProvider" },
+			{ "RunRemoteCommand", "ExecuteRemoteCommand" },
+			{ "RunRemoteCommandBatch", "ExecuteBatchRemoteCommands" },
+			{ "SaveAttachmentFile", "SaveAttachmentDocument" },
+			{ "SaveConnectionsRepository", "SaveRepository" },
+			{ "SaveRole", "SaveRoleInfo" },
+			{ "SaveSettings", "SaveSubscriptions" },
+			{ "SaveTwoFactor", "SaveTwoFactorInfo" },
+			{ "SaveTwoFactorAuthenticationEmail", "SaveTwoFactorInfo" }
+		};
+
 		private T Forward<T>(string operation, Type[] parameterTypes, object[] arguments)
 		{
-			for (Type type = GetType(); type != null && type != typeof(BusinessBase); type = type.BaseType)
+			var names = new List<string> { operation };
+			string legacyNames;
+			if (LegacyNames.TryGetValue(operation, out legacyNames))
 			{
-				MethodInfo method = type.GetMethod(operation, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly, null, parameterTypes, null);
-				if (method == null || (typeof(T) != typeof(object) && !typeof(T).IsAssignableFrom(method.ReturnType)))
-				{
-					continue;
-				}
+				names.AddRange(legacyNames.Split('|'));
+			}
 
-				try
+			foreach (string name in names)
+			{
+				for (Type type = GetType(); type != null && type != typeof(BusinessBase); type = type.BaseType)
 				{
-					object result = method.Invoke(this, arguments);
-					return result == null ? default(T) : (T)result;
-				}
-				catch (TargetInvocationException ex)
-				{
-					ExceptionDispatchInfo.Capture(ex.InnerException ?? ex).Throw();
-					throw;
+					MethodInfo method = type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly, null, parameterTypes, null);
+					if (method == null || (typeof(T) != typeof(object) && !typeof(T).IsAssignableFrom(method.ReturnType)))
+					{
+						continue;
+					}
+
+					try
+					{
+						object result = method.Invoke(this, arguments);
+						return result == null ? default(T) : (T)result;
+					}
+					catch (TargetInvocationException ex)
+					{
+						ExceptionDispatchInfo.Capture(ex.InnerException ?? ex).Throw();
+						throw;
+					}
 				}
 			}
 

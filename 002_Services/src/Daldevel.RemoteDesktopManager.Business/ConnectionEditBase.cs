@@ -1,19 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class ConnectionEditBase
+	/// <summary>
+	/// Base of the models of the entry editor.
+	/// </summary>
+	public abstract class ConnectionEditBase
 	{
 	}
 }

@@ -1,26 +1,18 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Which data source an entry is saved to.
+	/// </summary>
 	public enum ConnectionDataSourceDestination
 	{
-		Alternate,
+		Default = 0,
 		Automatic,
-		Default,
+		Main,
+		Alternate,
+		Remote,
+		AllDataSource,
 		Local_RDP4_Online,
 		None,
-		Remote,
 		Undefined
 	}
 }

@@ -1,23 +1,13 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How the dates of the activity-log grid are shown.
+	/// </summary>
 	public enum ConnectionLogGridDateKind
 	{
-		Local,
+		Local = 0,
 		LocalToday,
-		Relative,
-		Universal
+		Universal,
+		Relative
 	}
 }

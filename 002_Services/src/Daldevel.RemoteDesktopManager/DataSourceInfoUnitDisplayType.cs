@@ -1,24 +1,14 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// How a usage value of the data source info report is shown.
+	/// </summary>
 	public enum DataSourceInfoUnitDisplayType
 	{
-		Attachment,
+		Number = 0,
 		KiloByte,
-		Number,
 		Percentage,
-		PercentageKiloByte
+		PercentageKiloByte,
+		Attachment
 	}
 }

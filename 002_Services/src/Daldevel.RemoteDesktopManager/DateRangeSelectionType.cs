@@ -1,21 +1,11 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Which rows a date selects: those up to it (Between), before it or after it.
+	/// </summary>
 	public enum DateRangeSelectionType
 	{
-		Between,
+		Between = 0,
 		LessThan,
 		MoreThan
 	}

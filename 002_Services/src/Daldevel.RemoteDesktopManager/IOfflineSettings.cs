@@ -1,18 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// The offline settings of the application (App.Connections.OfflineSettings hands on to OfflineManager).
+	/// </summary>
 	public interface IOfflineSettings
 	{
 	}

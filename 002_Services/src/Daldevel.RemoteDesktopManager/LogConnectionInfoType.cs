@@ -1,25 +1,15 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Kind of an activity-log event recorded while offline.
+	/// </summary>
 	public enum LogConnectionInfoType
 	{
+		Open = 0,
 		Close,
-		CredentialsSentToPlugin,
 		Info,
 		MacroScript,
-		Open,
+		CredentialsSentToPlugin,
 		VpnConnect,
 		VpnDisconnect
 	}

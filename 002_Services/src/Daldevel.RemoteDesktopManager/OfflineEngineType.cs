@@ -1,23 +1,13 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// Which offline cache is used (None: the standard one).
+	/// </summary>
 	public enum OfflineEngineType
 	{
-		EntitlementCheck,
+		None = 0,
+		Standard,
 		Legacy,
-		None,
-		Standard
+		EntitlementCheck
 	}
 }

@@ -1,22 +1,12 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Security;
-using System.Text;
-using App.Connections;
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Utils;
-
 namespace Daldevel.RemoteDesktopManager
 {
+	/// <summary>
+	/// What a save does to a record (checked against the user's rights).
+	/// </summary>
 	public enum SaveMode
 	{
-		Create,
-		Delete,
-		Edit
+		Create = 0,
+		Edit,
+		Delete
 	}
 }

@@ -41,7 +41,7 @@ namespace Daldevel.Server.ApiWrapper
 				throw new ArgumentException("The server address is empty.", "baseUrl");
 			}
 
-			BaseUrl = baseUrl.EndsWith("/", StringComparison.Ordinal) ? baseUrl : baseUrl + "/";
+			BaseUrl = NormalizeUrl(baseUrl);
 			restClient = new RestClient(BaseUrl);
 			restClient.CookieContainer = new CookieContainer();
 			restClient.Timeout = 60000;
@@ -70,6 +70,24 @@ namespace Daldevel.Server.ApiWrapper
 			var request = new RestRequest(operation, Method.POST);
 			request.AddParameter("application/json", JsonConvert.SerializeObject(arguments, JsonSettings), ParameterType.RequestBody);
 			return Execute<T>(request);
+		}
+
+		/// <summary>
+		/// The address with one slash between its parts (a server address ending with a slash followed by an API path
+		/// starting with one gives two) and a slash at the end.
+		/// </summary>
+		private static string NormalizeUrl(string url)
+		{
+			int schemeEnd = url.IndexOf("://", StringComparison.Ordinal);
+			int start = schemeEnd < 0 ? 0 : schemeEnd + 3;
+			string path = url.Substring(start);
+			while (path.Contains("//"))
+			{
+				path = path.Replace("//", "/");
+			}
+
+			url = url.Substring(0, start) + path;
+			return url.EndsWith("/", StringComparison.Ordinal) ? url : url + "/";
 		}
 
 		private T Execute<T>(RestRequest request) where T : BaseResultEntity, new()

@@ -9,17 +9,14 @@ namespace Daldevel.Utils.CommandLine
 	/// A switch is typed with a '/', '-' or '--' prefix, its name in any case. A value switch takes its value
 	/// glued after ':' or '=' ("/host:server") or as the next argument ("/host server").
 	/// Process returns false, after writing DefaultMessage to the console, when the arguments cannot be parsed
-	/// (unknown switch, missing value, stray argument) and when help is asked for (a switch named "?" or "help"):
-	/// the caller then has nothing to run.
+	/// (unknown switch, missing value, stray argument): the caller then has nothing to run.
 	/// </summary>
 	public class CommandLineManager
 	{
-		private static readonly string[] HelpSwitches = { "?", "help" };
-
 		private readonly List<CommandLineOption> options = new List<CommandLineOption>();
 
 		/// <summary>
-		/// The text written to the console when the arguments cannot be parsed or help is asked for.
+		/// The text written to the console when the arguments cannot be parsed.
 		/// </summary>
 		public string DefaultMessage
 		{
@@ -65,7 +62,7 @@ namespace Daldevel.Utils.CommandLine
 
 		/// <summary>
 		/// Parses the arguments: sets Found and Values of the registered switches. Returns true when they were
-		/// parsed and there is something to run; false (after writing DefaultMessage) on an error or a help request.
+		/// parsed; false (after writing DefaultMessage) when they cannot be.
 		/// </summary>
 		public bool Process(string[] args)
 		{
@@ -83,12 +80,6 @@ namespace Daldevel.Utils.CommandLine
 			if (error != null)
 			{
 				Console.WriteLine(error);
-				WriteDefaultMessage();
-				return false;
-			}
-
-			if (options.Any(option => !option.TakesValue && ((BoolCommandLineOption)option).Found && option.Switches.Any(IsHelpSwitch)))
-			{
 				WriteDefaultMessage();
 				return false;
 			}
@@ -181,11 +172,6 @@ namespace Daldevel.Utils.CommandLine
 			{
 				Console.WriteLine(DefaultMessage);
 			}
-		}
-
-		private static bool IsHelpSwitch(string name)
-		{
-			return HelpSwitches.Any(item => string.Equals(item, name, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>

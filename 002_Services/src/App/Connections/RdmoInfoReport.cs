@@ -36,7 +36,7 @@ namespace App.Connections
 
             if (unitType == DataSourceInfoUnitDisplayType.KiloByte || unitType == DataSourceInfoUnitDisplayType.PercentageKiloByte)
             {
-                str += string.Format(Resources.DataSources_InfoUnit_0_Of_1, value <= 0 ? Resources.DataSources_Unlimited : StringUtils.FormatKiloByteToString(value), StringUtils.FormatKiloByteToString(maxValue));
+                str += string.Format(Resources.DataSources_InfoUnit_0_Of_1, StringUtils.FormatKiloByteToString(value), maxValue <= 0 ? Resources.DataSources_Unlimited : StringUtils.FormatKiloByteToString(maxValue));
                 if (unitType == DataSourceInfoUnitDisplayType.PercentageKiloByte)
                 {
                     str += Resources.close_parenthese;

@@ -1932,7 +1932,7 @@ namespace App.Connections
 
 			networkConnection.Open();
 
-			IDbCommand cmd = CreateCommand("SQL: " + "p1", networkConnection);
+			IDbCommand cmd = CreateCommand("SELECT ID AS connectionid, data FROM [Sheet3]Connection WHERE status <> 262143", networkConnection);
 
 			string idSelect = @"SELECT nextConnectionID FROM " + SQLTablePrefix + "RepositoryInfo;";
 
