@@ -6,6 +6,8 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.Utils;
 
 namespace App.Connections
 {
@@ -206,6 +208,19 @@ namespace App.Connections
 				}
 
 				SaveSettings(true);
+			}
+
+			if (current.DataSourceList.Count == 0)
+			{
+				// First start: the entries go to a local data source in the application folder.
+				SQLiteConnectionDataSource dataSource = new SQLiteConnectionDataSource();
+				dataSource.Name = "Local Data Source";
+				dataSource.Database = FileUtils.Combine(AppPaths.ApplicationFolder, "Connections.db");
+				if (dataSource.CreateDataSource())
+				{
+					current.DataSourceList.Add(dataSource);
+					SaveSettings(true);
+				}
 			}
 
 			if (!File.Exists(SettingsPath))

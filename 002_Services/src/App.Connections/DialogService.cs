@@ -116,6 +116,13 @@ namespace App.Connections
 
 			LocalFilter = string.Empty;
 			IsInitialized = true;
+
+			// The main window opens on the entries of the current data source.
+			DataSource2 dataSource = ConnectionHelper.CurrentDataSource;
+			if (dataSource != null)
+			{
+				ConnectionHelper.RefreshSession(dataSource);
+			}
 		}
 
 		public void RunOnMainThread(Action action)

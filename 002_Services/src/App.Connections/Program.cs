@@ -22,7 +22,12 @@ namespace App.Connections
 			}
 
 			ApplicationHost.CleanupOnExit();
-			return exitCode.GetValueOrDefault();
+			int code = exitCode.GetValueOrDefault();
+
+			// End the process here: on returning from Main, Mono aborts the pool threads that still wait for work
+			// (the offline changes queue) and they would log the abort as an error.
+			Environment.Exit(code);
+			return code;
 		}
 	}
 }

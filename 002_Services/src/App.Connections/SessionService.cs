@@ -69,9 +69,17 @@ namespace App.Connections
 			ConnectionHelper.CurrentDataSource = dataSource;
 		}
 
+		/// <summary>
+		/// Makes the data source current and loads its entries, as choosing it in the data source list does.
+		/// </summary>
 		public void SelectDataSource(Guid dataSourceId)
 		{
 			ChangeDataSource(dataSourceId);
+			DataSource2 dataSource = ConnectionHelper.CurrentDataSource;
+			if (dataSource != null && dataSource.ID == dataSourceId)
+			{
+				ConnectionHelper.RefreshSession(dataSource);
+			}
 		}
 
 		/// <summary>

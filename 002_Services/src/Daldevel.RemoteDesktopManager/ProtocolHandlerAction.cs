@@ -6,8 +6,10 @@ namespace Daldevel.RemoteDesktopManager
 	public enum ProtocolHandlerAction
 	{
 		None,
-		Open,
 		Launch,
+
+		/// <summary>The command line and the URL name it Open; the launcher opens the entries for it as for Launch.</summary>
+		Open = Launch,
 		LaunchAndStayOpen,
 		Edit,
 		Add,
