@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+
+namespace App.Connections.Tests
+{
+	/// <summary>
+	/// Starts the program's own classes in the test process, once, as Program.Main does before it runs a command:
+	/// the host (setup, local data source) and its initialization (main window, IPC server), in a home folder of its own.
+	/// </summary>
+	internal static class InProcess
+	{
+		private static readonly object syncRoot = new object();
+		private static string home;
+
+		public static string Home
+		{
+			get
+			{
+				lock (syncRoot)
+				{
+					if (home == null)
+					{
+						home = Path.Combine(Path.GetTempPath(), "rdm-inprocess-" + Guid.NewGuid().ToString("N"));
+						Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, "data"));
+						Environment.SetEnvironmentVariable("XDG_CACHE_HOME", Path.Combine(home, "cache"));
+						ApplicationHost.RunApplication(new string[0]);
+						ApplicationHost.Initialize(new string[0]);
+					}
+
+					return home;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Runs the action and gives what it wrote on the console.
+		/// </summary>
+		public static string CaptureOutput(Action action)
+		{
+			string unused = Home;
+			TextWriter output = Console.Out;
+			TextWriter error = Console.Error;
+			StringWriter writer = new StringWriter();
+			Console.SetOut(writer);
+			Console.SetError(writer);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetOut(output);
+				Console.SetError(error);
+			}
+
+			return writer.ToString();
+		}
+	}
+}
