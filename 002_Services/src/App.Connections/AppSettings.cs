@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.Utils;
 
 namespace App.Connections
 {

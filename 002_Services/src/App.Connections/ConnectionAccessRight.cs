@@ -1,5 +1,3 @@
-using Daldevel.RemoteDesktopManager.Business;
-
 namespace App.Connections
 {
 	/// <summary>
@@ -19,9 +17,5 @@ namespace App.Connections
 		/// Outside applications of this kind (for an application group).
 		/// </summary>
 		ApplicationInfo2[] Applications { get; }
-
-		ImageResource DefaultSmallImage { get; }
-
-		ImageResource DefaultLargeImage { get; }
 	}
 }

@@ -1,5 +1,3 @@
-using Daldevel.RemoteDesktopManager.Business;
-
 namespace App.Connections
 {
 	/// <summary>
@@ -53,16 +51,6 @@ namespace App.Connections
 		public virtual ApplicationInfo2[] Applications
 		{
 			get { return new ApplicationInfo2[0]; }
-		}
-
-		public virtual ImageResource DefaultSmallImage
-		{
-			get { return null; }
-		}
-
-		public virtual ImageResource DefaultLargeImage
-		{
-			get { return null; }
 		}
 	}
 }

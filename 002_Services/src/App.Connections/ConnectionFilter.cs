@@ -17,8 +17,6 @@ namespace App.Connections
 
 		void Refresh(bool force);
 
-		void UpdateUI(bool force);
-
 		void SetFlashing(bool flashing);
 	}
 }

@@ -1,6 +1,5 @@
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.Utils;
 
 namespace App.Connections
 {

@@ -492,11 +492,6 @@ namespace App.Connections
 			return SaveFileBytes(connectionID, attachmentID, content);
 		}
 
-		protected override SaveResult DeleteAttachmentCore(RDMOAttachmentItem attachment)
-		{
-			return DeleteAttachment(attachment);
-		}
-
 		#endregion
 
 		#region Logs
@@ -570,11 +565,16 @@ namespace App.Connections
 		/// </summary>
 		private K Call<K>(Func<Daldevel.Server.ApiWrapper.RDMSWebClient, K> call) where K : BaseResultEntity
 		{
-			return InvokeWithRetry<K>(() =>
-			{
-				var client = ApiClient;
-				return client == null ? null : call(client);
-			});
+			return InvokeWithRetry<K>(() => WithClient(call));
+		}
+
+		/// <summary>
+		/// Makes a call with the web API client; null when there is no client.
+		/// </summary>
+		private K WithClient<K>(Func<Daldevel.Server.ApiWrapper.RDMSWebClient, K> call) where K : class
+		{
+			var client = ApiClient;
+			return client == null ? null : call(client);
 		}
 
 		private static SaveResult ResultOf(BaseResultEntity result)

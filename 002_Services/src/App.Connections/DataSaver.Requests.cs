@@ -12,351 +12,309 @@ namespace App.Connections
 	public sealed partial class DataSaver
 	{
 		/// <summary>
+		/// What every request keeps: the data saver whose web API client makes the call.
+		/// </summary>
+		private abstract class RequestContext
+		{
+			internal DataSaver Gateway;
+		}
+
+		/// <summary>
+		/// Request: The user record of the logged user (the server checks the protected password given).
+		/// </summary>
+		private sealed class CurrentUserContext : RequestContext
+		{
+			internal RDMOLoginParameters LoginParameters;
+
+			internal InfoDataEntity<UserEntity> Execute()
+			{
+				return Gateway.ApiClient.GetCurrentUser(LoginParameters);
+			}
+		}
+
+		/// <summary>
 		/// Request: The content of an attachment document.
 		/// </summary>
-		private sealed class AttachmentDocumentContext
+		private sealed class AttachmentDocumentContext : RequestContext
 		{
 			internal string AttachmentId;
 
 			internal string DocumentName;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<byte[]> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetAttachmentDocument(AttachmentId, DocumentName);
+				return Gateway.WithClient(client => client.GetAttachmentDocument(AttachmentId, DocumentName));
 			}
 		}
 
 		/// <summary>
 		/// Request: The attachments of an entry.
 		/// </summary>
-		private sealed class AttachmentsContext
+		private sealed class AttachmentsContext : RequestContext
 		{
 			internal string OwnerId;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<AttachmentItem> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetAttachments(OwnerId);
+				return Gateway.WithClient(client => client.GetAttachments(OwnerId));
 			}
 		}
 
 		/// <summary>
 		/// Request: The runs of the backup job of a database.
 		/// </summary>
-		private sealed class BackupLogsRequest
+		private sealed class BackupLogsRequest : RequestContext
 		{
 			internal string DatabaseName;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<BackupLogEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetBackupLogs(DatabaseName);
+				return Gateway.WithClient(client => client.GetBackupLogs(DatabaseName));
 			}
 		}
 
 		/// <summary>
 		/// Request: The latest version of the entries of a data source.
 		/// </summary>
-		private sealed class BinaryDataRequest
+		private sealed class BinaryDataRequest : RequestContext
 		{
 			internal Guid ConnectionId;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<byte[]> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetMaxSessionVersion(ConnectionId);
+				return Gateway.WithClient(client => client.GetMaxSessionVersion(ConnectionId));
 			}
 		}
 
 		/// <summary>
 		/// Request: The cache ids and version of the entries of a data source.
 		/// </summary>
-		private sealed class CacheValuesRequest
+		private sealed class CacheValuesRequest : RequestContext
 		{
 			internal Guid ConnectionId;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<CacheValues> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetCacheValues(ConnectionId);
+				return Gateway.WithClient(client => client.GetCacheValues(ConnectionId));
 			}
 		}
 
 		/// <summary>
 		/// Request: The saved versions of an entry.
 		/// </summary>
-		private sealed class ConnectionHistoryTableRequest
+		private sealed class ConnectionHistoryTableRequest : RequestContext
 		{
 			internal Guid ConnectionId;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<ConnectionHistoryEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetConnectionHistory(ConnectionId);
+				return Gateway.WithClient(client => client.GetConnectionHistory(ConnectionId));
 			}
 		}
 
 		/// <summary>
 		/// Request: One saved version of an entry.
 		/// </summary>
-		private sealed class ConnectionHistoryValueRequest
+		private sealed class ConnectionHistoryValueRequest : RequestContext
 		{
 			internal Guid ConnectionId;
 
 			internal int HistoryId;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<string> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetConnectionHistoryData(ConnectionId, HistoryId);
+				return Gateway.WithClient(client => client.GetConnectionHistoryData(ConnectionId, HistoryId));
 			}
 		}
 
 		/// <summary>
 		/// Request: The data source settings, with the entries changed since the client's version.
 		/// </summary>
-		private sealed class DataSourceContext
+		private sealed class DataSourceContext : RequestContext
 		{
 			internal DataOptionsEntity Options;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<DataSourceSettingsEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetDataSourceSettings(Options);
+				return Gateway.WithClient(client => client.GetDataSourceSettings(Options));
 			}
 		}
 
 		/// <summary>
 		/// Request: One saved version of the data source settings.
 		/// </summary>
-		private sealed class DataSourceHistoryContext
+		private sealed class DataSourceHistoryContext : RequestContext
 		{
 			internal int SettingId;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<string> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetDataSourceSettingHistory(SettingId);
+				return Gateway.WithClient(client => client.GetDataSourceSettingHistory(SettingId));
 			}
 		}
 
 		/// <summary>
 		/// Request: An attachment embedded in an entry, as XML.
 		/// </summary>
-		private sealed class EmbeddedAttachmentContext
+		private sealed class EmbeddedAttachmentContext : RequestContext
 		{
 			internal string AttachmentId;
 
 			internal string Name;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<string> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetEmbeddedAttachment(AttachmentId, Name);
+				return Gateway.WithClient(client => client.GetEmbeddedAttachment(AttachmentId, Name));
 			}
 		}
 
 		/// <summary>
 		/// Request: The saved versions of a security group.
 		/// </summary>
-		private sealed class GroupInfoHistoriesContext
+		private sealed class GroupInfoHistoriesContext : RequestContext
 		{
 			internal Guid GroupId;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<GroupInfoHistoryEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetGroupInfoHistories(GroupId);
+				return Gateway.WithClient(client => client.GetGroupInfoHistories(GroupId));
 			}
 		}
 
 		/// <summary>
 		/// Request: One saved version of a security group.
 		/// </summary>
-		private sealed class GroupInfoHistoryDataContext
+		private sealed class GroupInfoHistoryDataContext : RequestContext
 		{
 			internal int HistoryId;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<string> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetGroupInfoHistory(HistoryId);
+				return Gateway.WithClient(client => client.GetGroupInfoHistory(HistoryId));
 			}
 		}
 
 		/// <summary>
 		/// Request: The security groups of a user.
 		/// </summary>
-		private sealed class GroupInfosContext
+		private sealed class GroupInfosContext : RequestContext
 		{
 			internal Guid GroupId;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<GroupInfoEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetGroupInfosByUserInfoId(GroupId);
+				return Gateway.WithClient(client => client.GetGroupInfosByUserInfoId(GroupId));
 			}
 		}
 
 		/// <summary>
 		/// Request: The connection log records matching a filter.
 		/// </summary>
-		private sealed class LogEntriesContext
+		private sealed class LogEntriesContext : RequestContext
 		{
 			internal RDMOLogFilter Filter;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<LogEntriesEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetLogEntries(Filter);
+				return Gateway.WithClient(client => client.GetLogEntries(Filter));
 			}
 		}
 
 		/// <summary>
 		/// Request: The administration log messages matching a filter.
 		/// </summary>
-		private sealed class LogMessagesContext
+		private sealed class LogMessagesContext : RequestContext
 		{
 			internal FilterMessageEntity Filter;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<LogMessageEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetLogMessages(Filter);
+				return Gateway.WithClient(client => client.GetLogMessages(Filter));
 			}
 		}
 
 		/// <summary>
 		/// Request: The login attempts matching a filter.
 		/// </summary>
-		private sealed class LoginAttemptsContext
+		private sealed class LoginAttemptsContext : RequestContext
 		{
 			internal LoginAttemptFilterEntity Filter;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<LoginAttemptEntity> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetLoginAttempts(Filter);
+				return Gateway.WithClient(client => client.GetLoginAttempts(Filter));
 			}
 		}
 
 		/// <summary>
 		/// Request: A remote command run by the server.
 		/// </summary>
-		private sealed class RemoteCommandContext
+		private sealed class RemoteCommandContext : RequestContext
 		{
 			internal string CommandName;
 
 			internal RemoteCommandInput Input;
 
-			internal DataSaver Gateway;
-
 			internal InfoDataEntity<RemoteCommandResult> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.RunRemoteCommand(CommandName, Input);
+				return Gateway.WithClient(client => client.RunRemoteCommand(CommandName, Input));
 			}
 		}
 
 		/// <summary>
 		/// Request: The save of the account.
 		/// </summary>
-		private sealed class SaveAccountContext
+		private sealed class SaveAccountContext : RequestContext
 		{
 			internal SaveAccountInfoEntity Account;
 
-			internal DataSaver Gateway;
-
 			internal SaveInfoEntity Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.SaveAccountInfo(Account);
+				return Gateway.WithClient(client => client.SaveAccountInfo(Account));
 			}
 		}
 
 		/// <summary>
 		/// Request: The save of the description of an attachment.
 		/// </summary>
-		private sealed class SaveAttachmentContext
+		private sealed class SaveAttachmentContext : RequestContext
 		{
 			internal RDMOAttachmentItem Attachment;
 
-			internal DataSaver Gateway;
-
 			internal SaveInfoEntity Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.SaveAttachment(Attachment.ToAttachmentItem());
+				return Gateway.WithClient(client => client.SaveAttachment(Attachment.ToAttachmentItem()));
 			}
 		}
 
 		/// <summary>
 		/// Request: the Duo devices of a user, asked by user name or with a prepared request body.
 		/// </summary>
-		private sealed class DuoDevicesContext
+		private sealed class DuoDevicesContext : RequestContext
 		{
 			internal string Body;
 
-			internal DataSaver Gateway;
-
 			internal InfoMultipleDataEntity<DuoDevice> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetDuoDevices(Body);
+				return Gateway.WithClient(client => client.GetDuoDevices(Body));
 			}
 
 			internal InfoMultipleDataEntity<DuoDevice> ExecuteFromBody()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.GetDuoDevicesFromBody(Body);
+				return Gateway.WithClient(client => client.GetDuoDevicesFromBody(Body));
 			}
 		}
 
 		/// <summary>
 		/// Request: the save of the content of an attachment document.
 		/// </summary>
-		private sealed partial class AttachmentSaveContext
+		private sealed partial class AttachmentSaveContext : RequestContext
 		{
 			internal string AttachmentId;
 
 			internal string DocumentName;
 
 			internal byte[] Content;
-
-			internal DataSaver Gateway;
 		}
 
 		/// <summary>
@@ -366,8 +324,7 @@ namespace App.Connections
 		{
 			internal InfoDataEntity<RemoteCommandBatchResult> Execute()
 			{
-				var client = Gateway.ApiClient;
-				return client == null ? null : client.RunRemoteCommandBatch(BatchInput);
+				return Gateway.WithClient(client => client.RunRemoteCommandBatch(BatchInput));
 			}
 		}
 	}

@@ -62,7 +62,6 @@ namespace App.Connections
 		private DataSourceBase2 log;
 		private AttachmentDataSourceBase attachment;
 		private RepositoryBase todo;
-		private CommandBuilder infoReport;
 		private SecureString offlinePassword;
 		private List<string> enabledFeatures = new List<string>();
 		private bool isLogged;
@@ -70,7 +69,6 @@ namespace App.Connections
 		private int databaseVersion = -1;
 		private string dbid;
 		private DataSourceFilter filters = new DataSourceFilter();
-		private int refreshLockCount;
 		private string[] securityValues;
 
 		#endregion
@@ -453,15 +451,6 @@ namespace App.Connections
 		public bool IsLocked { get; set; }
 
 		/// <summary>
-		/// Automatic refreshes are suspended (see LockNextRefresh).
-		/// </summary>
-		[XmlIgnore]
-		public bool IsRefreshLocked
-		{
-			get { return refreshLockCount > 0; }
-		}
-
-		/// <summary>
 		/// The data source works from its offline copy.
 		/// </summary>
 		[XmlIgnore]
@@ -682,24 +671,6 @@ namespace App.Connections
 			}
 		}
 
-		/// <summary>
-		/// The "data source info" report.
-		/// </summary>
-		[XmlIgnore]
-		public CommandBuilder InfoReport
-		{
-			get
-			{
-				if (infoReport == null)
-				{
-					infoReport = CreateRuntimeInfo();
-					infoReport.Parent = this;
-				}
-
-				return infoReport;
-			}
-		}
-
 		protected virtual ConnectionDataSourceBase CreateSecurity()
 		{
 			return CreateLogger();
@@ -891,19 +862,15 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// Suspends automatic refreshes until ReleaseLockNextRefresh (calls can be nested).
+		/// Suspends automatic refreshes until ReleaseLockNextRefresh. The program refreshes a data source only
+		/// when asked, so there is no automatic refresh to hold back.
 		/// </summary>
 		public void LockNextRefresh()
 		{
-			System.Threading.Interlocked.Increment(ref refreshLockCount);
 		}
 
 		public void ReleaseLockNextRefresh()
 		{
-			if (System.Threading.Interlocked.Decrement(ref refreshLockCount) < 0)
-			{
-				System.Threading.Interlocked.Exchange(ref refreshLockCount, 0);
-			}
 		}
 
 		/// <summary>

@@ -1,9 +1,7 @@
 using System;
 using System.Data;
-using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.RDMOProxy;
 
 namespace App.Connections
 {

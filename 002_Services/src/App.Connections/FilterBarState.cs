@@ -6,7 +6,6 @@ namespace App.Connections
 	public class FilterBarState
 	{
 		private readonly DialogService dialogs;
-		private string recentFilter;
 
 		public FilterBarState(DialogService dialogs)
 		{
@@ -15,23 +14,16 @@ namespace App.Connections
 
 		public string FilterText { get; set; }
 
-		/// <summary>
-		/// The last filter applied.
-		/// </summary>
-		public string RecentFilter
-		{
-			get { return recentFilter; }
-		}
-
 		public void ApplyFilter()
 		{
 			dialogs.LocalFilter = FilterText ?? string.Empty;
-			recentFilter = dialogs.LocalFilter;
 		}
 
+		/// <summary>
+		/// Redraws the list of recent filters; the console form shows none.
+		/// </summary>
 		public void RefreshRecent()
 		{
-			recentFilter = FilterText ?? string.Empty;
 		}
 	}
 }

@@ -5,6 +5,5 @@ namespace App.Connections
 	/// </summary>
 	public interface IKeyChainItem
 	{
-		string Name { get; }
 	}
 }

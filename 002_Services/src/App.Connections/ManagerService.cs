@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
-using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace App.Connections

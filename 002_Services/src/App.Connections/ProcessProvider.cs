@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using Daldevel.RemoteDesktopManager;
 
 namespace App.Connections
 {

@@ -11,22 +11,16 @@ namespace App.Connections
 	/// </summary>
 	public static class Profiler
 	{
-		private static ProfilerLevel level = ProfilerLevel.Normal;
-
-		public static bool IsEnabled { get; set; }
-
 		/// <summary>
 		/// The most detailed level that is traced.
 		/// </summary>
-		public static ProfilerLevel Level
-		{
-			get { return level; }
-			set { level = value; }
-		}
+		private const ProfilerLevel Level = ProfilerLevel.Normal;
+
+		public static bool IsEnabled { get; set; }
 
 		public static bool IsLevelEnabled(ProfilerLevel profilerLevel)
 		{
-			return IsEnabled && profilerLevel <= level;
+			return IsEnabled && profilerLevel <= Level;
 		}
 
 		/// <summary>

@@ -127,20 +127,9 @@ namespace App.Connections
 				return null;
 			}
 
-			return new RDMOAccountInfo
-			{
-				ID = entity.ID,
-				Email = entity.Email,
-				FirstName = entity.FirstName,
-				LastName = entity.LastName,
-				CompanyName = entity.CompanyName,
-				Address = entity.Address,
-				CountryCode = entity.CountryCode,
-				CountryName = entity.CountryName,
-				Phone = entity.Phone,
-				SubscriptionType = CloudAccount.ConvertSubscriptionType(entity.SubscriptionType),
-				SubscriptionExpiration = entity.SubscriptionExpiration
-			};
+			RDMOAccountInfo accountInfo = CopyProperties(entity, new RDMOAccountInfo());
+			accountInfo.SubscriptionType = CloudAccount.ConvertSubscriptionType(entity.SubscriptionType);
+			return accountInfo;
 		}
 
 		/// <summary>
@@ -159,16 +148,9 @@ namespace App.Connections
 				result = ServerLoginResult.Error;
 			}
 
-			return new RDMSLoginInfo(result)
-			{
-				SessionKey = entity.SessionKey,
-				ServerVersion = entity.ServerVersion,
-				DatabaseVersion = entity.DatabaseVersion,
-				ServerExpiration = entity.ServerExpiration,
-				ServerInfo = entity.ServerInfo,
-				User = entity.User,
-				UserInfo = RDMOUserInfo.FromEntity(entity.UserInfo)
-			};
+			RDMSLoginInfo loginInfo = CopyProperties(entity, new RDMSLoginInfo(result));
+			loginInfo.UserInfo = RDMOUserInfo.FromEntity(entity.UserInfo);
+			return loginInfo;
 		}
 
 		/// <summary>
@@ -236,29 +218,33 @@ namespace App.Connections
 			}
 
 			T converted = item as T;
-			if (converted != null)
-			{
-				return converted;
-			}
+			return converted ?? CopyProperties(item, new T());
+		}
 
-			converted = new T();
-			foreach (PropertyInfo target in typeof(T).GetProperties(BindingFlags.Instance | BindingFlags.Public))
+		/// <summary>
+		/// Copies into <paramref name="target"/> the value of each public property of <paramref name="source"/> that
+		/// <typeparamref name="T"/> has under the same name with an assignable type, and returns the target. Converts an
+		/// object into another one of the same values (a web API entity into its RDMO object and back).
+		/// </summary>
+		internal static T CopyProperties<T>(object source, T target)
+		{
+			foreach (PropertyInfo targetProperty in typeof(T).GetProperties(BindingFlags.Instance | BindingFlags.Public))
 			{
-				if (!target.CanWrite || target.GetIndexParameters().Length > 0)
+				if (!targetProperty.CanWrite || targetProperty.GetIndexParameters().Length > 0)
 				{
 					continue;
 				}
 
-				PropertyInfo source = item.GetType().GetProperty(target.Name, BindingFlags.Instance | BindingFlags.Public);
-				if (source == null || !source.CanRead || source.GetIndexParameters().Length > 0 || !target.PropertyType.IsAssignableFrom(source.PropertyType))
+				PropertyInfo sourceProperty = source.GetType().GetProperty(targetProperty.Name, BindingFlags.Instance | BindingFlags.Public);
+				if (sourceProperty == null || !sourceProperty.CanRead || sourceProperty.GetIndexParameters().Length > 0 || !targetProperty.PropertyType.IsAssignableFrom(sourceProperty.PropertyType))
 				{
 					continue;
 				}
 
-				target.SetValue(converted, source.GetValue(item, null), null);
+				targetProperty.SetValue(target, sourceProperty.GetValue(source, null), null);
 			}
 
-			return converted;
+			return target;
 		}
 
 		private static Guid[] ToGuids(string[] ids)

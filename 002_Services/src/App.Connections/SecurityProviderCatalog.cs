@@ -1,5 +1,3 @@
-using Daldevel.RemoteDesktopManager.Business;
-
 namespace App.Connections
 {
 	/// <summary>

@@ -32,14 +32,8 @@ namespace App.Connections
 
 		private string BuildParameters(Connection connection)
 		{
-			string parameters = string.Empty;
-			BaseSessionAddOn4 credentialAddOn = SessionAddOn as BaseSessionAddOn4;
-			if (credentialAddOn != null)
-			{
-				parameters = credentialAddOn.SetHost(parameters, connection.Host);
-				parameters = credentialAddOn.SetDomain(parameters, connection.HostDomain);
-			}
-
+			string parameters = SessionAddOn.SetHost(string.Empty, connection.Host);
+			parameters = SessionAddOn.SetDomain(parameters, connection.HostDomain);
 			parameters = SessionAddOn.SetUserName(parameters, connection.HostUserName);
 			parameters = SessionAddOn.SetPassword(parameters, connection.HostPassword);
 			return parameters;

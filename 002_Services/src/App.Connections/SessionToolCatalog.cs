@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 
@@ -9,30 +8,9 @@ namespace App.Connections
 	/// </summary>
 	public class SessionToolCatalog : CatalogBase<SessionToolConnectionType, SessionToolDescriptor>
 	{
-		private readonly List<SessionToolDescriptor> handlers = new List<SessionToolDescriptor>();
-
 		public SessionToolDescriptor[] Handlers
 		{
-			get
-			{
-				lock (handlers)
-				{
-					return handlers.ToArray();
-				}
-			}
-		}
-
-		public void Register(SessionToolDescriptor descriptor)
-		{
-			if (descriptor == null)
-			{
-				return;
-			}
-
-			lock (handlers)
-			{
-				handlers.Add(descriptor);
-			}
+			get { return new SessionToolDescriptor[0]; }
 		}
 	}
 }

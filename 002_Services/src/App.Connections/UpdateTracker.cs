@@ -17,17 +17,6 @@ namespace App.Connections
 			this.saveAction = saveAction;
 		}
 
-		public bool IsUpdating
-		{
-			get
-			{
-				lock (syncRoot)
-				{
-					return depth > 0;
-				}
-			}
-		}
-
 		public void BeginUpdate()
 		{
 			lock (syncRoot)

@@ -1,6 +1,5 @@
 using System;
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 using Daldevel.Server.ApiWrapper;
@@ -23,34 +22,14 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Post<SaveInfoEntity>("AddCustomInstaller", new { customInstaller, data });
 		}
 
-		public SaveInfoEntity AddLogEntry(LogEntryEntity logEntry)
-		{
-			return Post<SaveInfoEntity>("AddLogEntry", new { logEntry });
-		}
-
 		public InfoDataEntity<RDMOApplyLicenseResult> ApplyLicense(string serial)
 		{
 			return Post<InfoDataEntity<RDMOApplyLicenseResult>>("ApplyLicense", new { serial });
 		}
 
-		public SaveInfoEntity ChangePassword(string oldPassword, string newPassword)
-		{
-			return Post<SaveInfoEntity>("ChangePassword", new { oldPassword, newPassword });
-		}
-
-		public SaveInfoEntity ChangeSecurityProvider(ConnectionInfoEntity[] connections, DataSourceSettingsEntity settings)
-		{
-			return Post<SaveInfoEntity>("ChangeSecurityProvider", new { connections, settings });
-		}
-
 		public InfoDataEntity<RDMOCreateAccountResult> CreateAccount(RDMOCreateAccountInfo accountInfo)
 		{
 			return Post<InfoDataEntity<RDMOCreateAccountResult>>("CreateAccount", new { accountInfo });
-		}
-
-		public DeleteInfoEntity DeleteAttachment(AttachmentItem attachment)
-		{
-			return Post<DeleteInfoEntity>("DeleteAttachment", new { attachment });
 		}
 
 		public DeleteInfoEntity DeleteBackup(string dataSourceName)
@@ -63,19 +42,9 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Post<DeleteInfoEntity>("DeleteBackupHistory", new { dataSourceName, historyID });
 		}
 
-		public DeleteInfoEntity DeleteConnection(string connectionID)
-		{
-			return Post<DeleteInfoEntity>("DeleteConnection", new { connectionID });
-		}
-
 		public DeleteInfoEntity DeleteCustomInstaller(string customInstallerID)
 		{
 			return Post<DeleteInfoEntity>("DeleteCustomInstaller", new { customInstallerID });
-		}
-
-		public DeleteInfoEntity DeleteGroupInfo(Guid groupInfoID)
-		{
-			return Post<DeleteInfoEntity>("DeleteGroupInfo", new { groupInfoID });
 		}
 
 		public SaveInfoEntity DeleteHistory(Guid? connectionID, int? historyID, DateTime? date)
@@ -83,24 +52,9 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Post<SaveInfoEntity>("DeleteHistory", new { connectionID, historyID, date });
 		}
 
-		public DeleteInfoEntity DeleteUserInfo(Guid userInfoID)
-		{
-			return Post<DeleteInfoEntity>("DeleteUserInfo", new { userInfoID });
-		}
-
 		public DeleteInfoEntity DeleteUserLicense(string userLicenseID)
 		{
 			return Post<DeleteInfoEntity>("DeleteUserLicense", new { userLicenseID });
-		}
-
-		public InfoDataEntity<AccountInfoEntity> GetAccountInfo()
-		{
-			return Get<InfoDataEntity<AccountInfoEntity>>("GetAccountInfo");
-		}
-
-		public InfoDataEntity<byte[]> GetAttachmentDocument(string connectionID, string attachmentID)
-		{
-			return Post<InfoDataEntity<byte[]>>("GetAttachmentDocument", new { connectionID, attachmentID });
 		}
 
 		public InfoMultipleDataEntity<AttachmentItemEntity> GetAttachments(string connectionID)
@@ -121,11 +75,6 @@ namespace Daldevel.Cloud.ApiWrapper
 		public InfoDataEntity<CacheValues> GetConnectionCacheIDAndVersion(string dataSourceID)
 		{
 			return Post<InfoDataEntity<CacheValues>>("GetConnectionCacheIDAndVersion", new { dataSourceID });
-		}
-
-		public InfoDataEntity<string> GetConnectionOverridesHash()
-		{
-			return Get<InfoDataEntity<string>>("GetConnectionOverridesHash");
 		}
 
 		public InfoDataEntity<ConnectionInfosEntity> GetConnectionsEx(byte[] version)
@@ -168,11 +117,6 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Get<InfoDataEntity<RDMODataSourceDetailInfo>>("GetDataSourceDetailInfo");
 		}
 
-		public InfoDataEntity<DataSourceInfoEntity> GetDataSourceInfo()
-		{
-			return Get<InfoDataEntity<DataSourceInfoEntity>>("GetDataSourceInfo");
-		}
-
 		public InfoMultipleDataEntity<RDMODataSourceInfo> GetDataSources(string userName, string password)
 		{
 			return Post<InfoMultipleDataEntity<RDMODataSourceInfo>>("GetDataSources", new { userName, password });
@@ -193,26 +137,6 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Get<InfoMultipleDataEntity<RDMODriveDataSourceInfo>>("GetDriveDataSources");
 		}
 
-		public InfoDataEntity<string> GetEmbeddedAttachment(string connectionID, string attachmentID)
-		{
-			return Post<InfoDataEntity<string>>("GetEmbeddedAttachment", new { connectionID, attachmentID });
-		}
-
-		public InfoMultipleDataEntity<GroupInfoEntity> GetGroupInfos()
-		{
-			return Get<InfoMultipleDataEntity<GroupInfoEntity>>("GetGroupInfos");
-		}
-
-		public InfoMultipleDataEntity<GroupInfoEntity> GetGroupInfosByUserInfoId(Guid userInfoID)
-		{
-			return Post<InfoMultipleDataEntity<GroupInfoEntity>>("GetGroupInfosByUserInfoId", new { userInfoID });
-		}
-
-		public InfoMultipleDataEntity<string> GetGroupNames()
-		{
-			return Get<InfoMultipleDataEntity<string>>("GetGroupNames");
-		}
-
 		public InfoMultipleDataEntity<ConnectionHistoryEntity> GetHistory(Guid connectionID)
 		{
 			return Post<InfoMultipleDataEntity<ConnectionHistoryEntity>>("GetHistory", new { connectionID });
@@ -221,21 +145,6 @@ namespace Daldevel.Cloud.ApiWrapper
 		public InfoDataEntity<string> GetHistoryData(Guid connectionID, int historyID)
 		{
 			return Post<InfoDataEntity<string>>("GetHistoryData", new { connectionID, historyID });
-		}
-
-		public InfoMultipleDataEntity<ConnectionHistoryEntity> GetHistoryDeleted()
-		{
-			return Get<InfoMultipleDataEntity<ConnectionHistoryEntity>>("GetHistoryDeleted");
-		}
-
-		public InfoDataEntity<LogEntriesEntity> GetLogEntries(LogFilterEntity filter)
-		{
-			return Post<InfoDataEntity<LogEntriesEntity>>("GetLogEntries", new { filter });
-		}
-
-		public InfoMultipleDataEntity<string> GetMachineNames()
-		{
-			return Get<InfoMultipleDataEntity<string>>("GetMachineNames");
 		}
 
 		public InfoDataEntity<byte[]> GetMaxSessionVersion(string dataSourceID)
@@ -268,31 +177,9 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Get<InfoMultipleDataEntity<RDMOUserLicense>>("GetUserLicenses");
 		}
 
-		public InfoMultipleDataEntity<string> GetUserNames()
-		{
-			return Get<InfoMultipleDataEntity<string>>("GetUserNames");
-		}
-
-		public InfoMultipleDataEntity<UserEntity> GetUsers()
-		{
-			return Get<InfoMultipleDataEntity<UserEntity>>("GetUsers");
-		}
-
 		public InfoDataEntity<bool> IsMaximumUserReached()
 		{
 			return Get<InfoDataEntity<bool>>("IsMaximumUserReached");
-		}
-
-		public InfoDataEntity<bool> KeepAlive()
-		{
-			return Get<InfoDataEntity<bool>>("KeepAlive");
-		}
-
-		public InfoDataEntity<LoginResultEntity> Login(string userName, RDMOLoginParameters loginParameters)
-		{
-			InfoDataEntity<LoginResultEntity> result = Post<InfoDataEntity<LoginResultEntity>>("Login", new { userName, loginParameters });
-			SessionKey = result.Data == null ? null : result.Data.SessionKey;
-			return result;
 		}
 
 		public InfoDataEntity<byte[]> RestoreBackupHistory(string dataSourceName, int historyID)
@@ -305,16 +192,6 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Post<SaveInfoEntity>("SaveAccount", new { accountInfo });
 		}
 
-		public SaveInfoEntity SaveAttachment(AttachmentItem attachment)
-		{
-			return Post<SaveInfoEntity>("SaveAttachment", new { attachment });
-		}
-
-		public SaveInfoEntity SaveAttachmentDocument(string connectionID, string attachmentID, byte[] data)
-		{
-			return Post<SaveInfoEntity>("SaveAttachmentDocument", new { connectionID, attachmentID, data });
-		}
-
 		public InfoDataEntity<RDMOSaveBackupResult> SaveBackupHistory(RDMOSaveBackupInfo backupInfo, byte[] data)
 		{
 			return Post<InfoDataEntity<RDMOSaveBackupResult>>("SaveBackupHistory", new { backupInfo, data });
@@ -325,44 +202,9 @@ namespace Daldevel.Cloud.ApiWrapper
 			return Post<InfoDataEntity<RDMOSaveBackupResult>>("SaveBackupHistoryNote", new { dataSourceName, historyID, note });
 		}
 
-		public SaveInfoEntity SaveConnection(ConnectionInfoEntity connection)
-		{
-			return Post<SaveInfoEntity>("SaveConnection", new { connection });
-		}
-
-		public SaveInfoEntity SaveConnectionOverride(ConnectionOverrideInfoEntity connectionOverride)
-		{
-			return Post<SaveInfoEntity>("SaveConnectionOverride", new { connectionOverride });
-		}
-
-		public SaveInfoEntity SaveConnections(ConnectionInfoEntity[] connections)
-		{
-			return Post<SaveInfoEntity>("SaveConnections", new { connections });
-		}
-
-		public SaveInfoEntity SaveDataSourceSettings(DataSourceSettingsEntity settings)
-		{
-			return Post<SaveInfoEntity>("SaveDataSourceSettings", new { settings });
-		}
-
-		public SaveInfoEntity SaveGroupInfo(string originalName, GroupInfoEntity groupInfo)
-		{
-			return Post<SaveInfoEntity>("SaveGroupInfo", new { originalName, groupInfo });
-		}
-
-		public SaveInfoEntity SaveUser(UserEntity user)
-		{
-			return Post<SaveInfoEntity>("SaveUser", new { user });
-		}
-
 		public SaveInfoEntity SaveUserLicense(RDMOUserLicense userLicense)
 		{
 			return Post<SaveInfoEntity>("SaveUserLicense", new { userLicense });
-		}
-
-		public SaveInfoEntity SaveUserSettings(string xml)
-		{
-			return Post<SaveInfoEntity>("SaveUserSettings", new { xml });
 		}
 
 		public SaveInfoEntity SendErrorMessage(string companyName, string email, string message, string errorMessage, string productInfo)

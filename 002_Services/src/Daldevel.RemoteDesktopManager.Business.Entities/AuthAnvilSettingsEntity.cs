@@ -8,8 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class AuthAnvilSettingsEntity
 	{
-		public string ServerUrl { get; set; }
-
-		public int SiteID { get; set; }
 	}
 }

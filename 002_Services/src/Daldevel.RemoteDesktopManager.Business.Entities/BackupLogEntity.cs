@@ -8,16 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class BackupLogEntity
 	{
-		public int ID { get; set; }
-
-		public string DatabaseName { get; set; }
-
-		public DateTime Date { get; set; }
-
-		public string FileName { get; set; }
-
-		public bool Success { get; set; }
-
-		public string Message { get; set; }
 	}
 }

@@ -11,10 +11,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 		public SaveResult Result { get; set; }
 
 		public string ErrorMessage { get; set; }
-
-		public bool IsSuccess
-		{
-			get { return Result == SaveResult.Success; }
-		}
 	}
 }

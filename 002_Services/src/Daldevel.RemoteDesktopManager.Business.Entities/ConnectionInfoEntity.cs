@@ -1,4 +1,5 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
@@ -26,17 +27,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 		public RDMOConnectionInfo ToRDMOConnectionInfo()
 		{
-			return new RDMOConnectionInfo
-			{
-				ID = ID,
-				Data = Data,
-				MetaData = MetaData == null ? null : MetaData.ToRdmo(),
-				SecurityGroup = SecurityGroup,
-				AttachmentCount = AttachmentCount,
-				AttachmentPrivateCount = AttachmentPrivateCount,
-				TodoOpenCount = TodoOpenCount,
-				IntelligentCacheAction = IntelligentCacheAction
-			};
+			RDMOConnectionInfo connectionInfo = ResultConverter.CopyProperties(this, new RDMOConnectionInfo());
+			connectionInfo.MetaData = MetaData == null ? null : MetaData.ToRdmo();
+			return connectionInfo;
 		}
 	}
 }

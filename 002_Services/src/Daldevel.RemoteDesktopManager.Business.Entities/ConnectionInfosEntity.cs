@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities

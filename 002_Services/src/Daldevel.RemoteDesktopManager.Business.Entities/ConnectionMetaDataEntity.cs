@@ -1,9 +1,11 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
-	/// The readable part of an entry as the server web API carries it (see <see cref="RDMOConnectionMetaData"/>).
+	/// The readable part of an entry (type, name, group, image) as the server web API carries it
+	/// (see <see cref="RDMOConnectionMetaData"/>).
 	/// </summary>
 	[Serializable]
 	public class ConnectionMetaDataEntity
@@ -26,37 +28,12 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 		public static ConnectionMetaDataEntity FromRdmo(RDMOConnectionMetaData metaData)
 		{
-			if (metaData == null)
-			{
-				return null;
-			}
-
-			return new ConnectionMetaDataEntity
-			{
-				ConnectionType = metaData.ConnectionType,
-				ConnectionSubType = metaData.ConnectionSubType,
-				Name = metaData.Name,
-				Group = metaData.Group,
-				Description = metaData.Description,
-				Image = metaData.Image,
-				SecurityGroupInherited = metaData.SecurityGroupInherited,
-				SharedTemplate = metaData.SharedTemplate
-			};
+			return metaData == null ? null : ResultConverter.CopyProperties(metaData, new ConnectionMetaDataEntity());
 		}
 
 		public RDMOConnectionMetaData ToRdmo()
 		{
-			return new RDMOConnectionMetaData
-			{
-				ConnectionType = ConnectionType,
-				ConnectionSubType = ConnectionSubType,
-				Name = Name,
-				Group = Group,
-				Description = Description,
-				Image = Image,
-				SecurityGroupInherited = SecurityGroupInherited,
-				SharedTemplate = SharedTemplate
-			};
+			return ResultConverter.CopyProperties(this, new RDMOConnectionMetaData());
 		}
 	}
 }

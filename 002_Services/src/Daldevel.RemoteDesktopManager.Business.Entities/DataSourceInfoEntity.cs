@@ -1,9 +1,11 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
-	/// What the server web API says about a data source (see <see cref="RDMODataSourceInfo"/>).
+	/// What a server says about a data source: name, subscription and licence, allowed features, usage and limits
+	/// (sizes in kilobytes), as the server web API carries it (see <see cref="RDMODataSourceInfo"/>).
 	/// </summary>
 	[Serializable]
 	public class DataSourceInfoEntity
@@ -44,26 +46,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 		public RDMODataSourceInfo ToRDMODataSourceInfo()
 		{
-			return new RDMODataSourceInfo
-			{
-				ID = ID,
-				Name = Name,
-				Description = Description,
-				IsEnabled = IsEnabled,
-				IsTrial = IsTrial,
-				SubscriptionType = SubscriptionType,
-				License = License,
-				LicenseExpiration = LicenseExpiration,
-				AllowAttachments = AllowAttachments,
-				AllowConnectionLogs = AllowConnectionLogs,
-				AllowSharing = AllowSharing,
-				ConnectionCount = ConnectionCount,
-				MaxConnectionCount = MaxConnectionCount,
-				UserCount = UserCount,
-				MaxUserCount = MaxUserCount,
-				AttachmentSize = AttachmentSize,
-				MaxAttachmentSize = MaxAttachmentSize
-			};
+			return ResultConverter.CopyProperties(this, new RDMODataSourceInfo());
 		}
 	}
 }

@@ -8,12 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class DataSourceSettingHistoryEntity
 	{
-		public int ID { get; set; }
-
-		public DateTime ModifiedDate { get; set; }
-
-		public string ModifiedUserName { get; set; }
-
-		public string ModifiedLoggedUserName { get; set; }
 	}
 }

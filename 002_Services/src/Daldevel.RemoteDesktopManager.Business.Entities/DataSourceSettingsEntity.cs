@@ -1,4 +1,5 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
@@ -6,172 +7,13 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	/// The settings of a server data source as the server web API carries them (see <see cref="RDMODataSourceSettings"/>).
 	/// </summary>
 	[Serializable]
-	public class DataSourceSettingsEntity
+	public class DataSourceSettingsEntity : DataSourceSettingsEntityBase
 	{
-		public string DBID { get; set; }
-
-		public bool AllowLogCommentsEditing { get; set; }
-
-		public bool AutoLockOnIdle { get; set; }
-
-		public bool AutoLockOnMinimize { get; set; }
-
-		public int AutoLockTimeOut { get; set; }
-
-		public string ConnectionUnsafePassword { get; set; }
-
-		public bool DisableDragAndDrop { get; set; }
-
-		public bool DisableToolPassword { get; set; }
-
-		public bool DisablePrivateVault { get; set; }
-
-		public bool DisableDataSourcePassword { get; set; }
-
-		public bool DisableUserSpecificSettingsPassword { get; set; }
-
-		public string ExcludedTypes { get; set; }
-
-		public bool HideRegistration { get; set; }
-
-		public bool CheckMinimalVersion { get; set; }
-
-		public string Serial { get; set; }
-
-		public string JumpSerial { get; set; }
-
-		public string SystemMessage { get; set; }
-
-		public string RDMInstallerPath { get; set; }
-
-		public string RDMMinimalVersion { get; set; }
-
-		public string PVMInstallerPath { get; set; }
-
-		public string PVMMinimalVersion { get; set; }
-
-		public bool AllowOfflineCaching { get; set; }
-
-		public bool AllowOfflineMode { get; set; }
-
-		public bool AllowOfflineEdit { get; set; }
-
-		public string SecurityProviderName { get; set; }
-
-		public string SecurityProviderSettings { get; set; }
-
-		public bool AllowAttachments { get; set; }
-
-		public bool AllowClipboardPassword { get; set; }
-
-		public bool AllowConnectionLogs { get; set; }
-
-		public bool AllowLocalSpecificSettings { get; set; }
-
-		public bool AllowRevealPassword { get; set; }
-
-		public bool AllowSendKeyPassword { get; set; }
-
-		public bool AllowUserSpecificSettings { get; set; }
-
-		public bool ForceApplicationPasswordWindows { get; set; }
-
-		public bool DisableAutoUpdate { get; set; }
-
-		public bool DisableSharedFavorites { get; set; }
-
-		public PromptForOfflinePassword PromptForOfflinePassword { get; set; }
-
-		public bool DisableLocalPassword { get; set; }
-
-		public bool DisablePasswordVariable { get; set; }
-
-		public bool DisableSharedPassword { get; set; }
-
-		public bool DisableRdmAgentAndJump { get; set; }
-
-		public int OfflineModeExpiration { get; set; }
-
-		public int PasswordClipboard { get; set; }
-
-		public int PasswordHistory { get; set; }
-
-		/// <summary>
-		/// The data source settings serialized as XML (the whole <see cref="Daldevel.RemoteDesktopManager.Business.DataSourceSettings"/>).
-		/// </summary>
-		public string Settings { get; set; }
-
-		public string RepositoryID { get; set; }
-
-		public string ConnectionCacheID { get; set; }
-
-		public string IntelligentCacheID { get; set; }
-
-		/// <summary>
-		/// Version of the entries on the server when the settings were read.
-		/// </summary>
-		public byte[] Version { get; set; }
-
-		public bool IsConnectionCached { get; set; }
-
 		public ConnectionInfoEntity[] Connections { get; set; }
 
 		internal RDMODataSourceSettings ToRdmo()
 		{
-			var entity = this;
-			return new RDMODataSourceSettings
-			{
-				DBID = entity.DBID,
-				AllowLogCommentsEditing = entity.AllowLogCommentsEditing,
-				AutoLockOnIdle = entity.AutoLockOnIdle,
-				AutoLockOnMinimize = entity.AutoLockOnMinimize,
-				AutoLockTimeOut = entity.AutoLockTimeOut,
-				ConnectionUnsafePassword = entity.ConnectionUnsafePassword,
-				DisableDragAndDrop = entity.DisableDragAndDrop,
-				DisableToolPassword = entity.DisableToolPassword,
-				DisablePrivateVault = entity.DisablePrivateVault,
-				DisableDataSourcePassword = entity.DisableDataSourcePassword,
-				DisableUserSpecificSettingsPassword = entity.DisableUserSpecificSettingsPassword,
-				ExcludedTypes = entity.ExcludedTypes,
-				HideRegistration = entity.HideRegistration,
-				CheckMinimalVersion = entity.CheckMinimalVersion,
-				Serial = entity.Serial,
-				JumpSerial = entity.JumpSerial,
-				SystemMessage = entity.SystemMessage,
-				RDMInstallerPath = entity.RDMInstallerPath,
-				RDMMinimalVersion = entity.RDMMinimalVersion,
-				PVMInstallerPath = entity.PVMInstallerPath,
-				PVMMinimalVersion = entity.PVMMinimalVersion,
-				AllowOfflineCaching = entity.AllowOfflineCaching,
-				AllowOfflineMode = entity.AllowOfflineMode,
-				AllowOfflineEdit = entity.AllowOfflineEdit,
-				SecurityProviderName = entity.SecurityProviderName,
-				SecurityProviderSettings = entity.SecurityProviderSettings,
-				AllowAttachments = entity.AllowAttachments,
-				AllowClipboardPassword = entity.AllowClipboardPassword,
-				AllowConnectionLogs = entity.AllowConnectionLogs,
-				AllowLocalSpecificSettings = entity.AllowLocalSpecificSettings,
-				AllowRevealPassword = entity.AllowRevealPassword,
-				AllowSendKeyPassword = entity.AllowSendKeyPassword,
-				AllowUserSpecificSettings = entity.AllowUserSpecificSettings,
-				ForceApplicationPasswordWindows = entity.ForceApplicationPasswordWindows,
-				DisableAutoUpdate = entity.DisableAutoUpdate,
-				DisableSharedFavorites = entity.DisableSharedFavorites,
-				PromptForOfflinePassword = entity.PromptForOfflinePassword,
-				DisableLocalPassword = entity.DisableLocalPassword,
-				DisablePasswordVariable = entity.DisablePasswordVariable,
-				DisableSharedPassword = entity.DisableSharedPassword,
-				DisableRdmAgentAndJump = entity.DisableRdmAgentAndJump,
-				OfflineModeExpiration = entity.OfflineModeExpiration,
-				PasswordClipboard = entity.PasswordClipboard,
-				PasswordHistory = entity.PasswordHistory,
-				Settings = Settings,
-				RepositoryID = RepositoryID,
-				ConnectionCacheID = ConnectionCacheID,
-				IntelligentCacheID = IntelligentCacheID,
-				Version = Version,
-				IsConnectionCached = IsConnectionCached
-			};
+			return ResultConverter.CopyProperties(this, new RDMODataSourceSettings());
 		}
 	}
 }

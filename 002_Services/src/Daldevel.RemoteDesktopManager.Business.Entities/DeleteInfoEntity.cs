@@ -8,6 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class DeleteInfoEntity : BaseResultEntity
 	{
-		public Guid? ID { get; set; }
 	}
 }

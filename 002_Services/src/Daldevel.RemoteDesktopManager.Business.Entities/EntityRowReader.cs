@@ -39,15 +39,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 			return (T)Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
 		}
-
-		internal static void Set(DataRow row, string column, object value)
-		{
-			if (row == null || row.Table == null || !row.Table.Columns.Contains(column))
-			{
-				return;
-			}
-
-			row[column] = value ?? DBNull.Value;
-		}
 	}
 }

@@ -3,7 +3,7 @@ using System;
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
-	/// Filter of connection log records as the server web API carries it (see <see cref="Daldevel.RemoteDesktopManager.RDMOLogFilter"/>).
+	/// Filter of the connection log records as the server web API carries it (see <see cref="Daldevel.RemoteDesktopManager.RDMOLogFilter"/>).
 	/// </summary>
 	[Serializable]
 	public class LogFilterEntity

@@ -8,12 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class LoginAttemptFilterEntity
 	{
-		public DateTime? FromDate { get; set; }
-
-		public DateTime? ToDate { get; set; }
-
-		public string UserName { get; set; }
-
-		public bool? Success { get; set; }
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using App.Connections;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
@@ -45,16 +46,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 				result = RDMOLoginResult.Error;
 			}
 
-			return new RDMOLoginInfo
-			{
-				Result = result,
-				SessionKey = SessionKey,
-				UserInfo = RDMOUserInfo.FromEntity(UserInfo),
-				Messages = Messages,
-				CustomInstallerSubcriptionExpiration = CustomInstallerSubcriptionExpiration,
-				OnlineBackupSubscriptionExpiration = OnlineBackupSubscriptionExpiration,
-				OnlineBackupSubscriptionPlan = OnlineBackupSubscriptionPlan
-			};
+			RDMOLoginInfo loginInfo = ResultConverter.CopyProperties(this, new RDMOLoginInfo());
+			loginInfo.Result = result;
+			loginInfo.UserInfo = RDMOUserInfo.FromEntity(UserInfo);
+			return loginInfo;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
@@ -29,17 +30,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 		public ConnectionInfoEntity ToConnectionInfoEntity()
 		{
-			return new ConnectionInfoEntity
-			{
-				ID = ID,
-				Data = Data,
-				MetaData = ConnectionMetaDataEntity.FromRdmo(MetaData),
-				SecurityGroup = SecurityGroup,
-				AttachmentCount = AttachmentCount,
-				AttachmentPrivateCount = AttachmentPrivateCount,
-				TodoOpenCount = TodoOpenCount,
-				IntelligentCacheAction = IntelligentCacheAction
-			};
+			ConnectionInfoEntity entity = ResultConverter.CopyProperties(this, new ConnectionInfoEntity());
+			entity.MetaData = ConnectionMetaDataEntity.FromRdmo(MetaData);
+			return entity;
 		}
 	}
 }

@@ -3,13 +3,10 @@ using System;
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
-	/// What the client already has when it asks a server for the data source settings: cache id and entries version.
+	/// What the client already has when it asks a server (RDMS, RDMO) for the data source settings.
 	/// </summary>
 	[Serializable]
-	public class RDMODataOptions
+	public class RDMODataOptions : DataOptionsEntity
 	{
-		public string ConnectionCacheID { get; set; }
-
-		public byte[] Version { get; set; }
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
@@ -7,174 +8,17 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	/// <see cref="IncludeConnections"/> the entries changed since the client's version come along.
 	/// </summary>
 	[Serializable]
-	public class RDMODataSourceSettings
+	public class RDMODataSourceSettings : DataSourceSettingsEntityBase
 	{
-		public string DBID { get; set; }
-
-		public bool AllowLogCommentsEditing { get; set; }
-
-		public bool AutoLockOnIdle { get; set; }
-
-		public bool AutoLockOnMinimize { get; set; }
-
-		public int AutoLockTimeOut { get; set; }
-
-		public string ConnectionUnsafePassword { get; set; }
-
-		public bool DisableDragAndDrop { get; set; }
-
-		public bool DisableToolPassword { get; set; }
-
-		public bool DisablePrivateVault { get; set; }
-
-		public bool DisableDataSourcePassword { get; set; }
-
-		public bool DisableUserSpecificSettingsPassword { get; set; }
-
-		public string ExcludedTypes { get; set; }
-
-		public bool HideRegistration { get; set; }
-
-		public bool CheckMinimalVersion { get; set; }
-
-		public string Serial { get; set; }
-
-		public string JumpSerial { get; set; }
-
-		public string SystemMessage { get; set; }
-
-		public string RDMInstallerPath { get; set; }
-
-		public string RDMMinimalVersion { get; set; }
-
-		public string PVMInstallerPath { get; set; }
-
-		public string PVMMinimalVersion { get; set; }
-
-		public bool AllowOfflineCaching { get; set; }
-
-		public bool AllowOfflineMode { get; set; }
-
-		public bool AllowOfflineEdit { get; set; }
-
-		public string SecurityProviderName { get; set; }
-
-		public string SecurityProviderSettings { get; set; }
-
-		public bool AllowAttachments { get; set; }
-
-		public bool AllowClipboardPassword { get; set; }
-
-		public bool AllowConnectionLogs { get; set; }
-
-		public bool AllowLocalSpecificSettings { get; set; }
-
-		public bool AllowRevealPassword { get; set; }
-
-		public bool AllowSendKeyPassword { get; set; }
-
-		public bool AllowUserSpecificSettings { get; set; }
-
-		public bool ForceApplicationPasswordWindows { get; set; }
-
-		public bool DisableAutoUpdate { get; set; }
-
-		public bool DisableSharedFavorites { get; set; }
-
-		public PromptForOfflinePassword PromptForOfflinePassword { get; set; }
-
-		public bool DisableLocalPassword { get; set; }
-
-		public bool DisablePasswordVariable { get; set; }
-
-		public bool DisableSharedPassword { get; set; }
-
-		public bool DisableRdmAgentAndJump { get; set; }
-
-		public int OfflineModeExpiration { get; set; }
-
-		public int PasswordClipboard { get; set; }
-
-		public int PasswordHistory { get; set; }
-
-		/// <summary>
-		/// The data source settings serialized as XML (the whole <see cref="Daldevel.RemoteDesktopManager.Business.DataSourceSettings"/>).
-		/// </summary>
-		public string Settings { get; set; }
-
-		public string RepositoryID { get; set; }
-
-		public string ConnectionCacheID { get; set; }
-
-		public string IntelligentCacheID { get; set; }
-
-		/// <summary>
-		/// Version of the entries on the server when the settings were read.
-		/// </summary>
-		public byte[] Version { get; set; }
-
-		public bool IsConnectionCached { get; set; }
-
 		public bool IncludeConnections { get; set; }
 
 		public RDMOConnectionInfo[] Connections { get; set; }
 
 		public DataSourceSettingsEntity ToDataSourceSettingsEntity()
 		{
-			return new DataSourceSettingsEntity
-			{
-				DBID = DBID,
-				AllowLogCommentsEditing = AllowLogCommentsEditing,
-				AutoLockOnIdle = AutoLockOnIdle,
-				AutoLockOnMinimize = AutoLockOnMinimize,
-				AutoLockTimeOut = AutoLockTimeOut,
-				ConnectionUnsafePassword = ConnectionUnsafePassword,
-				DisableDragAndDrop = DisableDragAndDrop,
-				DisableToolPassword = DisableToolPassword,
-				DisablePrivateVault = DisablePrivateVault,
-				DisableDataSourcePassword = DisableDataSourcePassword,
-				DisableUserSpecificSettingsPassword = DisableUserSpecificSettingsPassword,
-				ExcludedTypes = ExcludedTypes,
-				HideRegistration = HideRegistration,
-				CheckMinimalVersion = CheckMinimalVersion,
-				Serial = Serial,
-				JumpSerial = JumpSerial,
-				SystemMessage = SystemMessage,
-				RDMInstallerPath = RDMInstallerPath,
-				RDMMinimalVersion = RDMMinimalVersion,
-				PVMInstallerPath = PVMInstallerPath,
-				PVMMinimalVersion = PVMMinimalVersion,
-				AllowOfflineCaching = AllowOfflineCaching,
-				AllowOfflineMode = AllowOfflineMode,
-				AllowOfflineEdit = AllowOfflineEdit,
-				SecurityProviderName = SecurityProviderName,
-				SecurityProviderSettings = SecurityProviderSettings,
-				AllowAttachments = AllowAttachments,
-				AllowClipboardPassword = AllowClipboardPassword,
-				AllowConnectionLogs = AllowConnectionLogs,
-				AllowLocalSpecificSettings = AllowLocalSpecificSettings,
-				AllowRevealPassword = AllowRevealPassword,
-				AllowSendKeyPassword = AllowSendKeyPassword,
-				AllowUserSpecificSettings = AllowUserSpecificSettings,
-				ForceApplicationPasswordWindows = ForceApplicationPasswordWindows,
-				DisableAutoUpdate = DisableAutoUpdate,
-				DisableSharedFavorites = DisableSharedFavorites,
-				PromptForOfflinePassword = PromptForOfflinePassword,
-				DisableLocalPassword = DisableLocalPassword,
-				DisablePasswordVariable = DisablePasswordVariable,
-				DisableSharedPassword = DisableSharedPassword,
-				DisableRdmAgentAndJump = DisableRdmAgentAndJump,
-				OfflineModeExpiration = OfflineModeExpiration,
-				PasswordClipboard = PasswordClipboard,
-				PasswordHistory = PasswordHistory,
-				Settings = Settings,
-				RepositoryID = RepositoryID,
-				ConnectionCacheID = ConnectionCacheID,
-				IntelligentCacheID = IntelligentCacheID,
-				Version = Version,
-				IsConnectionCached = IsConnectionCached,
-				Connections = Connections == null ? null : Array.ConvertAll(Connections, connection => connection == null ? null : connection.ToConnectionInfoEntity())
-			};
+			DataSourceSettingsEntity entity = ResultConverter.CopyProperties(this, new DataSourceSettingsEntity());
+			entity.Connections = Connections == null ? null : Array.ConvertAll(Connections, connection => connection == null ? null : connection.ToConnectionInfoEntity());
+			return entity;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
@@ -6,40 +7,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	/// A to-do item sent to a Remote Desktop Manager Server.
 	/// </summary>
 	[Serializable]
-	public class RDMSTodo
+	public class RDMSTodo : TodoEntity
 	{
-		public Guid ID { get; set; }
-
-		public Guid ConnectionID { get; set; }
-
-		public string Name { get; set; }
-
-		public string Data { get; set; }
-
-		public DateTime? DueDate { get; set; }
-
-		public int Priority { get; set; }
-
-		public Guid? PrimaryTodoUsersID { get; set; }
-
-		/// <summary>
-		/// The user saving the to-do.
-		/// </summary>
-		public Guid? UserInfoID { get; set; }
-
 		public TodoEntity TodoEntity()
 		{
-			return new TodoEntity
-			{
-				ID = ID,
-				ConnectionID = ConnectionID,
-				Name = Name,
-				Data = Data,
-				DueDate = DueDate,
-				Priority = Priority,
-				PrimaryTodoUsersID = PrimaryTodoUsersID,
-				UserInfoID = UserInfoID
-			};
+			return ResultConverter.CopyProperties(this, new TodoEntity());
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System;
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
-	/// A role as the server web API carries it (see <see cref="RDMORoleInfo"/>).
+	/// A role (a set of rights given to its members) as the server web API carries it (see <see cref="RDMORoleInfo"/>).
 	/// </summary>
 	[Serializable]
 	public class RoleInfoEntity
@@ -24,6 +24,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 		public string CustomSecurity { get; set; }
 
+		/// <summary>
+		/// Ids of the security groups the role gives access to.
+		/// </summary>
 		public Guid[] GroupInfos { get; set; }
 	}
 }

@@ -8,20 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class SaveAccountInfoEntity
 	{
-		public string Email { get; set; }
-
-		public string FirstName { get; set; }
-
-		public string LastName { get; set; }
-
-		public string CompanyName { get; set; }
-
-		public string Address { get; set; }
-
-		public string CountryCode { get; set; }
-
-		public string CountryName { get; set; }
-
-		public string Phone { get; set; }
 	}
 }

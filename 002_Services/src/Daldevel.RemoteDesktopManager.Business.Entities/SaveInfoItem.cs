@@ -8,10 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class SaveInfoItem
 	{
-		public Guid ID { get; set; }
-
-		public SaveResult Result { get; set; }
-
-		public string ErrorMessage { get; set; }
 	}
 }

@@ -22,6 +22,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 		public Guid? PrimaryTodoUsersID { get; set; }
 
+		/// <summary>
+		/// The user saving the to-do.
+		/// </summary>
 		public Guid? UserInfoID { get; set; }
 	}
 }

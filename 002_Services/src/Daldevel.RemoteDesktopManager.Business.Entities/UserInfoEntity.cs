@@ -3,7 +3,8 @@ using System;
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
-	/// A user as the server web API carries it (see <see cref="RDMOUserInfo"/>).
+	/// A user as the server web API carries it (see <see cref="RDMOUserInfo"/>): name, rights, custom security,
+	/// overrides and groups.
 	/// </summary>
 	[Serializable]
 	public class UserInfoEntity
@@ -32,10 +33,19 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
 		public string ConnectionOverrides { get; set; }
 
+		/// <summary>
+		/// Kind of login of the user on the server.
+		/// </summary>
 		public ServerUserType UserType { get; set; }
 
+		/// <summary>
+		/// Ids of the security groups of the user.
+		/// </summary>
 		public Guid[] GroupInfos { get; set; }
 
+		/// <summary>
+		/// Ids of the security groups the user reaches through its roles.
+		/// </summary>
 		public Guid[] RoleGroupInfos { get; set; }
 	}
 }

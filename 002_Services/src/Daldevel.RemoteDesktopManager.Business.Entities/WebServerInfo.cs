@@ -9,10 +9,6 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class WebServerInfo
 	{
-		public string Name { get; set; }
-
-		public string Version { get; set; }
-
 		public string DomainName { get; set; }
 
 		public bool ProxyEnabled { get; set; }

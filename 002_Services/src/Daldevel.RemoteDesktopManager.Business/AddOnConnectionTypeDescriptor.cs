@@ -1,4 +1,3 @@
-using Daldevel.RemoteDesktopManager;
 using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Business

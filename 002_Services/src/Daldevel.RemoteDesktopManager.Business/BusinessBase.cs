@@ -55,11 +55,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 			CleanVaultCacheCore(userSettings);
 		}
 
-		public SaveResult DeleteAttachment(RDMOAttachmentItem attachment)
-		{
-			return DeleteAttachmentCore(attachment);
-		}
-
 		public bool DeleteConnection(Connection connection)
 		{
 			return DeleteConnectionCore(connection);
@@ -582,11 +577,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		protected virtual void CleanVaultCacheCore(string userSettings)
 		{
 			Forward<object>("CleanVaultCache", new Type[] { typeof(string) }, new object[] { userSettings });
-		}
-
-		protected virtual SaveResult DeleteAttachmentCore(RDMOAttachmentItem attachment)
-		{
-			return Forward<SaveResult>("DeleteAttachment", new Type[] { typeof(RDMOAttachmentItem) }, new object[] { attachment });
 		}
 
 		protected virtual bool DeleteConnectionCore(Connection connection)

@@ -1,9 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.IO;
-using System.Text;
-using System.Xml;
-using System.Xml.Serialization;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -11,10 +7,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// Settings of the Cisco AnyConnect VPN add-on, kept as XML in the entry.
 	/// </summary>
 	[Serializable]
-	public class CiscoAnyConnectVPNConfiguration
+	public class CiscoAnyConnectVPNConfiguration : XmlConfiguration<CiscoAnyConnectVPNConfiguration>
 	{
-		private static XmlSerializer serializer;
-
 		public CiscoAnyConnectVPNConfiguration()
 		{
 			ConnectionTimeout = 30;
@@ -45,42 +39,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		[DefaultValue("")]
 		public string UserName { get; set; }
-
-		private static XmlSerializer Serializer
-		{
-			get
-			{
-				if (serializer == null)
-				{
-					serializer = new XmlSerializer(typeof(CiscoAnyConnectVPNConfiguration));
-				}
-
-				return serializer;
-			}
-		}
-
-		/// <summary>Reads the settings from their XML text; empty text gives the default settings.</summary>
-		public static CiscoAnyConnectVPNConfiguration FromXml(string xml)
-		{
-			if (string.IsNullOrEmpty(xml))
-			{
-				return new CiscoAnyConnectVPNConfiguration();
-			}
-
-			using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
-			using (var reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
-			{
-				return (CiscoAnyConnectVPNConfiguration)Serializer.Deserialize(reader);
-			}
-		}
-
-		public string ToXml()
-		{
-			using (var stream = new MemoryStream())
-			{
-				Serializer.Serialize(stream, this);
-				return Encoding.UTF8.GetString(stream.ToArray());
-			}
-		}
 	}
 }

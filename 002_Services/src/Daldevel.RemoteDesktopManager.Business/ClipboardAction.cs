@@ -1,5 +1,3 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -7,27 +5,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class ClipboardAction
 	{
-		public ClipboardAction(string name, Func<Connection, string> valueProvider)
-		{
-			Name = name ?? string.Empty;
-			this.valueProvider = valueProvider;
-		}
-
-		private readonly Func<Connection, string> valueProvider;
-
-		/// <summary>The name shown for the action.</summary>
-		public string Name { get; private set; }
-
-		/// <summary>The text the action puts on the clipboard for an entry.</summary>
-		public string GetValue(Connection connection)
-		{
-			return connection == null || valueProvider == null ? string.Empty : valueProvider(connection) ?? string.Empty;
-		}
-
-		/// <summary>The action is offered for the entry: it has something to copy.</summary>
+		/// <summary>The action is offered for the entry when it has something to copy; this base copies nothing.</summary>
 		public bool ShouldDisplay(Connection connection)
 		{
-			return !string.IsNullOrEmpty(GetValue(connection));
+			return false;
 		}
 	}
 }

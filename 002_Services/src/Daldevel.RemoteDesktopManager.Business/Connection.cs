@@ -6,7 +6,6 @@ using System.Net;
 using System.Xml;
 using System.Xml.Serialization;
 using App.Connections;
-using Daldevel.RemoteDesktopManager;
 using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Business

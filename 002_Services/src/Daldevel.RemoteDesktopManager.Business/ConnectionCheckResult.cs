@@ -24,10 +24,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool HasRefreshed { get; private set; }
 
 		public Connection[] Connections { get; private set; }
-
-		public Connection Connection
-		{
-			get { return Connections.Length == 0 ? null : Connections[0]; }
-		}
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>

@@ -7,7 +7,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		/// <summary>The entry was changed and the change accepted.</summary>
 		public bool Edited { get; set; }
-
-		public Connection Connection { get; set; }
 	}
 }

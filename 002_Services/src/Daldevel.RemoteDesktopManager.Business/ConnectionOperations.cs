@@ -9,7 +9,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using App.Connections;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

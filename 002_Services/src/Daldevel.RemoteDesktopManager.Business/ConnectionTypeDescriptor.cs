@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using App.Connections;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

@@ -1,5 +1,3 @@
-using Daldevel.RemoteDesktopManager;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>

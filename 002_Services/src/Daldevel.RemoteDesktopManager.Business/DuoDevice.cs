@@ -9,8 +9,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string DisplayName { get; set; }
 
-		public DuoCapability[] Capabilities { get; set; }
-
 		public override string ToString()
 		{
 			return string.IsNullOrEmpty(DisplayName) ? DeviceID : DisplayName;

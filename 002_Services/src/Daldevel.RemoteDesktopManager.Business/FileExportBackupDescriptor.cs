@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using App.Connections;
-using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

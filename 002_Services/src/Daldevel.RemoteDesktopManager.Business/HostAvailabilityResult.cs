@@ -9,12 +9,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		{
 		}
 
-		public HostAvailabilityResult(string name, bool opened)
-		{
-			Name = name;
-			Opened = opened;
-		}
-
 		/// <summary>
 		/// Name of the VPN.
 		/// </summary>

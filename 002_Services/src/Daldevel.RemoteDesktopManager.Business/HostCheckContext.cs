@@ -1,4 +1,3 @@
-using System;
 using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,5 +1,3 @@
-using App.Connections;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -7,16 +5,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public interface ICredentialProvider
 	{
-		IKeyChainItem[] GetItems();
-
-		bool Exists(string name);
-
-		bool TryGetCredential(string name, out string username, out string password);
-
-		bool SaveCredential(string target, string username, string password, string comment, CredentialApi.CRED_PERSIST credPersist, CredentialApi.CRED_TYPE credType);
-
-		void Delete(string entry);
-
-		ICredentialResult GetConnectionCredential(CredentialsConnection connection);
 	}
 }

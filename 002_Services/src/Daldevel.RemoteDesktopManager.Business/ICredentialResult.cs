@@ -5,12 +5,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public interface ICredentialResult
 	{
-		bool Result { get; }
-
-		string UserName { get; }
-
-		string Domain { get; }
-
-		string Password { get; }
 	}
 }

@@ -5,8 +5,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public interface IProtocolProvider
 	{
-		string ProtocolName { get; }
-
-		string BuildConnectionLink(Connection connection);
 	}
 }

@@ -1,5 +1,3 @@
-using App.Connections;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -7,12 +5,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public interface ITwoFactorAuthenticationProvider
 	{
-		ITwoFactorDescriptor[] Descriptors { get; }
-
-		ITwoFactorDescriptor GetDescriptorByType(TwoFactorAuthenticationType authenticationType);
-
-		ITwoFactorDescriptor GetDescriptorByName(string name);
-
-		bool IsValid(TwoFactorInfo twoFactorInfo, DataSource2 dataSource);
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

@@ -1,5 +1,4 @@
 using App.Connections;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

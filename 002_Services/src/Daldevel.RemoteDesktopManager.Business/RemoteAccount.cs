@@ -1,28 +1,20 @@
-using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
-	/// A local account of a remote machine (the WMI class Win32_Account).
+	/// A local account of a remote machine (the WMI class Win32_Account): the values of the inventory row it becomes,
+	/// except that WMI gives the SID type as a number.
 	/// </summary>
-	public class RemoteAccount
+	public class RemoteAccount : SystemInventory.LocalAccount
 	{
-		public string Caption { get; set; }
+		public new byte SIDType { get; set; }
 
-		public string ClassName { get; set; }
-
-		public string Description { get; set; }
-
-		public string Domain { get; set; }
-
-		public DateTime InstallDate { get; set; }
-
-		public string Name { get; set; }
-
-		public string SID { get; set; }
-
-		public byte SIDType { get; set; }
-
-		public string Status { get; set; }
+		/// <summary>Same as <see cref="SystemInventory.LocalAccount.AccountStatus"/> (the WMI name).</summary>
+		public string Status
+		{
+			get { return AccountStatus; }
+			set { AccountStatus = value; }
+		}
 	}
 }

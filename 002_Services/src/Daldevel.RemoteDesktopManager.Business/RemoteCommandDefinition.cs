@@ -8,10 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public class RemoteCommandDefinition
 	{
-		public string CommandID { get; set; }
-
-		public string Name { get; set; }
-
-		public string Description { get; set; }
 	}
 }

@@ -1,32 +1,12 @@
-using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
-	/// An update installed on a remote machine (the WMI class Win32_QuickFixEngineering).
+	/// An update installed on a remote machine (the WMI class Win32_QuickFixEngineering): the same values as the
+	/// inventory row it becomes.
 	/// </summary>
-	public class RemoteQuickFixEngineering
+	public class RemoteQuickFixEngineering : SystemInventory.QuickFixEngineering
 	{
-		public string Caption { get; set; }
-
-		public string CSName { get; set; }
-
-		public string Description { get; set; }
-
-		public string FixComments { get; set; }
-
-		public string FixStatus { get; set; }
-
-		public string HotFixID { get; set; }
-
-		public DateTime InstallDate { get; set; }
-
-		public string InstalledBy { get; set; }
-
-		public string InstalledOn { get; set; }
-
-		public string Name { get; set; }
-
-		public string ServicePackInEffect { get; set; }
 	}
 }

@@ -10,10 +10,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public SchemaDataTable()
 		{
 		}
-
-		public SchemaDataTable(string tableName)
-			: base(tableName)
-		{
-		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using App.Connections;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

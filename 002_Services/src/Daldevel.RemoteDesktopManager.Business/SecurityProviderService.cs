@@ -1,8 +1,6 @@
-using System;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using App.Connections;
-using Daldevel.Utils;
 using NativeBindings;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,5 +1,3 @@
-using App.Connections;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>

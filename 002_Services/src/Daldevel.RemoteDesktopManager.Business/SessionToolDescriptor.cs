@@ -1,5 +1,3 @@
-using Daldevel.RemoteDesktopManager;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -7,14 +5,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class SessionToolDescriptor : SubTypeContactHandler
 	{
-		public SessionToolDescriptor(SessionToolConnectionType toolType, string description)
-			: base(toolType, string.Empty, description)
-		{
-		}
-
-		public SessionToolConnectionType ToolType
-		{
-			get { return (SessionToolConnectionType)TypeValue; }
-		}
 	}
 }

@@ -39,15 +39,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Comment { get; set; }
 
-		/// <summary>
-		/// Same as <see cref="Comment"/> (the name some callers use).
-		/// </summary>
-		public string Note
-		{
-			get { return Comment; }
-			set { Comment = value; }
-		}
-
 		public int Status { get; set; }
 
 		public DateTime CreationTime { get; set; }

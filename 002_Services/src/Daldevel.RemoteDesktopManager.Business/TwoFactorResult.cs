@@ -5,8 +5,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class TwoFactorResult
 	{
-		public bool Success { get; set; }
-
-		public string Message { get; set; }
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

@@ -1,8 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.IO;
-using System.Text;
-using System.Xml;
 using System.Xml.Serialization;
 
 namespace Daldevel.RemoteDesktopManager.Business
@@ -11,10 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// Settings of the Windows Explorer session add-on, kept as XML in the entry.
 	/// </summary>
 	[Serializable]
-	public class WindowsExplorerConfiguration
+	public class WindowsExplorerConfiguration : XmlConfiguration<WindowsExplorerConfiguration>
 	{
-		private static XmlSerializer serializer;
-
 		public WindowsExplorerConfiguration()
 		{
 			Domain = string.Empty;
@@ -45,43 +40,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string Host
 		{
 			get { return Folder; }
-		}
-
-		private static XmlSerializer Serializer
-		{
-			get
-			{
-				if (serializer == null)
-				{
-					serializer = new XmlSerializer(typeof(WindowsExplorerConfiguration));
-				}
-
-				return serializer;
-			}
-		}
-
-		/// <summary>Reads the settings from their XML text; empty text gives the default settings.</summary>
-		public static WindowsExplorerConfiguration FromXml(string xml)
-		{
-			if (string.IsNullOrEmpty(xml))
-			{
-				return new WindowsExplorerConfiguration();
-			}
-
-			using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
-			using (var reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
-			{
-				return (WindowsExplorerConfiguration)Serializer.Deserialize(reader);
-			}
-		}
-
-		public string ToXml()
-		{
-			using (var stream = new MemoryStream())
-			{
-				Serializer.Serialize(stream, this);
-				return Encoding.UTF8.GetString(stream.ToArray());
-			}
 		}
 	}
 }

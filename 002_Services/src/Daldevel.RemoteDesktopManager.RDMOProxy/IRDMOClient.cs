@@ -99,8 +99,6 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
 		byte[] GetMaxSessionVersion();
 
-		DataTable GetOpenedConnections();
-
 		UserEntity GetUser(Guid userId);
 
 		Guid[] GetUserGroupInfos(Guid userInfoId);
@@ -156,8 +154,6 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		void SendSupportMessage(string companyName, string email, string subject, string message, string messageDetail, string productInfo, List<RDMOEmailAttachment> attachments = null);
 
 		RDMOSaveBackupResult StarBackupHistory(string dataSourceName, int historyId, bool star);
-
-		void TruncateHistory(DateTime date);
 
 		SaveResult UpdateLogEntry4(Guid logEntryId, DateTime endDateTime, string closePrompt);
 	}

@@ -8,24 +8,5 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 	[Serializable]
 	public class RDMOBackupHistory
 	{
-		public int ID { get; set; }
-
-		public string DataSourceName { get; set; }
-
-		public DateTime CreationDate { get; set; }
-
-		public string MachineName { get; set; }
-
-		public string UserName { get; set; }
-
-		public int EntryCount { get; set; }
-
-		public int ItemCount { get; set; }
-
-		public bool ManualBackup { get; set; }
-
-		public bool Star { get; set; }
-
-		public string Note { get; set; }
 	}
 }

@@ -10,8 +10,6 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 	{
 		public string Email { get; set; }
 
-		public string Password { get; set; }
-
 		public string FirstName { get; set; }
 
 		public string LastName { get; set; }

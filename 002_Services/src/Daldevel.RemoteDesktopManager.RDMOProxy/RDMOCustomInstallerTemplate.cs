@@ -8,10 +8,5 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 	[Serializable]
 	public class RDMOCustomInstallerTemplate
 	{
-		public string ID { get; set; }
-
-		public string Name { get; set; }
-
-		public string Description { get; set; }
 	}
 }

@@ -8,12 +8,5 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 	[Serializable]
 	public class RDMODriveDataSourceInfo
 	{
-		public Guid ID { get; set; }
-
-		public string Name { get; set; }
-
-		public string FileName { get; set; }
-
-		public DateTime ModifiedDate { get; set; }
 	}
 }

@@ -8,8 +8,5 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 	[Serializable]
 	public class RDMOEmailAttachment
 	{
-		public string FileName { get; set; }
-
-		public byte[] Content { get; set; }
 	}
 }

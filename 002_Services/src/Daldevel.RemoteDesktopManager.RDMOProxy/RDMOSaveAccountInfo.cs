@@ -1,4 +1,5 @@
 using System;
+using App.Connections;
 
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
@@ -29,17 +30,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		/// </summary>
 		public RDMOAccountInfo ConvertToRDMOAccountInfoEntity()
 		{
-			return new RDMOAccountInfo
-			{
-				Email = Email,
-				FirstName = FirstName,
-				LastName = LastName,
-				CompanyName = CompanyName,
-				Address = Address,
-				CountryCode = CountryCode,
-				CountryName = CountryName,
-				Phone = Phone
-			};
+			return ResultConverter.CopyProperties(this, new RDMOAccountInfo());
 		}
 	}
 }

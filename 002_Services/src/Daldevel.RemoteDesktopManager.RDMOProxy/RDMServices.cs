@@ -1,9 +1,7 @@
 using System;
-using System.Data;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;
-using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
@@ -11,17 +9,16 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 	/// <summary>
 	/// SOAP (ASMX) client of the Remote Desktop Manager Online web service: one method per service operation, each
 	/// sent with <see cref="SoapHttpClientProtocol.Invoke"/> to <see cref="System.Web.Services.Protocols.WebClientProtocol.Url"/>.
-	/// After a login, <see cref="SessionHeaderValue"/> carries the session key with every call.
+	/// After a login, <see cref="RDMServicesBase{THeader}.SessionHeaderValue"/> carries the session key with every call.
+	/// Every operation is sent in <see cref="ServiceNamespace"/> (the binding's), with the action {namespace}/{operation}.
 	/// </summary>
 	[WebServiceBinding(Name = "RDMOServicesSoap", Namespace = ServiceNamespace)]
-	public class RDMServices : SoapHttpClientProtocol
+	public class RDMServices : RDMServicesBase<SessionHeader>
 	{
 		public const string ServiceNamespace = "http://vendor.example/rdmo";
 
-		public SessionHeader SessionHeaderValue;
-
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/AddCustomInstaller", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult AddCustomInstaller(RDMOCustomInstaller customInstaller, byte[] data)
 		{
 			object[] results = Invoke("AddCustomInstaller", new object[] { customInstaller, data });
@@ -29,7 +26,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/AddLogEntry", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult AddLogEntry(RDMOLogEntry logEntry)
 		{
 			object[] results = Invoke("AddLogEntry", new object[] { logEntry });
@@ -37,7 +34,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ApplyLicense", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOApplyLicenseResult ApplyLicense(string serial)
 		{
 			object[] results = Invoke("ApplyLicense", new object[] { serial });
@@ -45,7 +42,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ChangePassword", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult ChangePassword(string oldPassword, string newPassword)
 		{
 			object[] results = Invoke("ChangePassword", new object[] { oldPassword, newPassword });
@@ -53,14 +50,14 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ChangeSecurityProvider", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveInfo ChangeSecurityProvider(RDMOConnectionInfo[] connectionInfos, RDMODataSourceSettings dataSourceSettings)
 		{
 			object[] results = Invoke("ChangeSecurityProvider", new object[] { connectionInfos, dataSourceSettings });
 			return (RDMOSaveInfo)results[0];
 		}
 
-		[SoapDocumentMethod(ServiceNamespace + "/CreateAccount", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOCreateAccountResult CreateAccount(RDMOCreateAccountInfo accountInfo)
 		{
 			object[] results = Invoke("CreateAccount", new object[] { accountInfo });
@@ -68,7 +65,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteAttachment", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteAttachment(RDMOAttachmentItem attachment)
 		{
 			object[] results = Invoke("DeleteAttachment", new object[] { attachment });
@@ -76,7 +73,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteBackup", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteBackup(string dataSourceName)
 		{
 			object[] results = Invoke("DeleteBackup", new object[] { dataSourceName });
@@ -84,7 +81,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteBackupHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteBackupHistory(string dataSourceName, int historyID)
 		{
 			object[] results = Invoke("DeleteBackupHistory", new object[] { dataSourceName, historyID });
@@ -92,7 +89,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteConnection", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteConnection(string connectionID)
 		{
 			object[] results = Invoke("DeleteConnection", new object[] { connectionID });
@@ -100,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteCustomInstaller", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteCustomInstaller(string customInstallerID)
 		{
 			object[] results = Invoke("DeleteCustomInstaller", new object[] { customInstallerID });
@@ -108,7 +105,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteGroupInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteGroupInfo(Guid groupInfoID)
 		{
 			object[] results = Invoke("DeleteGroupInfo", new object[] { groupInfoID });
@@ -116,14 +113,14 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteHistory2", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void DeleteHistory2(Guid? connectionID, int? historyID, DateTime? date)
 		{
 			Invoke("DeleteHistory2", new object[] { connectionID, historyID, date });
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteUserInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteUserInfo(Guid userInfoID)
 		{
 			object[] results = Invoke("DeleteUserInfo", new object[] { userInfoID });
@@ -131,7 +128,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteUserLicense", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODeleteResult DeleteUserLicense(string userLicenseID)
 		{
 			object[] results = Invoke("DeleteUserLicense", new object[] { userLicenseID });
@@ -139,7 +136,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetAccountInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public AccountInfoEntity GetAccountInfo()
 		{
 			object[] results = Invoke("GetAccountInfo", new object[0]);
@@ -147,23 +144,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetAttachmentDocument", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public byte[] GetAttachmentDocument(string connectionID, string attachmentID)
-		{
-			object[] results = Invoke("GetAttachmentDocument", new object[] { connectionID, attachmentID });
-			return (byte[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetAttachments", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOAttachmentItem[] GetAttachments(string connectionID)
-		{
-			object[] results = Invoke("GetAttachments", new object[] { connectionID });
-			return (RDMOAttachmentItem[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetBackupDataSources", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string[] GetBackupDataSources()
 		{
 			object[] results = Invoke("GetBackupDataSources", new object[0]);
@@ -171,7 +152,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetBackupHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOBackupHistory[] GetBackupHistory(string dataSourceName)
 		{
 			object[] results = Invoke("GetBackupHistory", new object[] { dataSourceName });
@@ -179,7 +160,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetConnectionCacheIDAndVersion", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public CacheValues GetConnectionCacheIDAndVersion(string dataSourceID)
 		{
 			object[] results = Invoke("GetConnectionCacheIDAndVersion", new object[] { dataSourceID });
@@ -187,15 +168,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetConnectionOverridesHash", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string GetConnectionOverridesHash()
-		{
-			object[] results = Invoke("GetConnectionOverridesHash", new object[0]);
-			return (string)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetConnectionsEx", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOConnectionInfos GetConnectionsEx(byte[] version)
 		{
 			object[] results = Invoke("GetConnectionsEx", new object[] { version });
@@ -203,7 +176,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetCustomInstallerExeFileUrl", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string GetCustomInstallerExeFileUrl(string customInstallerID)
 		{
 			object[] results = Invoke("GetCustomInstallerExeFileUrl", new object[] { customInstallerID });
@@ -211,7 +184,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetCustomInstallerMsiFileUrl", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string GetCustomInstallerMsiFileUrl(string customInstallerID)
 		{
 			object[] results = Invoke("GetCustomInstallerMsiFileUrl", new object[] { customInstallerID });
@@ -219,7 +192,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetCustomInstallers", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOCustomInstaller[] GetCustomInstallers()
 		{
 			object[] results = Invoke("GetCustomInstallers", new object[0]);
@@ -227,7 +200,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetCustomInstallersPvm", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOCustomInstaller[] GetCustomInstallersPvm()
 		{
 			object[] results = Invoke("GetCustomInstallersPvm", new object[0]);
@@ -235,7 +208,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetCustomInstallerTemplates", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOCustomInstallerTemplate[] GetCustomInstallerTemplates()
 		{
 			object[] results = Invoke("GetCustomInstallerTemplates", new object[0]);
@@ -243,7 +216,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetCustomInstallerTemplatesPvm", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOCustomInstallerTemplate[] GetCustomInstallerTemplatesPvm()
 		{
 			object[] results = Invoke("GetCustomInstallerTemplatesPvm", new object[0]);
@@ -251,7 +224,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDataSourceDetailInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODataSourceDetailInfo GetDataSourceDetailInfo()
 		{
 			object[] results = Invoke("GetDataSourceDetailInfo", new object[0]);
@@ -259,15 +232,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDataSourceInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMODataSourceInfo GetDataSourceInfo()
-		{
-			object[] results = Invoke("GetDataSourceInfo", new object[0]);
-			return (RDMODataSourceInfo)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDataSourceSettingsAndConnectionsEx", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODataSourceSettings GetDataSourceSettingsAndConnectionsEx(byte[] version)
 		{
 			object[] results = Invoke("GetDataSourceSettingsAndConnectionsEx", new object[] { version });
@@ -275,7 +240,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDataSources", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODataSourceInfo[] GetDataSources(string userName, string password)
 		{
 			object[] results = Invoke("GetDataSources", new object[] { userName, password });
@@ -283,7 +248,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDriveConnectionsFileUrl", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string GetDriveConnectionsFileUrl(string fileName)
 		{
 			object[] results = Invoke("GetDriveConnectionsFileUrl", new object[] { fileName });
@@ -291,7 +256,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDriveDataSources", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODriveDataSourceInfo[] GetDriveDataSources()
 		{
 			object[] results = Invoke("GetDriveDataSources", new object[0]);
@@ -299,119 +264,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetEmbeddedAttachment", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string GetEmbeddedAttachment(string connectionID, string attachmentID)
-		{
-			object[] results = Invoke("GetEmbeddedAttachment", new object[] { connectionID, attachmentID });
-			return (string)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetGroupInfos", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOGroupInfo[] GetGroupInfos()
-		{
-			object[] results = Invoke("GetGroupInfos", new object[0]);
-			return (RDMOGroupInfo[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetGroupInfosByUserInfoId", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOGroupInfo[] GetGroupInfosByUserInfoId(Guid userInfoID)
-		{
-			object[] results = Invoke("GetGroupInfosByUserInfoId", new object[] { userInfoID });
-			return (RDMOGroupInfo[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetGroupNames", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string[] GetGroupNames()
-		{
-			object[] results = Invoke("GetGroupNames", new object[0]);
-			return (string[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetHistory(Guid connectionID)
-		{
-			object[] results = Invoke("GetHistory", new object[] { connectionID });
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetHistoryData", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string GetHistoryData(Guid connectionID, int historyID)
-		{
-			object[] results = Invoke("GetHistoryData", new object[] { connectionID, historyID });
-			return (string)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetHistoryDeleted", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetHistoryDeleted()
-		{
-			object[] results = Invoke("GetHistoryDeleted", new object[0]);
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetLogEntries", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOLogEntries GetLogEntries(RDMOLogFilter filter)
-		{
-			object[] results = Invoke("GetLogEntries", new object[] { filter });
-			return (RDMOLogEntries)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetMachineNames", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string[] GetMachineNames()
-		{
-			object[] results = Invoke("GetMachineNames", new object[0]);
-			return (string[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetMaxSessionVersion", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public byte[] GetMaxSessionVersion(string dataSourceID)
-		{
-			object[] results = Invoke("GetMaxSessionVersion", new object[] { dataSourceID });
-			return (byte[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetOpenedConnectionInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetOpenedConnectionInfo(Guid connectionID)
-		{
-			object[] results = Invoke("GetOpenedConnectionInfo", new object[] { connectionID });
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetOpenedConnections", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetOpenedConnections()
-		{
-			object[] results = Invoke("GetOpenedConnections", new object[0]);
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUser", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public UserEntity GetUser(Guid userInfoID)
-		{
-			object[] results = Invoke("GetUser", new object[] { userInfoID });
-			return (UserEntity)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUserGroupInfos", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public Guid[] GetUserGroupInfos(Guid userInfoID)
-		{
-			object[] results = Invoke("GetUserGroupInfos", new object[] { userInfoID });
-			return (Guid[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUserLicenses", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOUserLicense[] GetUserLicenses()
 		{
 			object[] results = Invoke("GetUserLicenses", new object[0]);
@@ -419,52 +272,22 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUserNames", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string[] GetUserNames()
-		{
-			object[] results = Invoke("GetUserNames", new object[0]);
-			return (string[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUsers", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public UserEntity[] GetUsers()
-		{
-			object[] results = Invoke("GetUsers", new object[0]);
-			return (UserEntity[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/IsMaximumUserReached", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool IsMaximumUserReached()
 		{
 			object[] results = Invoke("IsMaximumUserReached", new object[0]);
 			return (bool)results[0];
 		}
 
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/KeepAlive", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public void KeepAlive()
-		{
-			Invoke("KeepAlive", new object[0]);
-		}
-
-		[SoapDocumentMethod(ServiceNamespace + "/Login2", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOLoginInfo Login2(RDMOLoginParameters loginParameters)
 		{
 			object[] results = Invoke("Login2", new object[] { loginParameters });
 			return (RDMOLoginInfo)results[0];
 		}
 
-		[SoapDocumentMethod(ServiceNamespace + "/NoSessionNoAuth", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public bool NoSessionNoAuth()
-		{
-			object[] results = Invoke("NoSessionNoAuth", new object[0]);
-			return (bool)results[0];
-		}
-
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/RestoreBackupHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public byte[] RestoreBackupHistory(string dataSourceName, int historyID)
 		{
 			object[] results = Invoke("RestoreBackupHistory", new object[] { dataSourceName, historyID });
@@ -472,7 +295,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveAccount", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveAccount(RDMOSaveAccountInfo accountInfo)
 		{
 			object[] results = Invoke("SaveAccount", new object[] { accountInfo });
@@ -480,7 +303,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveAttachment", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveAttachment(RDMOAttachmentItem attachment)
 		{
 			object[] results = Invoke("SaveAttachment", new object[] { attachment });
@@ -488,7 +311,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveAttachmentDocument", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveAttachmentDocument(string connectionID, string attachmentID, byte[] data)
 		{
 			object[] results = Invoke("SaveAttachmentDocument", new object[] { connectionID, attachmentID, data });
@@ -496,7 +319,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveBackupHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveBackupResult SaveBackupHistory(RDMOSaveBackupInfo backupInfo, byte[] data)
 		{
 			object[] results = Invoke("SaveBackupHistory", new object[] { backupInfo, data });
@@ -504,7 +327,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveBackupHistoryNote", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveBackupResult SaveBackupHistoryNote(string dataSourceName, int historyID, string note)
 		{
 			object[] results = Invoke("SaveBackupHistoryNote", new object[] { dataSourceName, historyID, note });
@@ -512,15 +335,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveConnection", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOSaveInfo SaveConnection(RDMOConnectionInfo connectionInfo)
-		{
-			object[] results = Invoke("SaveConnection", new object[] { connectionInfo });
-			return (RDMOSaveInfo)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveConnectionOverride", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveConnectionOverride(RDMOConnectionOverrideInfo overrideInfo)
 		{
 			object[] results = Invoke("SaveConnectionOverride", new object[] { overrideInfo });
@@ -528,15 +343,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveConnections", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOSaveInfo SaveConnections(RDMOConnectionInfo[] connectionInfos)
-		{
-			object[] results = Invoke("SaveConnections", new object[] { connectionInfos });
-			return (RDMOSaveInfo)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveDataSourceSettings", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveDataSourceSettings(RDMODataSourceSettings dataSourceSettings)
 		{
 			object[] results = Invoke("SaveDataSourceSettings", new object[] { dataSourceSettings });
@@ -544,7 +351,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveGroupInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveGroupInfo(string originalName, RDMOGroupInfo groupInfo)
 		{
 			object[] results = Invoke("SaveGroupInfo", new object[] { originalName, groupInfo });
@@ -552,7 +359,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveUser", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveUser(UserEntity user)
 		{
 			object[] results = Invoke("SaveUser", new object[] { user });
@@ -560,7 +367,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveUserLicense", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveUserLicense(RDMOUserLicense userLicense)
 		{
 			object[] results = Invoke("SaveUserLicense", new object[] { userLicense });
@@ -568,7 +375,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveUserSettings", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult SaveUserSettings(string xml)
 		{
 			object[] results = Invoke("SaveUserSettings", new object[] { xml });
@@ -576,21 +383,21 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SendErrorMessage", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void SendErrorMessage(string companyName, string email, string message, string errorMessage, string productInfo)
 		{
 			Invoke("SendErrorMessage", new object[] { companyName, email, message, errorMessage, productInfo });
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SendSupportMessageWithAttachement", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void SendSupportMessageWithAttachement(string key, string companyName, string email, string subject, string message, string messageDetail, string productInfo, RDMOEmailAttachment[] attachments)
 		{
 			Invoke("SendSupportMessageWithAttachement", new object[] { key, companyName, email, subject, message, messageDetail, productInfo, attachments });
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/StarBackupHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveBackupResult StarBackupHistory(string dataSourceName, int historyID, bool star)
 		{
 			object[] results = Invoke("StarBackupHistory", new object[] { dataSourceName, historyID, star });
@@ -598,14 +405,14 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/TruncateHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void TruncateHistory(DateTime date)
 		{
 			Invoke("TruncateHistory", new object[] { date });
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/UpdateLogEntry3", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult UpdateLogEntry3(RDMOLogEntry logEntry)
 		{
 			object[] results = Invoke("UpdateLogEntry3", new object[] { logEntry });
@@ -613,7 +420,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/UpdateLogEntry4", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveResult UpdateLogEntry4(Guid logEntryID, DateTime endDateTime, string closePrompt)
 		{
 			object[] results = Invoke("UpdateLogEntry4", new object[] { logEntryID, endDateTime, closePrompt });

@@ -12,17 +12,16 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 	/// <summary>
 	/// SOAP (ASMX) client of the Remote Desktop Manager Server legacy web service: one method per service operation,
 	/// each sent with <see cref="SoapHttpClientProtocol.Invoke"/> to <see cref="System.Web.Services.Protocols.WebClientProtocol.Url"/>.
-	/// After a login, <see cref="SessionHeaderValue"/> carries the session key with every call.
+	/// After a login, <see cref="RDMServicesBase{THeader}.SessionHeaderValue"/> carries the session key with every call.
+	/// Every operation is sent in <see cref="ServiceNamespace"/> (the binding's), with the action {namespace}/{operation}.
 	/// </summary>
 	[WebServiceBinding(Name = "RDMSServicesSoap", Namespace = ServiceNamespace)]
-	public class RDMSServices : SoapHttpClientProtocol
+	public class RDMSServices : RDMServicesBase<SessionHeader>
 	{
 		public const string ServiceNamespace = "http://vendor.example/rdms";
 
-		public SessionHeader SessionHeaderValue;
-
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/AddLogEntry", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult AddLogEntry(RDMOLogEntry logEntry)
 		{
 			object[] results = Invoke("AddLogEntry", new object[] { logEntry });
@@ -30,7 +29,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/AddUser", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult AddUser(UserEntity user)
 		{
 			object[] results = Invoke("AddUser", new object[] { user });
@@ -38,7 +37,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/AddUserInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult AddUserInfo(RDMOUserInfo userInfo, string password)
 		{
 			object[] results = Invoke("AddUserInfo", new object[] { userInfo, password });
@@ -46,7 +45,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/AzureMFAValidate", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool AzureMFAValidate(string userName, string otp, string deviceId, AzureMFAMode mode)
 		{
 			object[] results = Invoke("AzureMFAValidate", new object[] { userName, otp, deviceId, mode });
@@ -54,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ChangePassword", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult ChangePassword(string userName, string password)
 		{
 			object[] results = Invoke("ChangePassword", new object[] { userName, password });
@@ -62,7 +61,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ChangeSecurityProvider", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOSaveInfo ChangeSecurityProvider(RDMOConnectionInfo[] connectionInfos, RDMODataSourceSettings settings)
 		{
 			object[] results = Invoke("ChangeSecurityProvider", new object[] { connectionInfos, settings });
@@ -70,7 +69,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteAttachment", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult DeleteAttachment(RDMOAttachmentItem attachment)
 		{
 			object[] results = Invoke("DeleteAttachment", new object[] { attachment });
@@ -78,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteConnection", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult DeleteConnection(string connectionID)
 		{
 			object[] results = Invoke("DeleteConnection", new object[] { connectionID });
@@ -86,7 +85,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteGroupInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult DeleteGroupInfo(Guid groupInfoID)
 		{
 			object[] results = Invoke("DeleteGroupInfo", new object[] { groupInfoID });
@@ -94,14 +93,14 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void DeleteHistory(Guid? connectionID, int? historyID)
 		{
 			Invoke("DeleteHistory", new object[] { connectionID, historyID });
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteRepository", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult DeleteRepository(Guid repositoryID, Guid? newRepositoryID)
 		{
 			object[] results = Invoke("DeleteRepository", new object[] { repositoryID, newRepositoryID });
@@ -109,7 +108,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteRoleInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult DeleteRoleInfo(Guid roleInfoID)
 		{
 			object[] results = Invoke("DeleteRoleInfo", new object[] { roleInfoID });
@@ -117,7 +116,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/DeleteUserInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult DeleteUserInfo(Guid userInfoID)
 		{
 			object[] results = Invoke("DeleteUserInfo", new object[] { userInfoID });
@@ -125,7 +124,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ExecuteBatchRemoteCommands", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RemoteCommandBatchResult ExecuteBatchRemoteCommands(RemoteCommandBatchInput input)
 		{
 			object[] results = Invoke("ExecuteBatchRemoteCommands", new object[] { input });
@@ -133,7 +132,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ExecuteRemoteCommand", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RemoteCommandResult ExecuteRemoteCommand(string commandName, RemoteCommandInput input)
 		{
 			object[] results = Invoke("ExecuteRemoteCommand", new object[] { commandName, input });
@@ -141,23 +140,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetAttachmentDocument", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public byte[] GetAttachmentDocument(string connectionID, string attachmentID)
-		{
-			object[] results = Invoke("GetAttachmentDocument", new object[] { connectionID, attachmentID });
-			return (byte[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetAttachments", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOAttachmentItem[] GetAttachments(string connectionID)
-		{
-			object[] results = Invoke("GetAttachments", new object[] { connectionID });
-			return (RDMOAttachmentItem[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetConnectionCacheID", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string GetConnectionCacheID()
 		{
 			object[] results = Invoke("GetConnectionCacheID", new object[0]);
@@ -165,7 +148,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetConnectionCacheIDAndVersion", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public CacheValues GetConnectionCacheIDAndVersion(string versionID)
 		{
 			object[] results = Invoke("GetConnectionCacheIDAndVersion", new object[] { versionID });
@@ -173,15 +156,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetConnectionOverridesHash", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string GetConnectionOverridesHash()
-		{
-			object[] results = Invoke("GetConnectionOverridesHash", new object[0]);
-			return (string)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetCurrentUser", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public UserEntity GetCurrentUser(RDMOLoginParameters loginParameters)
 		{
 			object[] results = Invoke("GetCurrentUser", new object[] { loginParameters });
@@ -189,7 +164,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetData", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMODataSourceSettings GetData(RDMODataOptions options)
 		{
 			object[] results = Invoke("GetData", new object[] { options });
@@ -197,15 +172,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDataSourceInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMODataSourceInfo GetDataSourceInfo()
-		{
-			object[] results = Invoke("GetDataSourceInfo", new object[0]);
-			return (RDMODataSourceInfo)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDuoDevices", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public DuoDevice[] GetDuoDevices(string userName)
 		{
 			object[] results = Invoke("GetDuoDevices", new object[] { userName });
@@ -213,7 +180,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetDuoSettings", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public DuoSettingsEntity GetDuoSettings()
 		{
 			object[] results = Invoke("GetDuoSettings", new object[0]);
@@ -221,15 +188,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetEmbeddedAttachment", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string GetEmbeddedAttachment(string connectionID, string attachmentID)
-		{
-			object[] results = Invoke("GetEmbeddedAttachment", new object[] { connectionID, attachmentID });
-			return (string)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetForcePublicIPValidation", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool GetForcePublicIPValidation()
 		{
 			object[] results = Invoke("GetForcePublicIPValidation", new object[0]);
@@ -237,63 +196,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetGroupInfos", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOGroupInfo[] GetGroupInfos()
-		{
-			object[] results = Invoke("GetGroupInfos", new object[0]);
-			return (RDMOGroupInfo[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetGroupInfosByUserInfoId", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOGroupInfo[] GetGroupInfosByUserInfoId(Guid userInfoID)
-		{
-			object[] results = Invoke("GetGroupInfosByUserInfoId", new object[] { userInfoID });
-			return (RDMOGroupInfo[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetGroupNames", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string[] GetGroupNames()
-		{
-			object[] results = Invoke("GetGroupNames", new object[0]);
-			return (string[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetHistory", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetHistory(Guid connectionID)
-		{
-			object[] results = Invoke("GetHistory", new object[] { connectionID });
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetHistoryData", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string GetHistoryData(Guid connectionID, int historyID)
-		{
-			object[] results = Invoke("GetHistoryData", new object[] { connectionID, historyID });
-			return (string)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetHistoryDeleted", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetHistoryDeleted()
-		{
-			object[] results = Invoke("GetHistoryDeleted", new object[0]);
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetLogEntries", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOLogEntries GetLogEntries(RDMOLogFilter filter)
-		{
-			object[] results = Invoke("GetLogEntries", new object[] { filter });
-			return (RDMOLogEntries)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetLogMessages", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public DataTable GetLogMessages(int? category, int? messageType, DateTime? startDate, DateTime? endDate, string userName, string machineName)
 		{
 			object[] results = Invoke("GetLogMessages", new object[] { category, messageType, startDate, endDate, userName, machineName });
@@ -301,39 +204,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetMachineNames", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string[] GetMachineNames()
-		{
-			object[] results = Invoke("GetMachineNames", new object[0]);
-			return (string[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetMaxSessionVersion", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public byte[] GetMaxSessionVersion(string dataSourceID)
-		{
-			object[] results = Invoke("GetMaxSessionVersion", new object[] { dataSourceID });
-			return (byte[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetOpenedConnectionInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetOpenedConnectionInfo(Guid connectionID)
-		{
-			object[] results = Invoke("GetOpenedConnectionInfo", new object[] { connectionID });
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetOpenedConnections", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public DataTable GetOpenedConnections()
-		{
-			object[] results = Invoke("GetOpenedConnections", new object[0]);
-			return (DataTable)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetPersonalConnectionCacheID", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string GetPersonalConnectionCacheID()
 		{
 			object[] results = Invoke("GetPersonalConnectionCacheID", new object[0]);
@@ -341,7 +212,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetPersonalConnections", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string GetPersonalConnections()
 		{
 			object[] results = Invoke("GetPersonalConnections", new object[0]);
@@ -349,7 +220,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetRepositories", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RepositoryEntity[] GetRepositories()
 		{
 			object[] results = Invoke("GetRepositories", new object[0]);
@@ -357,7 +228,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetRepository", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RepositoryEntity GetRepository(Guid repositoryID)
 		{
 			object[] results = Invoke("GetRepository", new object[] { repositoryID });
@@ -365,7 +236,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetRoleInfos", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMORoleInfo[] GetRoleInfos()
 		{
 			object[] results = Invoke("GetRoleInfos", new object[0]);
@@ -373,7 +244,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetRoles", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RoleEntity[] GetRoles()
 		{
 			object[] results = Invoke("GetRoles", new object[0]);
@@ -381,7 +252,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetSubscriptions", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SubscriptionEntity[] GetSubscriptions(Guid userInfoID)
 		{
 			object[] results = Invoke("GetSubscriptions", new object[] { userInfoID });
@@ -389,7 +260,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetSupportedRemoteCommands", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RemoteCommandDefinition[] GetSupportedRemoteCommands()
 		{
 			object[] results = Invoke("GetSupportedRemoteCommands", new object[0]);
@@ -397,7 +268,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetTodoData", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public DataTable GetTodoData(RDMSTodoFilter filter)
 		{
 			object[] results = Invoke("GetTodoData", new object[] { filter });
@@ -405,7 +276,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetTwoFactorAvailable", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public TwoFactorAuthenticationType[] GetTwoFactorAvailable()
 		{
 			object[] results = Invoke("GetTwoFactorAvailable", new object[0]);
@@ -413,7 +284,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetTwoFactorEmailInterval", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public int GetTwoFactorEmailInterval()
 		{
 			object[] results = Invoke("GetTwoFactorEmailInterval", new object[0]);
@@ -421,7 +292,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetTwoFactorInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public TwoFactorInfo GetTwoFactorInfo(string userName)
 		{
 			object[] results = Invoke("GetTwoFactorInfo", new object[] { userName });
@@ -429,7 +300,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetTwoFactorInfoByUserName", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public TwoFactorInfo GetTwoFactorInfoByUserName(string userName)
 		{
 			object[] results = Invoke("GetTwoFactorInfoByUserName", new object[] { userName });
@@ -437,7 +308,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetTwoFactorServerType", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public WebServerInfo GetTwoFactorServerType()
 		{
 			object[] results = Invoke("GetTwoFactorServerType", new object[0]);
@@ -445,7 +316,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetTwoFactorSupportedType", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public TwoFactorAuthenticationType[] GetTwoFactorSupportedType()
 		{
 			object[] results = Invoke("GetTwoFactorSupportedType", new object[0]);
@@ -453,23 +324,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUser", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public UserEntity GetUser(Guid userInfoID)
-		{
-			object[] results = Invoke("GetUser", new object[] { userInfoID });
-			return (UserEntity)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUserGroupInfos", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public Guid[] GetUserGroupInfos(Guid userInfoID)
-		{
-			object[] results = Invoke("GetUserGroupInfos", new object[] { userInfoID });
-			return (Guid[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUserInfos", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMOUserInfo[] GetUserInfos()
 		{
 			object[] results = Invoke("GetUserInfos", new object[0]);
@@ -477,23 +332,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUserNames", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public string[] GetUserNames()
-		{
-			object[] results = Invoke("GetUserNames", new object[0]);
-			return (string[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUsers", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public UserEntity[] GetUsers()
-		{
-			object[] results = Invoke("GetUsers", new object[0]);
-			return (UserEntity[])results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/GetUsersLocked", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public string[] GetUsersLocked()
 		{
 			object[] results = Invoke("GetUsersLocked", new object[0]);
@@ -501,7 +340,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/IsRemoteCommandSupported", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool IsRemoteCommandSupported(string commandName)
 		{
 			object[] results = Invoke("IsRemoteCommandSupported", new object[] { commandName });
@@ -509,7 +348,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/IsRepositoryEmpty", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool IsRepositoryEmpty(Guid repositoryID)
 		{
 			object[] results = Invoke("IsRepositoryEmpty", new object[] { repositoryID });
@@ -517,42 +356,28 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/KeepAlive", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public void KeepAlive()
-		{
-			Invoke("KeepAlive", new object[0]);
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/LogOut", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void LogOut()
 		{
 			Invoke("LogOut", new object[0]);
 		}
 
-		[SoapDocumentMethod(ServiceNamespace + "/Login", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMSLoginInfo Login(string userName, string password)
 		{
 			object[] results = Invoke("Login", new object[] { userName, password });
 			return (RDMSLoginInfo)results[0];
 		}
 
-		[SoapDocumentMethod(ServiceNamespace + "/Login2", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public RDMSLoginInfo Login2(string userName, string password, RDMOLoginParameters loginParameters)
 		{
 			object[] results = Invoke("Login2", new object[] { userName, password, loginParameters });
 			return (RDMSLoginInfo)results[0];
 		}
 
-		[SoapDocumentMethod(ServiceNamespace + "/NoSessionNoAuth", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public bool NoSessionNoAuth()
-		{
-			object[] results = Invoke("NoSessionNoAuth", new object[0]);
-			return (bool)results[0];
-		}
-
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/ResetPassword", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool ResetPassword(string userName, string newPassword)
 		{
 			object[] results = Invoke("ResetPassword", new object[] { userName, newPassword });
@@ -560,7 +385,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SafeNetValidation", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool SafeNetValidation(string userName, string otp)
 		{
 			object[] results = Invoke("SafeNetValidation", new object[] { userName, otp });
@@ -568,7 +393,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveAttachment", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveAttachment(RDMOAttachmentItem attachment)
 		{
 			object[] results = Invoke("SaveAttachment", new object[] { attachment });
@@ -576,7 +401,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveAttachmentDocument", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveAttachmentDocument(string connectionID, string attachmentID, byte[] data)
 		{
 			object[] results = Invoke("SaveAttachmentDocument", new object[] { connectionID, attachmentID, data });
@@ -584,15 +409,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveConnection", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOSaveInfo SaveConnection(RDMOConnectionInfo connectionInfo)
-		{
-			object[] results = Invoke("SaveConnection", new object[] { connectionInfo });
-			return (RDMOSaveInfo)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveConnectionOverride", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveConnectionOverride(RDMOConnectionOverrideInfo overrideInfo)
 		{
 			object[] results = Invoke("SaveConnectionOverride", new object[] { overrideInfo });
@@ -600,15 +417,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveConnections", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-		public RDMOSaveInfo SaveConnections(RDMOConnectionInfo[] connectionInfos)
-		{
-			object[] results = Invoke("SaveConnections", new object[] { connectionInfos });
-			return (RDMOSaveInfo)results[0];
-		}
-
-		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveDataSourceSettings", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveDataSourceSettings(RDMODataSourceSettings settings)
 		{
 			object[] results = Invoke("SaveDataSourceSettings", new object[] { settings });
@@ -616,7 +425,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveGroupInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveGroupInfo(string originalName, RDMOGroupInfo groupInfo)
 		{
 			object[] results = Invoke("SaveGroupInfo", new object[] { originalName, groupInfo });
@@ -624,14 +433,14 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SavePersonalConnections", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void SavePersonalConnections(string xml)
 		{
 			Invoke("SavePersonalConnections", new object[] { xml });
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveRepository", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveRepository(RepositoryEntity repository)
 		{
 			object[] results = Invoke("SaveRepository", new object[] { repository });
@@ -639,7 +448,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveRole", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveRole(RoleEntity role)
 		{
 			object[] results = Invoke("SaveRole", new object[] { role });
@@ -647,7 +456,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveRoleInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveRoleInfo(RDMORoleInfo roleInfo)
 		{
 			object[] results = Invoke("SaveRoleInfo", new object[] { roleInfo });
@@ -655,7 +464,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveSubscriptions", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveInfoItem[] SaveSubscriptions(SubscriptionEntity[] subscriptions)
 		{
 			object[] results = Invoke("SaveSubscriptions", new object[] { subscriptions });
@@ -663,7 +472,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveTodo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveTodo(RDMSTodo todo)
 		{
 			object[] results = Invoke("SaveTodo", new object[] { todo });
@@ -671,7 +480,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveTodoUsers", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveTodoUsers(RDMSTodoUsers todoUsers)
 		{
 			object[] results = Invoke("SaveTodoUsers", new object[] { todoUsers });
@@ -679,7 +488,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveTwoFactorInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveTwoFactorInfo(string userName, TwoFactorInfo twoFactorInfo)
 		{
 			object[] results = Invoke("SaveTwoFactorInfo", new object[] { userName, twoFactorInfo });
@@ -687,7 +496,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveUser", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveUser(UserEntity user)
 		{
 			object[] results = Invoke("SaveUser", new object[] { user });
@@ -695,7 +504,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveUserInfo", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveUserInfo(RDMOUserInfo userInfo)
 		{
 			object[] results = Invoke("SaveUserInfo", new object[] { userInfo });
@@ -703,7 +512,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SaveUserSettings", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult SaveUserSettings(string xml)
 		{
 			object[] results = Invoke("SaveUserSettings", new object[] { xml });
@@ -711,7 +520,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SendTwoFactorEmail", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public bool SendTwoFactorEmail(TwoFactorInfo twoFactorInfo)
 		{
 			object[] results = Invoke("SendTwoFactorEmail", new object[] { twoFactorInfo });
@@ -719,7 +528,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SendTwoFactorSMS", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public TwoFactorResult SendTwoFactorSMS(TwoFactorInfo twoFactorInfo)
 		{
 			object[] results = Invoke("SendTwoFactorSMS", new object[] { twoFactorInfo });
@@ -727,14 +536,14 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SetResetTwoFactor", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public void SetResetTwoFactor(string userID, bool reset)
 		{
 			Invoke("SetResetTwoFactor", new object[] { userID, reset });
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/SupportedServerUserTypes", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public ServerUserType[] SupportedServerUserTypes()
 		{
 			object[] results = Invoke("SupportedServerUserTypes", new object[0]);
@@ -742,7 +551,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/UnlockUsers", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult UnlockUsers(string[] userNames)
 		{
 			object[] results = Invoke("UnlockUsers", new object[] { userNames });
@@ -750,7 +559,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/UpdateLogEntry", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult UpdateLogEntry(RDMOLogEntry logEntry)
 		{
 			object[] results = Invoke("UpdateLogEntry", new object[] { logEntry });
@@ -758,7 +567,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/UpdateLogEntryEnd", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult UpdateLogEntryEnd(Guid logEntryID, DateTime endDateTime, string closePrompt)
 		{
 			object[] results = Invoke("UpdateLogEntryEnd", new object[] { logEntryID, endDateTime, closePrompt });
@@ -766,7 +575,7 @@ namespace Daldevel.RemoteDesktopManager.RDMSProxy
 		}
 
 		[SoapHeader("SessionHeaderValue")]
-		[SoapDocumentMethod(ServiceNamespace + "/UpdateUserName", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+		[SoapDocumentMethod(Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
 		public SaveResult UpdateUserName(UserEntity user)
 		{
 			object[] results = Invoke("UpdateUserName", new object[] { user });

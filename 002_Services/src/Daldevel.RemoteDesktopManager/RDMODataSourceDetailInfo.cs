@@ -8,8 +8,6 @@ namespace Daldevel.RemoteDesktopManager
 	[Serializable]
 	public class RDMODataSourceDetailInfo
 	{
-		public Guid ID { get; set; }
-
 		public bool IsOwner { get; set; }
 
 		public bool IsAdministrator { get; set; }

@@ -1,46 +1,13 @@
 using System;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	/// <summary>
-	/// What a server says about a data source: name, subscription and licence, allowed features, usage and limits
-	/// (sizes in kilobytes).
+	/// What a server (RDMS, RDMO) says about a data source, as the data sources read it.
 	/// </summary>
 	[Serializable]
-	public class RDMODataSourceInfo
+	public class RDMODataSourceInfo : DataSourceInfoEntity
 	{
-		public Guid ID { get; set; }
-
-		public string Name { get; set; }
-
-		public string Description { get; set; }
-
-		public bool IsEnabled { get; set; }
-
-		public bool IsTrial { get; set; }
-
-		public SubscriptionProductType SubscriptionType { get; set; }
-
-		public string License { get; set; }
-
-		public DateTime? LicenseExpiration { get; set; }
-
-		public bool AllowAttachments { get; set; }
-
-		public bool AllowConnectionLogs { get; set; }
-
-		public bool AllowSharing { get; set; }
-
-		public int ConnectionCount { get; set; }
-
-		public int MaxConnectionCount { get; set; }
-
-		public int UserCount { get; set; }
-
-		public int MaxUserCount { get; set; }
-
-		public int AttachmentSize { get; set; }
-
-		public int MaxAttachmentSize { get; set; }
 	}
 }

@@ -1,87 +1,15 @@
-using System;
 using System.Data;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	/// <summary>
-	/// Typed access to a row of a role table: each property reads and writes the column of the same name;
-	/// a column the table lacks reads as the default and is not written.
+	/// Typed access to a row of a role table.
 	/// </summary>
-	public class RoleInfoRow
+	public class RoleInfoRow : SecurityRightsRow
 	{
 		public RoleInfoRow(DataRow row)
+			: base(row)
 		{
-			Row = row;
-		}
-
-		public DataRow Row { get; private set; }
-
-		public Guid ID
-		{
-			get { return Get<Guid>("ID"); }
-			set { Set("ID", value); }
-		}
-
-		public string Name
-		{
-			get { return Get<string>("Name"); }
-			set { Set("Name", value); }
-		}
-
-		public string Description
-		{
-			get { return Get<string>("Description"); }
-			set { Set("Description", value); }
-		}
-
-		public bool IsAdministrator
-		{
-			get { return Get<bool>("IsAdministrator"); }
-			set { Set("IsAdministrator", value); }
-		}
-
-		public bool CanAdd
-		{
-			get { return Get<bool>("CanAdd"); }
-			set { Set("CanAdd", value); }
-		}
-
-		public bool CanEdit
-		{
-			get { return Get<bool>("CanEdit"); }
-			set { Set("CanEdit", value); }
-		}
-
-		public bool CanDelete
-		{
-			get { return Get<bool>("CanDelete"); }
-			set { Set("CanDelete", value); }
-		}
-
-		public string CustomSecurity
-		{
-			get { return Get<string>("CustomSecurity"); }
-			set { Set("CustomSecurity", value); }
-		}
-
-		private T Get<T>(string column)
-		{
-			if (Row == null || Row.Table == null || !Row.Table.Columns.Contains(column) || Row.IsNull(column))
-			{
-				return default(T);
-			}
-
-			return (T)Row[column];
-		}
-
-		private void Set(string column, object value)
-		{
-			if (Row == null || Row.Table == null || !Row.Table.Columns.Contains(column))
-			{
-				return;
-			}
-
-			Row[column] = value ?? DBNull.Value;
 		}
 	}
 }

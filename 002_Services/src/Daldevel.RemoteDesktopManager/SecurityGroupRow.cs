@@ -1,49 +1,21 @@
-using System;
 using System.Data;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	/// <summary>
-	/// Typed access to a row of a user (or security provider) table: each property reads and writes the column of
-	/// the same name; a column the table lacks reads as the default and is not written.
+	/// Typed access to a row of a user (or security provider) table: the rights of a role row plus the user's own columns.
 	/// </summary>
-	public class SecurityGroupRow
+	public class SecurityGroupRow : SecurityRightsRow
 	{
 		public SecurityGroupRow(DataRow row)
+			: base(row)
 		{
-			Row = row;
-		}
-
-		public DataRow Row { get; private set; }
-
-		public Guid ID
-		{
-			get { return Get<Guid>("ID"); }
-			set { Set("ID", value); }
-		}
-
-		public string Name
-		{
-			get { return Get<string>("Name"); }
-			set { Set("Name", value); }
-		}
-
-		public string Description
-		{
-			get { return Get<string>("Description"); }
-			set { Set("Description", value); }
 		}
 
 		public string Email
 		{
 			get { return Get<string>("Email"); }
 			set { Set("Email", value); }
-		}
-
-		public bool IsAdministrator
-		{
-			get { return Get<bool>("IsAdministrator"); }
-			set { Set("IsAdministrator", value); }
 		}
 
 		public bool IsEnabled
@@ -58,60 +30,10 @@ namespace Daldevel.RemoteDesktopManager
 			set { Set("IsOwner", value); }
 		}
 
-		public bool CanView
-		{
-			get { return Get<bool>("CanView"); }
-			set { Set("CanView", value); }
-		}
-
-		public bool CanAdd
-		{
-			get { return Get<bool>("CanAdd"); }
-			set { Set("CanAdd", value); }
-		}
-
-		public bool CanEdit
-		{
-			get { return Get<bool>("CanEdit"); }
-			set { Set("CanEdit", value); }
-		}
-
-		public bool CanDelete
-		{
-			get { return Get<bool>("CanDelete"); }
-			set { Set("CanDelete", value); }
-		}
-
-		public string CustomSecurity
-		{
-			get { return Get<string>("CustomSecurity"); }
-			set { Set("CustomSecurity", value); }
-		}
-
 		public string ConnectionOverrides
 		{
 			get { return Get<string>("ConnectionOverrides"); }
 			set { Set("ConnectionOverrides", value); }
-		}
-
-		private T Get<T>(string column)
-		{
-			if (Row == null || Row.Table == null || !Row.Table.Columns.Contains(column) || Row.IsNull(column))
-			{
-				return default(T);
-			}
-
-			return (T)Row[column];
-		}
-
-		private void Set(string column, object value)
-		{
-			if (Row == null || Row.Table == null || !Row.Table.Columns.Contains(column))
-			{
-				return;
-			}
-
-			Row[column] = value ?? DBNull.Value;
 		}
 	}
 }

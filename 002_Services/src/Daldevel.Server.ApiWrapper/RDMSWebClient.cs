@@ -17,11 +17,6 @@ namespace Daldevel.Server.ApiWrapper
 		{
 		}
 
-		public SaveInfoEntity AddLogEntry(LogEntryEntity logEntry)
-		{
-			return Post<SaveInfoEntity>("AddLogEntry", new { logEntry });
-		}
-
 		public SaveInfoEntity AddUser(UserEntity user, string password)
 		{
 			return Post<SaveInfoEntity>("AddUser", new { user, password });
@@ -42,26 +37,6 @@ namespace Daldevel.Server.ApiWrapper
 			return Get<SaveInfoEntity>("BackupNow");
 		}
 
-		public SaveInfoEntity ChangePassword(string oldPassword, string newPassword)
-		{
-			return Post<SaveInfoEntity>("ChangePassword", new { oldPassword, newPassword });
-		}
-
-		public SaveInfoEntity ChangeSecurityProvider(ConnectionInfoEntity[] connections, DataSourceSettingsEntity settings)
-		{
-			return Post<SaveInfoEntity>("ChangeSecurityProvider", new { connections, settings });
-		}
-
-		public DeleteInfoEntity DeleteAttachment(AttachmentItem attachment)
-		{
-			return Post<DeleteInfoEntity>("DeleteAttachment", new { attachment });
-		}
-
-		public DeleteInfoEntity DeleteConnection(string connectionID)
-		{
-			return Post<DeleteInfoEntity>("DeleteConnection", new { connectionID });
-		}
-
 		public DeleteInfoEntity DeleteDataSourceSettingHistory(int historyID)
 		{
 			return Post<DeleteInfoEntity>("DeleteDataSourceSettingHistory", new { historyID });
@@ -70,11 +45,6 @@ namespace Daldevel.Server.ApiWrapper
 		public DeleteInfoEntity DeleteEmailLogin(Guid id)
 		{
 			return Post<DeleteInfoEntity>("DeleteEmailLogin", new { id });
-		}
-
-		public DeleteInfoEntity DeleteGroupInfo(Guid groupInfoID)
-		{
-			return Post<DeleteInfoEntity>("DeleteGroupInfo", new { groupInfoID });
 		}
 
 		public DeleteInfoEntity DeleteGroupInfoHistory(int historyID)
@@ -102,29 +72,14 @@ namespace Daldevel.Server.ApiWrapper
 			return Post<DeleteInfoEntity>("DeleteRoleInfo", new { roleInfoID });
 		}
 
-		public DeleteInfoEntity DeleteUserInfo(Guid userInfoID)
-		{
-			return Post<DeleteInfoEntity>("DeleteUserInfo", new { userInfoID });
-		}
-
 		public DeleteInfoEntity DeleteUserInfoHistory(int historyID)
 		{
 			return Post<DeleteInfoEntity>("DeleteUserInfoHistory", new { historyID });
 		}
 
-		public InfoDataEntity<AccountInfoEntity> GetAccountInfo()
-		{
-			return Get<InfoDataEntity<AccountInfoEntity>>("GetAccountInfo");
-		}
-
 		public InfoMultipleDataEntity<AttachmentItem> GetAttachments(string connectionID)
 		{
 			return Post<InfoMultipleDataEntity<AttachmentItem>>("GetAttachments", new { connectionID });
-		}
-
-		public InfoDataEntity<byte[]> GetAttachmentDocument(string connectionID, string attachmentID)
-		{
-			return Post<InfoDataEntity<byte[]>>("GetAttachmentDocument", new { connectionID, attachmentID });
 		}
 
 		public InfoDataEntity<AuthAnvilSettingsEntity> GetAuthAnvilSettings()
@@ -172,11 +127,6 @@ namespace Daldevel.Server.ApiWrapper
 			return Post<InfoDataEntity<string>>("GetConnectionHistoryData", new { connectionID, historyID });
 		}
 
-		public InfoDataEntity<string> GetConnectionOverridesHash()
-		{
-			return Get<InfoDataEntity<string>>("GetConnectionOverridesHash");
-		}
-
 		public InfoMultipleDataEntity<ConnectionLogEntity> GetConnections(Guid connectionID)
 		{
 			return Post<InfoMultipleDataEntity<ConnectionLogEntity>>("GetConnections", new { connectionID });
@@ -190,11 +140,6 @@ namespace Daldevel.Server.ApiWrapper
 		public InfoDataEntity<UserEntity> GetCurrentUser(RDMOLoginParameters loginParameters)
 		{
 			return Post<InfoDataEntity<UserEntity>>("GetCurrentUser", new { loginParameters });
-		}
-
-		public InfoDataEntity<DataSourceInfoEntity> GetDataSourceInfo()
-		{
-			return Get<InfoDataEntity<DataSourceInfoEntity>>("GetDataSourceInfo");
 		}
 
 		public InfoDataEntity<DataSourceSettingsEntity> GetDataSourceSettings(DataOptionsEntity options)
@@ -227,11 +172,6 @@ namespace Daldevel.Server.ApiWrapper
 			return Get<InfoDataEntity<DuoSettingsEntity>>("GetDuoSettings");
 		}
 
-		public InfoDataEntity<string> GetEmbeddedAttachment(string connectionID, string attachmentID)
-		{
-			return Post<InfoDataEntity<string>>("GetEmbeddedAttachment", new { connectionID, attachmentID });
-		}
-
 		public InfoDataEntity<bool> GetForcePublicIPValidation()
 		{
 			return Get<InfoDataEntity<bool>>("GetForcePublicIPValidation");
@@ -252,31 +192,6 @@ namespace Daldevel.Server.ApiWrapper
 			return Post<InfoMultipleDataEntity<GroupInfoHistoryEntity>>("GetGroupInfoHistories", new { groupInfoID });
 		}
 
-		public InfoMultipleDataEntity<GroupInfoEntity> GetGroupInfos()
-		{
-			return Get<InfoMultipleDataEntity<GroupInfoEntity>>("GetGroupInfos");
-		}
-
-		public InfoMultipleDataEntity<GroupInfoEntity> GetGroupInfosByUserInfoId(Guid userInfoID)
-		{
-			return Post<InfoMultipleDataEntity<GroupInfoEntity>>("GetGroupInfosByUserInfoId", new { userInfoID });
-		}
-
-		public InfoMultipleDataEntity<string> GetGroupNames()
-		{
-			return Get<InfoMultipleDataEntity<string>>("GetGroupNames");
-		}
-
-		public InfoMultipleDataEntity<ConnectionHistoryEntity> GetHistoryDeleted()
-		{
-			return Get<InfoMultipleDataEntity<ConnectionHistoryEntity>>("GetHistoryDeleted");
-		}
-
-		public InfoDataEntity<LogEntriesEntity> GetLogEntries(RDMOLogFilter filter)
-		{
-			return Post<InfoDataEntity<LogEntriesEntity>>("GetLogEntries", new { filter });
-		}
-
 		public InfoDataEntity<DataTable> GetLogStatistics()
 		{
 			return Get<InfoDataEntity<DataTable>>("GetLogStatistics");
@@ -295,11 +210,6 @@ namespace Daldevel.Server.ApiWrapper
 		public InfoMultipleDataEntity<LogMessageEntity> GetLogMessages(FilterMessageEntity filter)
 		{
 			return Post<InfoMultipleDataEntity<LogMessageEntity>>("GetLogMessages", new { filter });
-		}
-
-		public InfoMultipleDataEntity<string> GetMachineNames()
-		{
-			return Get<InfoMultipleDataEntity<string>>("GetMachineNames");
 		}
 
 		public InfoDataEntity<byte[]> GetMaxSessionVersion(Guid dataSourceID)
@@ -427,11 +337,6 @@ namespace Daldevel.Server.ApiWrapper
 			return Get<InfoMultipleDataEntity<UserInfoEntity>>("GetUserInfos");
 		}
 
-		public InfoMultipleDataEntity<string> GetUserNames()
-		{
-			return Get<InfoMultipleDataEntity<string>>("GetUserNames");
-		}
-
 		public InfoMultipleDataEntity<TwoFactorAuthenticationType> GetUserTwoFactorMethods()
 		{
 			return Get<InfoMultipleDataEntity<TwoFactorAuthenticationType>>("GetUserTwoFactorMethods");
@@ -440,11 +345,6 @@ namespace Daldevel.Server.ApiWrapper
 		public InfoMultipleDataEntity<string> GetUserTypes()
 		{
 			return Get<InfoMultipleDataEntity<string>>("GetUserTypes");
-		}
-
-		public InfoMultipleDataEntity<UserEntity> GetUsers()
-		{
-			return Get<InfoMultipleDataEntity<UserEntity>>("GetUsers");
 		}
 
 		public InfoMultipleDataEntity<UserInfoEntity> GetUsersInfo()
@@ -467,11 +367,6 @@ namespace Daldevel.Server.ApiWrapper
 			return Post<InfoDataEntity<bool>>("IsOnlineConnectionGroup", new { dataSourceID });
 		}
 
-		public InfoDataEntity<bool> KeepAlive()
-		{
-			return Get<InfoDataEntity<bool>>("KeepAlive");
-		}
-
 		public BaseResultEntity LogOut()
 		{
 			try
@@ -482,13 +377,6 @@ namespace Daldevel.Server.ApiWrapper
 			{
 				SessionKey = null;
 			}
-		}
-
-		public InfoDataEntity<LoginResultEntity> Login(string userName, RDMOLoginParameters loginParameters)
-		{
-			InfoDataEntity<LoginResultEntity> result = Post<InfoDataEntity<LoginResultEntity>>("Login", new { userName, loginParameters });
-			SessionKey = result.Data == null ? null : result.Data.SessionKey;
-			return result;
 		}
 
 		public InfoDataEntity<bool> NoSessionNoAuth()
@@ -521,44 +409,9 @@ namespace Daldevel.Server.ApiWrapper
 			return Post<SaveInfoEntity>("SaveAccountInfo", new { account });
 		}
 
-		public SaveInfoEntity SaveAttachment(AttachmentItem attachment)
-		{
-			return Post<SaveInfoEntity>("SaveAttachment", new { attachment });
-		}
-
-		public SaveInfoEntity SaveAttachmentDocument(string connectionID, string attachmentID, byte[] data)
-		{
-			return Post<SaveInfoEntity>("SaveAttachmentDocument", new { connectionID, attachmentID, data });
-		}
-
 		public SaveInfoEntity SaveBackupJob(BackupJobEntity backupJob)
 		{
 			return Post<SaveInfoEntity>("SaveBackupJob", new { backupJob });
-		}
-
-		public SaveInfoEntity SaveConnection(ConnectionInfoEntity connection)
-		{
-			return Post<SaveInfoEntity>("SaveConnection", new { connection });
-		}
-
-		public SaveInfoEntity SaveConnectionOverride(ConnectionOverrideInfoEntity connectionOverride)
-		{
-			return Post<SaveInfoEntity>("SaveConnectionOverride", new { connectionOverride });
-		}
-
-		public SaveInfoEntity SaveConnections(ConnectionInfoEntity[] connections)
-		{
-			return Post<SaveInfoEntity>("SaveConnections", new { connections });
-		}
-
-		public SaveInfoEntity SaveDataSourceSettings(DataSourceSettingsEntity settings)
-		{
-			return Post<SaveInfoEntity>("SaveDataSourceSettings", new { settings });
-		}
-
-		public SaveInfoEntity SaveGroupInfo(string originalName, GroupInfoEntity groupInfo)
-		{
-			return Post<SaveInfoEntity>("SaveGroupInfo", new { originalName, groupInfo });
 		}
 
 		public InfoDataEntity<bool> SavePassword(string userName, string otp)
@@ -606,19 +459,9 @@ namespace Daldevel.Server.ApiWrapper
 			return Post<SaveInfoEntity>("SaveTwoFactorInfo", new { userName, twoFactorInfo });
 		}
 
-		public SaveInfoEntity SaveUser(UserEntity user)
-		{
-			return Post<SaveInfoEntity>("SaveUser", new { user });
-		}
-
 		public SaveInfoEntity SaveUserInfo(UserInfoEntity userInfo)
 		{
 			return Post<SaveInfoEntity>("SaveUserInfo", new { userInfo });
-		}
-
-		public SaveInfoEntity SaveUserSettings(string xml)
-		{
-			return Post<SaveInfoEntity>("SaveUserSettings", new { xml });
 		}
 
 		public InfoDataEntity<bool> SendTwoFactorEmail(TwoFactorInfo twoFactorInfo)

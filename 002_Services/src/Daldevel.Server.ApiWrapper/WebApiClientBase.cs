@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Newtonsoft.Json;
 using RestSharp;
@@ -12,6 +13,7 @@ namespace Daldevel.Server.ApiWrapper
 	/// every call is a request to {base url}{operation} that answers with a result envelope (<see cref="BaseResultEntity"/>).
 	/// Calls without arguments are GET requests; calls with arguments are POST requests carrying the arguments as a JSON object.
 	/// A server that cannot be reached raises a <see cref="WebException"/>; an HTTP error answer gives an envelope with an error result.
+	/// The operations that both servers offer under the same name and arguments are defined here.
 	/// </summary>
 	public abstract class WebApiClientBase
 	{
@@ -59,6 +61,163 @@ namespace Daldevel.Server.ApiWrapper
 		/// Session key of the current login; empty before a login and after a log out.
 		/// </summary>
 		public string SessionKey { get; protected set; }
+
+		public SaveInfoEntity AddLogEntry(LogEntryEntity logEntry)
+		{
+			return Post<SaveInfoEntity>("AddLogEntry", new { logEntry });
+		}
+
+		public SaveInfoEntity ChangePassword(string oldPassword, string newPassword)
+		{
+			return Post<SaveInfoEntity>("ChangePassword", new { oldPassword, newPassword });
+		}
+
+		public SaveInfoEntity ChangeSecurityProvider(ConnectionInfoEntity[] connections, DataSourceSettingsEntity settings)
+		{
+			return Post<SaveInfoEntity>("ChangeSecurityProvider", new { connections, settings });
+		}
+
+		public DeleteInfoEntity DeleteAttachment(AttachmentItem attachment)
+		{
+			return Post<DeleteInfoEntity>("DeleteAttachment", new { attachment });
+		}
+
+		public DeleteInfoEntity DeleteConnection(string connectionID)
+		{
+			return Post<DeleteInfoEntity>("DeleteConnection", new { connectionID });
+		}
+
+		public DeleteInfoEntity DeleteGroupInfo(Guid groupInfoID)
+		{
+			return Post<DeleteInfoEntity>("DeleteGroupInfo", new { groupInfoID });
+		}
+
+		public DeleteInfoEntity DeleteUserInfo(Guid userInfoID)
+		{
+			return Post<DeleteInfoEntity>("DeleteUserInfo", new { userInfoID });
+		}
+
+		public InfoDataEntity<AccountInfoEntity> GetAccountInfo()
+		{
+			return Get<InfoDataEntity<AccountInfoEntity>>("GetAccountInfo");
+		}
+
+		public InfoDataEntity<byte[]> GetAttachmentDocument(string connectionID, string attachmentID)
+		{
+			return Post<InfoDataEntity<byte[]>>("GetAttachmentDocument", new { connectionID, attachmentID });
+		}
+
+		public InfoDataEntity<string> GetConnectionOverridesHash()
+		{
+			return Get<InfoDataEntity<string>>("GetConnectionOverridesHash");
+		}
+
+		public InfoDataEntity<DataSourceInfoEntity> GetDataSourceInfo()
+		{
+			return Get<InfoDataEntity<DataSourceInfoEntity>>("GetDataSourceInfo");
+		}
+
+		public InfoDataEntity<string> GetEmbeddedAttachment(string connectionID, string attachmentID)
+		{
+			return Post<InfoDataEntity<string>>("GetEmbeddedAttachment", new { connectionID, attachmentID });
+		}
+
+		public InfoMultipleDataEntity<GroupInfoEntity> GetGroupInfos()
+		{
+			return Get<InfoMultipleDataEntity<GroupInfoEntity>>("GetGroupInfos");
+		}
+
+		public InfoMultipleDataEntity<GroupInfoEntity> GetGroupInfosByUserInfoId(Guid userInfoID)
+		{
+			return Post<InfoMultipleDataEntity<GroupInfoEntity>>("GetGroupInfosByUserInfoId", new { userInfoID });
+		}
+
+		public InfoMultipleDataEntity<string> GetGroupNames()
+		{
+			return Get<InfoMultipleDataEntity<string>>("GetGroupNames");
+		}
+
+		public InfoMultipleDataEntity<ConnectionHistoryEntity> GetHistoryDeleted()
+		{
+			return Get<InfoMultipleDataEntity<ConnectionHistoryEntity>>("GetHistoryDeleted");
+		}
+
+		public InfoDataEntity<LogEntriesEntity> GetLogEntries(LogFilterEntity filter)
+		{
+			return Post<InfoDataEntity<LogEntriesEntity>>("GetLogEntries", new { filter });
+		}
+
+		public InfoMultipleDataEntity<string> GetMachineNames()
+		{
+			return Get<InfoMultipleDataEntity<string>>("GetMachineNames");
+		}
+
+		public InfoMultipleDataEntity<string> GetUserNames()
+		{
+			return Get<InfoMultipleDataEntity<string>>("GetUserNames");
+		}
+
+		public InfoMultipleDataEntity<UserEntity> GetUsers()
+		{
+			return Get<InfoMultipleDataEntity<UserEntity>>("GetUsers");
+		}
+
+		public InfoDataEntity<bool> KeepAlive()
+		{
+			return Get<InfoDataEntity<bool>>("KeepAlive");
+		}
+
+		public InfoDataEntity<LoginResultEntity> Login(string userName, RDMOLoginParameters loginParameters)
+		{
+			InfoDataEntity<LoginResultEntity> result = Post<InfoDataEntity<LoginResultEntity>>("Login", new { userName, loginParameters });
+			SessionKey = result.Data == null ? null : result.Data.SessionKey;
+			return result;
+		}
+
+		public SaveInfoEntity SaveAttachment(AttachmentItem attachment)
+		{
+			return Post<SaveInfoEntity>("SaveAttachment", new { attachment });
+		}
+
+		public SaveInfoEntity SaveAttachmentDocument(string connectionID, string attachmentID, byte[] data)
+		{
+			return Post<SaveInfoEntity>("SaveAttachmentDocument", new { connectionID, attachmentID, data });
+		}
+
+		public SaveInfoEntity SaveConnection(ConnectionInfoEntity connection)
+		{
+			return Post<SaveInfoEntity>("SaveConnection", new { connection });
+		}
+
+		public SaveInfoEntity SaveConnectionOverride(ConnectionOverrideInfoEntity connectionOverride)
+		{
+			return Post<SaveInfoEntity>("SaveConnectionOverride", new { connectionOverride });
+		}
+
+		public SaveInfoEntity SaveConnections(ConnectionInfoEntity[] connections)
+		{
+			return Post<SaveInfoEntity>("SaveConnections", new { connections });
+		}
+
+		public SaveInfoEntity SaveDataSourceSettings(DataSourceSettingsEntity settings)
+		{
+			return Post<SaveInfoEntity>("SaveDataSourceSettings", new { settings });
+		}
+
+		public SaveInfoEntity SaveGroupInfo(string originalName, GroupInfoEntity groupInfo)
+		{
+			return Post<SaveInfoEntity>("SaveGroupInfo", new { originalName, groupInfo });
+		}
+
+		public SaveInfoEntity SaveUser(UserEntity user)
+		{
+			return Post<SaveInfoEntity>("SaveUser", new { user });
+		}
+
+		public SaveInfoEntity SaveUserSettings(string xml)
+		{
+			return Post<SaveInfoEntity>("SaveUserSettings", new { xml });
+		}
 
 		protected T Get<T>(string operation) where T : BaseResultEntity, new()
 		{

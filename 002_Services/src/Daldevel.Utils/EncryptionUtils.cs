@@ -52,44 +52,6 @@ namespace Daldevel.Utils
 			}
 		}
 
-		/// <summary>
-		/// A new random salt, in base 64.
-		/// </summary>
-		public static string GenerateSalt()
-		{
-			byte[] salt = new byte[SaltSize];
-			using (RandomNumberGenerator random = RandomNumberGenerator.Create())
-			{
-				random.GetBytes(salt);
-			}
-
-			return Convert.ToBase64String(salt);
-		}
-
-		/// <summary>
-		/// Hash of the password followed by the salt (UTF-8), with the named hash algorithm
-		/// (e.g. "SHA256", "SHA512"; SHA-256 when the name is empty or unknown), in base 64.
-		/// </summary>
-		public static string HashPassword(string password, string salt, string algorithmName)
-		{
-			HashAlgorithm algorithm = null;
-			if (!string.IsNullOrEmpty(algorithmName))
-			{
-				algorithm = HashAlgorithm.Create(algorithmName);
-			}
-
-			if (algorithm == null)
-			{
-				algorithm = SHA256.Create();
-			}
-
-			using (algorithm)
-			{
-				byte[] data = Encoding.UTF8.GetBytes(StringUtils.NullToEmpty(password) + StringUtils.NullToEmpty(salt));
-				return Convert.ToBase64String(algorithm.ComputeHash(data));
-			}
-		}
-
 		#endregion
 
 		#region Encryption

@@ -147,14 +147,6 @@ namespace Daldevel.Utils
 			return Guid.Empty;
 		}
 
-		/// <summary>
-		/// The 32 hexadecimal digits of a Guid, without dashes or braces.
-		/// </summary>
-		public static string ToHexString(Guid value)
-		{
-			return value.ToString("N");
-		}
-
 		#endregion
 
 		#region Quotes, separators and lines
@@ -238,20 +230,6 @@ namespace Daldevel.Utils
 			}
 
 			return value + suffix;
-		}
-
-		/// <summary>
-		/// Returns the text before the first occurrence of a marker (or the whole text when it has none).
-		/// </summary>
-		public static string TrimAfter(string value, string marker, bool ignoreCase)
-		{
-			if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(marker))
-			{
-				return value;
-			}
-
-			int index = value.IndexOf(marker, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
-			return index < 0 ? value : value.Substring(0, index);
 		}
 
 		public static string[] SplitLines(string text)
@@ -352,43 +330,6 @@ namespace Daldevel.Utils
 			}
 
 			return builder.ToString();
-		}
-
-		public static byte[] HexStringToByteArray(string hex)
-		{
-			if (string.IsNullOrEmpty(hex))
-			{
-				return new byte[0];
-			}
-
-			hex = hex.Replace("-", string.Empty).Replace(" ", string.Empty);
-			if (hex.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-			{
-				hex = hex.Substring(2);
-			}
-
-			if (hex.Length % 2 != 0)
-			{
-				throw new FormatException("The hexadecimal text has an odd number of digits.");
-			}
-
-			byte[] result = new byte[hex.Length / 2];
-			for (int i = 0; i < result.Length; i++)
-			{
-				result[i] = byte.Parse(hex.Substring(i * 2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-			}
-
-			return result;
-		}
-
-		public static string EncodeBase64(byte[] data)
-		{
-			return data == null ? null : Convert.ToBase64String(data);
-		}
-
-		public static byte[] DecodeBase64(string text)
-		{
-			return string.IsNullOrEmpty(text) ? new byte[0] : Convert.FromBase64String(text);
 		}
 
 		/// <summary>

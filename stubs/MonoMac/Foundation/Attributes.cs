@@ -6,10 +6,6 @@ namespace MonoMac.Foundation
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface)]
 	public class RegisterAttribute : Attribute
 	{
-		public RegisterAttribute()
-		{
-		}
-
 		public RegisterAttribute(string name)
 		{
 			Name = name;
@@ -21,23 +17,19 @@ namespace MonoMac.Foundation
 			IsWrapper = isWrapper;
 		}
 
-		public string Name { get; set; }
+		public string Name { get; private set; }
 
-		public bool IsWrapper { get; set; }
+		public bool IsWrapper { get; private set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor)]
 	public class ExportAttribute : Attribute
 	{
-		public ExportAttribute()
-		{
-		}
-
 		public ExportAttribute(string selector)
 		{
 			Selector = selector;
 		}
 
-		public string Selector { get; set; }
+		public string Selector { get; private set; }
 	}
 }

@@ -5,14 +5,8 @@ namespace MonoMac.Foundation
 	{
 		public NSError(string domain, int code, string localizedDescription)
 		{
-			Domain = domain;
-			Code = code;
 			LocalizedDescription = localizedDescription;
 		}
-
-		public string Domain { get; private set; }
-
-		public int Code { get; private set; }
 
 		public string LocalizedDescription { get; private set; }
 

@@ -64,11 +64,6 @@ namespace MonoMac.Foundation
 			return str == null ? null : new NSString(str);
 		}
 
-		public static implicit operator string(NSString str)
-		{
-			return str == null ? null : str.value;
-		}
-
 		public override string ToString()
 		{
 			return value;

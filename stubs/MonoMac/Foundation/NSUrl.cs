@@ -1,9 +1,0 @@
-// Stand-in for MonoMac's Foundation.NSUrl: macOS Cocoa is the host and is not rebuilt.
-using System;
-
-namespace MonoMac.Foundation
-{
-	public class NSUrl
-	{
-	}
-}
