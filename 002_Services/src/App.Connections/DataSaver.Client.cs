@@ -20,17 +20,17 @@ namespace App.Connections
 
 		#region Users, roles and groups
 
-		protected override SaveResult AddUserCore(UserEntity user)
+		public override SaveResult AddUser(UserEntity user)
 		{
 			return SaveUser(user, user.UserAccount.Password);
 		}
 
-		protected override SaveResult AddUserUsingGroupsCore(RDMOUserInfo userInfo)
+		public override SaveResult AddUserUsingGroups(RDMOUserInfo userInfo)
 		{
 			return SaveUserInfo(userInfo, null);
 		}
 
-		protected override SaveResult SaveUserForGroupCore(RDMOUserInfo userInfo, string newPassword)
+		public override SaveResult SaveUserForGroup(RDMOUserInfo userInfo, string newPassword)
 		{
 			SaveResult result = SaveUserInfo(userInfo);
 			if (result == SaveResult.Success && !string.IsNullOrEmpty(newPassword))
@@ -44,7 +44,7 @@ namespace App.Connections
 		/// <summary>
 		/// Saves an existing user and, when one is given, its new password.
 		/// </summary>
-		protected override SaveResult ChangePasswordCore(UserEntity user, string newPassword)
+		public override SaveResult ChangePassword(UserEntity user, string newPassword)
 		{
 			SaveResult result = SaveUser2(user);
 			if (result == SaveResult.Success && !string.IsNullOrEmpty(newPassword))
@@ -55,12 +55,12 @@ namespace App.Connections
 			return result;
 		}
 
-		protected override SaveResult DeleteRoleCore(Guid roleID)
+		public override SaveResult DeleteRole(Guid roleID)
 		{
 			return DeleteCredentialByGuid(roleID);
 		}
 
-		protected override SaveResult DeleteUserCore(Guid userID)
+		public override SaveResult DeleteUser(Guid userID)
 		{
 			return DeleteVaultByGuid(userID);
 		}
@@ -75,7 +75,7 @@ namespace App.Connections
 			return GetUsers();
 		}
 
-		protected override RDMOUserInfo[] GetMyUsersCore()
+		public override RDMOUserInfo[] GetMyUsers()
 		{
 			return GetUserInfos();
 		}
@@ -85,7 +85,7 @@ namespace App.Connections
 			return GetRoles2();
 		}
 
-		protected override RDMORoleInfo[] GetMyRolesCore()
+		public override RDMORoleInfo[] GetMyRoles()
 		{
 			return GetRoleInfos();
 		}
@@ -95,7 +95,7 @@ namespace App.Connections
 			return SaveRole(role);
 		}
 
-		protected override SaveResult SaveRoleCore(RDMORoleInfo roleInfo)
+		public override SaveResult SaveRole(RDMORoleInfo roleInfo)
 		{
 			return SaveRoleInfo(roleInfo);
 		}
@@ -105,17 +105,17 @@ namespace App.Connections
 			return DataOf(InvokeWithRetry<InfoMultipleDataEntity<string>>(new ApiRequest<InfoMultipleDataEntity<string>>(GetUserNames)));
 		}
 
-		protected override RDMOGroupInfo[] GetGroupsCore()
+		public override RDMOGroupInfo[] GetGroups()
 		{
 			return GetGroupInfos2();
 		}
 
-		protected override RDMOGroupInfo[] GetGroupsCore(Guid userID)
+		public override RDMOGroupInfo[] GetGroups(Guid userID)
 		{
 			return GetGroupInfosById(userID);
 		}
 
-		protected override Guid[] GetGroupsAndChildrenForUserCore(Guid userID)
+		public override Guid[] GetGroupsAndChildrenForUser(Guid userID)
 		{
 			return GetRelatedIds(userID);
 		}
@@ -125,102 +125,102 @@ namespace App.Connections
 			return GetAllConnectionNames();
 		}
 
-		protected override SaveResult SaveConnectionsCore(string originalName, RDMOGroupInfo groupInfo)
+		public override SaveResult SaveConnections(string originalName, RDMOGroupInfo groupInfo)
 		{
 			return SaveGroup(originalName, groupInfo);
 		}
 
-		protected override GroupInfoHistoryEntity[] GetGroupHistoryCore(Guid groupID)
+		public override GroupInfoHistoryEntity[] GetGroupHistory(Guid groupID)
 		{
 			return GetGroupInfoHistory(groupID);
 		}
 
-		protected override string GetHistoryCore(int id)
+		public override string GetHistory(int id)
 		{
 			return GetGroupHistoryEntry(id);
 		}
 
-		protected override SaveResult DeleteHistoryCore(int id)
+		public override SaveResult DeleteHistory(int id)
 		{
 			return DeleteFolderById(id);
 		}
 
-		protected override UserInfoHistoryEntity[] GetUserHistoryCore(Guid userID)
+		public override UserInfoHistoryEntity[] GetUserHistory(Guid userID)
 		{
 			return GetUserInfoHistory(userID);
 		}
 
-		protected override string GetUserLoginCore(int id)
+		public override string GetUserLogin(int id)
 		{
 			return GetMessageById(id);
 		}
 
-		protected override ServerUserType[] GetWebUserTypeCore()
+		public override ServerUserType[] GetWebUserType()
 		{
 			return GetServerUserTypes();
 		}
 
-		protected override void CleanVaultCacheCore(string userSettings)
+		public override void CleanVaultCache(string userSettings)
 		{
 			SaveByKey(userSettings);
 		}
 
-		protected override void UpdateUserInfoCore(string data)
+		public override void UpdateUserInfo(string data)
 		{
 			Call(client => client.UpdateUserInfo(data));
 		}
 
-		protected override SaveResult UpdateUserThemeCore(Guid userID, Guid? themeID)
+		public override SaveResult UpdateUserTheme(Guid userID, Guid? themeID)
 		{
 			return ResultOf(Call(client => client.UpdateUserTheme(userID, themeID)));
 		}
 
-		protected override void UpdateUserNotificationBarAsViewedCore(string notificationBarID, bool dismiss)
+		public override void UpdateUserNotificationBarAsViewed(string notificationBarID, bool dismiss)
 		{
 			Call(client => client.UpdateUserNotificationBarAsViewed(notificationBarID, dismiss));
 		}
 
-		protected override SaveResult DeleteEmailLoginCore(Guid id)
+		public override SaveResult DeleteEmailLogin(Guid id)
 		{
 			return ResultOf(Call(client => client.DeleteEmailLogin(id)));
 		}
 
-		protected override SaveResult DeleteMessagesCore(string[] messageIDs)
+		public override SaveResult DeleteMessages(string[] messageIDs)
 		{
 			return ResultOf(Call(client => client.DeleteMessages(messageIDs)));
 		}
 
-		protected override SaveResult ResendEmailRegistrationCore(UserEntity user)
+		public override SaveResult ResendEmailRegistration(UserEntity user)
 		{
 			return ResultOf(Call(client => client.ResendEmailRegistration(user)));
 		}
 
-		protected override string GetModifiedLoggedUserNameCore()
+		public override string GetModifiedLoggedUserName()
 		{
 			return DataOf(Call(client => client.GetModifiedLoggedUserName()));
 		}
 
-		protected override string GetModifiedUserNameCore()
+		public override string GetModifiedUserName()
 		{
 			return DataOf(Call(client => client.GetModifiedUserName()));
 		}
 
-		protected override string GetConnectionCurrentLoggedUserIDAsStringCore()
+		public override string GetConnectionCurrentLoggedUserIDAsString()
 		{
 			return DataOf(Call(client => client.GetConnectionCurrentLoggedUserID()));
 		}
 
-		protected override bool IsOnlineConnectionGroupCore(Guid dataSourceID)
+		public override bool IsOnlineConnectionGroup(Guid dataSourceID)
 		{
 			return DataOf(Call(client => client.IsOnlineConnectionGroup(dataSourceID)));
 		}
 
-		protected override bool IsUserLoggedCore(UserEntity user, string password)
+		public override bool IsUserLogged(UserEntity user, string password)
 		{
 			return ValidateCredentials(user.UserSecurity.Name, password);
 		}
 
-		protected override string[] GetIndexedDataCore()
+		public override string[] GetIndexedData()
 		{
 			return GetLoadedStringList();
 		}
@@ -239,7 +239,7 @@ namespace App.Connections
 			return GetRepository(repositoryID);
 		}
 
-		protected override SaveResult SaveConnectionsRepositoryCore(RepositoryEntity repository)
+		public override SaveResult SaveConnectionsRepository(RepositoryEntity repository)
 		{
 			return SaveRepository(repository);
 		}
@@ -249,7 +249,7 @@ namespace App.Connections
 			return GetSubscriptions(userID);
 		}
 
-		protected override SaveInfoItem[] SaveSettingsCore(SubscriptionEntity[] subscriptions)
+		public override SaveInfoItem[] SaveSettings(SubscriptionEntity[] subscriptions)
 		{
 			return SaveSubscriptions(subscriptions);
 		}
@@ -273,7 +273,7 @@ namespace App.Connections
 			return IsWebClientReady();
 		}
 
-		protected override bool GetIsWebCommunicationProxyValidCore()
+		public override bool GetIsWebCommunicationProxyValid()
 		{
 			return CheckConnectionStatus();
 		}
@@ -324,12 +324,12 @@ namespace App.Connections
 			return GetEmailTwoFactorInterval();
 		}
 
-		protected override TwoFactorInfo GetTwoFactorEmailInfoCore(string sessionID)
+		public override TwoFactorInfo GetTwoFactorEmailInfo(string sessionID)
 		{
 			return GetTwoFactorInfo(sessionID);
 		}
 
-		protected override TwoFactorInfo GetTwoFactorEmailInfoByLoginCore(string login)
+		public override TwoFactorInfo GetTwoFactorEmailInfoByLogin(string login)
 		{
 			return FindTwoFactorInfoByUserName(login);
 		}
@@ -339,7 +339,7 @@ namespace App.Connections
 			return SaveTwoFactor(userName, twoFactorInfo);
 		}
 
-		protected override SaveResult SaveTwoFactorAuthenticationEmailCore(string userName, TwoFactorInfo twoFactorInfo)
+		public override SaveResult SaveTwoFactorAuthenticationEmail(string userName, TwoFactorInfo twoFactorInfo)
 		{
 			return SaveTwoFactor(userName, twoFactorInfo);
 		}
@@ -349,7 +349,7 @@ namespace App.Connections
 			return GetTwoFactorServerInfo();
 		}
 
-		protected override WebServerInfo GetWebServerInfoCore()
+		public override WebServerInfo GetWebServerInfo()
 		{
 			return GetTwoFactorServerInfo();
 		}
@@ -398,7 +398,7 @@ namespace App.Connections
 			return GetHistoryEntry(id);
 		}
 
-		protected override SaveResult DeleteSettingCore(int id)
+		public override SaveResult DeleteSetting(int id)
 		{
 			return DeleteConnectionById(id) ? SaveResult.Success : SaveResult.Error;
 		}
@@ -428,7 +428,7 @@ namespace App.Connections
 			return SaveConnectionOverride(overrideInfo);
 		}
 
-		protected override SaveInfoEntity RegisterCore(RDMOConnectionInfo[] connections, RDMODataSourceSettings settings)
+		public override SaveInfoEntity Register(RDMOConnectionInfo[] connections, RDMODataSourceSettings settings)
 		{
 			return SaveConnections(connections, settings);
 		}
@@ -453,7 +453,7 @@ namespace App.Connections
 			return RunRemoteCommandBatch(input);
 		}
 
-		protected override DataTable GetTodoCore(RDMSTodoFilter filter)
+		public override DataTable GetTodo(RDMSTodoFilter filter)
 		{
 			return GetTodoTable(filter);
 		}
@@ -472,12 +472,12 @@ namespace App.Connections
 
 		#region Attachments
 
-		protected override RDMOAttachmentItem[] GetAllAttachmentItemsCore(string connectionID)
+		public override RDMOAttachmentItem[] GetAllAttachmentItems(string connectionID)
 		{
 			return GetAttachments(connectionID);
 		}
 
-		protected override byte[] GetAttachmentFileCore(string connectionID, string attachmentID)
+		public override byte[] GetAttachmentFile(string connectionID, string attachmentID)
 		{
 			return DownloadAttachment(connectionID, attachmentID);
 		}
@@ -487,7 +487,7 @@ namespace App.Connections
 			return SaveAttachment(attachment);
 		}
 
-		protected override SaveResult SaveAttachmentFileCore(string connectionID, string attachmentID, byte[] content)
+		public override SaveResult SaveAttachmentFile(string connectionID, string attachmentID, byte[] content)
 		{
 			return SaveFileBytes(connectionID, attachmentID, content);
 		}
@@ -496,37 +496,37 @@ namespace App.Connections
 
 		#region Logs
 
-		protected override DataTable GetConnectionLogsCore(Guid connectionID)
+		public override DataTable GetConnectionLogs(Guid connectionID)
 		{
 			return GetConnectionLogTable(connectionID);
 		}
 
-		protected override DataTable GetAllLogsCore()
+		public override DataTable GetAllLogs()
 		{
 			return GetAllConnectionLogTable();
 		}
 
-		protected override DataTable GetConnectionHistoryCore(Guid connectionID)
+		public override DataTable GetConnectionHistory(Guid connectionID)
 		{
 			return GetConnectionHistoryTable(connectionID);
 		}
 
-		protected override string GetLogDetailsCore(Guid connectionID, int connectionRecordID)
+		public override string GetLogDetails(Guid connectionID, int connectionRecordID)
 		{
 			return GetConnectionHistoryValue(connectionID, connectionRecordID);
 		}
 
-		protected override string GetLogsCore(RDMOLogFilter filter)
+		public override string GetLogs(RDMOLogFilter filter)
 		{
 			return GetLogEntriesText(filter);
 		}
 
-		protected override DataTable GetLogsCore(int? category, int? messageType, DateTime? startDate, DateTime? endDate, string userName, string machineName)
+		public override DataTable GetLogs(int? category, int? messageType, DateTime? startDate, DateTime? endDate, string userName, string machineName)
 		{
 			return GetLogMessagesTable(category, messageType, startDate, endDate, userName, machineName);
 		}
 
-		protected override DataTable GetLogStatisticsCore()
+		public override DataTable GetLogStatistics()
 		{
 			return DataOf(Call(client => client.GetLogStatistics()));
 		}
@@ -536,22 +536,22 @@ namespace App.Connections
 			return GetServerNames();
 		}
 
-		protected override void DeleteLogsCore(Guid? connectionID, int? connectionRecordID, DateTime? beforeDate)
+		public override void DeleteLogs(Guid? connectionID, int? connectionRecordID, DateTime? beforeDate)
 		{
 			UpdateSchedule(connectionID, connectionRecordID, beforeDate);
 		}
 
-		protected override SaveResult RecordConnectionErrorCore(RDMOLogEntry logEntry)
+		public override SaveResult RecordConnectionError(RDMOLogEntry logEntry)
 		{
 			return SaveLog(logEntry);
 		}
 
-		protected override SaveResult RecordConnectionStatusCore(RDMOLogEntry logEntry)
+		public override SaveResult RecordConnectionStatus(RDMOLogEntry logEntry)
 		{
 			return SaveLogEntry(logEntry);
 		}
 
-		protected override SaveResult RecordConnectionEndCore(ILogEndEvent logEndEvent, DateTime endDateTime, string closePrompt)
+		public override SaveResult RecordConnectionEnd(ILogEndEvent logEndEvent, DateTime endDateTime, string closePrompt)
 		{
 			return SaveEvent(logEndEvent, endDateTime, closePrompt);
 		}

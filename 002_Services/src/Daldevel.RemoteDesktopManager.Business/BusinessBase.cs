@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 using App.Connections;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 
@@ -13,10 +10,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// Base of the two clients of a Remote Desktop Manager Server data source: the web API client
 	/// (<see cref="App.Connections.DataSaver"/>) and the legacy SOAP client (<see cref="App.Connections.WebServiceDataSource"/>).
 	/// It offers the calls the data source and its security, log, attachment and to-do parts make through
-	/// <c>RDMSConnectionDataSource.Client</c>. Each call runs its protected <c>...Core</c> member: a client overrides it,
-	/// or else the client's own public method of the same name and parameters serves the call; a call the client
-	/// does not offer raises <see cref="NotSupportedException"/>. The legacy client names some calls differently
-	/// (its names are listed in <see cref="LegacyNames"/>).
+	/// <c>RDMSConnectionDataSource.Client</c>. Each client overrides the calls it serves; a call only the web API client
+	/// serves raises <see cref="NotSupportedException"/> on the legacy client. Where a client already declares its own
+	/// public method with the call's name and parameters, the call runs the protected <c>...Core</c> member, which each
+	/// client overrides with its own method.
 	/// </summary>
 	public abstract class BusinessBase
 	{
@@ -29,514 +26,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			set { IsUserCanceledCore = value; }
 		}
 
-		protected virtual bool IsUserCanceledCore
-		{
-			get { return ForwardProperty<bool>("IsUserCanceled"); }
-			set { ForwardProperty("IsUserCanceled", value); }
-		}
-
-		public SaveResult AddUser(UserEntity user)
-		{
-			return AddUserCore(user);
-		}
-
-		public SaveResult AddUserUsingGroups(RDMOUserInfo userInfo)
-		{
-			return AddUserUsingGroupsCore(userInfo);
-		}
-
-		public SaveResult ChangePassword(UserEntity user, string newPassword)
-		{
-			return ChangePasswordCore(user, newPassword);
-		}
-
-		public void CleanVaultCache(string userSettings)
-		{
-			CleanVaultCacheCore(userSettings);
-		}
-
-		public bool DeleteConnection(Connection connection)
-		{
-			return DeleteConnectionCore(connection);
-		}
-
-		public bool DeleteConnectionById(int id)
-		{
-			return DeleteConnectionByIdCore(id);
-		}
-
-		public SaveResult DeleteEmailLogin(Guid id)
-		{
-			return DeleteEmailLoginCore(id);
-		}
-
-		public SaveResult DeleteHistory(int id)
-		{
-			return DeleteHistoryCore(id);
-		}
-
-		public void DeleteLogs(Guid? connectionID, int? connectionRecordID, DateTime? beforeDate)
-		{
-			DeleteLogsCore(connectionID, connectionRecordID, beforeDate);
-		}
-
-		public SaveResult DeleteMessages(string[] messageIDs)
-		{
-			return DeleteMessagesCore(messageIDs);
-		}
-
-		public SaveResult DeleteRole(Guid roleID)
-		{
-			return DeleteRoleCore(roleID);
-		}
-
-		public SaveResult DeleteSetting(int id)
-		{
-			return DeleteSettingCore(id);
-		}
-
-		public SaveResult DeleteUser(Guid userID)
-		{
-			return DeleteUserCore(userID);
-		}
-
-		public bool EmailTwoFactorCode(TwoFactorInfo twoFactorInfo)
-		{
-			return EmailTwoFactorCodeCore(twoFactorInfo);
-		}
-
-		public void EnsureWebClient()
-		{
-			EnsureWebClientCore();
-		}
-
-		public RDMOAttachmentItem[] GetAllAttachmentItems(string connectionID)
-		{
-			return GetAllAttachmentItemsCore(connectionID);
-		}
-
-		public DataTable GetAllLogs()
-		{
-			return GetAllLogsCore();
-		}
-
-		public byte[] GetAttachmentFile(string connectionID, string attachmentID)
-		{
-			return GetAttachmentFileCore(connectionID, attachmentID);
-		}
-
-		public CacheValues GetCacheValues(Guid dataSourceID)
-		{
-			return GetCacheValuesCore(dataSourceID);
-		}
-
-		public string GetConnectionCurrentLoggedUserIDAsString()
-		{
-			return GetConnectionCurrentLoggedUserIDAsStringCore();
-		}
-
-		public DataTable GetConnectionHistory(Guid connectionID)
-		{
-			return GetConnectionHistoryCore(connectionID);
-		}
-
-		public DataTable GetConnectionLogs(Guid connectionID)
-		{
-			return GetConnectionLogsCore(connectionID);
-		}
-
-		public DataSourceSettingHistoryEntity[] GetDataSourceHistory()
-		{
-			return GetDataSourceHistoryCore();
-		}
-
-		public RDMODataSourceInfo GetDataSourceInfo()
-		{
-			return GetDataSourceInfoCore();
-		}
-
-		public DuoDevice[] GetDuoDevices(string userName)
-		{
-			return GetDuoDevicesCore(userName);
-		}
-
-		public DuoSettingsEntity GetDuoSettings()
-		{
-			return GetDuoSettingsCore();
-		}
-
-		public int GetEmailTwoFactorInterval()
-		{
-			return GetEmailTwoFactorIntervalCore();
-		}
-
-		public bool GetForcePublicIPValidation()
-		{
-			return GetForcePublicIPValidationCore();
-		}
-
-		public GroupInfoHistoryEntity[] GetGroupHistory(Guid groupID)
-		{
-			return GetGroupHistoryCore(groupID);
-		}
-
-		public string[] GetGroupNames()
-		{
-			return GetGroupNamesCore();
-		}
-
-		public RDMOGroupInfo[] GetGroups()
-		{
-			return GetGroupsCore();
-		}
-
-		public RDMOGroupInfo[] GetGroups(Guid userID)
-		{
-			return GetGroupsCore(userID);
-		}
-
-		public Guid[] GetGroupsAndChildrenForUser(Guid userID)
-		{
-			return GetGroupsAndChildrenForUserCore(userID);
-		}
-
-		public string GetHistory(int id)
-		{
-			return GetHistoryCore(id);
-		}
-
-		public string GetHistoryEntry(int id)
-		{
-			return GetHistoryEntryCore(id);
-		}
-
-		public string[] GetIndexedData()
-		{
-			return GetIndexedDataCore();
-		}
-
-		public bool GetIsWebCommunicationProxyValid()
-		{
-			return GetIsWebCommunicationProxyValidCore();
-		}
-
-		public string GetLogDetails(Guid connectionID, int connectionRecordID)
-		{
-			return GetLogDetailsCore(connectionID, connectionRecordID);
-		}
-
-		public DataTable GetLogStatistics()
-		{
-			return GetLogStatisticsCore();
-		}
-
-		public string GetLogs(RDMOLogFilter filter)
-		{
-			return GetLogsCore(filter);
-		}
-
-		public DataTable GetLogs(int? category, int? messageType, DateTime? startDate, DateTime? endDate, string userName, string machineName)
-		{
-			return GetLogsCore(category, messageType, startDate, endDate, userName, machineName);
-		}
-
-		public string[] GetMachineNames()
-		{
-			return GetMachineNamesCore();
-		}
-
-		public byte[] GetMaxSessionVersion(Guid dataSourceID)
-		{
-			return GetMaxSessionVersionCore(dataSourceID);
-		}
-
-		public string GetModifiedLoggedUserName()
-		{
-			return GetModifiedLoggedUserNameCore();
-		}
-
-		public string GetModifiedUserName()
-		{
-			return GetModifiedUserNameCore();
-		}
-
-		public RDMORoleInfo[] GetMyRoles()
-		{
-			return GetMyRolesCore();
-		}
-
-		public RDMOUserInfo[] GetMyUsers()
-		{
-			return GetMyUsersCore();
-		}
-
-		public RepositoryEntity[] GetRepositories()
-		{
-			return GetRepositoriesCore();
-		}
-
-		public RepositoryEntity GetRepository(Guid repositoryID)
-		{
-			return GetRepositoryCore(repositoryID);
-		}
-
-		public RoleEntity[] GetRoles()
-		{
-			return GetRolesCore();
-		}
-
-		public SubscriptionEntity[] GetSubscriptions(Guid userID)
-		{
-			return GetSubscriptionsCore(userID);
-		}
-
-		public DataTable GetTodo(RDMSTodoFilter filter)
-		{
-			return GetTodoCore(filter);
-		}
-
-		public TwoFactorInfo GetTwoFactorEmailInfo(string sessionID)
-		{
-			return GetTwoFactorEmailInfoCore(sessionID);
-		}
-
-		public TwoFactorInfo GetTwoFactorEmailInfoByLogin(string login)
-		{
-			return GetTwoFactorEmailInfoByLoginCore(login);
-		}
-
-		public WebServerInfo GetTwoFactorServerInfo()
-		{
-			return GetTwoFactorServerInfoCore();
-		}
-
-		public UserEntity GetUser(Guid userID)
-		{
-			return GetUserCore(userID);
-		}
-
-		public UserInfoHistoryEntity[] GetUserHistory(Guid userID)
-		{
-			return GetUserHistoryCore(userID);
-		}
-
-		public string GetUserLogin(int id)
-		{
-			return GetUserLoginCore(id);
-		}
-
-		public string[] GetUserNames()
-		{
-			return GetUserNamesCore();
-		}
-
-		public UserEntity[] GetUsers()
-		{
-			return GetUsersCore();
-		}
-
-		public WebServerInfo GetWebServerInfo()
-		{
-			return GetWebServerInfoCore();
-		}
-
-		public ServerUserType[] GetWebUserType()
-		{
-			return GetWebUserTypeCore();
-		}
-
-		public bool IsOnlineConnectionGroup(Guid dataSourceID)
-		{
-			return IsOnlineConnectionGroupCore(dataSourceID);
-		}
-
-		public bool IsUserLogged(UserEntity user, string password)
-		{
-			return IsUserLoggedCore(user, password);
-		}
-
-		public bool IsWebClientReady()
-		{
-			return IsWebClientReadyCore();
-		}
-
-		public RDMODataSourceSettings LoadDataSourceSettings(string connectionCacheID, byte[] version)
-		{
-			return LoadDataSourceSettingsCore(connectionCacheID, version);
-		}
-
-		public void LogOut()
-		{
-			LogOutCore();
-		}
-
-		public SaveResult Login(string userName, string password)
-		{
-			return LoginCore(userName, password);
-		}
-
-		public UserEntity LoginUser(string safePassword)
-		{
-			return LoginUserCore(safePassword);
-		}
-
-		public RDMSLoginInfo LoginWithDefaults(string userName, string password)
-		{
-			return LoginWithDefaultsCore(userName, password);
-		}
-
-		public RDMSLoginInfo LoginWithParameters(string userName, string password, RDMOLoginParameters loginParameters)
-		{
-			return LoginWithParametersCore(userName, password, loginParameters);
-		}
-
-		public void OnLoginCompleted(RDMSLoginInfo loginInfo)
-		{
-			OnLoginCompletedCore(loginInfo);
-		}
-
-		public void PingServer()
-		{
-			PingServerCore();
-		}
-
-		public SaveResult RecordConnectionEnd(ILogEndEvent logEndEvent, DateTime endDateTime, string closePrompt)
-		{
-			return RecordConnectionEndCore(logEndEvent, endDateTime, closePrompt);
-		}
-
-		public SaveResult RecordConnectionError(RDMOLogEntry logEntry)
-		{
-			return RecordConnectionErrorCore(logEntry);
-		}
-
-		public SaveResult RecordConnectionStatus(RDMOLogEntry logEntry)
-		{
-			return RecordConnectionStatusCore(logEntry);
-		}
-
-		public SaveInfoEntity Register(RDMOConnectionInfo[] connections, RDMODataSourceSettings settings)
-		{
-			return RegisterCore(connections, settings);
-		}
-
-		public SaveResult ResendEmailRegistration(UserEntity user)
-		{
-			return ResendEmailRegistrationCore(user);
-		}
-
-		public void ResetWebClient()
-		{
-			ResetWebClientCore();
-		}
-
-		public RemoteCommandResult RunRemoteCommand(string commandID, RemoteCommandInput input)
-		{
-			return RunRemoteCommandCore(commandID, input);
-		}
-
-		public RemoteCommandBatchResult RunRemoteCommandBatch(RemoteCommandBatchInput input)
-		{
-			return RunRemoteCommandBatchCore(input);
-		}
-
-		public SaveResult SaveAttachment(RDMOAttachmentItem attachment)
-		{
-			return SaveAttachmentCore(attachment);
-		}
-
-		public SaveResult SaveAttachmentFile(string connectionID, string attachmentID, byte[] content)
-		{
-			return SaveAttachmentFileCore(connectionID, attachmentID, content);
-		}
-
-		public SaveInfoEntity SaveConnection(RDMOConnectionInfo connectionInfo)
-		{
-			return SaveConnectionCore(connectionInfo);
-		}
-
-		public SaveResult SaveConnectionOverride(RDMOConnectionOverrideInfo overrideInfo)
-		{
-			return SaveConnectionOverrideCore(overrideInfo);
-		}
-
-		public SaveInfoEntity SaveConnections(RDMOConnectionInfo[] connectionInfos)
-		{
-			return SaveConnectionsCore(connectionInfos);
-		}
-
-		/// <summary>
-		/// Saves a security group; the original name is the group's name before a rename (its entries move with it).
-		/// </summary>
-		public SaveResult SaveConnections(string originalName, RDMOGroupInfo groupInfo)
-		{
-			return SaveConnectionsCore(originalName, groupInfo);
-		}
-
-		public SaveResult SaveConnectionsRepository(RepositoryEntity repository)
-		{
-			return SaveConnectionsRepositoryCore(repository);
-		}
-
-		public SaveResult SaveDataSourceSettings(RDMODataSourceSettings settings)
-		{
-			return SaveDataSourceSettingsCore(settings);
-		}
-
-		public SaveResult SaveRole(RoleEntity role)
-		{
-			return SaveRoleCore(role);
-		}
-
-		public SaveResult SaveRole(RDMORoleInfo roleInfo)
-		{
-			return SaveRoleCore(roleInfo);
-		}
-
-		public SaveInfoItem[] SaveSettings(SubscriptionEntity[] subscriptions)
-		{
-			return SaveSettingsCore(subscriptions);
-		}
-
-		public SaveResult SaveTodo(RDMSTodo todo)
-		{
-			return SaveTodoCore(todo);
-		}
-
-		public SaveResult SaveTodoUsers(RDMSTodoUsers todoUsers)
-		{
-			return SaveTodoUsersCore(todoUsers);
-		}
-
-		public SaveResult SaveTwoFactor(string userName, TwoFactorInfo twoFactorInfo)
-		{
-			return SaveTwoFactorCore(userName, twoFactorInfo);
-		}
-
-		public SaveResult SaveTwoFactorAuthenticationEmail(string userName, TwoFactorInfo twoFactorInfo)
-		{
-			return SaveTwoFactorAuthenticationEmailCore(userName, twoFactorInfo);
-		}
-
-		public SaveResult SaveUserForGroup(RDMOUserInfo userInfo, string newPassword)
-		{
-			return SaveUserForGroupCore(userInfo, newPassword);
-		}
-
-		public void UpdateUserInfo(string data)
-		{
-			UpdateUserInfoCore(data);
-		}
-
-		public void UpdateUserNotificationBarAsViewed(string notificationBarID, bool dismiss)
-		{
-			UpdateUserNotificationBarAsViewedCore(notificationBarID, dismiss);
-		}
-
-		public SaveResult UpdateUserTheme(Guid userID, Guid? themeID)
-		{
-			return UpdateUserThemeCore(userID, themeID);
-		}
+		protected abstract bool IsUserCanceledCore { get; set; }
 
 		/// <summary>
 		/// An attachment that links a local file, as XML (the document is not uploaded).
@@ -557,631 +47,525 @@ namespace Daldevel.RemoteDesktopManager.Business
 			return Serializer.Serialize(attachment);
 		}
 
-		#region Calls
+		#region Calls every client serves
 
-		protected virtual SaveResult AddUserCore(UserEntity user)
+		public abstract void CleanVaultCache(string userSettings);
+
+		public abstract void DeleteLogs(Guid? connectionID, int? connectionRecordID, DateTime? beforeDate);
+
+		public abstract SaveResult DeleteRole(Guid roleID);
+
+		public abstract SaveResult DeleteUser(Guid userID);
+
+		public abstract RDMOAttachmentItem[] GetAllAttachmentItems(string connectionID);
+
+		public abstract byte[] GetAttachmentFile(string connectionID, string attachmentID);
+
+		public abstract DataTable GetConnectionHistory(Guid connectionID);
+
+		public abstract GroupInfoHistoryEntity[] GetGroupHistory(Guid groupID);
+
+		public abstract RDMOGroupInfo[] GetGroups();
+
+		public abstract Guid[] GetGroupsAndChildrenForUser(Guid userID);
+
+		public abstract string GetHistory(int id);
+
+		public abstract bool GetIsWebCommunicationProxyValid();
+
+		public abstract string GetLogDetails(Guid connectionID, int connectionRecordID);
+
+		public abstract string GetLogs(RDMOLogFilter filter);
+
+		public abstract DataTable GetLogs(int? category, int? messageType, DateTime? startDate, DateTime? endDate, string userName, string machineName);
+
+		public abstract RDMORoleInfo[] GetMyRoles();
+
+		public abstract RDMOUserInfo[] GetMyUsers();
+
+		public abstract DataTable GetTodo(RDMSTodoFilter filter);
+
+		public abstract TwoFactorInfo GetTwoFactorEmailInfo(string sessionID);
+
+		public abstract TwoFactorInfo GetTwoFactorEmailInfoByLogin(string login);
+
+		public abstract UserInfoHistoryEntity[] GetUserHistory(Guid userID);
+
+		public abstract string GetUserLogin(int id);
+
+		public abstract WebServerInfo GetWebServerInfo();
+
+		public abstract ServerUserType[] GetWebUserType();
+
+		public abstract SaveResult RecordConnectionEnd(ILogEndEvent logEndEvent, DateTime endDateTime, string closePrompt);
+
+		public abstract SaveResult RecordConnectionError(RDMOLogEntry logEntry);
+
+		public abstract SaveResult RecordConnectionStatus(RDMOLogEntry logEntry);
+
+		public abstract SaveInfoEntity Register(RDMOConnectionInfo[] connections, RDMODataSourceSettings settings);
+
+		public abstract SaveResult SaveAttachmentFile(string connectionID, string attachmentID, byte[] content);
+
+		public abstract SaveResult SaveConnectionsRepository(RepositoryEntity repository);
+
+		public abstract SaveResult SaveRole(RDMORoleInfo roleInfo);
+
+		public abstract SaveInfoItem[] SaveSettings(SubscriptionEntity[] subscriptions);
+
+		public abstract SaveResult SaveTwoFactorAuthenticationEmail(string userName, TwoFactorInfo twoFactorInfo);
+
+		#endregion
+
+		#region Calls only the web API client serves
+
+		public virtual SaveResult AddUser(UserEntity user)
 		{
-			return Forward<SaveResult>("AddUser", new Type[] { typeof(UserEntity) }, new object[] { user });
+			throw CallNotOffered(nameof(AddUser));
 		}
 
-		protected virtual SaveResult AddUserUsingGroupsCore(RDMOUserInfo userInfo)
+		public virtual SaveResult AddUserUsingGroups(RDMOUserInfo userInfo)
 		{
-			return Forward<SaveResult>("AddUserUsingGroups", new Type[] { typeof(RDMOUserInfo) }, new object[] { userInfo });
+			throw CallNotOffered(nameof(AddUserUsingGroups));
 		}
 
-		protected virtual SaveResult ChangePasswordCore(UserEntity user, string newPassword)
+		public virtual SaveResult ChangePassword(UserEntity user, string newPassword)
 		{
-			return Forward<SaveResult>("ChangePassword", new Type[] { typeof(UserEntity), typeof(string) }, new object[] { user, newPassword });
+			throw CallNotOffered(nameof(ChangePassword));
 		}
 
-		protected virtual void CleanVaultCacheCore(string userSettings)
+		public virtual SaveResult DeleteEmailLogin(Guid id)
 		{
-			Forward<object>("CleanVaultCache", new Type[] { typeof(string) }, new object[] { userSettings });
+			throw CallNotOffered(nameof(DeleteEmailLogin));
 		}
 
-		protected virtual bool DeleteConnectionCore(Connection connection)
+		public virtual SaveResult DeleteHistory(int id)
 		{
-			return Forward<bool>("DeleteConnection", new Type[] { typeof(Connection) }, new object[] { connection });
+			throw CallNotOffered(nameof(DeleteHistory));
+		}
+
+		public virtual SaveResult DeleteMessages(string[] messageIDs)
+		{
+			throw CallNotOffered(nameof(DeleteMessages));
+		}
+
+		public virtual SaveResult DeleteSetting(int id)
+		{
+			throw CallNotOffered(nameof(DeleteSetting));
+		}
+
+		public virtual DataTable GetAllLogs()
+		{
+			throw CallNotOffered(nameof(GetAllLogs));
+		}
+
+		public virtual string GetConnectionCurrentLoggedUserIDAsString()
+		{
+			throw CallNotOffered(nameof(GetConnectionCurrentLoggedUserIDAsString));
+		}
+
+		public virtual DataTable GetConnectionLogs(Guid connectionID)
+		{
+			throw CallNotOffered(nameof(GetConnectionLogs));
+		}
+
+		public virtual RDMOGroupInfo[] GetGroups(Guid userID)
+		{
+			throw CallNotOffered(nameof(GetGroups));
+		}
+
+		public virtual string[] GetIndexedData()
+		{
+			throw CallNotOffered(nameof(GetIndexedData));
+		}
+
+		public virtual DataTable GetLogStatistics()
+		{
+			throw CallNotOffered(nameof(GetLogStatistics));
+		}
+
+		public virtual string GetModifiedLoggedUserName()
+		{
+			throw CallNotOffered(nameof(GetModifiedLoggedUserName));
+		}
+
+		public virtual string GetModifiedUserName()
+		{
+			throw CallNotOffered(nameof(GetModifiedUserName));
+		}
+
+		public virtual bool IsOnlineConnectionGroup(Guid dataSourceID)
+		{
+			throw CallNotOffered(nameof(IsOnlineConnectionGroup));
+		}
+
+		public virtual bool IsUserLogged(UserEntity user, string password)
+		{
+			throw CallNotOffered(nameof(IsUserLogged));
+		}
+
+		public virtual SaveResult ResendEmailRegistration(UserEntity user)
+		{
+			throw CallNotOffered(nameof(ResendEmailRegistration));
+		}
+
+		/// <summary>
+		/// Saves a security group; the original name is the group's name before a rename (its entries move with it).
+		/// </summary>
+		public virtual SaveResult SaveConnections(string originalName, RDMOGroupInfo groupInfo)
+		{
+			throw CallNotOffered(nameof(SaveConnections));
+		}
+
+		public virtual SaveResult SaveUserForGroup(RDMOUserInfo userInfo, string newPassword)
+		{
+			throw CallNotOffered(nameof(SaveUserForGroup));
+		}
+
+		public virtual void UpdateUserInfo(string data)
+		{
+			throw CallNotOffered(nameof(UpdateUserInfo));
+		}
+
+		public virtual void UpdateUserNotificationBarAsViewed(string notificationBarID, bool dismiss)
+		{
+			throw CallNotOffered(nameof(UpdateUserNotificationBarAsViewed));
+		}
+
+		public virtual SaveResult UpdateUserTheme(Guid userID, Guid? themeID)
+		{
+			throw CallNotOffered(nameof(UpdateUserTheme));
+		}
+
+		#endregion
+
+		#region Calls a client also declares under the same name and parameters
+
+		public bool DeleteConnection(Connection connection)
+		{
+			return DeleteConnectionCore(connection);
+		}
+
+		protected abstract bool DeleteConnectionCore(Connection connection);
+
+		public bool DeleteConnectionById(int id)
+		{
+			return DeleteConnectionByIdCore(id);
 		}
 
 		protected virtual bool DeleteConnectionByIdCore(int id)
 		{
-			return Forward<bool>("DeleteConnectionById", new Type[] { typeof(int) }, new object[] { id });
+			throw CallNotOffered(nameof(DeleteConnectionById));
 		}
 
-		protected virtual SaveResult DeleteEmailLoginCore(Guid id)
+		public bool EmailTwoFactorCode(TwoFactorInfo twoFactorInfo)
 		{
-			return Forward<SaveResult>("DeleteEmailLogin", new Type[] { typeof(Guid) }, new object[] { id });
+			return EmailTwoFactorCodeCore(twoFactorInfo);
 		}
 
-		protected virtual SaveResult DeleteHistoryCore(int id)
+		protected abstract bool EmailTwoFactorCodeCore(TwoFactorInfo twoFactorInfo);
+
+		public void EnsureWebClient()
 		{
-			return Forward<SaveResult>("DeleteHistory", new Type[] { typeof(int) }, new object[] { id });
+			EnsureWebClientCore();
 		}
 
-		protected virtual void DeleteLogsCore(Guid? connectionID, int? connectionRecordID, DateTime? beforeDate)
+		protected abstract void EnsureWebClientCore();
+
+		public CacheValues GetCacheValues(Guid dataSourceID)
 		{
-			Forward<object>("DeleteLogs", new Type[] { typeof(Guid?), typeof(int?), typeof(DateTime?) }, new object[] { connectionID, connectionRecordID, beforeDate });
+			return GetCacheValuesCore(dataSourceID);
 		}
 
-		protected virtual SaveResult DeleteMessagesCore(string[] messageIDs)
+		protected abstract CacheValues GetCacheValuesCore(Guid dataSourceID);
+
+		public DataSourceSettingHistoryEntity[] GetDataSourceHistory()
 		{
-			return Forward<SaveResult>("DeleteMessages", new Type[] { typeof(string[]) }, new object[] { messageIDs });
+			return GetDataSourceHistoryCore();
 		}
 
-		protected virtual SaveResult DeleteRoleCore(Guid roleID)
+		protected abstract DataSourceSettingHistoryEntity[] GetDataSourceHistoryCore();
+
+		public RDMODataSourceInfo GetDataSourceInfo()
 		{
-			return Forward<SaveResult>("DeleteRole", new Type[] { typeof(Guid) }, new object[] { roleID });
+			return GetDataSourceInfoCore();
 		}
 
-		protected virtual SaveResult DeleteSettingCore(int id)
+		protected abstract RDMODataSourceInfo GetDataSourceInfoCore();
+
+		public DuoDevice[] GetDuoDevices(string userName)
 		{
-			return Forward<SaveResult>("DeleteSetting", new Type[] { typeof(int) }, new object[] { id });
+			return GetDuoDevicesCore(userName);
 		}
 
-		protected virtual SaveResult DeleteUserCore(Guid userID)
+		protected abstract DuoDevice[] GetDuoDevicesCore(string userName);
+
+		public DuoSettingsEntity GetDuoSettings()
 		{
-			return Forward<SaveResult>("DeleteUser", new Type[] { typeof(Guid) }, new object[] { userID });
+			return GetDuoSettingsCore();
 		}
 
-		protected virtual bool EmailTwoFactorCodeCore(TwoFactorInfo twoFactorInfo)
+		protected abstract DuoSettingsEntity GetDuoSettingsCore();
+
+		public int GetEmailTwoFactorInterval()
 		{
-			return Forward<bool>("EmailTwoFactorCode", new Type[] { typeof(TwoFactorInfo) }, new object[] { twoFactorInfo });
+			return GetEmailTwoFactorIntervalCore();
 		}
 
-		protected virtual void EnsureWebClientCore()
+		protected abstract int GetEmailTwoFactorIntervalCore();
+
+		public bool GetForcePublicIPValidation()
 		{
-			Forward<object>("EnsureWebClient", Type.EmptyTypes, new object[0]);
+			return GetForcePublicIPValidationCore();
 		}
 
-		protected virtual RDMOAttachmentItem[] GetAllAttachmentItemsCore(string connectionID)
+		protected abstract bool GetForcePublicIPValidationCore();
+
+		public string[] GetGroupNames()
 		{
-			return Forward<RDMOAttachmentItem[]>("GetAllAttachmentItems", new Type[] { typeof(string) }, new object[] { connectionID });
+			return GetGroupNamesCore();
 		}
 
-		protected virtual DataTable GetAllLogsCore()
-		{
-			return Forward<DataTable>("GetAllLogs", Type.EmptyTypes, new object[0]);
-		}
+		protected abstract string[] GetGroupNamesCore();
 
-		protected virtual byte[] GetAttachmentFileCore(string connectionID, string attachmentID)
+		public string GetHistoryEntry(int id)
 		{
-			return Forward<byte[]>("GetAttachmentFile", new Type[] { typeof(string), typeof(string) }, new object[] { connectionID, attachmentID });
-		}
-
-		protected virtual CacheValues GetCacheValuesCore(Guid dataSourceID)
-		{
-			return Forward<CacheValues>("GetCacheValues", new Type[] { typeof(Guid) }, new object[] { dataSourceID });
-		}
-
-		protected virtual string GetConnectionCurrentLoggedUserIDAsStringCore()
-		{
-			return Forward<string>("GetConnectionCurrentLoggedUserIDAsString", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual DataTable GetConnectionHistoryCore(Guid connectionID)
-		{
-			return Forward<DataTable>("GetConnectionHistory", new Type[] { typeof(Guid) }, new object[] { connectionID });
-		}
-
-		protected virtual DataTable GetConnectionLogsCore(Guid connectionID)
-		{
-			return Forward<DataTable>("GetConnectionLogs", new Type[] { typeof(Guid) }, new object[] { connectionID });
-		}
-
-		protected virtual DataSourceSettingHistoryEntity[] GetDataSourceHistoryCore()
-		{
-			return Forward<DataSourceSettingHistoryEntity[]>("GetDataSourceHistory", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual RDMODataSourceInfo GetDataSourceInfoCore()
-		{
-			return Forward<RDMODataSourceInfo>("GetDataSourceInfo", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual DuoDevice[] GetDuoDevicesCore(string userName)
-		{
-			return Forward<DuoDevice[]>("GetDuoDevices", new Type[] { typeof(string) }, new object[] { userName });
-		}
-
-		protected virtual DuoSettingsEntity GetDuoSettingsCore()
-		{
-			return Forward<DuoSettingsEntity>("GetDuoSettings", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual int GetEmailTwoFactorIntervalCore()
-		{
-			return Forward<int>("GetEmailTwoFactorInterval", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual bool GetForcePublicIPValidationCore()
-		{
-			return Forward<bool>("GetForcePublicIPValidation", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual GroupInfoHistoryEntity[] GetGroupHistoryCore(Guid groupID)
-		{
-			return Forward<GroupInfoHistoryEntity[]>("GetGroupHistory", new Type[] { typeof(Guid) }, new object[] { groupID });
-		}
-
-		protected virtual string[] GetGroupNamesCore()
-		{
-			return Forward<string[]>("GetGroupNames", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual RDMOGroupInfo[] GetGroupsCore()
-		{
-			return Forward<RDMOGroupInfo[]>("GetGroups", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual RDMOGroupInfo[] GetGroupsCore(Guid userID)
-		{
-			return Forward<RDMOGroupInfo[]>("GetGroups", new Type[] { typeof(Guid) }, new object[] { userID });
-		}
-
-		protected virtual Guid[] GetGroupsAndChildrenForUserCore(Guid userID)
-		{
-			return Forward<Guid[]>("GetGroupsAndChildrenForUser", new Type[] { typeof(Guid) }, new object[] { userID });
-		}
-
-		protected virtual string GetHistoryCore(int id)
-		{
-			return Forward<string>("GetHistory", new Type[] { typeof(int) }, new object[] { id });
+			return GetHistoryEntryCore(id);
 		}
 
 		protected virtual string GetHistoryEntryCore(int id)
 		{
-			return Forward<string>("GetHistoryEntry", new Type[] { typeof(int) }, new object[] { id });
+			throw CallNotOffered(nameof(GetHistoryEntry));
 		}
 
-		protected virtual string[] GetIndexedDataCore()
+		public string[] GetMachineNames()
 		{
-			return Forward<string[]>("GetIndexedData", Type.EmptyTypes, new object[0]);
+			return GetMachineNamesCore();
 		}
 
-		protected virtual bool GetIsWebCommunicationProxyValidCore()
+		protected abstract string[] GetMachineNamesCore();
+
+		public byte[] GetMaxSessionVersion(Guid dataSourceID)
 		{
-			return Forward<bool>("GetIsWebCommunicationProxyValid", Type.EmptyTypes, new object[0]);
+			return GetMaxSessionVersionCore(dataSourceID);
 		}
 
-		protected virtual string GetLogDetailsCore(Guid connectionID, int connectionRecordID)
+		protected abstract byte[] GetMaxSessionVersionCore(Guid dataSourceID);
+
+		public RepositoryEntity[] GetRepositories()
 		{
-			return Forward<string>("GetLogDetails", new Type[] { typeof(Guid), typeof(int) }, new object[] { connectionID, connectionRecordID });
+			return GetRepositoriesCore();
 		}
 
-		protected virtual DataTable GetLogStatisticsCore()
+		protected abstract RepositoryEntity[] GetRepositoriesCore();
+
+		public RepositoryEntity GetRepository(Guid repositoryID)
 		{
-			return Forward<DataTable>("GetLogStatistics", Type.EmptyTypes, new object[0]);
+			return GetRepositoryCore(repositoryID);
 		}
 
-		protected virtual string GetLogsCore(RDMOLogFilter filter)
+		protected abstract RepositoryEntity GetRepositoryCore(Guid repositoryID);
+
+		public RoleEntity[] GetRoles()
 		{
-			return Forward<string>("GetLogs", new Type[] { typeof(RDMOLogFilter) }, new object[] { filter });
+			return GetRolesCore();
 		}
 
-		protected virtual DataTable GetLogsCore(int? category, int? messageType, DateTime? startDate, DateTime? endDate, string userName, string machineName)
+		protected abstract RoleEntity[] GetRolesCore();
+
+		public SubscriptionEntity[] GetSubscriptions(Guid userID)
 		{
-			return Forward<DataTable>("GetLogs", new Type[] { typeof(int?), typeof(int?), typeof(DateTime?), typeof(DateTime?), typeof(string), typeof(string) }, new object[] { category, messageType, startDate, endDate, userName, machineName });
+			return GetSubscriptionsCore(userID);
 		}
 
-		protected virtual string[] GetMachineNamesCore()
+		protected abstract SubscriptionEntity[] GetSubscriptionsCore(Guid userID);
+
+		public WebServerInfo GetTwoFactorServerInfo()
 		{
-			return Forward<string[]>("GetMachineNames", Type.EmptyTypes, new object[0]);
+			return GetTwoFactorServerInfoCore();
 		}
 
-		protected virtual byte[] GetMaxSessionVersionCore(Guid dataSourceID)
+		protected abstract WebServerInfo GetTwoFactorServerInfoCore();
+
+		public UserEntity GetUser(Guid userID)
 		{
-			return Forward<byte[]>("GetMaxSessionVersion", new Type[] { typeof(Guid) }, new object[] { dataSourceID });
+			return GetUserCore(userID);
 		}
 
-		protected virtual string GetModifiedLoggedUserNameCore()
+		protected abstract UserEntity GetUserCore(Guid userID);
+
+		public string[] GetUserNames()
 		{
-			return Forward<string>("GetModifiedLoggedUserName", Type.EmptyTypes, new object[0]);
+			return GetUserNamesCore();
 		}
 
-		protected virtual string GetModifiedUserNameCore()
+		protected abstract string[] GetUserNamesCore();
+
+		public UserEntity[] GetUsers()
 		{
-			return Forward<string>("GetModifiedUserName", Type.EmptyTypes, new object[0]);
+			return GetUsersCore();
 		}
 
-		protected virtual RDMORoleInfo[] GetMyRolesCore()
+		protected abstract UserEntity[] GetUsersCore();
+
+		public bool IsWebClientReady()
 		{
-			return Forward<RDMORoleInfo[]>("GetMyRoles", Type.EmptyTypes, new object[0]);
+			return IsWebClientReadyCore();
 		}
 
-		protected virtual RDMOUserInfo[] GetMyUsersCore()
+		protected abstract bool IsWebClientReadyCore();
+
+		public RDMODataSourceSettings LoadDataSourceSettings(string connectionCacheID, byte[] version)
 		{
-			return Forward<RDMOUserInfo[]>("GetMyUsers", Type.EmptyTypes, new object[0]);
+			return LoadDataSourceSettingsCore(connectionCacheID, version);
 		}
 
-		protected virtual RepositoryEntity[] GetRepositoriesCore()
+		protected abstract RDMODataSourceSettings LoadDataSourceSettingsCore(string connectionCacheID, byte[] version);
+
+		public void LogOut()
 		{
-			return Forward<RepositoryEntity[]>("GetRepositories", Type.EmptyTypes, new object[0]);
+			LogOutCore();
 		}
 
-		protected virtual RepositoryEntity GetRepositoryCore(Guid repositoryID)
-		{
-			return Forward<RepositoryEntity>("GetRepository", new Type[] { typeof(Guid) }, new object[] { repositoryID });
-		}
+		protected abstract void LogOutCore();
 
-		protected virtual RoleEntity[] GetRolesCore()
+		public SaveResult Login(string userName, string password)
 		{
-			return Forward<RoleEntity[]>("GetRoles", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual SubscriptionEntity[] GetSubscriptionsCore(Guid userID)
-		{
-			return Forward<SubscriptionEntity[]>("GetSubscriptions", new Type[] { typeof(Guid) }, new object[] { userID });
-		}
-
-		protected virtual DataTable GetTodoCore(RDMSTodoFilter filter)
-		{
-			return Forward<DataTable>("GetTodo", new Type[] { typeof(RDMSTodoFilter) }, new object[] { filter });
-		}
-
-		protected virtual TwoFactorInfo GetTwoFactorEmailInfoCore(string sessionID)
-		{
-			return Forward<TwoFactorInfo>("GetTwoFactorEmailInfo", new Type[] { typeof(string) }, new object[] { sessionID });
-		}
-
-		protected virtual TwoFactorInfo GetTwoFactorEmailInfoByLoginCore(string login)
-		{
-			return Forward<TwoFactorInfo>("GetTwoFactorEmailInfoByLogin", new Type[] { typeof(string) }, new object[] { login });
-		}
-
-		protected virtual WebServerInfo GetTwoFactorServerInfoCore()
-		{
-			return Forward<WebServerInfo>("GetTwoFactorServerInfo", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual UserEntity GetUserCore(Guid userID)
-		{
-			return Forward<UserEntity>("GetUser", new Type[] { typeof(Guid) }, new object[] { userID });
-		}
-
-		protected virtual UserInfoHistoryEntity[] GetUserHistoryCore(Guid userID)
-		{
-			return Forward<UserInfoHistoryEntity[]>("GetUserHistory", new Type[] { typeof(Guid) }, new object[] { userID });
-		}
-
-		protected virtual string GetUserLoginCore(int id)
-		{
-			return Forward<string>("GetUserLogin", new Type[] { typeof(int) }, new object[] { id });
-		}
-
-		protected virtual string[] GetUserNamesCore()
-		{
-			return Forward<string[]>("GetUserNames", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual UserEntity[] GetUsersCore()
-		{
-			return Forward<UserEntity[]>("GetUsers", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual WebServerInfo GetWebServerInfoCore()
-		{
-			return Forward<WebServerInfo>("GetWebServerInfo", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual ServerUserType[] GetWebUserTypeCore()
-		{
-			return Forward<ServerUserType[]>("GetWebUserType", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual bool IsOnlineConnectionGroupCore(Guid dataSourceID)
-		{
-			return Forward<bool>("IsOnlineConnectionGroup", new Type[] { typeof(Guid) }, new object[] { dataSourceID });
-		}
-
-		protected virtual bool IsUserLoggedCore(UserEntity user, string password)
-		{
-			return Forward<bool>("IsUserLogged", new Type[] { typeof(UserEntity), typeof(string) }, new object[] { user, password });
-		}
-
-		protected virtual bool IsWebClientReadyCore()
-		{
-			return Forward<bool>("IsWebClientReady", Type.EmptyTypes, new object[0]);
-		}
-
-		protected virtual RDMODataSourceSettings LoadDataSourceSettingsCore(string connectionCacheID, byte[] version)
-		{
-			return Forward<RDMODataSourceSettings>("LoadDataSourceSettings", new Type[] { typeof(string), typeof(byte[]) }, new object[] { connectionCacheID, version });
-		}
-
-		protected virtual void LogOutCore()
-		{
-			Forward<object>("LogOut", Type.EmptyTypes, new object[0]);
+			return LoginCore(userName, password);
 		}
 
 		protected virtual SaveResult LoginCore(string userName, string password)
 		{
-			return Forward<SaveResult>("Login", new Type[] { typeof(string), typeof(string) }, new object[] { userName, password });
+			throw CallNotOffered(nameof(Login));
 		}
 
-		protected virtual UserEntity LoginUserCore(string safePassword)
+		public UserEntity LoginUser(string safePassword)
 		{
-			return Forward<UserEntity>("LoginUser", new Type[] { typeof(string) }, new object[] { safePassword });
+			return LoginUserCore(safePassword);
 		}
 
-		protected virtual RDMSLoginInfo LoginWithDefaultsCore(string userName, string password)
+		protected abstract UserEntity LoginUserCore(string safePassword);
+
+		public RDMSLoginInfo LoginWithDefaults(string userName, string password)
 		{
-			return Forward<RDMSLoginInfo>("LoginWithDefaults", new Type[] { typeof(string), typeof(string) }, new object[] { userName, password });
+			return LoginWithDefaultsCore(userName, password);
 		}
 
-		protected virtual RDMSLoginInfo LoginWithParametersCore(string userName, string password, RDMOLoginParameters loginParameters)
+		protected abstract RDMSLoginInfo LoginWithDefaultsCore(string userName, string password);
+
+		public RDMSLoginInfo LoginWithParameters(string userName, string password, RDMOLoginParameters loginParameters)
 		{
-			return Forward<RDMSLoginInfo>("LoginWithParameters", new Type[] { typeof(string), typeof(string), typeof(RDMOLoginParameters) }, new object[] { userName, password, loginParameters });
+			return LoginWithParametersCore(userName, password, loginParameters);
 		}
 
-		protected virtual void OnLoginCompletedCore(RDMSLoginInfo loginInfo)
+		protected abstract RDMSLoginInfo LoginWithParametersCore(string userName, string password, RDMOLoginParameters loginParameters);
+
+		public void OnLoginCompleted(RDMSLoginInfo loginInfo)
 		{
-			Forward<object>("OnLoginCompleted", new Type[] { typeof(RDMSLoginInfo) }, new object[] { loginInfo });
+			OnLoginCompletedCore(loginInfo);
 		}
 
-		protected virtual void PingServerCore()
+		protected abstract void OnLoginCompletedCore(RDMSLoginInfo loginInfo);
+
+		public void PingServer()
 		{
-			Forward<object>("PingServer", Type.EmptyTypes, new object[0]);
+			PingServerCore();
 		}
 
-		protected virtual SaveResult RecordConnectionEndCore(ILogEndEvent logEndEvent, DateTime endDateTime, string closePrompt)
-		{
-			return Forward<SaveResult>("RecordConnectionEnd", new Type[] { typeof(ILogEndEvent), typeof(DateTime), typeof(string) }, new object[] { logEndEvent, endDateTime, closePrompt });
-		}
+		protected abstract void PingServerCore();
 
-		protected virtual SaveResult RecordConnectionErrorCore(RDMOLogEntry logEntry)
+		public void ResetWebClient()
 		{
-			return Forward<SaveResult>("RecordConnectionError", new Type[] { typeof(RDMOLogEntry) }, new object[] { logEntry });
-		}
-
-		protected virtual SaveResult RecordConnectionStatusCore(RDMOLogEntry logEntry)
-		{
-			return Forward<SaveResult>("RecordConnectionStatus", new Type[] { typeof(RDMOLogEntry) }, new object[] { logEntry });
-		}
-
-		protected virtual SaveInfoEntity RegisterCore(RDMOConnectionInfo[] connections, RDMODataSourceSettings settings)
-		{
-			return Forward<SaveInfoEntity>("Register", new Type[] { typeof(RDMOConnectionInfo[]), typeof(RDMODataSourceSettings) }, new object[] { connections, settings });
-		}
-
-		protected virtual SaveResult ResendEmailRegistrationCore(UserEntity user)
-		{
-			return Forward<SaveResult>("ResendEmailRegistration", new Type[] { typeof(UserEntity) }, new object[] { user });
+			ResetWebClientCore();
 		}
 
 		protected virtual void ResetWebClientCore()
 		{
-			Forward<object>("ResetWebClient", Type.EmptyTypes, new object[0]);
+			throw CallNotOffered(nameof(ResetWebClient));
 		}
 
-		protected virtual RemoteCommandResult RunRemoteCommandCore(string commandID, RemoteCommandInput input)
+		public RemoteCommandResult RunRemoteCommand(string commandID, RemoteCommandInput input)
 		{
-			return Forward<RemoteCommandResult>("RunRemoteCommand", new Type[] { typeof(string), typeof(RemoteCommandInput) }, new object[] { commandID, input });
+			return RunRemoteCommandCore(commandID, input);
 		}
 
-		protected virtual RemoteCommandBatchResult RunRemoteCommandBatchCore(RemoteCommandBatchInput input)
+		protected abstract RemoteCommandResult RunRemoteCommandCore(string commandID, RemoteCommandInput input);
+
+		public RemoteCommandBatchResult RunRemoteCommandBatch(RemoteCommandBatchInput input)
 		{
-			return Forward<RemoteCommandBatchResult>("RunRemoteCommandBatch", new Type[] { typeof(RemoteCommandBatchInput) }, new object[] { input });
+			return RunRemoteCommandBatchCore(input);
 		}
 
-		protected virtual SaveResult SaveAttachmentCore(RDMOAttachmentItem attachment)
+		protected abstract RemoteCommandBatchResult RunRemoteCommandBatchCore(RemoteCommandBatchInput input);
+
+		public SaveResult SaveAttachment(RDMOAttachmentItem attachment)
 		{
-			return Forward<SaveResult>("SaveAttachment", new Type[] { typeof(RDMOAttachmentItem) }, new object[] { attachment });
+			return SaveAttachmentCore(attachment);
 		}
 
-		protected virtual SaveResult SaveAttachmentFileCore(string connectionID, string attachmentID, byte[] content)
+		protected abstract SaveResult SaveAttachmentCore(RDMOAttachmentItem attachment);
+
+		public SaveInfoEntity SaveConnection(RDMOConnectionInfo connectionInfo)
 		{
-			return Forward<SaveResult>("SaveAttachmentFile", new Type[] { typeof(string), typeof(string), typeof(byte[]) }, new object[] { connectionID, attachmentID, content });
+			return SaveConnectionCore(connectionInfo);
 		}
 
-		protected virtual SaveInfoEntity SaveConnectionCore(RDMOConnectionInfo connectionInfo)
+		protected abstract SaveInfoEntity SaveConnectionCore(RDMOConnectionInfo connectionInfo);
+
+		public SaveResult SaveConnectionOverride(RDMOConnectionOverrideInfo overrideInfo)
 		{
-			return Forward<SaveInfoEntity>("SaveConnection", new Type[] { typeof(RDMOConnectionInfo) }, new object[] { connectionInfo });
+			return SaveConnectionOverrideCore(overrideInfo);
 		}
 
-		protected virtual SaveResult SaveConnectionOverrideCore(RDMOConnectionOverrideInfo overrideInfo)
+		protected abstract SaveResult SaveConnectionOverrideCore(RDMOConnectionOverrideInfo overrideInfo);
+
+		public SaveInfoEntity SaveConnections(RDMOConnectionInfo[] connectionInfos)
 		{
-			return Forward<SaveResult>("SaveConnectionOverride", new Type[] { typeof(RDMOConnectionOverrideInfo) }, new object[] { overrideInfo });
+			return SaveConnectionsCore(connectionInfos);
 		}
 
-		protected virtual SaveInfoEntity SaveConnectionsCore(RDMOConnectionInfo[] connectionInfos)
+		protected abstract SaveInfoEntity SaveConnectionsCore(RDMOConnectionInfo[] connectionInfos);
+
+		public SaveResult SaveDataSourceSettings(RDMODataSourceSettings settings)
 		{
-			return Forward<SaveInfoEntity>("SaveConnections", new Type[] { typeof(RDMOConnectionInfo[]) }, new object[] { connectionInfos });
+			return SaveDataSourceSettingsCore(settings);
 		}
 
-		protected virtual SaveResult SaveConnectionsCore(string originalName, RDMOGroupInfo groupInfo)
+		protected abstract SaveResult SaveDataSourceSettingsCore(RDMODataSourceSettings settings);
+
+		public SaveResult SaveRole(RoleEntity role)
 		{
-			return Forward<SaveResult>("SaveConnections", new Type[] { typeof(string), typeof(RDMOGroupInfo) }, new object[] { originalName, groupInfo });
+			return SaveRoleCore(role);
 		}
 
-		protected virtual SaveResult SaveConnectionsRepositoryCore(RepositoryEntity repository)
+		protected abstract SaveResult SaveRoleCore(RoleEntity role);
+
+		public SaveResult SaveTodo(RDMSTodo todo)
 		{
-			return Forward<SaveResult>("SaveConnectionsRepository", new Type[] { typeof(RepositoryEntity) }, new object[] { repository });
+			return SaveTodoCore(todo);
 		}
 
-		protected virtual SaveResult SaveDataSourceSettingsCore(RDMODataSourceSettings settings)
+		protected abstract SaveResult SaveTodoCore(RDMSTodo todo);
+
+		public SaveResult SaveTodoUsers(RDMSTodoUsers todoUsers)
 		{
-			return Forward<SaveResult>("SaveDataSourceSettings", new Type[] { typeof(RDMODataSourceSettings) }, new object[] { settings });
+			return SaveTodoUsersCore(todoUsers);
 		}
 
-		protected virtual SaveResult SaveRoleCore(RoleEntity role)
+		protected abstract SaveResult SaveTodoUsersCore(RDMSTodoUsers todoUsers);
+
+		public SaveResult SaveTwoFactor(string userName, TwoFactorInfo twoFactorInfo)
 		{
-			return Forward<SaveResult>("SaveRole", new Type[] { typeof(RoleEntity) }, new object[] { role });
+			return SaveTwoFactorCore(userName, twoFactorInfo);
 		}
 
-		protected virtual SaveResult SaveRoleCore(RDMORoleInfo roleInfo)
-		{
-			return Forward<SaveResult>("SaveRole", new Type[] { typeof(RDMORoleInfo) }, new object[] { roleInfo });
-		}
-
-		protected virtual SaveInfoItem[] SaveSettingsCore(SubscriptionEntity[] subscriptions)
-		{
-			return Forward<SaveInfoItem[]>("SaveSettings", new Type[] { typeof(SubscriptionEntity[]) }, new object[] { subscriptions });
-		}
-
-		protected virtual SaveResult SaveTodoCore(RDMSTodo todo)
-		{
-			return Forward<SaveResult>("SaveTodo", new Type[] { typeof(RDMSTodo) }, new object[] { todo });
-		}
-
-		protected virtual SaveResult SaveTodoUsersCore(RDMSTodoUsers todoUsers)
-		{
-			return Forward<SaveResult>("SaveTodoUsers", new Type[] { typeof(RDMSTodoUsers) }, new object[] { todoUsers });
-		}
-
-		protected virtual SaveResult SaveTwoFactorCore(string userName, TwoFactorInfo twoFactorInfo)
-		{
-			return Forward<SaveResult>("SaveTwoFactor", new Type[] { typeof(string), typeof(TwoFactorInfo) }, new object[] { userName, twoFactorInfo });
-		}
-
-		protected virtual SaveResult SaveTwoFactorAuthenticationEmailCore(string userName, TwoFactorInfo twoFactorInfo)
-		{
-			return Forward<SaveResult>("SaveTwoFactorAuthenticationEmail", new Type[] { typeof(string), typeof(TwoFactorInfo) }, new object[] { userName, twoFactorInfo });
-		}
-
-		protected virtual SaveResult SaveUserForGroupCore(RDMOUserInfo userInfo, string newPassword)
-		{
-			return Forward<SaveResult>("SaveUserForGroup", new Type[] { typeof(RDMOUserInfo), typeof(string) }, new object[] { userInfo, newPassword });
-		}
-
-		protected virtual void UpdateUserInfoCore(string data)
-		{
-			Forward<object>("UpdateUserInfo", new Type[] { typeof(string) }, new object[] { data });
-		}
-
-		protected virtual void UpdateUserNotificationBarAsViewedCore(string notificationBarID, bool dismiss)
-		{
-			Forward<object>("UpdateUserNotificationBarAsViewed", new Type[] { typeof(string), typeof(bool) }, new object[] { notificationBarID, dismiss });
-		}
-
-		protected virtual SaveResult UpdateUserThemeCore(Guid userID, Guid? themeID)
-		{
-			return Forward<SaveResult>("UpdateUserTheme", new Type[] { typeof(Guid), typeof(Guid?) }, new object[] { userID, themeID });
-		}
+		protected abstract SaveResult SaveTwoFactorCore(string userName, TwoFactorInfo twoFactorInfo);
 
 		#endregion
 
-		#region Forwarding to the client's own methods
-
-		/// <summary>
-		/// Names under which the legacy SOAP client offers the same calls.
-		/// </summary>
-		private static readonly Dictionary<string, string> LegacyNames = new Dictionary<string, string>
+		private NotSupportedException CallNotOffered(string operation)
 		{
-			{ "CleanVaultCache", "SaveUserSettings" },
-			{ "DeleteLogs", "DeleteHistory" },
-			{ "DeleteRole", "DeleteRoleInfo" },
-			{ "DeleteUser", "DeleteUserInfo" },
-			{ "EmailTwoFactorCode", "SendTwoFactorEmail" },
-			{ "EnsureWebClient", "EnsureConnected" },
-			{ "GetAllAttachmentItems", "GetAttachments" },
-			{ "GetAttachmentFile", "GetAttachmentDocument" },
-			{ "GetCacheValues", "GetConnectionCacheIDAndVersion" },
-			{ "GetConnectionHistory", "GetHistory" },
-			{ "GetDataSourceHistory", "GetDataSourceSettingHistory" },
-			{ "GetEmailTwoFactorInterval", "GetTwoFactorEmailInterval" },
-			{ "GetGroupHistory", "GetGroupInfoHistory" },
-			{ "GetGroups", "GetGroupInfos" },
-			{ "GetGroupsAndChildrenForUser", "GetUserGroupInfos" },
-			{ "GetHistory", "GetHistoryText" },
-			{ "GetIsWebCommunicationProxyValid", "IsConnectionAvailable" },
-			{ "GetLogDetails", "GetHistoryData" },
-			{ "GetLogs", "GetLogEntries|GetLogMessages" },
-			{ "GetMyRoles", "GetRoleInfos" },
-			{ "GetMyUsers", "GetUserInfos" },
-			{ "GetTodo", "GetTodoData" },
-			{ "GetTwoFactorEmailInfo", "GetTwoFactorInfo" },
-			{ "GetTwoFactorEmailInfoByLogin", "GetTwoFactorInfoByUserName" },
-			{ "GetTwoFactorServerInfo", "GetTwoFactorServerType" },
-			{ "GetUserHistory", "GetUserInfoHistory" },
-			{ "GetUserLogin", "GetUserInfoText" },
-			{ "GetWebServerInfo", "GetTwoFactorServerType" },
-			{ "GetWebUserType", "GetSupportedServerUserTypes" },
-			{ "IsWebClientReady", "IsConnectionAvailable" },
-			{ "LoadDataSourceSettings", "GetData" },
-			{ "LoginUser", "GetCurrentUser" },
-			{ "LoginWithDefaults", "Login" },
-			{ "LoginWithParameters", "Login2" },
-			{ "OnLoginCompleted", "SetSessionHeader" },
-			{ "PingServer", "KeepAlive" },
-			{ "RecordConnectionEnd", "UpdateLogEntryEnd" },
-			{ "RecordConnectionError", "AddLogEntry" },
-			{ "RecordConnectionStatus", "UpdateLogEntry" },
-			{ "Register", "ChangeSecurityProvider" },
-			{ "RunRemoteCommand", "ExecuteRemoteCommand" },
-			{ "RunRemoteCommandBatch", "ExecuteBatchRemoteCommands" },
-			{ "SaveAttachmentFile", "SaveAttachmentDocument" },
-			{ "SaveConnectionsRepository", "SaveRepository" },
-			{ "SaveRole", "SaveRoleInfo" },
-			{ "SaveSettings", "SaveSubscriptions" },
-			{ "SaveTwoFactor", "SaveTwoFactorInfo" },
-			{ "SaveTwoFactorAuthenticationEmail", "SaveTwoFactorInfo" }
-		};
-
-		private T Forward<T>(string operation, Type[] parameterTypes, object[] arguments)
-		{
-			var names = new List<string> { operation };
-			string legacyNames;
-			if (LegacyNames.TryGetValue(operation, out legacyNames))
-			{
-				names.AddRange(legacyNames.Split('|'));
-			}
-
-			foreach (string name in names)
-			{
-				for (Type type = GetType(); type != null && type != typeof(BusinessBase); type = type.BaseType)
-				{
-					MethodInfo method = type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly, null, parameterTypes, null);
-					if (method == null || (typeof(T) != typeof(object) && !typeof(T).IsAssignableFrom(method.ReturnType)))
-					{
-						continue;
-					}
-
-					try
-					{
-						object result = method.Invoke(this, arguments);
-						return result == null ? default(T) : (T)result;
-					}
-					catch (TargetInvocationException ex)
-					{
-						ExceptionDispatchInfo.Capture(ex.InnerException ?? ex).Throw();
-						throw;
-					}
-				}
-			}
-
-			throw new NotSupportedException(string.Format("The {0} server client does not offer the call {1}.", GetType().Name, operation));
+			return new NotSupportedException(string.Format("The {0} server client does not offer the call {1}.", GetType().Name, operation));
 		}
-
-		private T ForwardProperty<T>(string name)
-		{
-			PropertyInfo property = FindProperty(name, typeof(T));
-			return property == null ? default(T) : (T)property.GetValue(this, null);
-		}
-
-		private void ForwardProperty<T>(string name, T value)
-		{
-			PropertyInfo property = FindProperty(name, typeof(T));
-			if (property != null && property.CanWrite)
-			{
-				property.SetValue(this, value, null);
-			}
-		}
-
-		private PropertyInfo FindProperty(string name, Type propertyType)
-		{
-			for (Type type = GetType(); type != null && type != typeof(BusinessBase); type = type.BaseType)
-			{
-				PropertyInfo property = type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
-				if (property != null && property.PropertyType == propertyType)
-				{
-					return property;
-				}
-			}
-
-			return null;
-		}
-
-		#endregion
 	}
 }

@@ -10,7 +10,7 @@ using Daldevel.Utils;
 
 namespace App.Connections
 {
-    public sealed class WebServiceDataSource : BusinessBase
+    public sealed partial class WebServiceDataSource : BusinessBase
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private RDMSConnectionDataSource _dataSource;
