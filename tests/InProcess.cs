@@ -7,6 +7,14 @@ namespace App.Connections.Tests
 	/// Starts the program's own classes in the test process, once, as Program.Main does before it runs a command:
 	/// the host (setup, local data source) and its initialization (main window, IPC server), in a home folder of its own.
 	/// </summary>
+	public sealed class InProcessCleanup : IDisposable
+	{
+		public void Dispose()
+		{
+			InProcess.DeleteHome();
+		}
+	}
+
 	internal static class InProcess
 	{
 		private static readonly object syncRoot = new object();
@@ -28,6 +36,20 @@ namespace App.Connections.Tests
 					}
 
 					return home;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Deletes the home folder after the tests that used it.
+		/// </summary>
+		public static void DeleteHome()
+		{
+			lock (syncRoot)
+			{
+				if (home != null && Directory.Exists(home))
+				{
+					Directory.Delete(home, true);
 				}
 			}
 		}

@@ -9,7 +9,7 @@ namespace App.Connections.Tests
 	/// <summary>
 	/// Protocol URLs, the exit and the hand-over of a second start, through the program's own classes.
 	/// </summary>
-	public class LaunchTests
+	public class LaunchTests : IClassFixture<InProcessCleanup>
 	{
 		[Fact]
 		public void ProtocolUrlOpensTheEntryOfTheDataSource()
