@@ -19,17 +19,11 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// The date pattern with a four-digit year.
+		/// The time of day that follows the date in the log lines (long: with seconds).
 		/// </summary>
 		public static string GetCustomDatePattern(bool longFormat)
 		{
-			string pattern = GetDatePattern(longFormat);
-			if (!pattern.Contains("yyyy"))
-			{
-				pattern = pattern.Replace("yy", "yyyy");
-			}
-
-			return pattern;
+			return longFormat ? Format.LongTimePattern : Format.ShortTimePattern;
 		}
 
 		public static string GetDateTimeFormat(bool longFormat, bool withSeconds)
