@@ -78,7 +78,7 @@ namespace App.Connections.Tests
 			IpcProxyHost.StartServer();
 			AppServices.Dialogs.LocalFilter = string.Empty;
 
-			// The stand-in for macOS lists this process only: a start is the first instance.
+			// No program runs beside the tests: this process is the first instance.
 			SingleInstance.OneInstance = true;
 			Assert.True(SingleInstance.IsFirstInstance(true));
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 
 namespace App.Connections.Tests
 {
@@ -9,6 +10,10 @@ namespace App.Connections.Tests
 	/// </summary>
 	internal sealed class ProgramRunner : IDisposable
 	{
+		private Process process;
+		private StringBuilder output;
+		private StringBuilder error;
+
 		public ProgramRunner()
 		{
 			Home = Path.Combine(Path.GetTempPath(), "rdm-test-" + Guid.NewGuid().ToString("N"));
@@ -30,6 +35,15 @@ namespace App.Connections.Tests
 
 		public ProgramRunner Run(params string[] args)
 		{
+			return Start(args).End();
+		}
+
+		/// <summary>
+		/// Starts the program with its standard input open, as a user's terminal keeps it: a start without a command
+		/// keeps running until End closes that input.
+		/// </summary>
+		public ProgramRunner Start(params string[] args)
+		{
 			// CodeBase: the built program beside its libraries, not a shadow copy of it.
 			string program = new Uri(typeof(Program).Assembly.CodeBase).LocalPath;
 			ProcessStartInfo info = new ProcessStartInfo("mono", Quote(program) + " " + string.Join(" ", Array.ConvertAll(args, Quote)));
@@ -40,22 +54,56 @@ namespace App.Connections.Tests
 			info.EnvironmentVariables["HOME"] = Home;
 			info.EnvironmentVariables.Remove("XDG_DATA_HOME");
 			info.EnvironmentVariables.Remove("XDG_CACHE_HOME");
-			using (Process process = Process.Start(info))
+			process = Process.Start(info);
+			output = new StringBuilder();
+			error = new StringBuilder();
+			process.OutputDataReceived += (sender, e) => Append(output, e.Data);
+			process.ErrorDataReceived += (sender, e) => Append(error, e.Data);
+			process.BeginOutputReadLine();
+			process.BeginErrorReadLine();
+			return this;
+		}
+
+		/// <summary>
+		/// Waits until the output holds the text.
+		/// </summary>
+		public bool WaitForOutput(string text)
+		{
+			for (int i = 0; i < 600; i++)
+			{
+				lock (output)
+				{
+					if (output.ToString().Contains(text))
+					{
+						return true;
+					}
+				}
+
+				System.Threading.Thread.Sleep(100);
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// Ends the standard input and waits for the program to end.
+		/// </summary>
+		public ProgramRunner End()
+		{
+			using (process)
 			{
 				process.StandardInput.Close();
-				string error = null;
-				System.Threading.Thread reader = new System.Threading.Thread(() => error = process.StandardError.ReadToEnd());
-				reader.Start();
-				Output = process.StandardOutput.ReadToEnd();
-				reader.Join();
 				if (!process.WaitForExit(120000))
 				{
 					process.Kill();
 					throw new TimeoutException("The program did not end.");
 				}
 
-				Error = error;
+				process.WaitForExit();
+				Output = output.ToString();
+				Error = error.ToString();
 				ExitCode = process.ExitCode;
+				process = null;
 			}
 
 			return this;
@@ -63,12 +111,28 @@ namespace App.Connections.Tests
 
 		public void Dispose()
 		{
+			if (process != null && !process.HasExited)
+			{
+				process.Kill();
+			}
+
 			try
 			{
 				Directory.Delete(Home, true);
 			}
 			catch (IOException)
 			{
+			}
+		}
+
+		private static void Append(StringBuilder text, string line)
+		{
+			if (line != null)
+			{
+				lock (text)
+				{
+					text.AppendLine(line);
+				}
 			}
 		}
 

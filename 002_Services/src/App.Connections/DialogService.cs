@@ -818,6 +818,7 @@ namespace App.Connections
 		public void RefreshFilter()
 		{
 			filterBar.FilterText = LocalFilter;
+			ConsoleInteraction.WriteMessage("Filter", LocalFilter);
 		}
 
 		public void RefreshDataSourceStatus()

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace App.Connections
 {
@@ -18,6 +19,10 @@ namespace App.Connections
 				if (!exitCode.HasValue)
 				{
 					QuickConnectLauncher.Launch();
+					if (args.Length == 0)
+					{
+						RunUntilQuit();
+					}
 				}
 			}
 
@@ -28,6 +33,32 @@ namespace App.Connections
 			// (the offline changes queue) and they would log the abort as an error.
 			Environment.Exit(code);
 			return code;
+		}
+
+		/// <summary>
+		/// The application's run loop in its console form: a start that opened nothing runs until the user quits,
+		/// with Ctrl-C or at the end of the standard input; the running instance meanwhile serves a second start.
+		/// </summary>
+		private static void RunUntilQuit()
+		{
+			ManualResetEvent quit = new ManualResetEvent(false);
+			Console.CancelKeyPress += (sender, e) =>
+			{
+				e.Cancel = true;
+				quit.Set();
+			};
+			Thread input = new Thread(() =>
+			{
+				while (Console.In.ReadLine() != null)
+				{
+				}
+
+				quit.Set();
+			});
+			input.IsBackground = true;
+			input.Start();
+			ConsoleInteraction.WriteMessage("Remote Desktop Manager is running: press Ctrl-C or end the input (Ctrl-D) to quit.");
+			quit.WaitOne();
 		}
 	}
 }

@@ -1,32 +1,79 @@
 // Stand-in for MonoMac's AppKit.NSRunningApplication: macOS Cocoa is the host and is not rebuilt.
-// The only application known here is this process.
+// The running applications of the main bundle are the processes of this machine that run this program
+// (its executable on their command line, read from /proc), this process always among them.
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using MonoMac.Foundation;
 
 namespace MonoMac.AppKit
 {
 	public class NSRunningApplication : NSObject
 	{
-		static readonly NSRunningApplication currentApplication = new NSRunningApplication();
+		/// <summary>The file name of the program that the main bundle runs.</summary>
+		const string ExecutableName = "RemoteDesktopManager.exe";
 
-		NSRunningApplication()
+		readonly int processIdentifier;
+
+		NSRunningApplication(int processIdentifier)
 		{
+			this.processIdentifier = processIdentifier;
+		}
+
+		public int ProcessIdentifier
+		{
+			get { return processIdentifier; }
 		}
 
 		public static NSRunningApplication[] GetRunningApplications(string bundleIdentifier)
 		{
-			if (string.Equals(bundleIdentifier, NSBundle.MainBundle.BundleIdentifier, StringComparison.Ordinal))
+			List<NSRunningApplication> running = new List<NSRunningApplication>();
+			if (!string.Equals(bundleIdentifier, NSBundle.MainBundle.BundleIdentifier, StringComparison.Ordinal))
 			{
-				return new[] { currentApplication };
+				return running.ToArray();
 			}
 
-			return new NSRunningApplication[0];
+			int current = Process.GetCurrentProcess().Id;
+			running.Add(new NSRunningApplication(current));
+			foreach (Process process in Process.GetProcesses())
+			{
+				if (process.Id != current && RunsProgram(process.Id))
+				{
+					running.Add(new NSRunningApplication(process.Id));
+				}
+			}
+
+			return running.ToArray();
 		}
 
-		/// <summary>This process has no windows to bring forward: activation has nothing to do and succeeds.</summary>
+		/// <summary>The windows of another process can't be brought forward here: activation has nothing to do and succeeds.</summary>
 		public bool Activate(NSApplicationActivationOptions options)
 		{
 			return true;
+		}
+
+		static bool RunsProgram(int processIdentifier)
+		{
+			string commandLine;
+			try
+			{
+				commandLine = File.ReadAllText("/proc/" + processIdentifier + "/cmdline");
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+
+			foreach (string argument in commandLine.Split('\0'))
+			{
+				if (string.Equals(Path.GetFileName(argument), ExecutableName, StringComparison.OrdinalIgnoreCase))
+				{
+					return true;
+				}
+			}
+
+			return false;
 		}
 	}
 }
