@@ -1,6 +1,7 @@
 // Stand-in for MonoMac's AppKit.NSRunningApplication: macOS Cocoa is the host and is not rebuilt.
 // The running applications of the main bundle are the processes of this machine that run this program
-// (its executable on their command line, read from /proc), this process always among them.
+// (its executable on their command line, read from /proc: this copy of it when the path is full), this process
+// always among them.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -34,11 +35,12 @@ namespace MonoMac.AppKit
 				return running.ToArray();
 			}
 
+			string executable = Path.Combine(NSBundle.MainBundle.BundlePath, ExecutableName);
 			int current = Process.GetCurrentProcess().Id;
 			running.Add(new NSRunningApplication(current));
 			foreach (Process process in Process.GetProcesses())
 			{
-				if (process.Id != current && RunsProgram(process.Id))
+				if (process.Id != current && RunsProgram(process.Id, executable))
 				{
 					running.Add(new NSRunningApplication(process.Id));
 				}
@@ -53,7 +55,7 @@ namespace MonoMac.AppKit
 			return true;
 		}
 
-		static bool RunsProgram(int processIdentifier)
+		static bool RunsProgram(int processIdentifier, string executable)
 		{
 			string commandLine;
 			try
@@ -69,7 +71,7 @@ namespace MonoMac.AppKit
 			{
 				if (string.Equals(Path.GetFileName(argument), ExecutableName, StringComparison.OrdinalIgnoreCase))
 				{
-					return true;
+					return !Path.IsPathRooted(argument) || string.Equals(Path.GetFullPath(argument), executable, StringComparison.Ordinal);
 				}
 			}
 
