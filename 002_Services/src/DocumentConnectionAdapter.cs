@@ -16,7 +16,7 @@ namespace App.Connections {
             get { return StringTable.ReadString(1); }
         }
 
-        ConnectionAccessRight[] IConnectionTypeMarker.Items {
+        ConnectionItem[] CatalogBase<DocumentConnectionType, ConnectionItem>.Handlers {
             get { return Items; }
         }
 

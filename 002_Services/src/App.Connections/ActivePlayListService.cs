@@ -26,6 +26,13 @@ namespace App.Connections
 		}
 
 		/// <summary>
+		/// The tick of the tick loop (TickScheduler): the sessions of the tabs would be checked here; the console opens no tabs.
+		/// </summary>
+		public void Tick()
+		{
+		}
+
+		/// <summary>
 		/// Brings the tab of the remote sessions forward: there is no tab to bring.
 		/// </summary>
 		public void SelectRemoteTab()

@@ -146,6 +146,99 @@ namespace App.Connections
 			return null;
 		}
 
+		/// <summary>The entries of the private vault shown among the favorites.</summary>
+		public static Connection[] FavoriteConnections
+		{
+			get { return AllConnections.Where(connection => connection != null && connection.IncludeInFavorite).ToArray(); }
+		}
+
+		/// <summary>The entries of the private vault opened lately, the last one first.</summary>
+		public static Connection[] RecentConnections
+		{
+			get { return MruConnections.RecentConnections.Select(entry => entry.Connection).Where(IsPrivateVault).ToArray(); }
+		}
+
+		public static int ConnectionCount
+		{
+			get { return ActiveConnections.Length; }
+		}
+
+		/// <summary>Entries of the private vault were changed and are not saved to its data source yet.</summary>
+		public static bool IsDirty
+		{
+			get { return AllConnections.Any(connection => connection != null && connection.IntelligentCacheAction == IntelligentCacheAction.Update); }
+		}
+
+		public static Connection GetConnection(string id)
+		{
+			Guid guid;
+			return Guid.TryParse(id, out guid) ? FindConnectionById(guid, null) : null;
+		}
+
+		/// <summary>The entry of the private vault of that name (or a sub connection of that name, when asked).</summary>
+		public static Connection FindConnection(string name, bool includeSubConnections = true)
+		{
+			foreach (Connection connection in ActiveConnections)
+			{
+				if (string.Equals(connection.Name, name, StringComparison.OrdinalIgnoreCase))
+				{
+					return connection;
+				}
+				if (includeSubConnections)
+				{
+					Connection child = connection.Children.FirstOrDefault(item => item != null && string.Equals(item.Name, name, StringComparison.OrdinalIgnoreCase));
+					if (child != null)
+					{
+						return child;
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Replaces the variables of the data source and of the options in a text; encoded for an address when asked.</summary>
+		public static string ExpandVariables(string value, bool encode)
+		{
+			string expanded = VariableExpander.ResolveAllVariables(value) ?? string.Empty;
+			return encode ? Uri.EscapeDataString(expanded) : expanded;
+		}
+
+		/// <summary>The entries of the private vault as the XML of an entries file, without their passwords.</summary>
+		public static string Export()
+		{
+			return ConnectionOperations.ToText(ActiveConnections, false, false, true, false);
+		}
+
+		/// <summary>Reads the entries of the private vault again from its data source.</summary>
+		public static void Reload()
+		{
+			DataSource2 dataSource = AlternateDataSource;
+			Connection[] loaded = dataSource == null ? new Connection[0] : dataSource.LoadConnections() ?? new Connection[0];
+			lock (connections)
+			{
+				connections.Clear();
+				connections.AddRange(loaded);
+			}
+		}
+
+		/// <summary>Removes an entry from the private vault and from its data source.</summary>
+		public static void RemoveConnection(string id)
+		{
+			Connection connection = GetConnection(id);
+			if (connection == null)
+			{
+				return;
+			}
+			if (AlternateDataSource != null)
+			{
+				AlternateDataSource.DeleteConnection(connection);
+			}
+			lock (connections)
+			{
+				connections.Remove(connection);
+			}
+		}
+
 		/// <summary>Saves the entries of the private vault to its data source (after the offline copy won over the online one).</summary>
 		/// <param name="cacheLabel">Name of the offline cache the entries come from, for the log.</param>
 		public static void SavePrivateVault(string cacheLabel)

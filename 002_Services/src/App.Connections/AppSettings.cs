@@ -21,6 +21,8 @@ namespace App.Connections
 		/// </summary>
 		public static event EventHandler Changed;
 
+		private static int idleSeconds;
+
 		#region Current data source
 
 		public static DataSource2 CurrentDataSource
@@ -249,10 +251,25 @@ namespace App.Connections
 
 		public static void NotifyChanged()
 		{
+			idleSeconds = 0;
 			EventHandler handler = Changed;
 			if (handler != null)
 			{
 				handler(CurrentDataSource, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// The tick of the tick loop (TickScheduler, every second): once the data source has not changed for the idle
+		/// time its settings give, the application is locked.
+		/// </summary>
+		public static void Tick()
+		{
+			idleSeconds++;
+			DataSourceSettings settings = Settings;
+			if (settings != null && settings.AutoLockOnIdle && settings.AutoLockTimeOut > 0 && idleSeconds >= settings.AutoLockTimeOut * 60)
+			{
+				ForceLock = true;
 			}
 		}
 

@@ -181,6 +181,9 @@ namespace App.Connections
 
 		public bool RDMOAutomaticSignIn { get; set; }
 
+		/// <summary>Refresh the list of the Remote Desktop Manager Online data sources shortly after the start.</summary>
+		public bool RDMOSyncDataSources { get; set; }
+
 		public RDMOServiceType RDMOServiceType { get; set; }
 
 		public bool DisableInternetCheck { get; set; }

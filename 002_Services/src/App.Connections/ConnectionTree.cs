@@ -88,6 +88,164 @@ namespace App.Connections
 
 		#endregion
 
+		#region Folders
+
+		/// <summary>The folder type of a type value and sub type; null when there is none.</summary>
+		public static ConnectionTypeDescriptor GetDescriptor(GroupConnectionType groupType, string subType)
+		{
+			foreach (GroupTypeInfo info in groupTypes)
+			{
+				if (Equals(info.TypeValue, groupType) && string.Equals(info.SubType, subType ?? string.Empty, StringComparison.OrdinalIgnoreCase))
+				{
+					return info;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The name of a folder entry: the last level of its path.</summary>
+		public static string GetName(Connection connection)
+		{
+			string[] names = GetGroupNames(connection.GroupMain);
+			return names.Length == 0 ? connection.Name : names[names.Length - 1];
+		}
+
+		/// <summary>The path of a folder entry.</summary>
+		public static string GetConnectionString(Connection connection)
+		{
+			return GetGroupPath(connection.GroupMain);
+		}
+
+		/// <summary>What is shown for a folder entry: its name, and its path when it stands below the root.</summary>
+		public static string GetDisplayText(Connection connection)
+		{
+			string path = GetConnectionString(connection);
+			string name = GetName(connection);
+			return path == name ? name : string.Format("{0} ({1})", name, path);
+		}
+
+		public static string GetDetails(Connection connection)
+		{
+			return connection.Description;
+		}
+
+		/// <summary>The password of the folder's credentials.</summary>
+		public static string GetPassword(Connection connection)
+		{
+			return ConnectionLabels.GetPassword(connection, false);
+		}
+
+		/// <summary>The entries in a folder (and, when asked, in its sub folders), without the folder entry itself unless asked.</summary>
+		public static Connection[] GetChildConnections(Connection connection, bool recursive, bool includeSelf)
+		{
+			List<Connection> result = new List<Connection>(FindConnections(connection.GroupMain, recursive));
+			if (!includeSelf)
+			{
+				result.Remove(connection);
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>The levels of a folder path, from the root down.</summary>
+		public static string[] GetGroupNames(string group)
+		{
+			return (group ?? string.Empty).Split(new[] { PathSeparator }, StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		/// <summary>A folder path without empty levels.</summary>
+		public static string GetGroupPath(string name)
+		{
+			return string.Join(PathSeparator.ToString(), GetGroupNames(name));
+		}
+
+		/// <summary>A folder entry has this path.</summary>
+		public static bool IsGroupName(string group)
+		{
+			return FindFolder(ConnectionHelper.AllConnections ?? new Connection[0], GetGroupPath(group)) != null;
+		}
+
+		/// <summary>Renames a folder entry: the last level of its path.</summary>
+		public static void SetName(Connection connection, string value)
+		{
+			string parent = GetParentPath(connection.GroupMain);
+			connection.Name = value;
+			SetPath(connection, parent.Length == 0 ? value : parent + PathSeparator + value);
+		}
+
+		public static void SetPath(Connection connection, string path)
+		{
+			connection.Group = GetGroupPath(path);
+			connection.GroupMain = null;
+		}
+
+		/// <summary>The entry stands in the folder or below it.</summary>
+		public static bool IsValidForGroup(Connection connection, string group)
+		{
+			string path = GetGroupPath(group);
+			foreach (string own in connection.Groups)
+			{
+				string ownPath = GetGroupPath(own);
+				if (path.Length == 0 || string.Equals(ownPath, path, StringComparison.OrdinalIgnoreCase) || ownPath.StartsWith(path + PathSeparator, StringComparison.OrdinalIgnoreCase))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public static void SetDescription(Connection connection, string description)
+		{
+			connection.Description = description;
+		}
+
+		/// <summary>Puts the entry in the folders given (an entry may stand in several folders).</summary>
+		public static void AssignGroups(Connection connection, string[] groups)
+		{
+			connection.Group = string.Join(Connection.GroupSeparator.ToString(), groups ?? new string[0]);
+			connection.GroupMain = null;
+		}
+
+		/// <summary>The paths of the folders right below a folder.</summary>
+		public static string[] GetGroupsOf(string group)
+		{
+			string path = GetGroupPath(group);
+			List<string> result = new List<string>();
+			foreach (Connection connection in ConnectionHelper.AllConnections ?? new Connection[0])
+			{
+				if (connection != null && connection.ConnectionType == ConnectionType.Group && string.Equals(GetParentPath(connection.GroupMain), path, StringComparison.OrdinalIgnoreCase))
+				{
+					result.Add(GetGroupPath(connection.GroupMain));
+				}
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>The entries standing in a folder (or below it when recursive); with includeAll, the sub connections too.</summary>
+		public static Connection[] FindConnections(string group, bool recursive, bool includeAll = false)
+		{
+			string path = GetGroupPath(group);
+			List<Connection> result = new List<Connection>();
+			foreach (Connection connection in ConnectionHelper.AllConnections ?? new Connection[0])
+			{
+				if (connection == null)
+				{
+					continue;
+				}
+				string ownPath = GetGroupPath(connection.GroupMain);
+				if (string.Equals(ownPath, path, StringComparison.OrdinalIgnoreCase) || (recursive && IsValidForGroup(connection, path)))
+				{
+					result.Add(connection);
+					if (includeAll)
+					{
+						result.AddRange(connection.Children);
+					}
+				}
+			}
+			return result.ToArray();
+		}
+
+		#endregion
+
 		#region Hierarchy
 
 		/// <summary>The folder entries of a folder path, from the root down to the folder itself (the levels with no folder entry are left out).</summary>
@@ -265,6 +423,13 @@ namespace App.Connections
 				path = path.Length == 0 ? part : path + PathSeparator + part;
 				yield return path;
 			}
+		}
+
+		private static string GetParentPath(string group)
+		{
+			string path = GetGroupPath(group);
+			int last = path.LastIndexOf(PathSeparator);
+			return last < 0 ? string.Empty : path.Substring(0, last);
 		}
 
 		private static Connection FindFolder(Connection[] connections, string path)

@@ -197,6 +197,8 @@ namespace App.Connections
 
 		public const string TooManyUsersConfiguredForTheCurrentRemoteDesktopManagerOnlineSubscription = "Too many users are configured for the current Remote Desktop Manager Online subscription.";
 
+		public const string UnableToFindTheEmbeddedX = "Unable to find the embedded resource {0}.";
+
 		public const string TwoFactorConfigurationSuccessed = "The two-factor authentication was configured successfully.";
 
 		public const string UnableToAccessDatabaseCheckVPN = "Unable to access the database. Check your network or VPN connection.";

@@ -51,6 +51,14 @@ namespace App.Connections
 			get { return !IsMacPVM; }
 		}
 
+		/// <summary>
+		/// The features of the full product are on (the same as <see cref="IsUnrestricted"/>).
+		/// </summary>
+		public bool IsEnabled
+		{
+			get { return IsUnrestricted; }
+		}
+
 		public string LastErrorMessage
 		{
 			get { return AppServices.Dialogs.LastErrorMessage; }

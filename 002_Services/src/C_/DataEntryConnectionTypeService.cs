@@ -13,7 +13,7 @@ namespace App.Connections
 
 		public override ConnectionAccessRight[] Types
 		{
-			get { return ConnectionTree.Types; }
+			get { return ConnectionTree.Handlers; }
 		}
 		
 		public override String DisplayName
@@ -68,7 +68,7 @@ namespace App.Connections
 		
 		public String GetValue(GroupConnectionType connectionType, string name)
 		{
-			return ConnectionTree.GetValue(connectionType, name);
+			return ConnectionTree.GetConnectionTypeLabel(connectionType, name);
 		}
 		
 		public bool IsGroupName(string group)
@@ -98,7 +98,7 @@ namespace App.Connections
 		
 		public override void SetTitle(Connection connection, string value)
 		{
-			ConnectionTree.SetTitle(connection, value);
+			ConnectionTree.SetName(connection, value);
 		}
 		
 		public void AssignGroups(Connection connection, string[] groups)

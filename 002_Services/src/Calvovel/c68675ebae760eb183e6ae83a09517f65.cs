@@ -1,4 +1,5 @@
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 
 namespace App.Connections
 {

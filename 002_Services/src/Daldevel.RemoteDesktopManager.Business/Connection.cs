@@ -131,6 +131,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool IsAvailableInPasswordVault { get; set; } = true;
 
+		/// <summary>The entry is shown among the favorites of every user.</summary>
+		public bool IncludeInFavorite { get; set; }
+
 		public bool AllowPasswordVariable { get; set; }
 
 		/// <summary>A folder entry that hides its content from the users outside its security group.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Cryptography;
@@ -318,6 +319,170 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		#endregion
 
+		#region Files of the connection facade
+
+		/// <summary>Writes entries to a file without their passwords: a CSV list (name, folder, type, host) when the format is "csv", else an entries file.</summary>
+		public static void ExportConnectionList(Connection[] connections, string fileName, string format)
+		{
+			if (!string.Equals(format, "csv", StringComparison.OrdinalIgnoreCase))
+			{
+				SaveToFile(fileName, connections, false, false, true, null, false);
+				return;
+			}
+
+			StringBuilder builder = new StringBuilder();
+			builder.AppendLine("Name,Group,ConnectionType,Host");
+			foreach (Connection connection in connections ?? new Connection[0])
+			{
+				if (connection != null)
+				{
+					builder.AppendLine(string.Join(",", new[] { connection.Name, connection.Group, connection.ConnectionType.ToString(), connection.Host }.Select(value => TransformText(value, format))));
+				}
+			}
+			File.WriteAllText(fileName, builder.ToString(), new UTF8Encoding(false));
+		}
+
+		public static void ExportConnections(IEnumerable<Connection> connections, string fileName, string format)
+		{
+			ExportConnectionList(connections == null ? null : connections.ToArray(), fileName, format);
+		}
+
+		/// <summary>Same as <see cref="ExportConnectionList"/>, the sub connections listed after their entry.</summary>
+		public static void ExportConnectionItems(Connection[] connections, string fileName, string format)
+		{
+			List<Connection> items = new List<Connection>();
+			foreach (Connection connection in connections ?? new Connection[0])
+			{
+				if (connection != null)
+				{
+					items.Add(connection);
+					items.AddRange(connection.Children);
+				}
+			}
+			ExportConnectionList(items.ToArray(), fileName, format);
+		}
+
+		/// <summary>A value written in a file of the format: quoted for "csv", escaped for "xml" and "html".</summary>
+		public static string TransformText(string text, string format)
+		{
+			text = text ?? string.Empty;
+			switch ((format ?? string.Empty).ToLowerInvariant())
+			{
+				case "csv":
+					return "\"" + text.Replace("\"", "\"\"") + "\"";
+				case "xml":
+				case "html":
+					return SecurityElement.Escape(text);
+				default:
+					return text;
+			}
+		}
+
+		/// <summary>Adds a "name: value" line to a description of an entry; an empty value only when asked.</summary>
+		public static void AppendConnectionData(StringBuilder builder, string name, string value, bool includeEmpty = false)
+		{
+			if (includeEmpty || !string.IsNullOrEmpty(value))
+			{
+				builder.AppendLine(name + ": " + value);
+			}
+		}
+
+		/// <summary>Writes the entries of a data source to an entries file.</summary>
+		public static void SaveFolder(string fileName, DataSource2 dataSource)
+		{
+			SaveToFile(fileName, dataSource.LoadConnections(), true, false, true, null, false);
+		}
+
+		public static void SaveConnections(string fileName, Connection[] connections, bool includeCredentials)
+		{
+			SaveToFile(fileName, connections, includeCredentials, false, true, null, false);
+		}
+
+		/// <summary>The entries of an entries file (not encrypted).</summary>
+		public static Connection[] LoadConnections(string fileName)
+		{
+			ConnectionImportResult result = ImportFromText(fileName, File.ReadAllText(fileName), null);
+			if (result.Error != null)
+			{
+				throw new InvalidDataException(result.Error);
+			}
+			return result.Connections;
+		}
+
+		/// <summary>Reads a Remote Desktop file into the entry and opens it.</summary>
+		public static void OpenConnection(Connection connection, string fileName, OpenConnectionMode mode)
+		{
+			if (LoadFromFile(connection, fileName))
+			{
+				ConnectionHelper.OpenConnection(connection, mode);
+			}
+		}
+
+		/// <summary>The full path of a file named relative to a folder.</summary>
+		public static string ResolveConnectionPath(string name, string folder)
+		{
+			return Path.IsPathRooted(name) || string.IsNullOrEmpty(folder) ? name : Path.Combine(folder, name);
+		}
+
+		/// <summary>The data sources of an application settings file.</summary>
+		public static DataSource2[] GetFolders(string fileName)
+		{
+			using (StreamReader reader = new StreamReader(fileName))
+			{
+				return ((ApplicationSettings)new XmlSerializer(typeof(ApplicationSettings)).Deserialize(reader)).DataSources;
+			}
+		}
+
+		/// <summary>Copies the entries of an entries file to another, as the options say.</summary>
+		public static ExportResult ExportToFile(string fileName, string sourceFileName, ExportOptions options = null)
+		{
+			try
+			{
+				return ExportToFile(fileName, LoadConnections(sourceFileName), true, options);
+			}
+			catch (Exception ex)
+			{
+				return new ExportResult { FileName = fileName, Error = ex.Message };
+			}
+		}
+
+		/// <summary>Writes entries (with their sub connections when includeAll) to an entries file, as the options say.</summary>
+		public static ExportResult ExportToFile(string fileName, Connection[] connections, bool includeAll = true, ExportOptions options = null)
+		{
+			options = options ?? new ExportOptions();
+			Connection[] written = (connections ?? new Connection[0]).Where(connection => connection != null && (includeAll || !connection.IsChild)).ToArray();
+			try
+			{
+				SaveToFile(fileName, written, options.IncludeCredentials, false, true, options.Password, false);
+				return new ExportResult { FileName = fileName, Count = written.Length };
+			}
+			catch (Exception ex)
+			{
+				return new ExportResult { FileName = fileName, Error = ex.Message };
+			}
+		}
+
+		/// <summary>Refuses the names that cannot name a file.</summary>
+		public static void ValidateNames(IEnumerable<string> names, string fileName, bool? silent)
+		{
+			foreach (string name in names)
+			{
+				if (string.IsNullOrEmpty(name) || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+				{
+					throw new ArgumentException(string.Format("The name \"{0}\" cannot be written to {1}.", name, fileName));
+				}
+			}
+		}
+
+		/// <summary>The address that opens the entry in this program (rdm://open).</summary>
+		public static string BuildConnectionCommand(Connection connection, OpenConnectionMode mode)
+		{
+			DataSource2 dataSource = ConnectionHelper.CurrentDataSource;
+			return string.Format("rdm://open?DataSource={0}&Session={1}", dataSource == null ? string.Empty : dataSource.ID.ToString(), connection.ID);
+		}
+
+		#endregion
+
 		#region Private methods
 
 		private static XmlSerializer Serializer
@@ -335,7 +500,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			}
 		}
 
-		private static string ToText(Connection[] connections, bool includeCredentials, bool includePasswordHistory, bool indent, bool changeIds)
+		internal static string ToText(Connection[] connections, bool includeCredentials, bool includePasswordHistory, bool indent, bool changeIds)
 		{
 			List<Connection> copies = new List<Connection>();
 			if (connections != null)

@@ -46,5 +46,48 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 			return true;
 		}
+
+		/// <summary>
+		/// True when the entry holds credentials of its own: every type but the documents, attachments, links and
+		/// other entries that only point somewhere.
+		/// </summary>
+		public static bool IsCredentialsSupported(Connection connection)
+		{
+			if (connection == null)
+			{
+				return false;
+			}
+
+			switch (connection.ConnectionType)
+			{
+				case ConnectionType.Document:
+				case ConnectionType.Attachment:
+				case ConnectionType.Shortcut:
+				case ConnectionType.Favorite:
+				case ConnectionType.Link:
+				case ConnectionType.DataReport:
+				case ConnectionType.Settings:
+				case ConnectionType.TemporaryConnectionRepresentative:
+					return false;
+				default:
+					return true;
+			}
+		}
+
+		/// <summary>
+		/// True when the entry may take its credentials from a credential entry (a credential entry or a contact cannot).
+		/// </summary>
+		public static bool IsCredentialRepositorySupported(Connection connection)
+		{
+			return IsCredentialsSupported(connection) && connection.ConnectionType != ConnectionType.Credential && connection.ConnectionType != ConnectionType.Contact;
+		}
+
+		/// <summary>
+		/// True when a session tool can run on the entry with the credentials it takes: none, or the entry's own.
+		/// </summary>
+		public static bool IsCredentialSourceSupported(Connection connection, ToolCredentialSource? credentialSource)
+		{
+			return credentialSource == ToolCredentialSource.None || IsCredentialsSupported(connection);
+		}
 	}
 }

@@ -7,6 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		Default,
 		Silent,
-		FileSystem
+		FileSystem,
+		FromPath
 	}
 }

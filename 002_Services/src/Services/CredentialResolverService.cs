@@ -1,8 +1,10 @@
 using System.Windows.Forms;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 
 namespace App.Connections
 {
-    public class CredentialResolverAdapter : CatalogBase<Daldevel.RemoteDesktopManager.CredentialResolverConnectionType, Credential>, ICredentialResolver, IConnectionTypeMarker, INamed
+    public class CredentialResolverAdapter : CatalogBase<Daldevel.RemoteDesktopManager.CredentialResolverConnectionType, CredentialTypeInfo>, ICredentialResolver, IConnectionTypeMarker, INamed
     {
         public string Caption
         {
@@ -12,14 +14,14 @@ namespace App.Connections
             }
         }
 
-        Credential[] CatalogBase<Daldevel.RemoteDesktopManager.CredentialResolverConnectionType, Credential>.Connections
+        CredentialTypeInfo[] CatalogBase<Daldevel.RemoteDesktopManager.CredentialResolverConnectionType, CredentialTypeInfo>.Handlers
         {
-            get { return (Credential[])Connections; }
+            get { return (CredentialTypeInfo[])Connections; }
         }
 
-        Credential[] ICredentialResolver.Connections
+        CredentialTypeInfo[] ICredentialResolver.Connections
         {
-            get { return (Credential[])Connections; }
+            get { return (CredentialTypeInfo[])Connections; }
         }
 
         public void SyncConnections(Daldevel.RemoteDesktopManager.Business.Connection copyFrom, Daldevel.RemoteDesktopManager.Business.Connection copyTo)
@@ -32,14 +34,14 @@ namespace App.Connections
             return CredentialResolver.SaveCredentials(connection, repoPath, credentialRepoDestination, Daldevel.RemoteDesktopManager.CredentialResolveMode.FromPath);
         }
 
-        public CredentialsFileResult ResolveFromCredentialsConnection(Daldevel.RemoteDesktopManager.Business.CredentialsConnection credentialsConnection, Daldevel.RemoteDesktopManager.Business.Connection connection, Daldevel.RemoteDesktopManager.CredentialRepositoryDestination credentialRepoDestination)
+        public ConnectionOpenResult ResolveFromCredentialsConnection(Daldevel.RemoteDesktopManager.Business.CredentialsConnection credentialsConnection, Daldevel.RemoteDesktopManager.Business.Connection connection, Daldevel.RemoteDesktopManager.CredentialRepositoryDestination credentialRepoDestination)
         {
             return CredentialResolver.ResolveFromCredentialsConnection(credentialsConnection, connection, credentialRepoDestination, Daldevel.RemoteDesktopManager.CredentialResolveMode.FromPath);
         }
 
         public ConnectionAccessRight[] Connections
         {
-            get { return CredentialResolver.Connections; }
+            get { return CredentialResolver.Handlers; }
         }
 
         public bool CheckRepository(string pathFilename, bool addToAuthorized = false)
@@ -49,15 +51,15 @@ namespace App.Connections
 
         public string ResolveSecret(Daldevel.RemoteDesktopManager.CredentialResolverConnectionType tag, string repoPath)
         {
-            return CredentialResolver.ResolveSecret(tag, repoPath);
+            return CredentialResolver.GetConnectionTypeLabel(tag, repoPath);
         }
 
-        public CredentialResult2 ResolveCredentials(Daldevel.RemoteDesktopManager.Business.Connection connection, Daldevel.RemoteDesktopManager.Business.Connection credentialConnection, string salt, string credentialSalt)
+        public CredentialResult ResolveCredentials(Daldevel.RemoteDesktopManager.Business.Connection connection, Daldevel.RemoteDesktopManager.Business.Connection credentialConnection, string salt, string credentialSalt)
         {
             return CredentialResolver.ResolveCredentials(connection, credentialConnection, salt, credentialSalt);
         }
 
-        public Credential GetResolver(Daldevel.RemoteDesktopManager.CredentialResolverConnectionType tag, string repoPath)
+        public CredentialTypeInfo GetResolver(Daldevel.RemoteDesktopManager.CredentialResolverConnectionType tag, string repoPath)
         {
             return CredentialResolver.GetResolver(tag, repoPath);
         }
@@ -69,7 +71,7 @@ namespace App.Connections
 
         public void StoreCredentials(Daldevel.RemoteDesktopManager.Business.Connection connection, string repoPath, Daldevel.RemoteDesktopManager.CredentialRepositoryDestination credentialRepoDestination, string tag = null, Daldevel.RemoteDesktopManager.CredentialResolveMode mode = Daldevel.RemoteDesktopManager.CredentialResolveMode.FromPath)
         {
-            bool isOwner = CredentialResolver.StoreCredentials(connection, repoPath, credentialRepoDestination, tag, mode);
+            bool isOwner = CredentialResolver.ResolveCredentials(connection, repoPath, credentialRepoDestination, tag, mode);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Windows.Forms;
+using Daldevel.RemoteDesktopManager.Business;
 namespace App.Connections {
     public static class EmbeddedResources {
         public static string StoredValue01;
@@ -96,7 +97,7 @@ ConnectionOperations.AppendConnectionData(builder, name, value, flag);
             ConnectionOperations.SaveConnections(filePath, connections, option);
         }
         public void SaveEncryptedConnections(string filePath, Daldevel.RemoteDesktopManager.Business.Connection[] connections, bool firstOption, bool secondOption, bool thirdOption, System.Security.SecureString password = null, bool fourthOption = false) {
-            ConnectionOperations.SaveEncryptedConnections(filePath, connections, firstOption, secondOption, thirdOption, password, fourthOption);
+            ConnectionOperations.SaveToFile(filePath, connections, firstOption, secondOption, thirdOption, password, fourthOption);
         }
         public void OpenConnection(Daldevel.RemoteDesktopManager.Business.Connection connection, string filePath, Daldevel.RemoteDesktopManager.OpenConnectionMode mode) {
             ConnectionOperations.OpenConnection(connection, filePath, mode);

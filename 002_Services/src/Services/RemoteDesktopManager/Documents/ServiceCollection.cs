@@ -7,7 +7,7 @@ namespace App.Connections
     {
         public Connection[] Connections
         {
-            get { return AdminOverrides.Connections; }
+            get { return AdminOverrides.AllConnections; }
         }
 
         public Connection[] FavoriteConnections
@@ -47,7 +47,7 @@ namespace App.Connections
 
         public Connection[] GetAllConnections()
         {
-            return AdminOverrides.GetAllConnections();
+            return AdminOverrides.AllConnections;
         }
 
         public Connection GetConnection(string id)

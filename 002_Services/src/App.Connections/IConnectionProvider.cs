@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// Answers which credential features an entry supports.
+	/// </summary>
+	public interface IConnectionProvider
+	{
+	}
+}

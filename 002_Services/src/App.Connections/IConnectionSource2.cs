@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// The document types and the content of the document entries.
+	/// </summary>
+	public interface IConnectionSource2
+	{
+	}
+}
