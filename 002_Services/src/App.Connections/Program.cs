@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Daldevel.RemoteDesktopManager;
 
 namespace App.Connections
 {
@@ -58,7 +59,11 @@ namespace App.Connections
 			input.IsBackground = true;
 			input.Start();
 			ConsoleInteraction.WriteMessage("Remote Desktop Manager is running: press Ctrl-C or end the input (Ctrl-D) to quit.");
+
+			// The application's tick loop (TickScheduler) runs on the timer that ticks every second.
+			ServiceLocator.SecondTimerElapsed += TickScheduler.Tick;
 			quit.WaitOne();
+			ServiceLocator.SecondTimerElapsed -= TickScheduler.Tick;
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace App.Connections {
                 }
             }
 
-            return connection.ConnectionType != ConnectionType.Contact && connection.ConnectionType != ConnectionType.Group && connection.ConnectionType != ConnectionType.SessionTool && connection.ConnectionType != ConnectionType.DataReport && connection.ConnectionType != ConnectionType.Credential && connection.ConnectionType != ConnectionType.DataEntry && connection.ConnectionType != ConnectionType.Shortcut;
+            return connection.ConnectionType != ConnectionType.Contact && connection.ConnectionType != ConnectionType.Group && connection.ConnectionType != ConnectionType.SessionTool && connection.ConnectionType != ConnectionType.DataReport && connection.ConnectionType != ConnectionType.Credential && connection.ConnectionType != ConnectionType.DataEntry && connection.ConnectionType != ConnectionType.Shortcut && connection.ConnectionType != ConnectionType.Document;
         }
 
         public static bool IsSpecialConnection(Connection connection, bool ignoreSharedTemplates)

@@ -248,7 +248,7 @@ namespace App.Connections
                     cleanUserName = "{1}@{0}";
                     break;
                 case ConnectionUserNameFormat.DomainBackSlashUsername:
-                    cleanUserName = "{1}\\{0}";
+                    cleanUserName = "{0}\\{1}";
                     break;
             }
 

@@ -106,7 +106,7 @@ namespace App.Connections
                 }
                 ConnectionUpgrader.UpgradeConnectionTree(dataSource, connection);
                 connection.EnsureDefaults();
-                if (connection.ConnectionType == Daldevel.RemoteDesktopManager.ConnectionType.Group)
+                if (connection.ConnectionType == Daldevel.RemoteDesktopManager.ConnectionType.TemporaryConnectionRepresentative)
                 {
                     CurrentConnectionState.CurrentConnection = connection;
                 }
