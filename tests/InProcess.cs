@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Xunit;
 
 namespace App.Connections.Tests
 {
@@ -13,6 +14,15 @@ namespace App.Connections.Tests
 		{
 			InProcess.DeleteHome();
 		}
+	}
+
+	/// <summary>
+	/// The test classes that share the in-process program; its home folder is deleted after the last of them.
+	/// </summary>
+	[CollectionDefinition(Name)]
+	public class InProcessCollection : ICollectionFixture<InProcessCleanup>
+	{
+		public const string Name = "In process";
 	}
 
 	internal static class InProcess

@@ -9,7 +9,8 @@ namespace App.Connections.Tests
 	/// <summary>
 	/// Protocol URLs, the exit and the hand-over of a second start, through the program's own classes.
 	/// </summary>
-	public class LaunchTests : IClassFixture<InProcessCleanup>
+	[Collection(InProcessCollection.Name)]
+	public class LaunchTests
 	{
 		[Fact]
 		public void ProtocolUrlOpensTheEntryOfTheDataSource()
