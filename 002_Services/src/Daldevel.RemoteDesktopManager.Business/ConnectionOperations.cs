@@ -402,7 +402,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public static Connection[] LoadConnections(string fileName)
 		{
 			ConnectionImportResult result = ImportFromText(fileName, File.ReadAllText(fileName), null);
-			if (result.Error != null)
+			if (!string.IsNullOrEmpty(result.Error))
 			{
 				throw new InvalidDataException(result.Error);
 			}
