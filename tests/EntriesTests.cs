@@ -142,6 +142,49 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void ADataSourceThatRefusesThisClientIsNotLoaded()
+		{
+			DataSource2 current = ConnectionHelper.CurrentDataSource;
+			DataSourceSettings settings = current.GetDataSourceSettings();
+			settings.AllowAccessMacRDM = false;
+			current.SaveDataSourceSettings(settings);
+			string output;
+			try
+			{
+				output = InProcess.CaptureOutput(() => ConnectionHelper.RefreshDataSource());
+				Assert.False(ConnectionHelper.IsReady);
+			}
+			finally
+			{
+				settings.AllowAccessMacRDM = true;
+				current.SaveDataSourceSettings(settings);
+				ConnectionHelper.RefreshDataSource();
+			}
+
+			Assert.Contains("refuses connections", output);
+		}
+
+		[Fact]
+		public void AnUnavailableDataSourceWithoutOfflineCopyIsReportedOffline()
+		{
+			string database = ((SQLiteConnectionDataSource)ConnectionHelper.CurrentDataSource).DatabasePathExpanded;
+			File.Move(database, database + ".away");
+			string output;
+			try
+			{
+				output = InProcess.CaptureOutput(() => ConnectionHelper.RefreshDataSource());
+				Assert.False(ConnectionHelper.IsReady);
+			}
+			finally
+			{
+				File.Move(database + ".away", database);
+				ConnectionHelper.RefreshDataSource();
+			}
+
+			Assert.Contains("The data source is offline.", output);
+		}
+
+		[Fact]
 		public void OpeningAnEntryHandsItToItsSessionType()
 		{
 			Connection entry = ConnectionHelper.CreateConnection(ConnectionType.SSHShell);
