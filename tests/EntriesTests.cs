@@ -109,6 +109,26 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void ASubConnectionTakesTheCredentialsOfItsParentThroughVariables()
+		{
+			Connection parent = ConnectionHelper.CreateConnection(ConnectionType.SSHShell);
+			parent.HostUserName = "parent";
+			parent.HostPassword = "parent-pw";
+			parent.AllowPasswordVariable = true;
+			Connection child = ConnectionHelper.CreateConnection(ConnectionType.SSHShell);
+			child.HostUserName = "$PARENT_USERNAME$";
+			child.HostPassword = "$PARENT_PASSWORD$";
+			parent.Children = new[] { child };
+			Save(parent);
+			ConnectionHelper.RefreshDataSource();
+
+			ConnectionOpenResult credentials = ConnectionHelper.GetCredentials(ConnectionHelper.FindConnectionById(parent.ID, null).Children[0], true, true);
+
+			Assert.Equal("parent", credentials.UserName);
+			Assert.Equal("parent-pw", credentials.Password);
+		}
+
+		[Fact]
 		public void ADataSourceThatNeedsALicenceIsRefusedWhileUnlicensed()
 		{
 			DataSource2 current = ConnectionHelper.CurrentDataSource;
