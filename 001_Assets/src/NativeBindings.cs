@@ -6,8 +6,6 @@ using MonoMac.Foundation;
 using MonoMac.AppKit;
 using MonoMac.CoreGraphics;
 using MonoMac.Security;
-using MonoMac.PreferencePanes;
-using MonoMac.QTKit;
  namespace NativeBindings {
 public interface INativeViewController {
 NSView NativeView { get; }

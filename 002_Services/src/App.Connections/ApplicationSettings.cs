@@ -263,6 +263,11 @@ namespace App.Connections
 		public bool EnableActionQueue { get; set; }
 
 		/// <summary>
+		/// Typing macros are typed key by key even into the sessions that can take the whole text at once.
+		/// </summary>
+		public bool DisableTypingMacroOptimization { get; set; }
+
+		/// <summary>
 		/// Seconds before a copied password is cleared from the clipboard.
 		/// </summary>
 		public int ClearClipboardDelay { get; set; }

@@ -64,6 +64,7 @@ namespace App.Connections
 		private RepositoryBase todo;
 		private SecureString offlinePassword;
 		private List<string> enabledFeatures = new List<string>();
+		private int batchDepth;
 		private bool isLogged;
 		private string description;
 		private int databaseVersion = -1;
@@ -458,6 +459,28 @@ namespace App.Connections
 
 		[XmlIgnore]
 		public bool IsGoingOnline { get; set; }
+
+		/// <summary>
+		/// A batch of changes to the entries is under way (OpenBatch ... CloseBatch, which may nest).
+		/// </summary>
+		[XmlIgnore]
+		public bool IsInBatch
+		{
+			get { return batchDepth > 0; }
+		}
+
+		public void OpenBatch()
+		{
+			batchDepth++;
+		}
+
+		public void CloseBatch()
+		{
+			if (batchDepth > 0)
+			{
+				batchDepth--;
+			}
+		}
 
 		[XmlIgnore]
 		public bool HasVerifiedPromptForOfflineMode { get; set; }

@@ -135,6 +135,11 @@ namespace App.Connections
 			MainThreadDispatcher.RunOnMainThread(action, false);
 		}
 
+		public void Invoke(Action action)
+		{
+			MainThreadDispatcher.RunOnMainThread(action, false);
+		}
+
 		/// <summary>
 		/// Waits; the console has no window events to process meanwhile.
 		/// </summary>
@@ -325,6 +330,11 @@ namespace App.Connections
 			return ConsoleInteraction.Ask(question, defaultAnswer);
 		}
 
+		public bool Confirm(string question)
+		{
+			return ConsoleInteraction.Ask(question, false);
+		}
+
 		public bool ConfirmVpn(string question, bool defaultAnswer)
 		{
 			return ConsoleInteraction.Ask(question, defaultAnswer);
@@ -382,6 +392,14 @@ namespace App.Connections
 		{
 			string answer = ConsoleInteraction.ReadValue(string.Format("Comment for closing \"{0}\" (opened {1})", connection == null ? string.Empty : connection.Name, startDate.ToString(GetDateTimeFormat(false, false))), null);
 			return answer ?? string.Empty;
+		}
+
+		/// <summary>
+		/// The AppleScript of the custom AppleScript batch action, read as one line; null when none is given.
+		/// </summary>
+		public string GetAppleScriptTextFromUI()
+		{
+			return ConsoleInteraction.ReadValue("AppleScript", null);
 		}
 
 		public string GetDateTimeFormat(bool longDate, bool withSeconds)
@@ -612,6 +630,28 @@ namespace App.Connections
 		#endregion
 
 		#region Screens
+
+		/// <summary>
+		/// The options screen of a batch action: the console writes that the batch action runs.
+		/// </summary>
+		public void ShowOptions(ActionOptions options)
+		{
+			ConsoleInteraction.WriteMessage("Batch action: the selected entries are processed.");
+		}
+
+		/// <summary>
+		/// Whether the options screen of a batch action closes once its sessions are opened; the console has no such screen.
+		/// </summary>
+		public void CloseSessionAfterConnect(bool close)
+		{
+		}
+
+		/// <summary>
+		/// Work to run when the options screen of a batch action closes; the console shows no such screen, so there is none.
+		/// </summary>
+		public void PostClose(ActionOptions options)
+		{
+		}
 
 		public RepositorySelectionResult SelectRepository(List<RepositoryEntity> repositories)
 		{

@@ -40,6 +40,14 @@ namespace App.Connections
 		}
 
 		/// <summary>
+		/// No trial runs: no day is left.
+		/// </summary>
+		public static int DaysBeforeTrialExpires
+		{
+			get { return 0; }
+		}
+
+		/// <summary>
 		/// The edition that the licensed features need.
 		/// </summary>
 		public static string RequiredEditionName

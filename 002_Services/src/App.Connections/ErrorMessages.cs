@@ -147,6 +147,8 @@ namespace App.Connections
 
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
+		public const string NullParameter = "The parameter is missing.";
+
 		public const string PasswordFilledIn = "password filled in";
 
 		public const string PleaseInstallPowerShell = "Please install PowerShell.";
@@ -197,6 +199,8 @@ namespace App.Connections
 
 		public const string TooManyUsersConfiguredForTheCurrentRemoteDesktopManagerOnlineSubscription = "Too many users are configured for the current Remote Desktop Manager Online subscription.";
 
+		public const string TrialExpireInXDaysTrayNotifier = "Your trial expires in {0} days.";
+
 		public const string TwoFactorConfigurationSuccessed = "The two-factor authentication was configured successfully.";
 
 		public const string UnableToAccessDatabaseCheckVPN = "Unable to access the database. Check your network or VPN connection.";
@@ -215,7 +219,11 @@ namespace App.Connections
 
 		public const string UnableToDetectTheHostAvailability = "Unable to detect the host availability.";
 
+		public const string UnableToExecuteTheMacroCrLfCrLf = "Unable to execute the macro.\r\n\r\n";
+
 		public const string UnableToFindAValidSerialInTheOnlineSerialVault = "Unable to find a valid serial in the online serial vault.";
+
+		public const string UnableToFindAWindowContainingTheTitleX = "Unable to find a window containing the title \"{0}\". Try again?";
 
 		public const string UnableToFindCertificateThumbprint = "Unable to find the certificate with the thumbprint {0}.";
 

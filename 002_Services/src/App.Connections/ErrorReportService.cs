@@ -14,6 +14,19 @@ namespace App.Connections
 			get { return ApplicationHost.ProductName; }
 		}
 
+		public string ProductTitle
+		{
+			get { return ApplicationHost.ProductName; }
+		}
+
+		/// <summary>
+		/// The page where the product is bought (the link opener builds its address).
+		/// </summary>
+		public string PurchaseUrl
+		{
+			get { return LinkOpener.LocalizedText09; }
+		}
+
 		/// <summary>
 		/// The product line written above the copyright: name and version.
 		/// </summary>

@@ -17,6 +17,10 @@ namespace App.Connections
 
 		public const string BarclaysLarge = "BarclaysLarge";
 
+		public const string BatchActionCustomAppleScriptLarge = "BatchActionCustomAppleScriptLarge";
+
+		public const string BatchActionCustomAppleScriptSmall = "BatchActionCustomAppleScriptSmall";
+
 		public const string BloggerLarge = "BloggerLarge";
 
 		public const string CIBCLarge = "CIBCLarge";
@@ -108,6 +112,8 @@ namespace App.Connections
 		public const string RedditLarge = "RedditLarge";
 
 		public const string RegnowLarge = "RegnowLarge";
+
+		public const string RibbonEditBatchLarge = "RibbonEditBatchLarge";
 
 		public const string RoyalBankLarge = "RoyalBankLarge";
 

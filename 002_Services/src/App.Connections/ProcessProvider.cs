@@ -59,5 +59,28 @@ namespace App.Connections
 		{
 			get { return ApplicationHost.Application.Version; }
 		}
+
+		public static string MachineName
+		{
+			get { return Environment.MachineName; }
+		}
+
+		public static string UserName
+		{
+			get { return Environment.UserName; }
+		}
+
+		/// <summary>
+		/// The settings are kept in the user's data folder (AppPaths), never beside the program.
+		/// </summary>
+		public static bool IsPortable
+		{
+			get { return false; }
+		}
+
+		public static string ProcessName
+		{
+			get { return CurrentProcess.ProcessName; }
+		}
 	}
 }

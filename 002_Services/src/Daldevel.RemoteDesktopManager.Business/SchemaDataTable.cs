@@ -10,5 +10,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public SchemaDataTable()
 		{
 		}
+
+		/// <summary>
+		/// The table this one was copied from, when the copy keeps it.
+		/// </summary>
+		public DataTable OriginalDataTable { get; set; }
 	}
 }

@@ -11,6 +11,7 @@ namespace Daldevel.RemoteDesktopManager
 		Normal = 3,
 		Info = 4,
 		Information = 5,
+		Warning = 6,
 		Debug = 10,
 		Cache = 11,
 		Connections = 12,

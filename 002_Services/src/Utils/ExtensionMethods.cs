@@ -11,6 +11,7 @@ using System.Xml.Linq;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
 using MonoMac.WebKit;
+using Daldevel.RemoteDesktopManager.Business;
 
 public static partial class WebExtensions
 {
@@ -44,7 +45,7 @@ public static partial class WebExtensions
 		ImageDocument imageDocument = null;
 		using (MemoryStream stream = new MemoryStream(image.ToPngBytes()))
 		{
-			imageDocument = Serialization2.cb5ef855e2a74ae50e5c3cad886dfbc70<ModelData>().cf075d2faaa6fc61cc42b2d0409895932(stream);
+			imageDocument = Serialization2.GetService<ModelData>().LoadImage(stream);
 		}
 		return imageDocument;
 	}
@@ -77,11 +78,11 @@ public static partial class WebExtensions
 		SchemaDataTable table = new SchemaDataTable();
 		foreach (DataColumn column in dataTable.Columns)
 		{
-			table.Columns.c4455b9d6e64e209045ca8630bbd77736(column.ColumnName, column.DataType);
+			table.Columns.Add(column.ColumnName, column.DataType);
 		}
 		foreach (DataRow row in dataTable.Rows)
 		{
-			table.Rows.c4455b9d6e64e209045ca8630bbd77736(row.ItemArray);
+			table.Rows.Add(row.ItemArray);
 		}
 		if (keepOriginal)
 		{

@@ -9,3 +9,12 @@ namespace MonoMac.AppKit
 	[Flags]
 	public enum NSEventModifierMask : uint { ShiftKeyMask = 131072, ControlKeyMask = 262144 }
 }
+
+namespace MonoMac.AppKit
+{
+	[Flags]
+	public enum NSBitmapImageFileType : uint { Tiff = 0, Bmp = 1, Gif = 2, Jpeg = 3, Png = 4 }
+
+	[Flags]
+	public enum NSDragOperation : uint { None = 0, Copy = 1, Link = 2, Generic = 4, Private = 8, Move = 16, Delete = 32 }
+}

@@ -8,3 +8,11 @@ namespace MonoMac.CoreGraphics
 		HidSystem = 1
 	}
 }
+
+namespace MonoMac.CoreGraphics
+{
+	public enum CGImageAlphaInfo
+	{
+		None
+	}
+}

@@ -30,6 +30,38 @@ namespace MonoMac.Foundation
 			Selector = selector;
 		}
 
+		public ExportAttribute(string selector, ArgumentSemantic semantic)
+		{
+			Selector = selector;
+		}
+
 		public string Selector { get; private set; }
+	}
+}
+
+namespace MonoMac.Foundation
+{
+	public enum ArgumentSemantic
+	{
+		None = -1,
+		Assign = 0,
+		Copy = 1,
+		Retain = 2
+	}
+
+	/// <summary>Marks a class that stands for an Objective-C protocol whose members the user overrides.</summary>
+	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface)]
+	public class ModelAttribute : Attribute
+	{
+	}
+
+	/// <summary>Thrown by a model member that the user did not override.</summary>
+	public class ModelNotImplementedException : Exception
+	{
+	}
+
+	/// <summary>Thrown by a base member of a model that a subclass should not call.</summary>
+	public class You_Should_Not_Call_base_In_This_Method : Exception
+	{
 	}
 }

@@ -14,7 +14,7 @@ namespace MonoMac.Foundation
 			}
 		}
 
-		public NSObject ExecuteAndReturnError(out NSDictionary errorInfo)
+		public NSAppleEventDescriptor ExecuteAndReturnError(out NSDictionary errorInfo)
 		{
 			errorInfo = null;
 			return null;

@@ -50,6 +50,11 @@ namespace MonoMac.Foundation
 			get { return bytes; }
 		}
 
+		public System.IO.Stream AsStream()
+		{
+			return new System.IO.MemoryStream(bytes, false);
+		}
+
 		public byte[] ToArray()
 		{
 			return (byte[])bytes.Clone();

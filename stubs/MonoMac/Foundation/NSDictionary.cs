@@ -15,7 +15,7 @@ namespace MonoMac.Foundation
 	{
 		readonly Dictionary<NSObject, NSObject> entries = new Dictionary<NSObject, NSObject>();
 
-		internal NSDictionary()
+		public NSDictionary()
 		{
 		}
 
@@ -110,6 +110,16 @@ namespace MonoMac.Foundation
 			}
 
 			return null;
+		}
+
+		public int Count
+		{
+			get { return entries.Count; }
+		}
+
+		public bool ContainsKey(NSObject key)
+		{
+			return key != null && entries.ContainsKey(key);
 		}
 
 		public NSObject ValueForKey(NSString key)

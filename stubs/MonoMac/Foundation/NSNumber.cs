@@ -13,6 +13,16 @@ namespace MonoMac.Foundation
 			this.value = value;
 		}
 
+		public NSNumber(int value)
+		{
+			this.value = value;
+		}
+
+		public int IntValue
+		{
+			get { return Convert.ToInt32(value, CultureInfo.InvariantCulture); }
+		}
+
 		public static NSNumber FromBoolean(bool value)
 		{
 			return new NSNumber(value);

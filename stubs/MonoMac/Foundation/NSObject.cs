@@ -62,6 +62,37 @@ namespace MonoMac.Foundation
 			}
 		}
 
+		/// <summary>There is no native class to ask: every object is taken to answer every message (the message is then only noted).</summary>
+		public virtual bool RespondsToSelector(Selector sel)
+		{
+			return true;
+		}
+
+		/// <summary>Key-value coding reaches no native object here: the value is not kept.</summary>
+		public virtual void SetValueForKey(NSObject value, NSString key)
+		{
+		}
+
+		/// <summary>
+		/// Sends the message to this object as the Objective-C runtime would: it runs the managed method exported
+		/// under the selector's name, if any (so a test can play what the native side calls back).
+		/// </summary>
+		public virtual void PerformSelector(Selector sel, NSObject obj, double delay)
+		{
+			for (Type type = GetType(); type != null; type = type.BaseType)
+			{
+				foreach (System.Reflection.MethodInfo method in type.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					ExportAttribute export = (ExportAttribute)Attribute.GetCustomAttribute(method, typeof(ExportAttribute));
+					if (export != null && export.Selector == sel.Name)
+					{
+						method.Invoke(this, method.GetParameters().Length == 0 ? null : new object[] { obj });
+						return;
+					}
+				}
+			}
+		}
+
 		public void InvokeOnMainThread(Action action)
 		{
 			if (action != null)

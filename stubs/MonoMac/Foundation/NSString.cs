@@ -1,5 +1,6 @@
 // Stand-in for MonoMac's Foundation.NSString: macOS Cocoa is the host and is not rebuilt. It holds its text.
 using System;
+using System.Collections.Generic;
 using System.Text;
 using MonoMac.ObjCRuntime;
 
@@ -7,6 +8,8 @@ namespace MonoMac.Foundation
 {
 	public class NSString : NSObject
 	{
+		static readonly Dictionary<IntPtr, NSString> natives = new Dictionary<IntPtr, NSString>();
+
 		readonly string value;
 
 		public NSString(string str)
@@ -57,6 +60,43 @@ namespace MonoMac.Foundation
 				// Cocoa answers nil when the bytes are not valid in the encoding.
 				return null;
 			}
+		}
+
+		/// <summary>Gives the handle of a new string kept until <see cref="ReleaseNative"/>.</summary>
+		public static IntPtr CreateNative(string str)
+		{
+			if (str == null)
+			{
+				return IntPtr.Zero;
+			}
+
+			NSString native = new NSString(str);
+			lock (natives)
+			{
+				natives[native.Handle] = native;
+			}
+
+			return native.Handle;
+		}
+
+		public static void ReleaseNative(IntPtr handle)
+		{
+			lock (natives)
+			{
+				natives.Remove(handle);
+			}
+		}
+
+		/// <summary>The text of the string known under <paramref name="handle"/>; null when the handle names no string.</summary>
+		public static string FromHandle(IntPtr handle)
+		{
+			NSString known = Runtime.GetNSObject(handle) as NSString;
+			return known == null ? null : known.value;
+		}
+
+		public static implicit operator string(NSString str)
+		{
+			return str == null ? null : str.value;
 		}
 
 		public static explicit operator NSString(string str)

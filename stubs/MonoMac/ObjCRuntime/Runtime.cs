@@ -18,7 +18,7 @@ namespace MonoMac.ObjCRuntime
 			return GetNSObject(handle) as T;
 		}
 
-		internal static NSObject GetNSObject(IntPtr handle)
+		public static NSObject GetNSObject(IntPtr handle)
 		{
 			if (handle == IntPtr.Zero)
 			{

@@ -453,7 +453,7 @@ namespace App.Connections
         private static void ReportError(Exception ex)
         {
             ConnectionLogHelper.HandleThreadAbort(ex);
-            if (AppConfig.ActionQueueSettings.IsDebugLevel(DebugLevel.Debug))
+            if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Debug))
                 AppServices.Dialogs.ShowError(ErrorMessages.UnableToExecuteTheMacroCrLfCrLf + ex, false);
             else
                 AppServices.Dialogs.ShowError(ErrorMessages.UnableToExecuteTheMacroCrLfCrLf + ex.Message, false);

@@ -24,7 +24,7 @@ namespace App.Connections
 
 		public string DataDirectory
 		{
-			get { return ProcessProvider.DataDirectory; }
+			get { return ProcessProvider.DataPath; }
 		}
 
 		public bool IsPortable
