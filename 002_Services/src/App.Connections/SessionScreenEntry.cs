@@ -6,7 +6,8 @@ namespace App.Connections
 {
 	/// <summary>
 	/// A session type built into the application (RDP, VNC, SSH, web...): its session screen is not part of this
-	/// program, so opening an entry writes on the console what the screen would show.
+	/// program, so opening an entry writes on the console what the screen would show. SSH, Telnet and RDP entries
+	/// also open in their native view (NativeSessions).
 	/// </summary>
 	public class SessionScreenEntry : ConnectionAddOnEntry
 	{
@@ -41,6 +42,11 @@ namespace App.Connections
 
 				string where = connection.OpenEmbedded && mode != OpenConnectionMode.ExternalBrowser ? "embedded" : "external";
 				Console.WriteLine("Opening {0} session \"{1}\" to {2} ({3}, {4})", description, connection.NameExpanded, connection.HostFull, mode, where);
+				if (NativeSessions.HasNativeView(connection.ConnectionType))
+				{
+					return NativeSessions.Open(connection);
+				}
+
 				return new ConnectionLaunchInfo(connection, null);
 			}
 		}
