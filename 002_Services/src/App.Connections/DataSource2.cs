@@ -1267,6 +1267,83 @@ namespace App.Connections
 
 		#endregion
 
+		#region Entry lists
+
+		/// <summary>
+		/// Removes the entry with the ID of the given one from the list: its former index, -1 when it was not there.
+		/// </summary>
+		public static int FindConnectionIndex(List<Connection> connections, Connection connection)
+		{
+			if (connections == null || connection == null)
+			{
+				return -1;
+			}
+
+			int index = connections.FindIndex(c => c != null && c.ID == connection.ID);
+			if (index >= 0)
+			{
+				connections.RemoveAt(index);
+			}
+
+			return index;
+		}
+
+		public static bool ContainsConnection(List<Connection> connections, Connection connection)
+		{
+			return FindConnectionIndex(connections, connection) >= 0;
+		}
+
+		public static bool ExistsAlready(List<Connection> connections, Connection connection)
+		{
+			return FindConnectionIndex(connections, connection) >= 0;
+		}
+
+		public static void RemoveConnectionFromList(List<Connection> connections, Connection connection)
+		{
+			FindConnectionIndex(connections, connection);
+		}
+
+		/// <summary>
+		/// True when the file exists and the destination is another path.
+		/// </summary>
+		public static bool IsCopyRequired(string source, string destination)
+		{
+			if (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(destination) || !System.IO.File.Exists(source))
+			{
+				return false;
+			}
+
+			return !string.Equals(System.IO.Path.GetFullPath(source), System.IO.Path.GetFullPath(destination), StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>
+		/// Copies the file of a data source into another folder (the data source's subclass sets Source and Destination).
+		/// </summary>
+		public abstract class FileOperationBase
+		{
+			protected FileOperationBase(DataSource2 dataSource)
+			{
+				Datasource = dataSource;
+			}
+
+			public DataSource2 Datasource { get; private set; }
+
+			public string Source { get; set; }
+
+			public string Destination { get; set; }
+
+			public bool FileExists
+			{
+				get { return !string.IsNullOrEmpty(Destination) && System.IO.File.Exists(Destination); }
+			}
+
+			public virtual void ExecuteCopy()
+			{
+			}
+		}
+
+		#endregion
+
 		#region Copy
 
 		/// <summary>
