@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -176,6 +177,50 @@ namespace App.Connections
 				&& connection.IntelligentCacheAction != IntelligentCacheAction.Remove
 				&& connection.IntelligentCacheAction != IntelligentCacheAction.Delete
 				&& connection.IntelligentCacheAction != IntelligentCacheAction.Deleted;
+		}
+
+		#endregion
+
+		#region Personal data source
+
+		/// <summary>
+		/// The user's personal entries (CachedXmlConnectionDataSource) as one encrypted text; without the server it is kept in
+		/// a file of the user in the application folder.
+		/// </summary>
+		private static string PersonalDataFile
+		{
+			get { return Path.Combine(AppPaths.ApplicationFolder, "Personal_" + SecurityContext.UserInfoID + ".dat"); }
+		}
+
+		/// <summary>
+		/// Id of the stored copy of the personal entries (changes with each upload); empty when there is none.
+		/// </summary>
+		public static string DownloadConnectionCloudDatabase()
+		{
+			string file = PersonalDataFile;
+			return File.Exists(file) ? File.GetLastWriteTimeUtc(file).Ticks.ToString() + "-" + new FileInfo(file).Length : string.Empty;
+		}
+
+		/// <summary>
+		/// The stored copy of the personal entries; empty when there is none.
+		/// </summary>
+		public static string LoadConnectionOfflineHistory(string cacheID, bool refresh)
+		{
+			string file = PersonalDataFile;
+			return File.Exists(file) ? File.ReadAllText(file) : string.Empty;
+		}
+
+		public static void UploadConnectionCloudDatabase(string data)
+		{
+			File.WriteAllText(PersonalDataFile, data ?? string.Empty);
+		}
+
+		/// <summary>
+		/// Tells the other views of the personal entries that they changed (nothing to tell without the server).
+		/// </summary>
+		public static void SynchronizeConnection()
+		{
+			ConnectionLogHelper.WriteDebugLog("Personal data source saved to " + PersonalDataFile, DebugLevel.Debug, false);
 		}
 
 		#endregion

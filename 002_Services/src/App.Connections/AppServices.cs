@@ -13,6 +13,7 @@ namespace App.Connections
 		#region Fields
 
 		private static readonly DialogService dialogs = new DialogService();
+		private static readonly ApplicationConfiguration configuration = new ApplicationConfiguration();
 		private static readonly ErrorLogService errorLogger = new ErrorLogService();
 		private static readonly ErrorReportService errorReporter = new ErrorReportService();
 		private static readonly SessionService sessionService = new SessionService();
@@ -48,6 +49,14 @@ namespace App.Connections
 		public static DialogService Dialogs
 		{
 			get { return dialogs; }
+		}
+
+		/// <summary>
+		/// The application settings (AppConfig) as an object.
+		/// </summary>
+		public static ApplicationConfiguration Configuration
+		{
+			get { return configuration; }
 		}
 
 		public static ErrorLogService ErrorLogger

@@ -130,6 +130,76 @@ namespace App.Connections
 		#region Catalogue
 
 		/// <summary>
+		/// Refreshing the entries of the current data source is turned off.
+		/// </summary>
+		public static bool DisableRefresh { get; set; }
+
+		/// <summary>
+		/// Name of the current data source; empty when there is none.
+		/// </summary>
+		public static string DisplayName
+		{
+			get { return CurrentDataSource == null ? string.Empty : CurrentDataSource.Name; }
+		}
+
+		public static DataSource2 Root
+		{
+			get { return CurrentDataSource; }
+		}
+
+		public static string Key
+		{
+			get { return CurrentDataSourceID; }
+		}
+
+		/// <summary>
+		/// A data source is current and not disabled.
+		/// </summary>
+		public static bool IsEnabled
+		{
+			get { return CurrentDataSource != null && !CurrentDataSource.IsDisabled; }
+		}
+
+		public static DataSourceUserSettings UserSettings
+		{
+			get { return new DataSourceUserSettings { DataSourceID = CurrentDataSourceID, MyAccountSettings = MyAccountSettings }; }
+		}
+
+		/// <summary>
+		/// The data source may be used: it is configured, not disabled and available.
+		/// </summary>
+		public static bool Accepts(DataSource2 dataSource)
+		{
+			return dataSource != null && !dataSource.IsDisabled && FindDataSource(dataSource.ID) != null && IsDataSourceAvailable(dataSource);
+		}
+
+		public static DataSource2 GetDataSourceById(Guid id)
+		{
+			return FindDataSource(id);
+		}
+
+		public static DataSource2 GetDataSourceByName(string name)
+		{
+			return AppConfig.ActionQueueSettings.DataSources.FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+		}
+
+		/// <summary>
+		/// Reads the configured data sources again from the settings file.
+		/// </summary>
+		public static void ReloadSources()
+		{
+			AppConfig.LoadSettings();
+		}
+
+		/// <summary>
+		/// Writes the configured data sources to the settings file.
+		/// </summary>
+		public static void SaveSources()
+		{
+			AppConfig.SaveSettings(false);
+		}
+
+		/// <summary>
 		/// The configured data source with this id; null when none has it.
 		/// </summary>
 		public static DataSource2 FindDataSource(Guid id)

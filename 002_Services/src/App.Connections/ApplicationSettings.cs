@@ -77,6 +77,11 @@ namespace App.Connections
 		/// </summary>
 		public List<DataSource2> DataSourceList { get; set; }
 
+		/// <summary>
+		/// Id of the user's personal data source (DataSourceProxy.CreatePersonalDataSource).
+		/// </summary>
+		public Guid PersonalDataSourceID { get; set; }
+
 		[XmlIgnore]
 		public DataSource2[] DataSources
 		{
@@ -379,6 +384,11 @@ namespace App.Connections
 		internal void Normalize()
 		{
 			DataSourceList = DataSourceList ?? new List<DataSource2>();
+			if (PersonalDataSourceID == Guid.Empty)
+			{
+				PersonalDataSourceID = Guid.NewGuid();
+			}
+
 			QuickConnect = QuickConnect ?? new List<string>();
 			DeleteOnStartUp = DeleteOnStartUp ?? new List<string>();
 			ExcludedTypes = ExcludedTypes ?? new List<string>();

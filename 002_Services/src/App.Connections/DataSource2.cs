@@ -23,6 +23,9 @@ namespace App.Connections
 	[XmlInclude(typeof(SQLiteConnectionDataSource))]
 	[XmlInclude(typeof(RDMSConnectionDataSource))]
 	[XmlInclude(typeof(RDMOConnectionDataSource))]
+	[XmlInclude(typeof(XmlConnectionDataSource))]
+	[XmlInclude(typeof(CachedXmlConnectionDataSource))]
+	[XmlInclude(typeof(SQLServerConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable
 	{
 		#region Constants
@@ -306,9 +309,9 @@ namespace App.Connections
 		/// <summary>
 		/// Offline capabilities the user chose for this data source.
 		/// </summary>
-		public OfflineMode OfflineMode { get; set; }
+		public virtual OfflineMode OfflineMode { get; set; }
 
-		public SessionCachingType SessionCachingType { get; set; }
+		public virtual SessionCachingType SessionCachingType { get; set; }
 
 		public PingOnlineMethod PingOnlineMethod { get; set; }
 
@@ -683,15 +686,30 @@ namespace App.Connections
 
 		protected virtual DataSourceBase2 CreateLog()
 		{
+			return CreateDialectProvider();
+		}
+
+		protected virtual DataSourceBase2 CreateDialectProvider()
+		{
 			return new DisabledLogDataSource();
 		}
 
 		protected virtual AttachmentDataSourceBase CreateAttachment()
 		{
+			return CreateSchemaBuilder();
+		}
+
+		protected virtual AttachmentDataSourceBase CreateSchemaBuilder()
+		{
 			return new AttachmentDataSourceBase();
 		}
 
 		protected virtual RepositoryBase CreateSessionInfo()
+		{
+			return CreateTypeMapper();
+		}
+
+		protected virtual RepositoryBase CreateTypeMapper()
 		{
 			return new RepositoryBase();
 		}

@@ -320,6 +320,33 @@ namespace App.Connections
 			return ConsoleInteraction.Ask(question, defaultAnswer);
 		}
 
+		public bool ShowYesNo(string question, bool defaultAnswer)
+		{
+			return ConsoleInteraction.Ask(question, defaultAnswer);
+		}
+
+		/// <summary>
+		/// A question with up to four answers: OK for the first, No for the second, Yes for the third, Cancel for the fourth or none.
+		/// </summary>
+		public DialogResult ShowQuestionMultiple(string caption, string question, string first, string second, string third, string fourth)
+		{
+			string[] answers = new[] { first, second, third, fourth };
+			DialogResult[] results = new[] { DialogResult.OK, DialogResult.No, DialogResult.Yes, DialogResult.Cancel };
+			List<string> items = new List<string>();
+			List<DialogResult> itemResults = new List<DialogResult>();
+			for (int i = 0; i < answers.Length; i++)
+			{
+				if (!string.IsNullOrEmpty(answers[i]))
+				{
+					items.Add(answers[i]);
+					itemResults.Add(results[i]);
+				}
+			}
+
+			int? choice = ConsoleInteraction.Choose(question, items.ToArray());
+			return choice.HasValue && choice.Value >= 0 && choice.Value < itemResults.Count ? itemResults[choice.Value] : DialogResult.Cancel;
+		}
+
 		public bool Confirm(string question, bool defaultAnswer)
 		{
 			return ConsoleInteraction.Ask(question, defaultAnswer);

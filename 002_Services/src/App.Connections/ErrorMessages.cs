@@ -147,6 +147,8 @@ namespace App.Connections
 
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
+		public const string OverwriteTheFile = "Overwrite the file";
+
 		public const string PasswordFilledIn = "password filled in";
 
 		public const string PleaseInstallPowerShell = "Please install PowerShell.";
@@ -169,6 +171,8 @@ namespace App.Connections
 
 		public const string SecurityManagementSqlServerOnly = "Security management is only available with a SQL Server data source.";
 
+		public const string SkipTheFile = "Skip the file";
+
 		public const string TeamConnectionDataSourceDescriptionFormat = "{0} (user name: {1}, password: {2})";
 
 		public const string TheCurrentDataSourceSubscriptionIsInvalid = "The subscription of the current data source is invalid or expired.";
@@ -178,6 +182,8 @@ namespace App.Connections
 		public const string TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode = "The data source is offline. Do you want to connect in offline mode?";
 
 		public const string TheDataSourceXCantBeLoadedWithAnExpiredTrial = "The data source {0} can't be loaded with an expired trial.";
+
+		public const string TheFileXAlreadyExistsInTheDestinationFolderWhatWillYouDoWithIt = "The file {0} already exists in the destination folder. What will you do with it?";
 
 		public const string TheRepositoryAlreadyExists = "The repository already exists.";
 
@@ -253,6 +259,8 @@ namespace App.Connections
 
 		public const string UnableToSaveLicenseExpired = "Unable to save: the licence is expired.";
 
+		public const string UnableToSaveLockedByAnotherProcess = "Unable to save: the file is locked by another process. Try again?";
+
 		public const string UnableToSaveNotFound = "Unable to save: the item was not found.";
 
 		public const string UnableToSavePersonalConnectionsCrLfCrLf = "Unable to save the personal entries.\r\n\r\n";
@@ -260,6 +268,8 @@ namespace App.Connections
 		public const string UnableToSaveTheDocumentErrorCode = "Unable to save the document. Error code: ";
 
 		public const string UnableToSaveTheDocumentMaximumAttachmentSizeReached = "Unable to save the document: the maximum attachment size is reached.";
+
+		public const string UnableToSaveTheFileDirectoryDoesNotExistCrLfCrLf = "Unable to save the file: the folder does not exist.\r\n\r\n";
 
 		public const string UnableToSaveTheUser = "Unable to save the user. ";
 

@@ -37,6 +37,8 @@ namespace App.Connections
 
 		public const string DashboardRDMSLarge = "DashboardRDMSLarge";
 
+		public const string DashboardXmlLarge = "DashboardXmlLarge";
+
 		public const string DataSourceRDMOLarge = "DataSourceRDMOLarge";
 
 		public const string DataSourceRDMOSmall = "DataSourceRDMOSmall";
@@ -44,6 +46,10 @@ namespace App.Connections
 		public const string DataSourceRDMSLarge = "DataSourceRDMSLarge";
 
 		public const string DataSourceRDMSSmall = "DataSourceRDMSSmall";
+
+		public const string DataSourceXMLLarge = "DataSourceXMLLarge";
+
+		public const string DataSourceXMLSmall = "DataSourceXMLSmall";
 
 		public const string DeliciousLarge = "DeliciousLarge";
 

@@ -84,5 +84,11 @@ namespace App.Connections
 		public const string lblUsers = "Users";
 
 		public const string mnuMyDataSourceInfo = "My data source information";
+
+		public const string lblHost = "Host";
+
+		public const string lblRequiresPassword = "Requires password";
+
+		public const string lblSchema = "Schema";
 	}
 }

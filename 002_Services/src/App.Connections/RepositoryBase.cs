@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using Daldevel.RemoteDesktopManager.Business;
@@ -16,6 +17,11 @@ namespace App.Connections
 		public DataSource2 Parent { get; set; }
 
 		public virtual bool SupportsTodos
+		{
+			get { return IsEnabled; }
+		}
+
+		public virtual bool IsEnabled
 		{
 			get { return false; }
 		}
@@ -38,9 +44,19 @@ namespace App.Connections
 		/// </summary>
 		public virtual void SaveConnectionTodos(Connection connection, IDbTransaction transaction)
 		{
+			DeleteByConnection(connection, transaction);
+		}
+
+		public virtual void DeleteByConnection(Connection connection, IDbTransaction transaction)
+		{
 		}
 
 		public virtual List<TodoEntry> GetTodos(TodoFilter filter)
+		{
+			return LoadTodos(filter);
+		}
+
+		public virtual List<TodoEntry> LoadTodos(TodoFilter filter)
 		{
 			return new List<TodoEntry>();
 		}
@@ -51,6 +67,21 @@ namespace App.Connections
 
 		public virtual void SaveTodoUsers(TodoAssignment assignment)
 		{
+			SaveAssignment(assignment);
+		}
+
+		public virtual void SaveAssignment(TodoAssignment assignment)
+		{
+		}
+
+		public virtual bool TodoExists(Guid id)
+		{
+			return false;
+		}
+
+		public virtual bool AssignmentExists(Guid id)
+		{
+			return false;
 		}
 	}
 }

@@ -224,6 +224,14 @@ namespace App.Connections
 			return result == null ? default(T) : (T)result;
 		}
 
+		/// <summary>
+		/// Reads an object of the type from an XML file; throws when the file cannot be read.
+		/// </summary>
+		public static object DeserializeFromFile(string fileName, Type type)
+		{
+			return DeserializeFromFile(fileName, type, false);
+		}
+
 		private static object DeserializeFromFile(string fileName, Type type, bool ignoreErrors)
 		{
 			try

@@ -59,6 +59,24 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		[XmlIgnore]
 		public bool BatchMode { get; private set; }
 
+		/// <summary>
+		/// The entries may not be changed.
+		/// </summary>
+		[XmlIgnore]
+		public virtual bool IsReadOnly { get; set; }
+
+		/// <summary>
+		/// Writing the list does nothing (while the list is being replaced as a whole).
+		/// </summary>
+		[XmlIgnore]
+		public bool DisableSave { get; set; }
+
+		/// <summary>
+		/// Id of the copy of the list that was read last.
+		/// </summary>
+		[XmlIgnore]
+		public string LastSessionCacheID { get; set; }
+
 		[XmlIgnore]
 		public bool IsSynchronizing
 		{
@@ -82,6 +100,19 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public virtual Connection[] DownloadConnections()
 		{
 			return new Connection[0];
+		}
+
+		public virtual IEnumerable<Connection> EnumerateConnections()
+		{
+			return LoadConnections();
+		}
+
+		/// <summary>
+		/// Keeps an entry opened off line in the list (as SaveConnection).
+		/// </summary>
+		public virtual bool? CanOpenOffline(Connection connection)
+		{
+			return SaveConnection(connection);
 		}
 
 		public override bool? SaveConnection(Connection connection)
@@ -210,6 +241,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		protected string SerializeToXml(Connection[] connections)
 		{
 			return ConnectionsSerialize(connections);
+		}
+
+		protected string GetRequestBuilderToSave(Connection[] connections)
+		{
+			return ConnectionsSerialize(connections);
+		}
+
+		protected Connection[] GetSqlConnections(string xml)
+		{
+			return ConnectionsDeserialize(xml);
 		}
 
 		protected Connection[] Import(string xml)

@@ -1,5 +1,6 @@
 using System.Data;
 using App.Connections;
+using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -36,6 +37,39 @@ namespace Daldevel.RemoteDesktopManager.Business
 			get { return SupportsRemoteStorage; }
 		}
 
+		public virtual bool IsSupported
+		{
+			get { return SupportsAttachments; }
+		}
+
+		public virtual bool IsEnabled
+		{
+			get { return SupportsAttachments; }
+		}
+
+		public virtual bool SupportsAttachments
+		{
+			get { return false; }
+		}
+
+		public virtual bool SupportsAttachmentLoading
+		{
+			get { return SupportsAttachments; }
+		}
+
+		/// <summary>
+		/// The documents of the data source may be read (the SQLite store asks for a licence).
+		/// </summary>
+		public virtual bool CanLoadAttachments
+		{
+			get { return true; }
+		}
+
+		public virtual bool CanSaveAttachments
+		{
+			get { return true; }
+		}
+
 		#endregion
 
 		#region Called by the application
@@ -53,7 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			AddAttachment(attachmentItem, fileName);
 		}
 
-		public void Delete(AttachmentItem attachmentItem)
+		public virtual void Delete(AttachmentItem attachmentItem)
 		{
 			if (attachmentItem == null)
 			{
@@ -69,8 +103,75 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public virtual ItemList<AttachmentItem> GetAttachments(Connection connection)
 		{
+			if (!CanLoadAttachments)
+			{
+				return new ItemList<AttachmentItem>();
+			}
+
+			return GetByConnection(connection) ?? new ItemList<AttachmentItem>();
+		}
+
+		#endregion
+
+		#region Database storage (overridden by the stores of the SQL data sources)
+
+		public virtual ItemList<AttachmentItem> GetByConnection(Connection connection)
+		{
 			return new ItemList<AttachmentItem>();
 		}
+
+		public virtual AttachmentItem GetByName(string connectionID, string fileName)
+		{
+			return null;
+		}
+
+		public virtual byte[] GetContent(AttachmentItem attachmentItem)
+		{
+			return null;
+		}
+
+		public virtual void Save(AttachmentItem attachmentItem, string fileName)
+		{
+		}
+
+		public virtual void Update(AttachmentItem attachmentItem)
+		{
+		}
+
+		public virtual void ReplaceContent(AttachmentItem attachmentItem, string fileName)
+		{
+		}
+
+		public virtual void DeleteByConnection(Connection connection, object transaction)
+		{
+		}
+
+		/// <summary>
+		/// The content of a document as it is stored: encrypted with a key of its own.
+		/// </summary>
+		protected byte[] AESEncrypt(AttachmentItem attachmentItem, byte[] data)
+		{
+			return EncryptionUtils.Encrypt(data ?? new byte[0], attachmentItem.ID.ToString());
+		}
+
+		protected byte[] AESDecrypt(AttachmentItem attachmentItem, byte[] data)
+		{
+			return EncryptionUtils.Decrypt(data, attachmentItem.ID.ToString());
+		}
+
+		protected byte[] DecodeAttachmentData(AttachmentItem attachmentItem, byte[] data)
+		{
+			return AESDecrypt(attachmentItem, data);
+		}
+
+		protected byte[] DeflateDecompress(AttachmentItem attachmentItem, byte[] data)
+		{
+			return AESDecrypt(attachmentItem, data);
+		}
+
+		#endregion
+
+		#region Storage
 
 		public virtual AttachmentItem GetEmbeddedAttachment(string connectionId, string attachmentId)
 		{
@@ -89,6 +190,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public virtual void UploadAttachmentFromFile(AttachmentItem attachmentItem, string filePath)
 		{
+			if (CanSaveAttachments)
+			{
+				Save(attachmentItem, filePath);
+			}
 		}
 
 		/// <summary>
@@ -96,6 +201,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// </summary>
 		public virtual void UploadAttachment(AttachmentItem attachmentItem)
 		{
+			if (CanSaveAttachments)
+			{
+				Update(attachmentItem);
+			}
 		}
 
 		public virtual void SaveAttachment(AttachmentItem attachmentItem)
@@ -115,7 +224,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public virtual byte[] DownloadAttachment(AttachmentItem attachmentItem)
 		{
-			return null;
+			return CanLoadAttachments ? GetContent(attachmentItem) : null;
 		}
 
 		public virtual void DeleteAttachment(AttachmentItem attachmentItem)
@@ -127,6 +236,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// </summary>
 		public virtual void DeleteConnectionAttachments(Connection connection, IDbTransaction transaction)
 		{
+			DeleteByConnection(connection, transaction);
 		}
 
 		public virtual void AttachToConnection(Connection connection, object state)

@@ -52,5 +52,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// Encrypted password protecting the document.
 		/// </summary>
 		public string SafePassword { get; set; }
+
+		public string GroupName { get; set; }
+
+		/// <summary>
+		/// The security group of the entry the document belongs to.
+		/// </summary>
+		public Guid SecurityGroup { get; set; }
+
+		/// <summary>
+		/// The history row of the entry the document was attached to; empty for the current entry.
+		/// </summary>
+		public string HistoryID { get; set; }
 	}
 }

@@ -24,6 +24,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		}
 
 		/// <summary>
+		/// The entries can be exported up to a date (ExportToXml) and merged back (SaveToDatabase).
+		/// </summary>
+		public virtual bool IsAvailable
+		{
+			get { return false; }
+		}
+
+		/// <summary>
 		/// The log is stored and the data source settings allow entry logs.
 		/// </summary>
 		public virtual bool IsLogEnabled
@@ -225,6 +233,26 @@ namespace Daldevel.RemoteDesktopManager.Business
 			}
 
 			return connection.SecurityGroup.ToString();
+		}
+
+		#endregion
+
+		#region Export up to a date
+
+		/// <summary>
+		/// Writes the entries changed up to the date to an XML file; false when the data source can't.
+		/// </summary>
+		public virtual bool ExportToXml(TimestampArgs args, string fileName)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Merges the entries changed up to the date into the database; false when the data source can't.
+		/// </summary>
+		public virtual bool SaveToDatabase(TimestampArgs args)
+		{
+			return false;
 		}
 
 		#endregion

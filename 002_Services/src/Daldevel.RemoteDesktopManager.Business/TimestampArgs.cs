@@ -7,5 +7,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class TimestampArgs : EventArgs
 	{
+		/// <summary>
+		/// The end of the range.
+		/// </summary>
+		public DateTime Timestamp { get; set; }
 	}
 }

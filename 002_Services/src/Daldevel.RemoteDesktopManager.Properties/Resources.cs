@@ -20,6 +20,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
 
 		public const string LastUpdate = "Last update";
 
+		public const string lblDataSourceID = "Data source ID";
+
 		public const string Now = "Now";
 	}
 }

@@ -70,6 +70,7 @@ namespace Daldevel.RemoteDesktopManager
 		XWindow = 88,
 		ChromeRemoteDesktop = 90,
 		AnyDesk = 91,
-		ParallelsRAS = 93
+		ParallelsRAS = 93,
+		Database = 94
 	}
 }

@@ -1,5 +1,7 @@
 namespace App.Connections
 {
+    using Daldevel.RemoteDesktopManager;
+
     public class MySqlSourceOptions : CommandBuilder
     {
         public MySqlSourceOptions()

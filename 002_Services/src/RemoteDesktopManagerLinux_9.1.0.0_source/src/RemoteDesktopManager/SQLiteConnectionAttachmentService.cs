@@ -37,7 +37,7 @@ namespace App.Connections
                 return null;
             }
 
-            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.GetDbValue(connection.ID)) };
+            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.ToDbValue(connection.ID)) };
             var data = this.ParentDataSource.ExecuteDataTable("SELECT * FROM Attachments WHERE ConnectionID = @id", parameters);
             ItemList<AttachmentItem> col = new ItemList<AttachmentItem>();
 
@@ -57,7 +57,7 @@ namespace App.Connections
                 return null;
             }
 
-            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.GetDbValue(item.ID)) };
+            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.ToDbValue(item.ID)) };
             var data = this.ParentDataSource.ExecuteScalar<byte[]>("SELECT Content FROM Attachments WHERE ID = @id", parameters);
 
             if (data == null)
@@ -70,7 +70,7 @@ namespace App.Connections
 
         public override AttachmentItem GetByName(string ID, string FileName)
         {
-            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.GetDbValue(ID)), this.ParentDataSource.CreateParameter("filename", FileName) };
+            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.ToDbValue(ID)), this.ParentDataSource.CreateParameter("filename", FileName) };
 
             string str = this.ParentDataSource.ExecuteScalar<string>("SELECT FileName FROM Attachments WHERE ConnectionID = @id AND FileName = @filename COLLATE BINARY", parameters);
 

@@ -88,7 +88,7 @@ namespace App.Connections
                     Database.CreateParameter(StringTable.ReadString(78956), Database.ToDbValue(item.ID) )
                 };
 
-            byte[] b = this.Database.ExecuteScalar2<byte[]>(StringTable.ReadString(550080), _params);
+            byte[] b = this.Database.ExecuteScalar<byte[]>(StringTable.ReadString(550080), _params);
 
             if (b == null)
                 return null;
@@ -104,7 +104,7 @@ namespace App.Connections
                 Database.CreateParameter(StringTable.ReadString(127172), filename ),
             };
 
-            string attachmentID = this.Database.ExecuteScalar2<string>(StringTable.ReadString(550193), _params);
+            string attachmentID = this.Database.ExecuteScalar<string>(StringTable.ReadString(550193), _params);
 
             if (string.IsNullOrEmpty(attachmentID))
                 return null;
@@ -209,7 +209,7 @@ namespace App.Connections
                     Database.CreateParameter(StringTable.ReadString(78539), Database.ToDbValue(attachmentID) )
                 };
 
-            int result = this.Database.ExecuteScalar2(StringTable.ReadString(551747), _params);
+            int result = this.Database.ExecuteScalar(StringTable.ReadString(551747), _params);
 
             return result > 0;
         }

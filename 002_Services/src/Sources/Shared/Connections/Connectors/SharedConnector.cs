@@ -1,3 +1,4 @@
+using Daldevel.RemoteDesktopManager.Business;
 using System.Data;
 using System.Globalization;
 using System.Windows.Forms;

@@ -311,7 +311,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		/// <summary>
 		/// Saves multiple connections.
 		/// </summary>
-		public override bool? SaveConnections(Connection[] list)
+		public override bool SaveConnections(Connection[] list)
 		{
 			List<Connection> connections = new List<Connection>(list);
 			return WriteConnections(connections);
@@ -502,7 +502,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 					string question = string.Format(ErrorMessages.TheFileXAlreadyExistsInTheDestinationFolderWhatWillYouDoWithIt, Path.GetFileName(Source));
 					var result = AppServices.Dialogs.ShowQuestionMultiple(null, question, ErrorMessages.OverwriteTheFile, ErrorMessages.SkipTheFile, null, null);
 
-					if (result == DialogResult.Ok)
+					if (result == DialogResult.OK)
 						isOverwrite = true;
 				}
 
