@@ -59,10 +59,11 @@ namespace App.Connections.Tests
 			XmlConnectionDataSource dataSource = XmlDataSource(Path.Combine(InProcess.Home, "xml-copy"));
 			dataSource.SaveConnection(Entry(Guid.NewGuid(), "copied"));
 
-			DataSource2.FileOperationBase copy = dataSource.CreateCopyOperation();
-			copy.ExecuteCopy();
-
 			string destination = Path.Combine(Path.GetDirectoryName(AppPaths.SettingsFilePath), "entries.xml");
+			Directory.CreateDirectory(Path.GetDirectoryName(destination));
+
+			dataSource.CreateCopyOperation().ExecuteCopy();
+
 			Assert.Equal(destination, dataSource.FileName);
 			Assert.Contains("<Name>copied</Name>", File.ReadAllText(destination));
 		}

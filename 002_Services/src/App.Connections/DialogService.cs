@@ -22,6 +22,7 @@ namespace App.Connections
 		private readonly FilterBarState filterBar;
 		private readonly ListViewRefresher listViewHelper = new ListViewRefresher();
 		private readonly RefreshTimer transactions;
+		private readonly ConnectionFilter mainForm = new ConsoleMainForm();
 		private string lastErrorMessage;
 
 		#endregion
@@ -35,11 +36,11 @@ namespace App.Connections
 		#region Properties
 
 		/// <summary>
-		/// The main window: none in the console form.
+		/// The main window: in the console form it writes what its tree would show.
 		/// </summary>
 		public ConnectionFilter MainForm
 		{
-			get { return null; }
+			get { return mainForm; }
 		}
 
 		/// <summary>
