@@ -128,6 +128,14 @@ namespace App.Connections
 		}
 
 		/// <summary>
+		/// Sub-type within the data source type (the add-on id of an add-on data source).
+		/// </summary>
+		public virtual string SubTypeValue
+		{
+			get { return string.Empty; }
+		}
+
+		/// <summary>
 		/// Advanced data sources (databases and servers) are multi-user, have security, logs and settings, and need a licence.
 		/// </summary>
 		public virtual bool IsAdvancedDataSource
@@ -295,6 +303,8 @@ namespace App.Connections
 		public string RepositoryID { get; set; }
 
 		public bool AlwaysAskForPassword { get; set; }
+
+		public virtual bool IsReadOnly { get; set; }
 
 		public bool PromptForOfflineMode { get; set; }
 
@@ -1010,9 +1020,60 @@ namespace App.Connections
 			return null;
 		}
 
+		/// <summary>
+		/// Saves an entry: adds it, or replaces the one with its ID (AddConnection).
+		/// </summary>
 		public virtual bool? SaveConnection(Connection connection)
 		{
+			return AddConnection(connection);
+		}
+
+		public virtual bool? AddConnection(Connection connection)
+		{
 			return false;
+		}
+
+		public virtual bool? AppendConnection(Connection connection)
+		{
+			return AddConnection(connection);
+		}
+
+		/// <summary>
+		/// Index in the list of the entry with the same ID, -1 when there is none.
+		/// </summary>
+		public static int FindConnectionIndex(List<Connection> connections, Connection connection)
+		{
+			return connection == null ? -1 : connections.FindIndex(c => c != null && c.ID == connection.ID);
+		}
+
+		public static bool ExistsAlready(List<Connection> connections, Connection connection)
+		{
+			return FindConnectionIndex(connections, connection) >= 0;
+		}
+
+		public static void RemoveConnectionFromList(List<Connection> connections, Connection connection)
+		{
+			int index;
+			while ((index = FindConnectionIndex(connections, connection)) >= 0)
+			{
+				connections.RemoveAt(index);
+			}
+		}
+
+		/// <summary>
+		/// Replaces the entry with the same ID, or adds the entry; true when it was added.
+		/// </summary>
+		public static bool AddOrUpdateConnection(List<Connection> connections, Connection connection)
+		{
+			int index = FindConnectionIndex(connections, connection);
+			if (index >= 0)
+			{
+				connections[index] = connection;
+				return false;
+			}
+
+			connections.Add(connection);
+			return true;
 		}
 
 		public bool? Save(Connection connection)
@@ -1280,6 +1341,13 @@ namespace App.Connections
 		public virtual void CopyDataSource(DataSource2 targetDataSource)
 		{
 			CopySettingsTo(targetDataSource);
+		}
+
+		/// <summary>
+		/// Fills the settings left empty with their defaults.
+		/// </summary>
+		public virtual void EnsureDefaults()
+		{
 		}
 
 		public virtual void CopySettingsTo(DataSource2 serv)

@@ -143,6 +143,11 @@ namespace App.Connections
 			Sleep(milliseconds);
 		}
 
+		public void WaitTime(int milliseconds)
+		{
+			Sleep(milliseconds);
+		}
+
 		public void Sleep(int milliseconds)
 		{
 			if (milliseconds > 0)
@@ -233,6 +238,11 @@ namespace App.Connections
 		public bool ShowMessageBox(string message, bool modal)
 		{
 			return ShowMessage(message, modal);
+		}
+
+		public void UserAlert(string message, bool modal)
+		{
+			ShowWarning(message, modal);
 		}
 
 		public void ShowInfo(ILogEntryData entry)
@@ -338,6 +348,19 @@ namespace App.Connections
 		public bool ShowMessagePrompt(string question, bool defaultAnswer)
 		{
 			return ConsoleInteraction.Ask(question, defaultAnswer);
+		}
+
+		/// <summary>
+		/// Asks a yes/no question whose default answer is no.
+		/// </summary>
+		public bool ShowQuestionMessage(string question)
+		{
+			return ConsoleInteraction.Ask(question, false);
+		}
+
+		public bool UserAlertOkCancel(string message)
+		{
+			return ConsoleInteraction.Ask(message, false);
 		}
 
 		/// <summary>
@@ -475,6 +498,22 @@ namespace App.Connections
 			result.Email = userName;
 			result.Password = secret;
 			return result;
+		}
+
+		/// <summary>
+		/// Asks the access token and secret of a cloud account: canceled at the end of the input, null when one is left empty.
+		/// </summary>
+		public TokenInfo RequestToken(string account)
+		{
+			ConsoleInteraction.WriteMessage(string.Format("Authorization of the account {0}", account));
+			string token = ConsoleInteraction.ReadValue("Token", string.Empty);
+			string secret = token == null ? null : ConsoleInteraction.ReadValue("Secret", string.Empty);
+			if (secret == null)
+			{
+				return new TokenInfo { Canceled = true };
+			}
+
+			return token.Length == 0 || secret.Length == 0 ? null : new TokenInfo { Token = token, Secret = secret };
 		}
 
 		public CredentialResult PromptForPasswordBoxCredential(string userName, string password, bool allowSave)

@@ -39,6 +39,25 @@ namespace App.Connections
 			return ConnectionLogHelper.LogException(exception);
 		}
 
+		public void LogException(string message)
+		{
+			ConnectionLogHelper.LogException(message);
+		}
+
+		public void AddExceptionLog(Exception exception)
+		{
+			ConnectionLogHelper.LogError(exception, true);
+		}
+
+		/// <summary>
+		/// Logs the error and shows its message.
+		/// </summary>
+		public void DisplayMessage(Exception exception)
+		{
+			ConnectionLogHelper.LogError(exception, true);
+			AppServices.Dialogs.ShowError(exception.Message, false);
+		}
+
 		public void LogMessage(string message)
 		{
 			ConnectionLogHelper.LogMessage(message);

@@ -5,6 +5,8 @@ namespace App.Connections
 	/// </summary>
 	public static class ErrorMessages
 	{
+		public const string ConnectionLostAttemptingReestablishConnection = "The connection was lost; attempting to reestablish the connection.";
+
 		/// <summary>
 		/// The help of the command line: the switches CommandLineHandler registers.
 		/// </summary>
@@ -103,6 +105,8 @@ namespace App.Connections
 
 		public const string CredentialNotFound = "The credential was not found.";
 
+		public const string DropBoxServiceUnavailable = "The Dropbox service is unavailable; please try again later.";
+
 		public const string DVLSNotResponding = "The Remote Desktop Manager Server is not responding.";
 
 		public const string DaldevelServerWebApiRequirement = "This feature needs the web API of Daldevel Server. Please upgrade the server.";
@@ -120,6 +124,8 @@ namespace App.Connections
 		public const string DownloadingDocument = "Downloading the document...";
 
 		public const string EnterpriseAndProRDMODatabasesAreOnlySupportedInTheXEdition = "Enterprise and Professional Remote Desktop Manager Online databases are only supported in the {0} edition.";
+
+		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
 
 		public const string FIPSMustBeEnabled = "FIPS compliant algorithms must be enabled.";
 
@@ -145,9 +151,13 @@ namespace App.Connections
 
 		public const string LogErrorSilent = "An error occurred: ";
 
+		public const string MaximumNumberOfRetriesExceededConnectionAborted = "Maximum number of retries exceeded; connection aborted.";
+
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
 		public const string PasswordFilledIn = "password filled in";
+
+		public const string PleaseCheckTheProvidedAWSCredentials = "Please check the provided AWS credentials.";
 
 		public const string PleaseInstallPowerShell = "Please install PowerShell.";
 
@@ -163,11 +173,29 @@ namespace App.Connections
 
 		public const string RepositoryDoesNotExist = "The repository does not exist.";
 
+		public const string S3BucketNotFound = "The S3 bucket was not found.";
+
+		public const string S3FileNotFoundDoYouWantUsToCreateIt = "The S3 file was not found. Do you want us to create it?";
+
 		public const string SavingOfflineFile = "Saving the offline file...";
 
 		public const string SchemaDumpFailedWithErrorXXY = "The schema dump failed with the error:{0}{1}";
 
 		public const string SecurityManagementSqlServerOnly = "Security management is only available with a SQL Server data source.";
+
+		public const string ServerCertificateDoesNotChainUpToATrustedRootAuthority = "The server certificate does not chain up to a trusted root authority.";
+
+		public const string ServerCertificateHasBeenRevoked = "The server certificate has been revoked.";
+
+		public const string ServerCertificateHasExpiredOrIsNotValidYet = "The server certificate has expired or is not valid yet.";
+
+		public const string ServerCertificateIsMalformed = "The server certificate is malformed.";
+
+		public const string ServerCertificateWasIssuedByAnUnknownAuthority = "The server certificate was issued by an unknown authority.";
+
+		public const string ServerCertificateWasIssuedByAnUntrustedAuthority = "The server certificate was issued by an untrusted authority.";
+
+		public const string ServerHostnameDoesNotMatchTheCertificate = "The server hostname does not match the certificate.";
 
 		public const string TeamConnectionDataSourceDescriptionFormat = "{0} (user name: {1}, password: {2})";
 
@@ -199,6 +227,8 @@ namespace App.Connections
 
 		public const string TwoFactorConfigurationSuccessed = "The two-factor authentication was configured successfully.";
 
+		public const string UnableConnectDropboxYourAccountMayNeedsBeValidateAgain = "Unable to connect to Dropbox; your account may need to be validated again.";
+
 		public const string UnableToAccessDatabaseCheckVPN = "Unable to access the database. Check your network or VPN connection.";
 
 		public const string UnableToAddTheSessionYouHaveReachedTheMaximumAllowedForYourSubscription = "Unable to add the session: you have reached the maximum allowed for your subscription.";
@@ -207,11 +237,15 @@ namespace App.Connections
 
 		public const string UnableToConnectGoOffline = "Unable to connect. Do you want to go offline?";
 
+		public const string UnableToConnectToDropboxPleaseVerifyYourEmailAndPassword = "Unable to connect to Dropbox; please verify your email and password.";
+
 		public const string UnableToConnectToTheDatabaseCrLfCrLf = "Unable to connect to the database.\r\n\r\n";
 
 		public const string UnableToConnectToTheSpecifiedURL = "Unable to connect to the specified URL.";
 
 		public const string UnableToDecryptTheData = "Unable to decrypt the data.";
+
+		public const string UnableToDeserializeTheDropboxContentCrLfX = "Unable to deserialize the Dropbox content:\r\n";
 
 		public const string UnableToDetectTheHostAvailability = "Unable to detect the host availability.";
 
@@ -238,6 +272,8 @@ namespace App.Connections
 		public const string UnableToRegisterStandardEdition = "Unable to register the Standard edition.";
 
 		public const string UnableToRenameXList = "Unable to rename the list {0}.";
+
+		public const string UnableToRetrieveDatasourceInformationsFromDropBoxXY = "Unable to retrieve the data source information from Dropbox: {0}{1}\nTry again?";
 
 		public const string UnableToRetrieveX = "Unable to retrieve {0}.";
 

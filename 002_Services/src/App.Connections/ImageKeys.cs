@@ -33,9 +33,25 @@ namespace App.Connections
 
 		public const string DailyMotionLarge = "DailyMotionLarge";
 
+		public const string DashboardDropBoxLarge = "DashboardDropBoxLarge";
+
+		public const string DashboardFtpLarge = "DashboardFtpLarge";
+
 		public const string DashboardRDMOLarge = "DashboardRDMOLarge";
 
 		public const string DashboardRDMSLarge = "DashboardRDMSLarge";
+
+		public const string DashboardS3Large = "DashboardS3Large";
+
+		public const string DashboardSFtpLarge = "DashboardSFtpLarge";
+
+		public const string DataSourceDropBoxLarge = "DataSourceDropBoxLarge";
+
+		public const string DataSourceDropBoxSmall = "DataSourceDropBoxSmall";
+
+		public const string DataSourceFtpLarge = "DataSourceFtpLarge";
+
+		public const string DataSourceFtpSmall = "DataSourceFtpSmall";
 
 		public const string DataSourceRDMOLarge = "DataSourceRDMOLarge";
 
@@ -44,6 +60,14 @@ namespace App.Connections
 		public const string DataSourceRDMSLarge = "DataSourceRDMSLarge";
 
 		public const string DataSourceRDMSSmall = "DataSourceRDMSSmall";
+
+		public const string DataSourceS3Large = "DataSourceS3Large";
+
+		public const string DataSourceS3Small = "DataSourceS3Small";
+
+		public const string DataSourceSFtpLarge = "DataSourceSFtpLarge";
+
+		public const string DataSourceSFtpSmall = "DataSourceSFtpSmall";
 
 		public const string DeliciousLarge = "DeliciousLarge";
 
@@ -60,6 +84,10 @@ namespace App.Connections
 		public const string FacebookLarge = "FacebookLarge";
 
 		public const string FlickrLarge = "FlickrLarge";
+
+		public const string GenericDatabaseLarge = "GenericDatabaseLarge";
+
+		public const string GenericDatabaseSmall = "GenericDatabaseSmall";
 
 		public const string GMailLarge = "GMailLarge";
 

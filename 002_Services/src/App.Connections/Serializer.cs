@@ -75,6 +75,11 @@ namespace App.Connections
 			return Serialize(value);
 		}
 
+		public static string SerializeObject(object value)
+		{
+			return Serialize(value);
+		}
+
 		/// <summary>
 		/// The object as UTF-8 XML bytes, without byte order mark (null for null).
 		/// </summary>

@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Properties
 {
 	/// <summary>
-	/// Texts of the data source information reports.
+	/// Texts of the data source information reports and messages of the data sources.
 	/// </summary>
 	public static class Resources
 	{
@@ -21,5 +21,17 @@ namespace Daldevel.RemoteDesktopManager.Properties
 		public const string LastUpdate = "Last update";
 
 		public const string Now = "Now";
+
+		/// <summary>
+		/// Messages of the data sources.
+		/// </summary>
+		public static class LocalizedMessages
+		{
+			public const string S3Message_AmazonS3Client = "Amazon S3 client";
+
+			public const string S3Message_AmazonS3ClientCrashed = "The Amazon S3 client stopped on an unknown error.";
+
+			public const string S3Message_NetworkProblem = "Network problem";
+		}
 	}
 }

@@ -7,6 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 	public enum DebugLevel
 	{
 		Minimum = 1,
+		Debug_1 = Minimum,
 		Error = 2,
 		Normal = 3,
 		Info = 4,

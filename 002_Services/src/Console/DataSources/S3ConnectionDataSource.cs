@@ -9,7 +9,6 @@ using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.S3.Model;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.UI;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using Daldevel.Utils;
@@ -46,7 +45,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             file.AccessKeyId = this.AccessKeyId;
         }
 
-        public override bool AddConnection(Connection connection)
+        public override bool? AddConnection(Connection connection)
         {
             var connections = new List<Connection>();
             var fileConnections = LoadConnections();

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Localization
+{
+	/// <summary>
+	/// Common words of the program.
+	/// </summary>
+	public static class CoreStrings
+	{
+		public const string Connection = "Connection";
+	}
+}
