@@ -23,6 +23,13 @@ namespace App.Connections
 	[XmlInclude(typeof(SQLiteConnectionDataSource))]
 	[XmlInclude(typeof(RDMSConnectionDataSource))]
 	[XmlInclude(typeof(RDMOConnectionDataSource))]
+	[XmlInclude(typeof(XmlConnectionDataSource))]
+	[XmlInclude(typeof(CachedXmlConnectionDataSource))]
+	[XmlInclude(typeof(SQLServerConnectionDataSource))]
+	[XmlInclude(typeof(S3ConnectionDataSource))]
+	[XmlInclude(typeof(DropBoxConnectionDataSource))]
+	[XmlInclude(typeof(FtpConnectionDataSource))]
+	[XmlInclude(typeof(SFTPConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable
 	{
 		#region Constants
@@ -316,9 +323,9 @@ namespace App.Connections
 		/// <summary>
 		/// Offline capabilities the user chose for this data source.
 		/// </summary>
-		public OfflineMode OfflineMode { get; set; }
+		public virtual OfflineMode OfflineMode { get; set; }
 
-		public SessionCachingType SessionCachingType { get; set; }
+		public virtual SessionCachingType SessionCachingType { get; set; }
 
 		public PingOnlineMethod PingOnlineMethod { get; set; }
 
@@ -693,15 +700,30 @@ namespace App.Connections
 
 		protected virtual DataSourceBase2 CreateLog()
 		{
+			return CreateDialectProvider();
+		}
+
+		protected virtual DataSourceBase2 CreateDialectProvider()
+		{
 			return new DisabledLogDataSource();
 		}
 
 		protected virtual AttachmentDataSourceBase CreateAttachment()
 		{
+			return CreateSchemaBuilder();
+		}
+
+		protected virtual AttachmentDataSourceBase CreateSchemaBuilder()
+		{
 			return new AttachmentDataSourceBase();
 		}
 
 		protected virtual RepositoryBase CreateSessionInfo()
+		{
+			return CreateTypeMapper();
+		}
+
+		protected virtual RepositoryBase CreateTypeMapper()
 		{
 			return new RepositoryBase();
 		}
@@ -1038,44 +1060,6 @@ namespace App.Connections
 			return AddConnection(connection);
 		}
 
-		/// <summary>
-		/// Index in the list of the entry with the same ID, -1 when there is none.
-		/// </summary>
-		public static int FindConnectionIndex(List<Connection> connections, Connection connection)
-		{
-			return connection == null ? -1 : connections.FindIndex(c => c != null && c.ID == connection.ID);
-		}
-
-		public static bool ExistsAlready(List<Connection> connections, Connection connection)
-		{
-			return FindConnectionIndex(connections, connection) >= 0;
-		}
-
-		public static void RemoveConnectionFromList(List<Connection> connections, Connection connection)
-		{
-			int index;
-			while ((index = FindConnectionIndex(connections, connection)) >= 0)
-			{
-				connections.RemoveAt(index);
-			}
-		}
-
-		/// <summary>
-		/// Replaces the entry with the same ID, or adds the entry; true when it was added.
-		/// </summary>
-		public static bool AddOrUpdateConnection(List<Connection> connections, Connection connection)
-		{
-			int index = FindConnectionIndex(connections, connection);
-			if (index >= 0)
-			{
-				connections[index] = connection;
-				return false;
-			}
-
-			connections.Add(connection);
-			return true;
-		}
-
 		public bool? Save(Connection connection)
 		{
 			return SaveConnection(connection);
@@ -1324,6 +1308,99 @@ namespace App.Connections
 			}
 
 			return result;
+		}
+
+		#endregion
+
+		#region Entry lists
+
+		/// <summary>
+		/// Removes the entry with the ID of the given one from the list: its former index, -1 when it was not there.
+		/// </summary>
+		public static int FindConnectionIndex(List<Connection> connections, Connection connection)
+		{
+			if (connections == null || connection == null)
+			{
+				return -1;
+			}
+
+			int index = connections.FindIndex(c => c != null && c.ID == connection.ID);
+			if (index >= 0)
+			{
+				connections.RemoveAt(index);
+			}
+
+			return index;
+		}
+
+		public static bool ContainsConnection(List<Connection> connections, Connection connection)
+		{
+			return FindConnectionIndex(connections, connection) >= 0;
+		}
+
+		public static bool ExistsAlready(List<Connection> connections, Connection connection)
+		{
+			return FindConnectionIndex(connections, connection) >= 0;
+		}
+
+		public static void RemoveConnectionFromList(List<Connection> connections, Connection connection)
+		{
+			FindConnectionIndex(connections, connection);
+		}
+
+		/// <summary>
+		/// Replaces the entry with the same ID, or adds the entry; true when it was added.
+		/// </summary>
+		public static bool AddOrUpdateConnection(List<Connection> connections, Connection connection)
+		{
+			int index = FindConnectionIndex(connections, connection);
+			if (index >= 0)
+			{
+				connections.Insert(index, connection);
+				return false;
+			}
+
+			connections.Add(connection);
+			return true;
+		}
+
+		/// <summary>
+		/// True when the file exists and the destination is another path.
+		/// </summary>
+		public static bool IsCopyRequired(string source, string destination)
+		{
+			if (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(destination) || !System.IO.File.Exists(source))
+			{
+				return false;
+			}
+
+			return !string.Equals(System.IO.Path.GetFullPath(source), System.IO.Path.GetFullPath(destination), StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>
+		/// Copies the file of a data source into another folder (the data source's subclass sets Source and Destination).
+		/// </summary>
+		public abstract class FileOperationBase
+		{
+			protected FileOperationBase(DataSource2 dataSource)
+			{
+				Datasource = dataSource;
+			}
+
+			public DataSource2 Datasource { get; private set; }
+
+			public string Source { get; set; }
+
+			public string Destination { get; set; }
+
+			public bool FileExists
+			{
+				get { return !string.IsNullOrEmpty(Destination) && System.IO.File.Exists(Destination); }
+			}
+
+			public virtual void ExecuteCopy()
+			{
+			}
 		}
 
 		#endregion

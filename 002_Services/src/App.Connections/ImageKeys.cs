@@ -45,6 +45,8 @@ namespace App.Connections
 
 		public const string DashboardSFtpLarge = "DashboardSFtpLarge";
 
+		public const string DashboardXmlLarge = "DashboardXmlLarge";
+
 		public const string DataSourceDropBoxLarge = "DataSourceDropBoxLarge";
 
 		public const string DataSourceDropBoxSmall = "DataSourceDropBoxSmall";
@@ -68,6 +70,10 @@ namespace App.Connections
 		public const string DataSourceSFtpLarge = "DataSourceSFtpLarge";
 
 		public const string DataSourceSFtpSmall = "DataSourceSFtpSmall";
+
+		public const string DataSourceXMLLarge = "DataSourceXMLLarge";
+
+		public const string DataSourceXMLSmall = "DataSourceXMLSmall";
 
 		public const string DeliciousLarge = "DeliciousLarge";
 

@@ -196,6 +196,11 @@ namespace App.Connections
 			{
 				if (!ignoreErrors)
 				{
+					if (ex is InvalidOperationException)
+					{
+						throw new DeserializationException(ex.Message, ex);
+					}
+
 					throw;
 				}
 
@@ -227,6 +232,14 @@ namespace App.Connections
 		{
 			object result = DeserializeFromFile(fileName, typeof(T), ignoreErrors);
 			return result == null ? default(T) : (T)result;
+		}
+
+		/// <summary>
+		/// Reads an object of the type from an XML file; throws when the file cannot be read.
+		/// </summary>
+		public static object DeserializeFromFile(string fileName, Type type)
+		{
+			return DeserializeFromFile(fileName, type, false);
 		}
 
 		private static object DeserializeFromFile(string fileName, Type type, bool ignoreErrors)

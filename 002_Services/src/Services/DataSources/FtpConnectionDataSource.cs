@@ -4,11 +4,9 @@ using System.IO;
 using System.Xml.Serialization;
 using App.Connections;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.General;
 using Daldevel.Utils;
 using RemoteDesktopManager;
 using Rebex.Net;
-using RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
@@ -111,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             ftpDS.FtpConnection = FtpConnection.Clone();
         }
 
-        public override bool AddConnection(Connection connection)
+        public override bool? AddConnection(Connection connection)
         {
             var dsConnections = new List<Connection>();
 
