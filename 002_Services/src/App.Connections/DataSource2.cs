@@ -26,6 +26,10 @@ namespace App.Connections
 	[XmlInclude(typeof(XmlConnectionDataSource))]
 	[XmlInclude(typeof(CachedXmlConnectionDataSource))]
 	[XmlInclude(typeof(SQLServerConnectionDataSource))]
+	[XmlInclude(typeof(S3ConnectionDataSource))]
+	[XmlInclude(typeof(DropBoxConnectionDataSource))]
+	[XmlInclude(typeof(FtpConnectionDataSource))]
+	[XmlInclude(typeof(SFTPConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable
 	{
 		#region Constants
@@ -128,6 +132,14 @@ namespace App.Connections
 		public virtual ImageResource DashboardImageLarge
 		{
 			get { return ImageLarge; }
+		}
+
+		/// <summary>
+		/// Sub-type within the data source type (the add-on id of an add-on data source).
+		/// </summary>
+		public virtual string SubTypeValue
+		{
+			get { return string.Empty; }
 		}
 
 		/// <summary>
@@ -298,6 +310,8 @@ namespace App.Connections
 		public string RepositoryID { get; set; }
 
 		public bool AlwaysAskForPassword { get; set; }
+
+		public virtual bool IsReadOnly { get; set; }
 
 		public bool PromptForOfflineMode { get; set; }
 
@@ -1028,9 +1042,22 @@ namespace App.Connections
 			return null;
 		}
 
+		/// <summary>
+		/// Saves an entry: adds it, or replaces the one with its ID (AddConnection).
+		/// </summary>
 		public virtual bool? SaveConnection(Connection connection)
 		{
+			return AddConnection(connection);
+		}
+
+		public virtual bool? AddConnection(Connection connection)
+		{
 			return false;
+		}
+
+		public virtual bool? AppendConnection(Connection connection)
+		{
+			return AddConnection(connection);
 		}
 
 		public bool? Save(Connection connection)
@@ -1322,6 +1349,22 @@ namespace App.Connections
 		}
 
 		/// <summary>
+		/// Replaces the entry with the same ID, or adds the entry; true when it was added.
+		/// </summary>
+		public static bool AddOrUpdateConnection(List<Connection> connections, Connection connection)
+		{
+			int index = FindConnectionIndex(connections, connection);
+			if (index >= 0)
+			{
+				connections.Insert(index, connection);
+				return false;
+			}
+
+			connections.Add(connection);
+			return true;
+		}
+
+		/// <summary>
 		/// True when the file exists and the destination is another path.
 		/// </summary>
 		public static bool IsCopyRequired(string source, string destination)
@@ -1375,6 +1418,13 @@ namespace App.Connections
 		public virtual void CopyDataSource(DataSource2 targetDataSource)
 		{
 			CopySettingsTo(targetDataSource);
+		}
+
+		/// <summary>
+		/// Fills the settings left empty with their defaults.
+		/// </summary>
+		public virtual void EnsureDefaults()
+		{
 		}
 
 		public virtual void CopySettingsTo(DataSource2 serv)

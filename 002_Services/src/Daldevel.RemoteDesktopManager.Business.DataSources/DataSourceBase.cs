@@ -115,19 +115,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return SaveConnection(connection);
 		}
 
-		public override bool? SaveConnection(Connection connection)
-		{
-			return AddConnection(connection);
-		}
-
-		/// <summary>
-		/// Adds the entry to the list, replacing the one with its ID: true when it existed, false when it was added, null when nothing was written.
-		/// </summary>
-		public virtual bool? AddConnection(Connection connection)
-		{
-			return null;
-		}
-
 		public override bool DeleteConnection(Connection connection)
 		{
 			return RemoveConnection(connection) == true;
