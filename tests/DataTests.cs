@@ -11,7 +11,7 @@ namespace App.Connections.Tests
 	/// <summary>
 	/// The local data sources: the XML-file data source, the catalogue of configured data sources, connection strings.
 	/// </summary>
-	public class DataTests : IClassFixture<InProcessCleanup>
+	public class DataTests
 	{
 		private static Connection Entry(Guid id, string name)
 		{
@@ -103,6 +103,19 @@ namespace App.Connections.Tests
 				Assert.DoesNotContain("The data source was not found.", program.Output);
 				Assert.Contains("This command is only available in the Enterprise edition.", program.Output);
 			}
+		}
+
+		[Fact]
+		public void SqlServerDataSourceWithoutServerGivesTheConnectionError()
+		{
+			SQLServerConnectionDataSource dataSource = new SQLServerConnectionDataSource();
+			dataSource.Server = "127.0.0.1,1";
+			dataSource.Database = "rdm";
+			dataSource.IntegratedSecurity = true;
+			dataSource.Timeout = 2;
+
+			Assert.ThrowsAny<System.Data.Common.DbException>(() => dataSource.ExecuteDataTable("SELECT 1"));
+			Assert.Contains("127.0.0.1,1", new SqlServerInfoReport { Parent = dataSource }.Build(OfflineMode.None));
 		}
 
 		[Fact]
