@@ -77,6 +77,11 @@ namespace App.Connections
 		/// </summary>
 		public List<DataSource2> DataSourceList { get; set; }
 
+		/// <summary>
+		/// Id of the user's personal data source (DataSourceProxy.CreatePersonalDataSource).
+		/// </summary>
+		public Guid PersonalDataSourceID { get; set; }
+
 		[XmlIgnore]
 		public DataSource2[] DataSources
 		{
@@ -266,6 +271,11 @@ namespace App.Connections
 		public bool EnableActionQueue { get; set; }
 
 		/// <summary>
+		/// Typing macros are typed key by key even into the sessions that can take the whole text at once.
+		/// </summary>
+		public bool DisableTypingMacroOptimization { get; set; }
+
+		/// <summary>
 		/// Seconds before a copied password is cleared from the clipboard.
 		/// </summary>
 		public int ClearClipboardDelay { get; set; }
@@ -382,6 +392,11 @@ namespace App.Connections
 		internal void Normalize()
 		{
 			DataSourceList = DataSourceList ?? new List<DataSource2>();
+			if (PersonalDataSourceID == Guid.Empty)
+			{
+				PersonalDataSourceID = Guid.NewGuid();
+			}
+
 			QuickConnect = QuickConnect ?? new List<string>();
 			DeleteOnStartUp = DeleteOnStartUp ?? new List<string>();
 			ExcludedTypes = ExcludedTypes ?? new List<string>();

@@ -22,6 +22,7 @@ namespace App.Connections
 		private readonly FilterBarState filterBar;
 		private readonly ListViewRefresher listViewHelper = new ListViewRefresher();
 		private readonly RefreshTimer transactions;
+		private readonly ConnectionFilter mainForm = new ConsoleMainForm();
 		private string lastErrorMessage;
 
 		#endregion
@@ -35,11 +36,11 @@ namespace App.Connections
 		#region Properties
 
 		/// <summary>
-		/// The main window: none in the console form.
+		/// The main window: in the console form it writes what its tree would show.
 		/// </summary>
 		public ConnectionFilter MainForm
 		{
-			get { return null; }
+			get { return mainForm; }
 		}
 
 		/// <summary>
@@ -135,10 +136,20 @@ namespace App.Connections
 			MainThreadDispatcher.RunOnMainThread(action, false);
 		}
 
+		public void Invoke(Action action)
+		{
+			MainThreadDispatcher.RunOnMainThread(action, false);
+		}
+
 		/// <summary>
 		/// Waits; the console has no window events to process meanwhile.
 		/// </summary>
 		public void DelayWithEvents(int milliseconds)
+		{
+			Sleep(milliseconds);
+		}
+
+		public void WaitTime(int milliseconds)
 		{
 			Sleep(milliseconds);
 		}
@@ -235,6 +246,11 @@ namespace App.Connections
 			return ShowMessage(message, modal);
 		}
 
+		public void UserAlert(string message, bool modal)
+		{
+			ShowWarning(message, modal);
+		}
+
 		public void ShowInfo(ILogEntryData entry)
 		{
 			ShowMessage(DescribeEntry(entry), false);
@@ -320,9 +336,41 @@ namespace App.Connections
 			return ConsoleInteraction.Ask(question, defaultAnswer);
 		}
 
+		public bool ShowYesNo(string question, bool defaultAnswer)
+		{
+			return ConsoleInteraction.Ask(question, defaultAnswer);
+		}
+
+		/// <summary>
+		/// A question with up to four answers: OK for the first, No for the second, Yes for the third, Cancel for the fourth or none.
+		/// </summary>
+		public DialogResult ShowQuestionMultiple(string caption, string question, string first, string second, string third, string fourth)
+		{
+			string[] answers = new[] { first, second, third, fourth };
+			DialogResult[] results = new[] { DialogResult.OK, DialogResult.No, DialogResult.Yes, DialogResult.Cancel };
+			List<string> items = new List<string>();
+			List<DialogResult> itemResults = new List<DialogResult>();
+			for (int i = 0; i < answers.Length; i++)
+			{
+				if (!string.IsNullOrEmpty(answers[i]))
+				{
+					items.Add(answers[i]);
+					itemResults.Add(results[i]);
+				}
+			}
+
+			int? choice = ConsoleInteraction.Choose(question, items.ToArray());
+			return choice.HasValue && choice.Value >= 0 && choice.Value < itemResults.Count ? itemResults[choice.Value] : DialogResult.Cancel;
+		}
+
 		public bool Confirm(string question, bool defaultAnswer)
 		{
 			return ConsoleInteraction.Ask(question, defaultAnswer);
+		}
+
+		public bool Confirm(string question)
+		{
+			return ConsoleInteraction.Ask(question, false);
 		}
 
 		public bool ConfirmVpn(string question, bool defaultAnswer)
@@ -338,6 +386,19 @@ namespace App.Connections
 		public bool ShowMessagePrompt(string question, bool defaultAnswer)
 		{
 			return ConsoleInteraction.Ask(question, defaultAnswer);
+		}
+
+		/// <summary>
+		/// Asks a yes/no question whose default answer is no.
+		/// </summary>
+		public bool ShowQuestionMessage(string question)
+		{
+			return ConsoleInteraction.Ask(question, false);
+		}
+
+		public bool UserAlertOkCancel(string message)
+		{
+			return ConsoleInteraction.Ask(message, false);
 		}
 
 		/// <summary>
@@ -382,6 +443,14 @@ namespace App.Connections
 		{
 			string answer = ConsoleInteraction.ReadValue(string.Format("Comment for closing \"{0}\" (opened {1})", connection == null ? string.Empty : connection.Name, startDate.ToString(GetDateTimeFormat(false, false))), null);
 			return answer ?? string.Empty;
+		}
+
+		/// <summary>
+		/// The AppleScript of the custom AppleScript batch action, read as one line; null when none is given.
+		/// </summary>
+		public string GetAppleScriptTextFromUI()
+		{
+			return ConsoleInteraction.ReadValue("AppleScript", null);
 		}
 
 		public string GetDateTimeFormat(bool longDate, bool withSeconds)
@@ -475,6 +544,22 @@ namespace App.Connections
 			result.Email = userName;
 			result.Password = secret;
 			return result;
+		}
+
+		/// <summary>
+		/// Asks the access token and secret of a cloud account: canceled at the end of the input, null when one is left empty.
+		/// </summary>
+		public TokenInfo RequestToken(string account)
+		{
+			ConsoleInteraction.WriteMessage(string.Format("Authorization of the account {0}", account));
+			string token = ConsoleInteraction.ReadValue("Token", string.Empty);
+			string secret = token == null ? null : ConsoleInteraction.ReadValue("Secret", string.Empty);
+			if (secret == null)
+			{
+				return new TokenInfo { Canceled = true };
+			}
+
+			return token.Length == 0 || secret.Length == 0 ? null : new TokenInfo { Token = token, Secret = secret };
 		}
 
 		public CredentialResult PromptForPasswordBoxCredential(string userName, string password, bool allowSave)
@@ -612,6 +697,28 @@ namespace App.Connections
 		#endregion
 
 		#region Screens
+
+		/// <summary>
+		/// The options screen of a batch action: the console writes that the batch action runs.
+		/// </summary>
+		public void ShowOptions(ActionOptions options)
+		{
+			ConsoleInteraction.WriteMessage("Batch action: the selected entries are processed.");
+		}
+
+		/// <summary>
+		/// Whether the options screen of a batch action closes once its sessions are opened; the console has no such screen.
+		/// </summary>
+		public void CloseSessionAfterConnect(bool close)
+		{
+		}
+
+		/// <summary>
+		/// Work to run when the options screen of a batch action closes; the console shows no such screen, so there is none.
+		/// </summary>
+		public void PostClose(ActionOptions options)
+		{
+		}
 
 		public RepositorySelectionResult SelectRepository(List<RepositoryEntity> repositories)
 		{

@@ -5,6 +5,8 @@ namespace App.Connections
 	/// </summary>
 	public static class Labels
 	{
+		public const string butBuy = "Buy";
+
 		public const string chkPromptForPassword = "Prompt for password";
 
 		public const string chkPromptForUserName = "Prompt for user name";
@@ -83,6 +85,14 @@ namespace App.Connections
 
 		public const string lblUsers = "Users";
 
+		public const string mnuCustomAppleScript = "Custom AppleScript";
+
 		public const string mnuMyDataSourceInfo = "My data source information";
+
+		public const string lblHost = "Host";
+
+		public const string lblRequiresPassword = "Requires password";
+
+		public const string lblSchema = "Schema";
 	}
 }

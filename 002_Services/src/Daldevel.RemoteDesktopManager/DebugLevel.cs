@@ -7,10 +7,12 @@ namespace Daldevel.RemoteDesktopManager
 	public enum DebugLevel
 	{
 		Minimum = 1,
+		Debug_1 = Minimum,
 		Error = 2,
 		Normal = 3,
 		Info = 4,
 		Information = 5,
+		Warning = 6,
 		Debug = 10,
 		Cache = 11,
 		Connections = 12,
