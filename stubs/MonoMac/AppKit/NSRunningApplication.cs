@@ -1,11 +1,12 @@
 // Stand-in for MonoMac's AppKit.NSRunningApplication: macOS Cocoa is the host and is not rebuilt.
 // The running applications of the main bundle are the processes of this machine that run this program
-// (its executable on their command line, read from /proc: this copy of it when the path is full), this process
-// always among them.
+// (run by the same runtime as this process, with the program's executable on their command line, read from /proc:
+// this copy of it when the path is full), this process always among them.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using MonoMac.Foundation;
 
 namespace MonoMac.AppKit
@@ -36,11 +37,12 @@ namespace MonoMac.AppKit
 			}
 
 			string executable = Path.Combine(NSBundle.MainBundle.BundlePath, ExecutableName);
+			string runtime = ReadRuntime("self");
 			int current = Process.GetCurrentProcess().Id;
 			running.Add(new NSRunningApplication(current));
 			foreach (Process process in Process.GetProcesses())
 			{
-				if (process.Id != current && RunsProgram(process.Id, executable))
+				if (process.Id != current && RunsProgram(process.Id, executable, runtime))
 				{
 					running.Add(new NSRunningApplication(process.Id));
 				}
@@ -55,11 +57,33 @@ namespace MonoMac.AppKit
 			return true;
 		}
 
-		static bool RunsProgram(int processIdentifier, string executable)
+		[DllImport("libc", SetLastError = true)]
+		static extern int readlink(string path, byte[] buffer, int size);
+
+		static string ReadRuntime(string process)
+		{
+			try
+			{
+				byte[] target = new byte[4096];
+				int length = readlink("/proc/" + process + "/exe", target, target.Length);
+				return length > 0 ? System.Text.Encoding.UTF8.GetString(target, 0, length) : null;
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		static bool RunsProgram(int processIdentifier, string executable, string runtime)
 		{
 			string commandLine;
 			try
 			{
+				if (ReadRuntime(processIdentifier.ToString()) != runtime)
+				{
+					return false;
+				}
+
 				commandLine = File.ReadAllText("/proc/" + processIdentifier + "/cmdline");
 			}
 			catch (Exception)
