@@ -35,6 +35,8 @@ namespace App.Connections {
 					}
 				}
 
+				applications.AddRange(GetDefaultApplications());
+
 				return applications.ToArray();
 			}
 		}
@@ -244,6 +246,7 @@ namespace App.Connections {
 
 			string skypeExe = FileUtils.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), StringTable.ReadString(54372));
 
+			list.Add(RemoteAppCatalog.DefaultApplication);
 			list.Add(new ApplicationInfo2(string.Empty, StringTable.ReadString(54372), ConnectionType.Skype, StringTable.ReadString(540652), FileUtils.Combine(PathUtils.ResolveInstallPath(StringTable.ReadString(54372), skypeExe), StringTable.ReadString(534092)), StringTable.ReadString(540695), CountryCodes.SkypeInstallationPathLabel, string.Empty, StringTable.ReadString(540714), ImageLoader.LoadImage(ImageKeys.SkypeSmall), ImageLoader.LoadImage(ImageKeys.SkypeLarge), false, false, false, (string)null));
 			return list;
 		}

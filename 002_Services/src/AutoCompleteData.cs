@@ -13,7 +13,7 @@ namespace App.Connections
 		
 		public System.Globalization.CultureInfo DefaultCulture
 		{
-			get { return EnumFormatter.DefaultCulture; }
+			get { return EnumFormatter.CurrentCulture; }
 		}
 
 		public System.Globalization.CultureInfo FallbackCulture
@@ -38,7 +38,7 @@ namespace App.Connections
 		
 		public string FormatValue<T>(T value)
 		{
-			return EnumFormatter.FormatValue<T>(value);
+			return EnumFormatter.GetDisplayName<T>(value);
 		}
 
 		public string BoolToText(bool value)

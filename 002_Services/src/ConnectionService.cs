@@ -2,7 +2,6 @@ using System.Web.Services;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using System.Windows.Forms;
-using Daldevel.RemoteDesktopManager.Business.Utils;
 using Daldevel.Cloud.ApiWrapper;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.DataStore;
-using Daldevel.RemoteDesktopManager.DataStore.Sql;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace App.Connections

@@ -78,6 +78,128 @@ namespace App.Connections
                 AddEntry(key, handler);
             }
         }
+        /// <summary>
+        /// The large icons of the entry types, in the order of their index.
+        /// </summary>
+        public static IconList LargeImageList
+        {
+            get { return BuildImageList(true); }
+        }
+
+        public static IconList SmallImageList
+        {
+            get { return BuildImageList(false); }
+        }
+
+        /// <summary>
+        /// The icon of an entry type and sub type: its descriptor's, else the one of the type alone, else a blank placeholder.
+        /// </summary>
+        public static ImageResource GetIcon(System.Enum type, string key)
+        {
+            return GetTypeImage(type, key, true);
+        }
+
+        /// <summary>
+        /// The small icon that an entry of a type shows for its status (the type's own when it has no status).
+        /// </summary>
+        public static ImageResource GetStatusIcon(System.Enum type, string status)
+        {
+            if (string.IsNullOrEmpty(status))
+            {
+                return GetTypeImage(type, string.Empty, false);
+            }
+
+            return ImageLoader.LoadImage("Status" + status);
+        }
+
+        public static ImageResource GetConnectionIcon(Daldevel.RemoteDesktopManager.Business.Connection connection)
+        {
+            if (!string.IsNullOrEmpty(connection.Image))
+            {
+                ImageResource image = GetLargeImage(connection.Image);
+                if (image != null)
+                {
+                    return image;
+                }
+            }
+
+            return GetIcon(connection.ConnectionType, connection.ConnectionSubType);
+        }
+
+        public static int GetConnectionIconIndex(Daldevel.RemoteDesktopManager.Business.Connection connection)
+        {
+            IconList list = LargeImageList;
+            ImageResource icon = GetConnectionIcon(connection);
+            return list.Contains(icon.Key) ? list.IndexOf(list[icon.Key]) : -1;
+        }
+
+        /// <summary>
+        /// The image drawn over the icon of an entry that stands in several folders; null for the others.
+        /// </summary>
+        public static ImageResource GetConnectionOverlay(Daldevel.RemoteDesktopManager.Business.Connection connection)
+        {
+            return connection.IsShortcut ? ImageLoader.LoadImage("OverlayShortcut") : null;
+        }
+
+        public static ImageResource GetIconFromFile(string fileName)
+        {
+            if (string.IsNullOrEmpty(fileName) || !File.Exists(fileName))
+            {
+                return null;
+            }
+
+            return Serialization2.GetService<ModelData>().LoadImage(fileName);
+        }
+
+        /// <summary>
+        /// An icon of a file holding icons: a file holds one icon here, the first.
+        /// </summary>
+        public static ImageResource GetIconByIndex(string fileName, int index)
+        {
+            return index == 0 ? GetIconFromFile(fileName) : null;
+        }
+
+        /// <summary>
+        /// The bundled icon of a name, or the default icon when it is missing or takes longer than the timeout.
+        /// </summary>
+        public static ImageResource LoadIconWithTimeout(string key, ImageResource defaultIcon, int timeout = 2000)
+        {
+            var loading = System.Threading.Tasks.Task.Run(() => GetLargeImage(key));
+            if (!loading.Wait(timeout) || loading.Result == null)
+            {
+                return defaultIcon;
+            }
+
+            return loading.Result;
+        }
+
+        private static ImageResource GetTypeImage(System.Enum type, string subType, bool large)
+        {
+            string typeId = Daldevel.RemoteDesktopManager.Business.SubTypeContactHandler.BuildTypeId(type, subType);
+            ConnectionAccessRight entry = (entries["Icons" + Path.DirectorySeparatorChar + typeId] ?? entries["Icons" + Path.DirectorySeparatorChar + type]) as ConnectionAccessRight;
+            if (entry != null)
+            {
+                return large ? entry.DefaultLargeImage : entry.DefaultSmallImage;
+            }
+
+            return ImageLoader.LoadImage(typeId + (large ? "Large" : "Small"));
+        }
+
+        private static IconList BuildImageList(bool large)
+        {
+            var list = new IconList();
+            foreach (ConnectionAccessRight entry in entries.Values)
+            {
+                ImageResource image = large ? entry.DefaultLargeImage : entry.DefaultSmallImage;
+                if (!list.Contains(image.Key))
+                {
+                    list.Add(image);
+                }
+            }
+
+            return list;
+        }
+
         private static void AddEntry(string key, ConnectionAccessRight entry)
         {
             if (entries.ContainsKey(key))
@@ -87,7 +209,7 @@ namespace App.Connections
         private static List<CustomImage> LoadImageList()
         {
             List<CustomImage> oList = new List<CustomImage>();
-            IEnumerable<string> files = Directory.EnumerateFiles(AppPaths.BundledResourcesFolder, "*32.png");
+            IEnumerable<string> files = Directory.EnumerateFiles(AppPaths.BundledResourcesFolder, "*_32.bmp");
             foreach (string filePath in files)
             {
                 string fileName = Path.GetFileNameWithoutExtension(filePath);
@@ -95,7 +217,7 @@ namespace App.Connections
                 if (string.IsNullOrEmpty(fileName))
                     continue;
 
-                string imageName = fileName.Substring(0, fileName.Length - 5);
+                string imageName = fileName.Substring(0, fileName.Length - 3);
                 string smallImagePath = FileUtils.Combine(pack_path, imageName + "_16.bmp");
                 if (!File.Exists(smallImagePath))
                     continue;

@@ -35,7 +35,7 @@ namespace App.Connections {
             {
                 var parts = url.Split(new string[] {"?"}, StringSplitOptions.None);
                 baseUrl = parts[0];
-                query = "?" + parts[1];
+                query = "&" + parts[1];
             }
  
             return string.Format("{0}?target={1}&locale={2}{3}", baseUrl, target, ApplicationHost.Application.CurrentCultureName, query);

@@ -40,6 +40,7 @@ namespace App.Connections
 		private static readonly StorageKeys storageKeys = new StorageKeys();
 		private static readonly UiStateService uiState = new UiStateService();
 		private static readonly VaultService vaultService = new VaultService();
+		private static readonly ImageEncoderService imageEncoder = new ImageEncoderService();
 
 		#endregion
 
@@ -227,6 +228,11 @@ namespace App.Connections
 		public static VaultService VaultService
 		{
 			get { return vaultService; }
+		}
+
+		public static ImageEncoderService ImageEncoder
+		{
+			get { return imageEncoder; }
 		}
 
 		#endregion

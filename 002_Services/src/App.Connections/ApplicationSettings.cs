@@ -346,6 +346,101 @@ namespace App.Connections
 
 		#endregion
 
+		#region Options of the sessions and the views
+
+		public bool AllowTabArrangement { get; set; } = true;
+
+		public bool AllowTabUndocking { get; set; } = true;
+
+		public bool ShowTabsOnUndockedWindows { get; set; } = true;
+
+		public bool DisableFooterMac { get; set; }
+
+		public bool DisableRibbonMac { get; set; }
+
+		public bool DisableAppleScript { get; set; }
+
+		public bool DisableExecuteTypingMacroBalloon { get; set; }
+
+		public bool UseOpenGL { get; set; }
+
+		public bool ARDUseOpenGL { get; set; }
+
+		public bool VNCUseOpenGL { get; set; }
+
+		public VNCSelectDisplayMode DefaultVNCSelectDisplayMode { get; set; }
+
+		public RDPEngineMac EngineMac { get; set; }
+
+		public FreeRDPCodecLevel FreeRDPCodecLevel { get; set; }
+
+		public FreeRDPGatewayTransport FreeRDPGatewayTransport { get; set; }
+
+		/// <summary>
+		/// The RDP client the RDP entries open with, instead of the one found in the applications folder.
+		/// </summary>
+		public string RDPApplicationPathOverride { get; set; } = string.Empty;
+
+		/// <summary>
+		/// The folders of the outside applications (ApplicationInfo2.OptionPropertyName); empty for their default folder.
+		/// </summary>
+		public string RDPInstallationPath { get; set; } = string.Empty;
+
+		public string SkypeInstallationPath { get; set; } = string.Empty;
+
+		public HostValue SelectHostByOptionMac { get; set; }
+
+		public ScreenConnectVersion ScreenConnectVersion { get; set; }
+
+		public RemoteCommandMode RemoteToolsMode { get; set; }
+
+		public string RemoteToolsCustomProxyServerHost { get; set; } = string.Empty;
+
+		public int RemoteToolsCustomProxyServerPort { get; set; }
+
+		public PingConnectionMethod PingConnectionMethod { get; set; }
+
+		/// <summary>
+		/// How long a check that a host answers waits, in milliseconds.
+		/// </summary>
+		public int PingTimeout { get; set; } = 2000;
+
+		public int ServicesSearchTimeout { get; set; } = 30;
+
+		public int CommandLineCodePage { get; set; }
+
+		public int KeePassDelay { get; set; } = 500;
+
+		public int LogMeInProcessTime { get; set; } = 5000;
+
+		public int MRUPasswordPatternMaxItem { get; set; } = 10;
+
+		public CloneOptions CopyOptionParameters { get; set; } = new CloneOptions();
+
+		public bool CopyOptionResolveVariables { get; set; }
+
+		public string[] ConnectionStatusReportSelectedStatusIDs { get; set; } = new string[0];
+
+		public bool EnsurePasswordVaultManagerPresent { get; set; }
+
+		public bool UseSecretServerLegacyInterface { get; set; }
+
+		public string GoogleAuthenticatorAccountNameOverride { get; set; } = string.Empty;
+
+		public int NotificationExpiringDays { get; set; } = 30;
+
+		public int NotificationExpiringPassportDays { get; set; } = 90;
+
+		public int NotificationExpiringSoftwareRenewalDays { get; set; } = 30;
+
+		public int NotificationExpiringWarrantyDays { get; set; } = 30;
+
+		public AutoUpdateType CheckForUpdateType { get; set; }
+
+		public bool CheckForUpdateIncludeBeta { get; set; }
+
+		#endregion
+
 		#region Protection of stored passwords
 
 		internal static string ProtectValue(string value)

@@ -17,5 +17,12 @@ namespace App.Connections
 		/// Outside applications of this kind (for an application group).
 		/// </summary>
 		ApplicationInfo2[] Applications { get; }
+
+		/// <summary>
+		/// The icons of the type (32 and 16 pixels).
+		/// </summary>
+		ImageResource DefaultLargeImage { get; }
+
+		ImageResource DefaultSmallImage { get; }
 	}
 }

@@ -52,5 +52,18 @@ namespace App.Connections
 		{
 			get { return new ApplicationInfo2[0]; }
 		}
+
+		/// <summary>
+		/// The image of the type's key (the type ID followed by Large or Small).
+		/// </summary>
+		public virtual ImageResource DefaultLargeImage
+		{
+			get { return ImageLoader.LoadImage(TypeID + "Large"); }
+		}
+
+		public virtual ImageResource DefaultSmallImage
+		{
+			get { return ImageLoader.LoadImage(TypeID + "Small"); }
+		}
 	}
 }

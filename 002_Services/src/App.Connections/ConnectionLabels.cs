@@ -306,6 +306,40 @@ namespace App.Connections
 			}
 		}
 
+		/// <summary>The port of the entry's host: the one set on the entry, else the default port of its type (0 when it has none).</summary>
+		public static int GetPortOrDefault(Connection connection)
+		{
+			if (connection == null)
+			{
+				return 0;
+			}
+
+			if (connection.HostPort > 0)
+			{
+				return connection.HostPort;
+			}
+
+			switch (connection.ConnectionType)
+			{
+				case ConnectionType.RDPConfigured:
+				case ConnectionType.RDPFilename:
+					return 3389;
+				case ConnectionType.VNC:
+				case ConnectionType.AppleRemoteDesktop:
+					return 5900;
+				case ConnectionType.SSHShell:
+				case ConnectionType.SFTP:
+				case ConnectionType.SCP:
+					return 22;
+				case ConnectionType.Telnet:
+					return 23;
+				case ConnectionType.FTP:
+					return 21;
+				default:
+					return 0;
+			}
+		}
+
 		/// <summary>The private key a credential entry holds; null when it holds none.</summary>
 		public static DataPrivateKey GetPrivateKey(Connection connection, bool replaceVariables)
 		{

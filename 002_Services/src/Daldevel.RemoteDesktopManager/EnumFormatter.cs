@@ -24,6 +24,14 @@ namespace Daldevel.RemoteDesktopManager
 		public static class Messages
 		{
 			public const string WaitForHostAvailability = "Waiting for the host to become available...";
+
+			public const string PrimaryMessage = "The operation could not be completed.";
+
+			public const string SecondaryMessage = "See the application log for the details.";
+
+			public const string TertiaryMessage = "Try again; if the problem remains, contact your administrator.";
+
+			public const string HelpMessage = "For help, see the online help of Remote Desktop Manager.";
 		}
 
 		public static class VpnPrompts
@@ -39,6 +47,44 @@ namespace Daldevel.RemoteDesktopManager
 		public static CultureInfo CurrentCulture
 		{
 			get { return currentCulture; }
+		}
+
+		/// <summary>
+		/// The culture of the program's own texts (English), used when a culture cannot be found.
+		/// </summary>
+		public static CultureInfo FallbackCulture
+		{
+			get { return CultureInfo.GetCultureInfo("en-US"); }
+		}
+
+		public static LocaleOptions Options
+		{
+			get { return new LocaleOptions { Culture = currentCulture, FallbackCulture = FallbackCulture }; }
+		}
+
+		/// <summary>
+		/// The culture of a name (e.g. "fr-CA"); the fallback culture when the name is empty or unknown.
+		/// </summary>
+		public static CultureInfo GetCulture(string name)
+		{
+			if (string.IsNullOrEmpty(name))
+			{
+				return FallbackCulture;
+			}
+
+			try
+			{
+				return CultureInfo.GetCultureInfo(name);
+			}
+			catch (CultureNotFoundException)
+			{
+				return FallbackCulture;
+			}
+		}
+
+		public static string BoolToText(bool value)
+		{
+			return value ? "Yes" : "No";
 		}
 
 		/// <summary>

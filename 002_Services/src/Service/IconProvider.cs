@@ -11,7 +11,7 @@ namespace App.Connections
         /// </summary>
         public IconList LargeIcons
         {
-            get { return ChangeNotifier.LargeImageList; }
+            get { return IconCache.LargeImageList; }
         }
 
         public string SpecialFolderPath
@@ -24,115 +24,115 @@ namespace App.Connections
         /// </summary>
         public IconList SmallIcons
         {
-            get { return ChangeNotifier.SmallImageList; }
+            get { return IconCache.SmallImageList; }
         }
 
         public ImageResource GetIcon(ConnectionType type, string key)
         {
-            return ChangeNotifier.GetIcon(type, key);
+            return IconCache.GetIcon(type, key);
         }
 
         public ImageResource GetIcon(ContactConnectionType type, string key)
         {
-            return ChangeNotifier.GetIcon(type, key);
+            return IconCache.GetIcon(type, key);
         }
         public ImageResource GetIcon(DataEntryConnectionType type, string key)
         {
-            return ChangeNotifier.GetIcon(type, key);
+            return IconCache.GetIcon(type, key);
         }
 
         public ImageResource GetIcon(GroupConnectionType type, string key)
         {
-            return ChangeNotifier.GetIcon(type, key);
+            return IconCache.GetIcon(type, key);
         }
 
         public ImageResource GetIcon(CredentialResolverConnectionType type, string key)
         {
-            return ChangeNotifier.GetIcon(type, key);
+            return IconCache.GetIcon(type, key);
         }
         public ImageResource GetIcon(SessionToolConnectionType type, string key)
         {
-            return ChangeNotifier.GetIcon(type, key);
+            return IconCache.GetIcon(type, key);
         }
 
         public ImageResource GetIcon(DocumentConnectionType type, string url)
         {
-            return ChangeNotifier.GetIcon(type, url);
+            return IconCache.GetIcon(type, url);
         }
 
         public ImageResource GetIcon(VPNApplication type, string key)
         {
-            return ChangeNotifier.GetIcon(type, key);
+            return IconCache.GetIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(ConnectionType type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(ContactConnectionType type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(DocumentConnectionType type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(DataEntryConnectionType type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(GroupConnectionType type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(CredentialResolverConnectionType type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(SessionToolConnectionType type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource GetStatusIcon(VPNApplication type, string key)
         {
-            return ChangeNotifier.GetStatusIcon(type, key);
+            return IconCache.GetStatusIcon(type, key);
         }
 
         public ImageResource LoadIconWithTimeout(string key, ImageResource defaultIcon, int timeout = 2000)
         {
-            return ChangeNotifier.LoadIconWithTimeout(key, defaultIcon, timeout);
+            return IconCache.LoadIconWithTimeout(key, defaultIcon, timeout);
         }
 
         public ImageResource GetIconByIndex(string fileName, int index)
         {
-            return ChangeNotifier.GetIconByIndex(fileName, index);
+            return IconCache.GetIconByIndex(fileName, index);
         }
 
         public ImageResource GetIconFromFile(string fileName)
         {
-            return ChangeNotifier.GetIconFromFile(fileName);
+            return IconCache.GetIconFromFile(fileName);
         }
 
         public int GetConnectionIconIndex(Connection connection)
         {
-            return ChangeNotifier.GetConnectionIconIndex(connection);
+            return IconCache.GetConnectionIconIndex(connection);
         }
 
         public ImageResource GetConnectionIcon(Connection connection)
         {
-            return ChangeNotifier.GetConnectionIcon(connection);
+            return IconCache.GetConnectionIcon(connection);
         }
 
         public ImageResource GetConnectionOverlay(Connection connection)
         {
-            return ChangeNotifier.GetConnectionOverlay(connection);
+            return IconCache.GetConnectionOverlay(connection);
         }
     }
 

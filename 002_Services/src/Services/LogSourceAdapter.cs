@@ -3,14 +3,7 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Channels;
 using Daldevel.Cloud.ApiWrapper;
-using Daldevel.Cloud.ApiWrapper.DTO;
-using Daldevel.Cloud.ApiWrapper.Enums;
-using Daldevel.Cloud.ApiWrapper.Exceptions;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Connections.Misc;
-using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Extensions.Data;
-using Daldevel.RemoteDesktopManager.Tasks;
 using RestSharp;
 using Daldevel.Utils;
 

@@ -4,10 +4,8 @@ namespace App.Connections
     using System.Net;
     using System.Runtime.CompilerServices;
     using System.Text;
-    using Core.Graphics;
-    using Core.Utility;
+    using System.Drawing.Imaging;
     using Daldevel.RemoteDesktopManager.Business;
-    using RemoteDesktopManager.Proxies;
 
     public static class SystemReportBuilder
     {
@@ -23,7 +21,7 @@ namespace App.Connections
 
         public static string ImageToHtml(ImageResource icon, string title)
         {
-            var image = AppServices.ImageEncoder.ResizeImage(icon, 24, 24);
+            var image = AppServices.ImageEncoder.Resize(icon, 24, 24);
             if (image != null)
             {
                 return string.Format(

@@ -1,4 +1,5 @@
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 
 namespace App.Connections
 {
@@ -8,7 +9,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.ARDUseOpenGL;
+				return AppConfig.ActionQueueSettings.ARDUseOpenGL;
 			}
 		}
 
@@ -16,7 +17,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.AllowTabArrangement;
+				return AppConfig.ActionQueueSettings.AllowTabArrangement;
 			}
 		}
 
@@ -24,7 +25,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.AllowTabUndocking;
+				return AppConfig.ActionQueueSettings.AllowTabUndocking;
 			}
 		}
 
@@ -32,7 +33,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.CheckForUpdateIncludeBeta;
+				return AppConfig.ActionQueueSettings.CheckForUpdateIncludeBeta;
 			}
 		}
 
@@ -40,7 +41,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.CheckForUpdateType;
+				return AppConfig.ActionQueueSettings.CheckForUpdateType;
 			}
 		}
 
@@ -48,7 +49,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.CommandLineCodePage;
+				return AppConfig.ActionQueueSettings.CommandLineCodePage;
 			}
 		}
 
@@ -56,11 +57,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.ConnectionStatusReportSelectedStatusIDs;
+				return AppConfig.ActionQueueSettings.ConnectionStatusReportSelectedStatusIDs;
 			}
 			set
 			{
-				AppConfig.Settings.ConnectionStatusReportSelectedStatusIDs = value;
+				AppConfig.ActionQueueSettings.ConnectionStatusReportSelectedStatusIDs = value;
 			}
 		}
 
@@ -68,11 +69,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.CopyOptionParameters;
+				return AppConfig.ActionQueueSettings.CopyOptionParameters;
 			}
 			set
 			{
-				AppConfig.Settings.CopyOptionParameters = value;
+				AppConfig.ActionQueueSettings.CopyOptionParameters = value;
 			}
 		}
 
@@ -80,11 +81,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.CopyOptionResolveVariables;
+				return AppConfig.ActionQueueSettings.CopyOptionResolveVariables;
 			}
 			set
 			{
-				AppConfig.Settings.CopyOptionResolveVariables = value;
+				AppConfig.ActionQueueSettings.CopyOptionResolveVariables = value;
 			}
 		}
 
@@ -92,7 +93,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DefaultFtpApplication;
+				return AppConfig.ActionQueueSettings.DefaultFtpApplication;
 			}
 		}
 
@@ -100,7 +101,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DefaultLogMeInApplication;
+				return AppConfig.ActionQueueSettings.DefaultLogMeInApplication;
 			}
 		}
 
@@ -108,7 +109,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DefaultOpenEmbedded;
+				return AppConfig.ActionQueueSettings.DefaultOpenEmbedded;
 			}
 		}
 
@@ -116,7 +117,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DefaultVNCApplication;
+				return AppConfig.ActionQueueSettings.DefaultVNCApplication;
 			}
 		}
 
@@ -124,7 +125,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DefaultVNCSelectDisplayMode;
+				return AppConfig.ActionQueueSettings.DefaultVNCSelectDisplayMode;
 			}
 		}
 
@@ -132,7 +133,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DefaultWebBrowserApplication;
+				return AppConfig.ActionQueueSettings.DefaultWebBrowserApplication;
 			}
 		}
 
@@ -140,7 +141,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DisableAppleScript;
+				return AppConfig.ActionQueueSettings.DisableAppleScript;
 			}
 		}
 
@@ -148,7 +149,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DisableExecuteTypingMacroBalloon;
+				return AppConfig.ActionQueueSettings.DisableExecuteTypingMacroBalloon;
 			}
 		}
 
@@ -156,7 +157,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DisableFooterMac;
+				return AppConfig.ActionQueueSettings.DisableFooterMac;
 			}
 		}
 
@@ -164,11 +165,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DisableMultiThreadLoading;
+				return AppConfig.ActionQueueSettings.DisableMultiThreadLoading;
 			}
 			set
 			{
-				AppConfig.Settings.DisableMultiThreadLoading = value;
+				AppConfig.ActionQueueSettings.DisableMultiThreadLoading = value;
 			}
 		}
 
@@ -176,7 +177,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.DisableRibbonMac;
+				return AppConfig.ActionQueueSettings.DisableRibbonMac;
 			}
 		}
 
@@ -184,7 +185,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.EngineMac;
+				return AppConfig.ActionQueueSettings.EngineMac;
 			}
 		}
 
@@ -192,7 +193,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.EnsurePasswordVaultManagerPresent;
+				return AppConfig.ActionQueueSettings.EnsurePasswordVaultManagerPresent;
 			}
 		}
 
@@ -200,7 +201,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.FreeRDPCodecLevel;
+				return AppConfig.ActionQueueSettings.FreeRDPCodecLevel;
 			}
 		}
 
@@ -208,7 +209,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.FreeRDPGatewayTransport;
+				return AppConfig.ActionQueueSettings.FreeRDPGatewayTransport;
 			}
 		}
 
@@ -216,7 +217,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.GoogleAuthenticatorAccountNameOverride;
+				return AppConfig.ActionQueueSettings.GoogleAuthenticatorAccountNameOverride;
 			}
 		}
 
@@ -224,7 +225,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.KeePassDelay;
+				return AppConfig.ActionQueueSettings.KeePassDelay;
 			}
 		}
 
@@ -232,7 +233,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.LogMeInProcessTime;
+				return AppConfig.ActionQueueSettings.LogMeInProcessTime;
 			}
 		}
 
@@ -240,7 +241,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.MRUPasswordPatternMaxItem;
+				return AppConfig.ActionQueueSettings.MRUPasswordPatternMaxItem;
 			}
 		}
 
@@ -248,7 +249,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.NotificationExpiringDays;
+				return AppConfig.ActionQueueSettings.NotificationExpiringDays;
 			}
 		}
 
@@ -256,11 +257,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.NotificationExpiringPassportDays;
+				return AppConfig.ActionQueueSettings.NotificationExpiringPassportDays;
 			}
 			set
 			{
-				AppConfig.Settings.NotificationExpiringPassportDays = value;
+				AppConfig.ActionQueueSettings.NotificationExpiringPassportDays = value;
 			}
 		}
 
@@ -268,11 +269,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.NotificationExpiringSoftwareRenewalDays;
+				return AppConfig.ActionQueueSettings.NotificationExpiringSoftwareRenewalDays;
 			}
 			set
 			{
-				AppConfig.Settings.NotificationExpiringSoftwareRenewalDays = value;
+				AppConfig.ActionQueueSettings.NotificationExpiringSoftwareRenewalDays = value;
 			}
 		}
 
@@ -280,7 +281,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.NotificationExpiringWarrantyDays;
+				return AppConfig.ActionQueueSettings.NotificationExpiringWarrantyDays;
 			}
 		}
 
@@ -288,7 +289,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.OfflineSecurity;
+				return AppConfig.ActionQueueSettings.OfflineSecurity;
 			}
 		}
 
@@ -296,7 +297,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings;
+				return AppConfig.ActionQueueSettings;
 			}
 		}
 
@@ -304,11 +305,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.PingConnectionMethod;
+				return AppConfig.ActionQueueSettings.PingConnectionMethod;
 			}
 			set
 			{
-				AppConfig.Settings.PingConnectionMethod = value;
+				AppConfig.ActionQueueSettings.PingConnectionMethod = value;
 			}
 		}
 
@@ -316,11 +317,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.PingTimeout;
+				return AppConfig.ActionQueueSettings.PingTimeout;
 			}
 			set
 			{
-				AppConfig.Settings.PingTimeout = value;
+				AppConfig.ActionQueueSettings.PingTimeout = value;
 			}
 		}
 
@@ -328,7 +329,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.RDPApplicationPathOverride;
+				return AppConfig.ActionQueueSettings.RDPApplicationPathOverride;
 			}
 		}
 
@@ -336,7 +337,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.RemoteToolsCustomProxyServerHost;
+				return AppConfig.ActionQueueSettings.RemoteToolsCustomProxyServerHost;
 			}
 		}
 
@@ -344,7 +345,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.RemoteToolsCustomProxyServerPort;
+				return AppConfig.ActionQueueSettings.RemoteToolsCustomProxyServerPort;
 			}
 		}
 
@@ -352,7 +353,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.RemoteToolsMode;
+				return AppConfig.ActionQueueSettings.RemoteToolsMode;
 			}
 		}
 
@@ -360,7 +361,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.ScreenConnectVersion;
+				return AppConfig.ActionQueueSettings.ScreenConnectVersion;
 			}
 		}
 
@@ -368,11 +369,11 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.MacSettings.SelectHostByOptionMac;
+				return AppConfig.ActionQueueSettings.SelectHostByOptionMac;
 			}
 			set
 			{
-				AppConfig.MacSettings.SelectHostByOptionMac = value;
+				AppConfig.ActionQueueSettings.SelectHostByOptionMac = value;
 			}
 		}
 
@@ -388,7 +389,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.ServicesSearchTimeout;
+				return AppConfig.ActionQueueSettings.ServicesSearchTimeout;
 			}
 		}
 
@@ -396,7 +397,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.ShowTabsOnUndockedWindows;
+				return AppConfig.ActionQueueSettings.ShowTabsOnUndockedWindows;
 			}
 		}
 
@@ -404,7 +405,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.UseOpenGL;
+				return AppConfig.ActionQueueSettings.UseOpenGL;
 			}
 		}
 
@@ -412,7 +413,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.UseSecretServerLegacyInterface;
+				return AppConfig.ActionQueueSettings.UseSecretServerLegacyInterface;
 			}
 		}
 
@@ -420,18 +421,18 @@ namespace App.Connections
 		{
 			get
 			{
-				return AppConfig.Settings.VNCUseOpenGL;
+				return AppConfig.ActionQueueSettings.VNCUseOpenGL;
 			}
 		}
 
 		public bool IsDebugEnabled(DebugLevel level)
 		{
-			return AppConfig.Settings.IsDebugEnabled(level);
+			return AppConfig.ActionQueueSettings.IsDebugLevelEnabled(level);
 		}
 
 		public void RefreshOptions()
 		{
-			AppConfig.RefreshOptions(false);
+			AppConfig.ReloadSettings();
 		}
 	}
 }

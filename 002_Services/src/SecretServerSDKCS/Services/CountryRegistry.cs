@@ -1,6 +1,7 @@
 namespace App.Connections
 {
 		using System;
+		using Daldevel.RemoteDesktopManager.Business;
 		public static class CountryRegistry
 		{
 		private static readonly ItemList<CountryEntry> countries;

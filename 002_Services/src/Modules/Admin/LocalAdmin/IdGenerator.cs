@@ -8,6 +8,25 @@ namespace App.Connections
   public static partial class Catalog
   {
     private static List<int> integers;
+    private static readonly Random random = new Random();
+
+    // The ports of well-known services: the TCP ones are skipped when a TCP port is asked, the UDP ones when a UDP port is asked.
+    private static readonly PortRule[] portRules = new PortRule[]
+    {
+      new PortRule(0, 1023, true, true, true),
+      new PortRule(1433, true, false, true),
+      new PortRule(1434, false, true, true),
+      new PortRule(3306, true, false, true),
+      new PortRule(3389, true, true, true),
+      new PortRule(5432, true, false, true),
+      new PortRule(5900, 5903, true, false, true),
+      new PortRule(8080, true, false, false),
+      new PortRule(10000, true, false, false),
+      new PortRule(11211, true, true, false),
+      new PortRule(27017, true, false, false)
+    };
+    private static readonly PortRule[] excludedRanges = portRules.Where(rule => rule.TCP).ToArray();
+    private static readonly PortRule[] primaryRecords = portRules.Where(rule => rule.UDP).ToArray();
 
 	public class PortRule
 	{

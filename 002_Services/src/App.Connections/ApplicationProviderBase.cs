@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// Base of the providers of installed applications (RdpApplicationProvider).
+	/// </summary>
+	public abstract class ApplicationProviderBase
+	{
+	}
+}

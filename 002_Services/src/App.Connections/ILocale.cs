@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// The locale settings of the date formatting (LocaleSettings).
+	/// </summary>
+	public interface ILocale
+	{
+	}
+}

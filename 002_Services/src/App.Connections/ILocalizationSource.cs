@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// The cultures and localized texts of the program (LocalizationFacade).
+	/// </summary>
+	public interface ILocalizationSource
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// The connection log (LogFacade).
+	/// </summary>
+	public interface ILogService
+	{
+	}
+}

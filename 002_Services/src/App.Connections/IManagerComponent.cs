@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// A component of the manager core (ManagerFacade).
+	/// </summary>
+	public interface IManagerComponent
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// Base of the notification providers (NotificationHub).
+	/// </summary>
+	public abstract class NotifierBase
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// Base of the adapters over the registered data-source ids (IdRegistryAdapter).
+	/// </summary>
+	public abstract class PasswordSourceBase
+	{
+	}
+}

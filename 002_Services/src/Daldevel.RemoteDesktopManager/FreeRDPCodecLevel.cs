@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// The codecs a FreeRDP session asks for (Default: the ones the server offers).
+	/// </summary>
+	public enum FreeRDPCodecLevel
+	{
+		Default
+	}
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// How a FreeRDP session reaches its RD Gateway (Default: the one the gateway offers).
+	/// </summary>
+	public enum FreeRDPGatewayTransport
+	{
+		Default
+	}
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// Which value of an entry stands for its host (Default: the host field).
+	/// </summary>
+	public enum HostValue
+	{
+		Default
+	}
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// How the remote tools reach a host (Default: directly).
+	/// </summary>
+	public enum RemoteCommandMode
+	{
+		Default
+	}
+}
