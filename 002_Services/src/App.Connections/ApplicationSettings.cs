@@ -437,6 +437,11 @@ namespace App.Connections
 
 		public AutoUpdateType CheckForUpdateType { get; set; }
 
+		/// <summary>
+		/// The address of the update feed (a Sparkle appcast).
+		/// </summary>
+		public string UpdateFeedUrl { get; set; } = "https://updates.daldevel.com/RemoteDesktopManager/Mac/appcast.xml";
+
 		public bool CheckForUpdateIncludeBeta { get; set; }
 
 		#endregion

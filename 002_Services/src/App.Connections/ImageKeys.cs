@@ -113,6 +113,16 @@ namespace App.Connections
 
 		public const string SalesforceLarge = "SalesforceLarge";
 
+		public const string SectionDriveLarge = "SectionDriveLarge";
+
+		public const string SectionHardwareLarge = "SectionHardwareLarge";
+
+		public const string SectionNetworkLarge = "SectionNetworkLarge";
+
+		public const string SectionSerialLarge = "SectionSerialLarge";
+
+		public const string SectionUserLarge = "SectionUserLarge";
+
 		public const string SecureCRTLarge = "SecureCRTLarge";
 
 		public const string SecureCRTSmall = "SecureCRTSmall";

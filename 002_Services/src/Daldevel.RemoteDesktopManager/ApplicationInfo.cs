@@ -80,6 +80,14 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		/// <summary>
+		/// The address of the update feed, from the settings.
+		/// </summary>
+		public string FeedUrl
+		{
+			get { return App.Connections.AppConfig.ActionQueueSettings.UpdateFeedUrl; }
+		}
+
+		/// <summary>
 		/// The update channel the program follows.
 		/// </summary>
 		public string Channel

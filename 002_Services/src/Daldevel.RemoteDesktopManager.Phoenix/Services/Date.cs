@@ -80,7 +80,7 @@ namespace App.Connections
                 {
                     days, 
                     StringTable.ReadString(65), 
-                    CountryCodes.DayLowercase, 
+                    CountryCodes.DaysLowercase, 
                     StringTable.ReadString(65)
                 });
                 seconds -= days * 60 * 60 * 24;
@@ -103,7 +103,7 @@ namespace App.Connections
                 {
                     hours, 
                     StringTable.ReadString(65), 
-                    CountryCodes.HourLowercase, 
+                    CountryCodes.HoursLowercase, 
                     StringTable.ReadString(65)
                 });
                 seconds -= hours * 60 * 60;
@@ -126,7 +126,7 @@ namespace App.Connections
                 {
                     minutes, 
                     StringTable.ReadString(65), 
-                    CountryCodes.MinLowercase, 
+                    CountryCodes.MinsLowercase, 
                     StringTable.ReadString(65)
                 });
                 seconds -= minutes * 60;
@@ -152,7 +152,7 @@ namespace App.Connections
                 {
                     seconds, 
                     StringTable.ReadString(65), 
-                    CountryCodes.SecLowercase
+                    CountryCodes.SecsLowercase
                 });
             }
             return (daysText + hoursText + minutesText + secondsText).TrimEnd(new char[0]);
