@@ -20,5 +20,21 @@ namespace App.Connections
 				return new ImageDocument(Path.GetFileNameWithoutExtension(path), data, image.Width, image.Height);
 			}
 		}
+
+		/// <summary>
+		/// The image read from a stream; it has no file, so its key is empty.
+		/// </summary>
+		public ImageDocument LoadImage(Stream stream)
+		{
+			using (MemoryStream copy = new MemoryStream())
+			{
+				stream.CopyTo(copy);
+				copy.Position = 0;
+				using (Image image = Image.FromStream(copy))
+				{
+					return new ImageDocument(string.Empty, copy.ToArray(), image.Width, image.Height);
+				}
+			}
+		}
 	}
 }
