@@ -11,7 +11,8 @@ namespace App.Connections.Tests
 	{
 		public void Dispose()
 		{
-			InProcess.DeleteHome();
+			// Later test classes still use the home: it goes when the test process ends.
+			AppDomain.CurrentDomain.DomainUnload += (sender, e) => InProcess.DeleteHome();
 		}
 	}
 

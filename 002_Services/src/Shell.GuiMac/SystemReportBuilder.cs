@@ -215,7 +215,7 @@ namespace App.Connections
                 details = AppendDetail(details, Labels.lblSKUNumber, product.SKUNumber);
                 details = AppendDetail(details, Labels.lblInformationAbout, product.URLInfoAbout);
                 details = AppendDetail(details, Labels.lblUpdateInformation, product.URLUpdateInfo);
-                builder.Append(FormatRow(StringTable.ReadString(579086), product.Vendor, details));
+                builder.Append(FormatRow(StringTable.ReadString(579086), product.Vendor));
                 builder.Append(FormatRow(StringTable.ReadString(31100), product.Name, details));
                 builder.Append(FormatRow(StringTable.ReadString(579099), product.Version));
                 if (product.InstallDate != DateTime.MinValue)
