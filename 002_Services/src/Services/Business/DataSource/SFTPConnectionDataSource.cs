@@ -125,7 +125,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 		}
 
-		public override bool RemoveConnection(Connection connection)
+		public override bool? RemoveConnection(Connection connection)
 		{
 			List<Connection> connections = new List<Connection>();
 			Connection[] connectionArray = this.LoadConnections();
