@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Xunit;
@@ -215,6 +217,63 @@ namespace App.Connections.Tests
 
 			Assert.Equal(10, OpenSourceLicenseCatalog.OpenSourceLicenses.Count(licence => !string.IsNullOrEmpty(licence.Name) && !string.IsNullOrEmpty(licence.LicenseName)));
 			Assert.Contains(providers.Entry, providers.Entries);
+		}
+
+		[Fact]
+		public void UpdateSwitchFindsANewerVersionInTheFeedOfTheSettingsAndHandsItToSparkle()
+		{
+			using (ProgramRunner program = RunUpdate("2999.1.0.0"))
+			{
+				Assert.Contains("A version newer than", program.Output);
+				Assert.Contains("Sparkle: checking the update feed", program.Output);
+			}
+		}
+
+		[Fact]
+		public void UpdateSwitchSaysWhenTheFeedHasNoNewerVersion()
+		{
+			using (ProgramRunner program = RunUpdate("0.9"))
+			{
+				Assert.Contains("No version newer than", program.Output);
+				Assert.DoesNotContain("Sparkle", program.Output);
+			}
+		}
+
+		[Fact]
+		public void ConnectionStringProviderNamesConvertBothWays()
+		{
+			ConnectionStringProvider provider = new ConnectionStringProvider();
+
+			Assert.Contains(provider.GetProviderString(ConnectionStringDataProviderType.Oracle), provider.ProviderNames);
+			Assert.Equal(ConnectionStringDataProviderType.Oracle, provider.ParseProviderType(provider.GetProviderString(ConnectionStringDataProviderType.Oracle)));
+			Assert.Equal(ConnectionStringDataSourceType.AccessDatabase, provider.ParseSourceType(provider.GetSourceName(ConnectionStringDataSourceType.AccessDatabase)));
+		}
+
+		/// <summary>
+		/// Runs /update with the settings naming a feed that this test serves on 127.0.0.1, with one version.
+		/// </summary>
+		private static ProgramRunner RunUpdate(string version)
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			byte[] feed = Encoding.UTF8.GetBytes("<rss xmlns:sparkle=\"" + AppCast.SparkleNamespace + "\"><appcast><item><enclosure sparkle:version=\"" + version + "\" /></item></appcast></rss>");
+			using (HttpListener listener = new HttpListener())
+			{
+				listener.Prefixes.Add(url);
+				listener.Start();
+				new Thread(() =>
+				{
+					HttpListenerContext context = listener.GetContext();
+					context.Response.OutputStream.Write(feed, 0, feed.Length);
+					context.Response.Close();
+				}) { IsBackground = true }.Start();
+				ProgramRunner program = new ProgramRunner();
+				Directory.CreateDirectory(program.DataFolder);
+				File.WriteAllText(Path.Combine(program.DataFolder, "RemoteDesktopManager.cfg"), "<ApplicationSettings><UpdateFeedUrl>" + url + "appcast.xml</UpdateFeedUrl></ApplicationSettings>");
+				return program.Run("/update");
+			}
 		}
 
 		private static void WriteInfoPlist(string bundle, string version)

@@ -4,8 +4,8 @@ using Daldevel.RemoteDesktopManager;
 namespace App.Connections
 {
 	/// <summary>
-	/// The automatic update (AppServices.AutoUpdater). The vendor's update feed is not available here, so an
-	/// update ends on its error path. Also hands profiling messages to the profiler.
+	/// The automatic update (AppServices.AutoUpdater): the update service reads the update feed that the settings
+	/// name, and Sparkle's updater installs a newer version. Also hands profiling messages to the profiler.
 	/// </summary>
 	public class AutoUpdateService
 	{
@@ -36,12 +36,21 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// Downloads and installs the latest version from the update feed; throws when it cannot.
+		/// Looks for a newer version in the update feed; when there is one, Sparkle's updater downloads and installs it.
 		/// </summary>
 		public void RunUpdate()
 		{
-			ConnectionLogHelper.WriteDebugLog("Auto update: current version " + ApplicationHost.Application.Version, DebugLevel.Info, false);
-			throw new InvalidOperationException("The update feed of " + ApplicationHost.ProductName + " is not available.");
+			ApplicationInfo application = ApplicationHost.Application;
+			ConnectionLogHelper.WriteDebugLog("Auto update: current version " + application.Version, DebugLevel.Info, false);
+			UpdateService updates = new UpdateService();
+			if (!updates.IsUpdateAvailable())
+			{
+				AppServices.Dialogs.ShowMessage("No version newer than " + application.Version + " was found in the update feed " + application.FeedUrl + ".", false);
+				return;
+			}
+
+			AppServices.Dialogs.ShowMessage("A version newer than " + application.Version + " is in the update feed " + application.FeedUrl + ".", false);
+			updates.RunUpdateCheck();
 		}
 
 		public bool IsProfilingEnabled(ProfilerLevel level)
