@@ -16,7 +16,8 @@ namespace App.Connections.Tests
 	/// <summary>
 	/// The Mac-only services and the native bindings, driven in-process on the MonoMac stand-in.
 	/// </summary>
-	public class MacTests : IClassFixture<InProcessCleanup>
+	[Collection(InProcessCollection.Name)]
+	public class MacTests
 	{
 		[Fact]
 		public void OpeningAnSshEntryConnectsItsTerminalInATabAndClosingDisconnectsIt()

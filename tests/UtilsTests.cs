@@ -14,7 +14,8 @@ namespace App.Connections.Tests
 	/// <summary>
 	/// The application services and utilities, in the test process as the program joins them.
 	/// </summary>
-	public class UtilsTests : IClassFixture<InProcessCleanup>
+	[Collection(InProcessCollection.Name)]
+	public class UtilsTests
 	{
 		[Fact]
 		public void CountriesConvertNamesAndCodesAndGiveEmptyForUnknownOnes()
