@@ -221,6 +221,29 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void InventoryFromItsRecordsIsRenderedAsAnHtmlReport()
+		{
+			SystemInventory inventory = new SystemInventory();
+			inventory.UpdateFromOperatingSystem(new RemoteOperatingSystem { Name = "Windows 10 Pro|C:\\WINDOWS", Version = "10.0.19045", CSName = "PC-01", TotalVisibleMemorySize = 16777216 });
+			inventory.UpdateFromTimeZone(new RemoteTimeZone { Description = "Eastern Time" });
+			inventory.UpdateFromLogicalDisks(new[] { new RemoteLogicalDisk { Name = "C:", Size = 500L << 30, FreeSpace = 125L << 30, DriveType = 3 } });
+			inventory.UpdateFromAccounts(new[] { new RemoteAccount { Name = "admin", Description = "Built-in <admin>" } });
+			inventory.UpdateFromPrograms(new[] { new RemoteProgram { Name = "7-Zip", Vendor = "Igor Pavlov", HelpLink = "https://7-zip.org" } });
+			ProbeResult probe = new ProbeResult { Success = true, RemoteSystemInformation = inventory };
+			probe.AddEntry(new PrefixedMessage("reached", "WMI"));
+
+			string html = SystemReportBuilder.BuildSystemReport(new Connection(), probe.RemoteSystemInformation, "Inventory of PC-01", true);
+
+			Assert.Equal("WMI: reached", probe.Entries[0].FullMessage);
+			Assert.Contains("<title>Inventory of PC-01</title>", html);
+			Assert.Contains(">Windows 10 Pro<", html);
+			Assert.Contains(">16.00 GB<", html);
+			Assert.Contains(">125.00 GB (25%)<", html);
+			Assert.Contains("Built-in &lt;admin&gt;", html);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(html, "Help link: https://7-zip.org"));
+		}
+
+		[Fact]
 		public void UpdateSwitchFindsANewerVersionInTheFeedOfTheSettingsAndHandsItToSparkle()
 		{
 			using (ProgramRunner program = RunUpdate("2999.1.0.0"))
