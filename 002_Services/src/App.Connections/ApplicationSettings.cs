@@ -453,7 +453,7 @@ namespace App.Connections
 		/// <summary>
 		/// The address of the update feed (a Sparkle appcast).
 		/// </summary>
-		public string UpdateFeedUrl { get; set; } = "https://updates.daldevel.com/RemoteDesktopManager/Mac/appcast.xml";
+		public string UpdateFeedUrl { get; set; }
 
 		public bool CheckForUpdateIncludeBeta { get; set; }
 
