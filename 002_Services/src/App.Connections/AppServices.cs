@@ -29,6 +29,7 @@ namespace App.Connections
 		private static readonly CultureFormatService currentCulture = new CultureFormatService();
 		private static readonly DisplayService displayService = new DisplayService();
 		private static readonly EncryptionService encryption = new EncryptionService();
+		private static readonly CryptoService crypto = new CryptoService();
 		private static readonly ManagerService manager = new ManagerService();
 		private static readonly SecurityService security = new SecurityService();
 		private static readonly LicensingService licensing = new LicensingService();
@@ -158,6 +159,11 @@ namespace App.Connections
 		public static EncryptionService Encryption
 		{
 			get { return encryption; }
+		}
+
+		public static CryptoService Crypto
+		{
+			get { return crypto; }
 		}
 
 		public static IManagerService Manager

@@ -56,6 +56,7 @@ namespace App.Connections
 			SafeRDMOPassword = string.Empty;
 			RDMOServiceType = RDMOServiceType.WebApi;
 			OfflineEngineType = OfflineEngineType.Standard;
+			UseSQLConnection = true;
 			OfflineSecurity = OfflineSecurity.None;
 			SafeOfflinePassword = string.Empty;
 			EnableOfflineReadWriteLocks = true;
@@ -218,6 +219,11 @@ namespace App.Connections
 		public bool AllowNonUpgradedDataSource { get; set; }
 
 		public bool DisableMultiThreadLoading { get; set; }
+
+		/// <summary>
+		/// SQL data sources open a connection of their own client library (MySQL) rather than OLE DB.
+		/// </summary>
+		public bool UseSQLConnection { get; set; }
 
 		/// <summary>
 		/// Files to delete the next time the program starts.

@@ -296,6 +296,16 @@ namespace App.Connections
 			get { return !IsSecurityEnabled || SecurityContext.IsAdministrator; }
 		}
 
+		public bool AdministratorAccess
+		{
+			get { return HasManagementRights; }
+		}
+
+		public Guid? ActiveUserID
+		{
+			get { return SecurityContext.UserInfoID; }
+		}
+
 		public virtual bool CanAccessAll
 		{
 			get { return HasManagementRights; }

@@ -378,6 +378,12 @@ namespace App.Connections
 		public bool DisableLock { get; set; }
 
 		/// <summary>
+		/// Password kept in memory for the session (cleared with the credentials).
+		/// </summary>
+		[XmlIgnore]
+		public string CachedPassword { get; set; }
+
+		/// <summary>
 		/// Minutes between automatic refreshes (0: never).
 		/// </summary>
 		public int AutoRefreshInterval { get; set; }
@@ -1299,6 +1305,19 @@ namespace App.Connections
 			}
 
 			return FromHex(Convert.ToString(value, CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>
+		/// Cache ID of a version number (a database subclass gives the byte order of its server).
+		/// </summary>
+		public virtual byte[] SerializeUInt64(object value)
+		{
+			return ToCacheID(value);
+		}
+
+		public virtual object DeserializeUInt64(byte[] value)
+		{
+			return value;
 		}
 
 		private static byte[] FromHex(string text)

@@ -487,6 +487,20 @@ namespace App.Connections
 		}
 
 		/// <summary>
+		/// Asks for the user name (when it may be changed) and password of a database; cancelled at the end of the input.
+		/// </summary>
+		public DatabaseCredentials ShowCredentialsDialog(string userName, bool userNameEditable, string database)
+		{
+			DatabaseCredentials result = new DatabaseCredentials();
+			string name = userNameEditable ? ConsoleInteraction.ReadValue("User name (" + database + ")", userName) : userName;
+			string secret = name == null ? null : ConsoleInteraction.ReadValue("Password (" + database + ")", string.Empty);
+			result.Cancel = secret == null;
+			result.UserName = name;
+			result.Password = Daldevel.Utils.StringUtils.ToSecureString(secret ?? string.Empty);
+			return result;
+		}
+
+		/// <summary>
 		/// Asks for the credentials of a remote session.
 		/// </summary>
 		public CredentialResult PromptCredentials(string userName, string domain, string password)

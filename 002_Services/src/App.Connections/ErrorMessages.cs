@@ -105,6 +105,8 @@ namespace App.Connections
 
 		public const string CredentialNotFound = "The credential was not found.";
 
+		public const string DbCreateNoAccess = "CREATE command denied";
+
 		public const string DropBoxServiceUnavailable = "The Dropbox service is unavailable; please try again later.";
 
 		public const string DVLSNotResponding = "The Remote Desktop Manager Server is not responding.";
@@ -127,6 +129,8 @@ namespace App.Connections
 
 		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
 
+		public const string FailedToCreateSchema = "Failed to create the schema: ";
+
 		public const string FIPSMustBeEnabled = "FIPS compliant algorithms must be enabled.";
 
 		public const string FatalError = "A fatal error occurred: {0}\r\n{1}";
@@ -145,6 +149,8 @@ namespace App.Connections
 
 		public const string InvalidOrDeletedDataSource = "The data source is invalid or was deleted.";
 
+		public const string InvalidPasswordEntered = "Invalid password entered.";
+
 		public const string InvalidUserNameOrPasswordPleaseVerifyYourCredentials = "Invalid user name or password. Please verify your credentials.";
 
 		public const string LoadingSessionsFromDataSource = "Loading the sessions from the data source";
@@ -152,6 +158,8 @@ namespace App.Connections
 		public const string LogErrorSilent = "An error occurred: ";
 
 		public const string MaximumNumberOfRetriesExceededConnectionAborted = "Maximum number of retries exceeded; connection aborted.";
+
+		public const string MySQLConnectionDataSourceDescriptionFormat = "{0} (database: {1}, user: {2})";
 
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
@@ -205,6 +213,8 @@ namespace App.Connections
 		public const string TeamConnectionDataSourceDescriptionFormat = "{0} (user name: {1}, password: {2})";
 
 		public const string TheCurrentDataSourceSubscriptionIsInvalid = "The subscription of the current data source is invalid or expired.";
+
+		public const string TheDatabaseUserOrPasswordIsInvalid = "The database user or password is invalid.";
 
 		public const string TheDataSourceIsOffline = "The data source is offline.";
 
@@ -343,6 +353,8 @@ namespace App.Connections
 		public const string UploadingDocument = "Uploading the document...";
 
 		public const string UserXHasNotBeenGrantedAccessRightsToRepositoryYPleaseContactYourSystemAdministrator = "The user {0} has not been granted access rights to the repository {1}. Please contact your system administrator.";
+
+		public const string UsingConnectionStringX = "Using the connection string: {0}";
 
 		public const string XOfflineEditsFailedToSyncViewTheApplicationLogForMoreInformation = "{0} offline edit(s) failed to synchronize. View the application log for more information.";
 

@@ -41,6 +41,10 @@ namespace App.Connections
 
 		public const string DashboardFtpLarge = "DashboardFtpLarge";
 
+		public const string DashboardMariaDBLarge = "DashboardMariaDBLarge";
+
+		public const string DashboardMySQLLarge = "DashboardMySQLLarge";
+
 		public const string DashboardRDMOLarge = "DashboardRDMOLarge";
 
 		public const string DashboardRDMSLarge = "DashboardRDMSLarge";
@@ -58,6 +62,14 @@ namespace App.Connections
 		public const string DataSourceFtpLarge = "DataSourceFtpLarge";
 
 		public const string DataSourceFtpSmall = "DataSourceFtpSmall";
+
+		public const string DataSourceMariaDBLarge = "DataSourceMariaDBLarge";
+
+		public const string DataSourceMariaDBSmall = "DataSourceMariaDBSmall";
+
+		public const string DataSourceMySQLLarge = "DataSourceMySQLLarge";
+
+		public const string DataSourceMySQLSmall = "DataSourceMySQLSmall";
 
 		public const string DataSourceRDMOLarge = "DataSourceRDMOLarge";
 

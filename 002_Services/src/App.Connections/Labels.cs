@@ -7,6 +7,8 @@ namespace App.Connections
 	{
 		public const string butBuy = "Buy";
 
+		public const string chkIntegratedSecurity = "Integrated security";
+
 		public const string chkPromptForPassword = "Prompt for password";
 
 		public const string chkPromptForUserName = "Prompt for user name";

@@ -232,6 +232,20 @@ namespace Daldevel.Utils
 			return value + suffix;
 		}
 
+		/// <summary>
+		/// Replaces the first occurrence of oldValue only.
+		/// </summary>
+		public static string ReplaceFirst(this string value, string oldValue, string newValue)
+		{
+			int index = value.IndexOf(oldValue, StringComparison.Ordinal);
+			if (index < 0)
+			{
+				return value;
+			}
+
+			return value.Substring(0, index) + newValue + value.Substring(index + oldValue.Length);
+		}
+
 		public static string[] SplitLines(string text)
 		{
 			if (string.IsNullOrEmpty(text))

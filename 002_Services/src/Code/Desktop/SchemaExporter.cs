@@ -28,7 +28,7 @@ namespace App.Connections {
 
                 tran.Commit();
             } catch (MySqlException ex) {
-                AppServices.Dialogs.Error(ErrorMessages.FailedToCreateSchema + ex.Message, false);
+                AppServices.Dialogs.ShowError(ErrorMessages.FailedToCreateSchema + ex.Message, false);
             }
         }
 
@@ -238,10 +238,10 @@ namespace App.Connections {
         public static string TestConnection(string connectionString) {
             using (MySqlConnection con = new MySqlConnection(connectionString)) {
                 try {
-                    if (AppConfig.ActionQueueSettings.IsLog(Daldevel.RemoteDesktopManager.DebugLevel.Information)) {
+                    if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(Daldevel.RemoteDesktopManager.DebugLevel.Information)) {
                         MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder(connectionString);
                         csb.Password = "*wasredacted*";
-                        AppServices.Dialogs.Information(string.Format(ErrorMessages.UsingConnectionStringX, csb.ToString()));
+                        AppServices.Dialogs.ShowMessage(string.Format(ErrorMessages.UsingConnectionStringX, csb.ToString()));
                     }
 
                     con.Open();

@@ -9,7 +9,6 @@ using System.Text;
 using System.Xml.Serialization;
 using App.Connections;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.DataSources;
 using Daldevel.Utils;
 using MySql.Data.MySqlClient;
 
@@ -352,7 +351,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override object DeserializeUInt64(byte[] value)
         {
-            var byteArray = value.Reverse().ToArray();
+            var byteArray = Enumerable.Reverse(value).ToArray();
             var ulongValue = BitConverter.ToUInt64(byteArray, 0);
             return ulongValue;
         }
@@ -362,7 +361,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (value is ulong v)
             {
                 var bytes = BitConverter.GetBytes(v);
-                return bytes.Reverse().ToArray();
+                return Enumerable.Reverse(bytes).ToArray();
             }
 
             return base.SerializeUInt64(value);
@@ -378,9 +377,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return base.OpenConnection(connectionString);
         }
 
-        public override void ResetCredentials()
+        public override void ResetLogin()
         {
-            base.ResetCredentials();
+            base.ResetLogin();
 
             SafePassword = string.Empty;
             AlwaysAskForPassword = true;
@@ -435,7 +434,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return SchemaExporter.ExportSchema(ConnectionString);
         }
 
-        public override Daldevel.RemoteDesktopManager.Business.Connection[] GetConnections2()
+        public Daldevel.RemoteDesktopManager.Business.Connection[] GetConnections2()
         {
             using (var cnx = OpenConnection(-1, false))
             {
@@ -478,7 +477,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     }
                 }
 
-                return CacheRecord.ToConnections(this, result);
+                return CacheRecord.DeserializeAll(this, result);
             }
         }
 
@@ -491,7 +490,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
         }
 
-        public override bool PingHost()
+        public override bool PingServer()
         {
             try
             {
@@ -504,8 +503,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     return true;
                 }
 
-                var tcp = new HostEndpoint(Host, Port);
-                return HostUtilities.TryConnect(tcp);
+                var tcp = Host + ":" + Port;
+                return HostUtilities.IsPortOpen(tcp);
             }
             catch (Exception ex)
             {
@@ -523,9 +522,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             foreach (var item in cmd.Parameters)
             {
                 var param = (IDbDataParameter)item;
-                commandText = commandText.ReplaceFirst("?", param.ParameterName);
+                commandText = commandText.ReplaceFirst("?", "@" + param.ParameterName.TrimStart('@'));
             }
-            cmd.CommandText = commandText;
+            cmd.CommandText = commandText.Replace("[", SQLBackslash).Replace("]", SQLBackslash);
 
             if (CommandTimeout > 0)
             {
@@ -533,7 +532,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
         }
 
-        public override bool SaveConnections(Daldevel.RemoteDesktopManager.Business.Connection[] connections, DataSourceSettings dsc)
+        public bool SaveConnections(Daldevel.RemoteDesktopManager.Business.Connection[] connections, DataSourceSettings dsc)
         {
             using(var cnx = OpenConnection(-1, false))
             {
@@ -545,7 +544,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     try
                     {
-                        var ret = DeleteConnections(connections, tr, AppServices.Session.Current);
+                        var ret = DeleteConnections(connections, tr, AppServices.Providers.ActiveProvider);
 
                         if (dsc != null)
                         {
@@ -573,7 +572,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             CachedPassword = string.Empty;
         }
 
-        public override void SaveSettings(DataSourceSettings dsc)
+        public override void SaveDataSourceSettings(DataSourceSettings dsc)
         {
             using (var cnx = OpenConnection(-1, false))
             {
@@ -600,12 +599,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public void SaveSettings(DataSourceSettings dsc, IDbTransaction tr)
         {
             var param = new List<IDbDataParameter>();
-            param.Add(CreateParameter($"{DataSourceSettings.AppSettingID}", Serializer.Serialize(dsc)));
+            param.Add(CreateParameter("@ID", SessionCacheTag));
+            param.Add(CreateParameter("@Value", Serializer.Serialize(dsc)));
 
             var rowCount = ExecuteNonQuery($"REPLACE INTO {ConnectionsettingsTable}(ID,Value) Values (@ID,@Value)", tr, param.ToArray(), -1);
         }
 
-        public override bool PromptForUnlock()
+        public override bool AskPassword()
         {
             ConnectionLogHelper.WriteDebugLog("MySQLConnectionDataSource.ShowDbPasswordDialog: " + new System.Diagnostics.StackTrace(), DebugLevel.Trace, false);
 
@@ -650,7 +650,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 switch (token)
                 {
-                    case Tokens.Select:
+                    case Token.Select:
                     {
                             if (Security.AdministratorAccess)
                                 return;
@@ -682,7 +682,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     case Token.VERSION_START:
                         {
-                            var maxVersion = GetScalar<long?>($"{SQLMaxVersion};");
+                            var maxVersion = ExecuteScalar<long?>($"{SQLMaxVersion};");
 
                             if (maxVersion != null)
                             {
@@ -754,12 +754,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         protected override ConnectionDataSourceBase CreateLogger()
         {
-            return new DefaultScriptRunner();
+            return new UserDataAccess();
         }
 
         protected override RepositoryBase CreateTypeMapper()
         {
-            return new DefaultComponent();
+            return new WebPage();
         }
 
         protected override string GetConnectionString(int timeout)
@@ -772,12 +772,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         protected override string GetCurrentKey()
         {
-            return GetScalar<string>(string.Format(StringTable.ReadString(141803), SessionCacheTag), null);
+            return ExecuteScalar<string>(string.Format(StringTable.ReadString(141803), SessionCacheTag), null);
         }
 
         protected override byte[] GetSessionCacheKey()
         {
-            var value = GetScalar<ulong?>(SQLMaxVersion, null);
+            var value = ExecuteScalar<ulong?>(SQLMaxVersion, null);
             if (value == null)
             {
                 return base.GetSessionCacheKey();
@@ -839,7 +839,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         return -1;
 
                     cnx.Open();
-                    return GetScalar<int>($"SELECT MAX({VersionColumn}) FROM {VersionhistoryTable}", cnx, null);
+                    return ExecuteScalar<int>($"SELECT MAX({VersionColumn}) FROM {VersionhistoryTable}", cnx, null);
                 }
             }
             catch (MySqlException ex)
@@ -875,7 +875,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             AddUpgradeStep(StringTable.ReadString(142284));
             AddUpgradeStep(StringTable.ReadString(143244), true, Token.VERSION_START);
             AddUpgradeStep(StringTable.ReadString(143420), false);
-            AddUpgradeStep(StringTable.ReadString(143511), true, Tokens.Select);
+            AddUpgradeStep(StringTable.ReadString(143511), true, Token.Select);
 
             foreach (var scriptId in UpgradeScriptIds)
             {

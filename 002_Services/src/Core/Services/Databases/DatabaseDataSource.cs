@@ -374,6 +374,35 @@ namespace App.Connections
 			}
 		}
 
+		#region Tables of the SQL data sources (MySQL)
+
+		protected string ConnectionsTable
+		{
+			get { return SQLTablePrefix + "Connection"; }
+		}
+
+		protected string ConnectionsettingsTable
+		{
+			get { return SQLTablePrefix + "ConnectionSettings"; }
+		}
+
+		protected string VersionhistoryTable
+		{
+			get { return SQLTablePrefix + "Version"; }
+		}
+
+		protected string VersionColumn
+		{
+			get { return "VersionNumber"; }
+		}
+
+		protected string SQLSecurityTable
+		{
+			get { return SQLTablePrefix + "SecurityCache"; }
+		}
+
+		#endregion
+
 		static bool IsMultiThreadLoadingEnabled
 		{
 			get
@@ -1246,6 +1275,22 @@ namespace App.Connections
 			}
 		}
 
+		/// <summary>
+		/// Adds or updates the entry: RemoveConnection writes it (true when it existed).
+		/// </summary>
+		public override bool? SaveConnection( Connection connection )
+		{
+			return RemoveConnection(connection);
+		}
+
+		/// <summary>
+		/// Adds or updates the entries in one transaction (DeleteConnections writes them).
+		/// </summary>
+		public override bool SaveConnections( Connection[] connections )
+		{
+			return DeleteConnections(connections);
+		}
+
 		public override void SetSecurityToken( string token )
 		{
 			if (!SecurityContext.UserInfoID.HasValue)
@@ -1668,7 +1713,7 @@ namespace App.Connections
 
 			if (IsAdvancedDataSource)
 			{
-				query = "INSERT INTO " + SQLTablePrefix + "Connection([id], SecurityGroup, name, connectionType, connectionSubType, [groupName], internet, [CreationDate], created_by, modified_by, data, guid) VALUES(?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)";
+				query = "INSERT INTO " + SQLTablePrefix + "Connection([id], data, SecurityGroup, name, connectionType, connectionSubType, [groupName], internet, [CreationDate], created_by, created_from, passwordHash, guid) VALUES(?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)";
 
 				object securityGroupValue = connection.SecurityGroup;
 				if (StringUtils.ToGuid(securityGroupValue) == Guid.Empty)
@@ -1676,7 +1721,7 @@ namespace App.Connections
 					securityGroupValue = DBNull.Value;
 				}
 
-				parameters.Add(CreateParameter("p2", securityGroupValue));
+				parameters.Add(CreateParameter("p9", securityGroupValue));
 				parameters.Add(CreateParameter("p3", connection.Name));
 				parameters.Add(CreateParameter("p4", connection.ConnectionType));
 				parameters.Add(CreateParameter("p5", connection.ConnectionSubType));
@@ -1691,14 +1736,14 @@ namespace App.Connections
 				if (Security != null && Security.CanManageRepositoryAccess)
 				{
 					query = query.Replace(", guid", ", repositoryInfoID");
-					query = query.Replace(", ?", ", (SELECT ID FROM " + SQLTablePrefix + "RepositoryInfo WHERE ID = ?)");
+					query = query.Replace(", ?)", ", (SELECT ID FROM " + SQLTablePrefix + "RepositoryInfo WHERE ID = ?))");
 
 					parameters.Add(CreateParameter("p17", EmptyToDbNull(RepositoryID, true)));
 				}
 				else
 				{
 					query = query.Replace(", guid", string.Empty);
-					query = query.Replace(", ?", string.Empty);
+					query = query.Replace(", ?)", ")");
 				}
 			}
 
@@ -1792,7 +1837,7 @@ namespace App.Connections
 					securityGroupValue = DBNull.Value;
 				}
 
-				parameters.Add(CreateParameter("p2", securityGroupValue));
+				parameters.Add(CreateParameter("p9", securityGroupValue));
 				parameters.Add(CreateParameter("p3", connection.Name));
 				parameters.Add(CreateParameter("p4", connection.ConnectionType));
 				parameters.Add(CreateParameter("p5", connection.ConnectionSubType));
@@ -2361,7 +2406,7 @@ namespace App.Connections
 				hash = EncryptWithConnectionPassword(ConnectionLabels.GetPasswordFingerprint(connection, false));
 			}
 
-			parameters.Add(CreateParameter("p6", hash));
+			parameters.Add(CreateParameter("p12", hash));
 		}
 
 		object EmptyToDbNull(string value, bool valueAsNull = true)

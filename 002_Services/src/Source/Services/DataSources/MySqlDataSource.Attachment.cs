@@ -29,7 +29,7 @@ namespace App.Connections
                 ParentDataSource.CreateParameter(StringTable.ReadString(126896), i.ID)
             };
 
-            byte[] att = ParentDataSource.GetCellBlob<byte[]>(StringTable.ReadString(127057), parameters);
+            byte[] att = ParentDataSource.ExecuteScalar<byte[]>(StringTable.ReadString(127057), parameters);
 
             if (att == null)
                 return null;
@@ -45,7 +45,7 @@ namespace App.Connections
                 ParentDataSource.CreateParameter(StringTable.ReadString(127172), itemID)
             };
 
-            string att = ParentDataSource.GetCellBlob<string>(StringTable.ReadString(127203), parameters);
+            string att = ParentDataSource.ExecuteScalar<string>(StringTable.ReadString(127203), parameters);
 
             if (String.IsNullOrEmpty(att))
                 return null;
