@@ -30,6 +30,8 @@ namespace App.Connections
 	[XmlInclude(typeof(DropBoxConnectionDataSource))]
 	[XmlInclude(typeof(FtpConnectionDataSource))]
 	[XmlInclude(typeof(SFTPConnectionDataSource))]
+	[XmlInclude(typeof(MySQLConnectionDataSource))]
+	[XmlInclude(typeof(MariaDBConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable
 	{
 		#region Constants

@@ -630,7 +630,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             if (tr == null)
                 return;
-			var rowCount = ExecuteNonQuery($"DELETE FROM {ConnectionsettingsTable}", tr);
+			var rowCount = ExecuteNonQuery($"DELETE FROM {ConnectionsettingsTable} WHERE ID <> '{SessionCacheTag}'", tr);
         }
 
         protected internal IDbDataParameter CreateParameter(string parameterName, MySqlDbType type)

@@ -1643,6 +1643,7 @@ namespace App.Connections
 				parameters.Add(CreateParameter("p2", StringOrDbNull(SecurityContext.WindowsUserName)));
 				parameters.Add(CreateParameter("p3", StringOrDbNull(SecurityContext.CurrentDataSourceName)));
 				parameters.Add(CreateParameter("p4", ToDbValue(connection.ID)));
+				parameters.Add(CreateParameter("p5", DataTableConverter.GetHost(connection)));
 				
 				int res2 = ExecuteNonQuery(sqlQuery2, transaction, parameters.ToArray(), -1);
 			}
