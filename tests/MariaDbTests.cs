@@ -168,6 +168,24 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void ExportedDataSourceListReadsBackEachKind()
+		{
+			DataSourceExporter exporter = new DataSourceExporter();
+			exporter.DataSourceList.Add(new XmlConnectionDataSource { ID = Guid.NewGuid(), FileName = "/tmp/entries.xml" });
+			exporter.DataSourceList.Add(new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Database = "/tmp/entries.db" });
+			exporter.DataSourceList.Add(DataSource());
+			System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(DataSourceExporter));
+			StringWriter writer = new StringWriter();
+
+			serializer.Serialize(writer, exporter);
+			DataSource2[] read = ((DataSourceExporter)serializer.Deserialize(new StringReader(writer.ToString()))).DataSources;
+
+			Assert.Equal(exporter.DataSources[2].ID, Assert.IsType<MariaDBConnectionDataSource>(read[2]).ID);
+			Assert.IsType<SQLiteConnectionDataSource>(read[1]);
+			Assert.Equal(typeof(MariaDBConnectionDataSource), DataSourceRegistry.FindDataSourceType("MariaDBConnectionDataSource"));
+		}
+
+		[Fact]
 		public void DataSourceSwitchToMariaDbStopsAtTheLicenceCheck()
 		{
 			using (ProgramRunner program = new ProgramRunner().Run())

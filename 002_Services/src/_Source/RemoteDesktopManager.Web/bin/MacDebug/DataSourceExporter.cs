@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using App.Connections;
-using Daldevel.RemoteDesktopManager.Business.ConnectionProviders;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Helpers;
 
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
     [Serializable]
-    [XmlSerializerAssembly("Services.XmlSerializers")]
     public class DataSourceExporter
     {
             private readonly ItemList<DataSource2> dataSourceList = new ItemList<DataSource2>();
