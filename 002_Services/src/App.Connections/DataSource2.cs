@@ -30,6 +30,8 @@ namespace App.Connections
 	[XmlInclude(typeof(DropBoxConnectionDataSource))]
 	[XmlInclude(typeof(FtpConnectionDataSource))]
 	[XmlInclude(typeof(SFTPConnectionDataSource))]
+	[XmlInclude(typeof(MySQLConnectionDataSource))]
+	[XmlInclude(typeof(MariaDBConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable
 	{
 		#region Constants
@@ -376,6 +378,12 @@ namespace App.Connections
 		/// The application is not locked while this data source is open.
 		/// </summary>
 		public bool DisableLock { get; set; }
+
+		/// <summary>
+		/// Password kept in memory for the session (cleared with the credentials).
+		/// </summary>
+		[XmlIgnore]
+		public string CachedPassword { get; set; }
 
 		/// <summary>
 		/// Minutes between automatic refreshes (0: never).
@@ -1299,6 +1307,19 @@ namespace App.Connections
 			}
 
 			return FromHex(Convert.ToString(value, CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>
+		/// Cache ID of a version number (a database subclass gives the byte order of its server).
+		/// </summary>
+		public virtual byte[] SerializeUInt64(object value)
+		{
+			return ToCacheID(value);
+		}
+
+		public virtual object DeserializeUInt64(byte[] value)
+		{
+			return value;
 		}
 
 		private static byte[] FromHex(string text)
