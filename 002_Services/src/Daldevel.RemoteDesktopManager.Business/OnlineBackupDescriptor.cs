@@ -1,5 +1,6 @@
 using System.Globalization;
 using App.Connections;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 
 namespace Daldevel.RemoteDesktopManager.Business

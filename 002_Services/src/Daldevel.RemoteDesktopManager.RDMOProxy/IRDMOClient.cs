@@ -113,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
 		void KeepAlive();
 
-		RDMOLoginInfo Login(string userName, string password, string datasourceID);
+		RDMOLoginInfo Login(string userName, string password, string datasourceID = null);
 
 		void PersistHeader(RDMOLoginInfo rdmoLoginInfo);
 

@@ -269,8 +269,9 @@ namespace App.Connections
         private K LogoffAndInvoke<K>(ApiRequest<K> postFunc, string saveFuncName) where K : BaseResultEntity
         {
             System.Threading.Thread.Sleep(300);
-            Application.DoEvents();
+            AppServices.Dialogs.DelayWithEvents(0);
             DataSource.Logoff(false);
+            EnsureWebClient();
 
             using (Profiler.BeginProfile(saveFuncName + " Retry", true, ProfilerLevel.All))
             {

@@ -760,7 +760,7 @@ namespace App.Connections
                     return default(T);
                 }
 
-                Application.DoEvents();
+                AppServices.Dialogs.DelayWithEvents(0);
                 DataSource.Logoff(false);
 
                 using (Profiler.BeginProfile(key + "_2ndAttempt", true, ProfilerLevel.RDMWebServiceMethod))

@@ -196,7 +196,7 @@ namespace App.Connections
 
                 if ((CloudAccount.UserName != UserName) || !CloudAccount.IsLogged)
                 {
-                    var par = AppServices.Dialogs.AskForNowPassword(UserName, Password, false);
+                    var par = AppServices.Dialogs.AskCredentials(UserName, Password, false);
 
                     if (par.Canceled)
                     {

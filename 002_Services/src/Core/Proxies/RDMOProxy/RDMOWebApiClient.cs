@@ -1042,7 +1042,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
         private T RetryAction<T>(ExecuteActionDelegate<T> action, string label) where T : BaseResultEntity
         {
             Thread.Sleep(300);
-            Application.DoEvents();
+            AppServices.Dialogs.DelayWithEvents(0);
             Logoff();
 
             using (Profiler.BeginProfile(label + " : RetryAction", true, ProfilerLevel.Low))

@@ -1,4 +1,4 @@
-namespace Daldevel.RemoteDesktopManager.RDMOProxy
+namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
 	/// Result of an account creation on Remote Desktop Manager Online.

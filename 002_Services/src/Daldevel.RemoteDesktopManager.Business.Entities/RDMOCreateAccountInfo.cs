@@ -1,6 +1,6 @@
 using System;
 
-namespace Daldevel.RemoteDesktopManager.RDMOProxy
+namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
 	/// A new Remote Desktop Manager Online account: contact details, company and newsletter choice.

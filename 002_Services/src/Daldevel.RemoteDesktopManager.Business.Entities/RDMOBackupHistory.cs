@@ -1,6 +1,6 @@
 using System;
 
-namespace Daldevel.RemoteDesktopManager.RDMOProxy
+namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	/// <summary>
 	/// One online backup of a data source.
