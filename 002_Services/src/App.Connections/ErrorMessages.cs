@@ -5,6 +5,8 @@ namespace App.Connections
 	/// </summary>
 	public static class ErrorMessages
 	{
+		public const string ConnectionLostAttemptingReestablishConnection = "The connection was lost; attempting to reestablish the connection.";
+
 		/// <summary>
 		/// The help of the command line: the switches CommandLineHandler registers.
 		/// </summary>
@@ -103,6 +105,8 @@ namespace App.Connections
 
 		public const string CredentialNotFound = "The credential was not found.";
 
+		public const string DropBoxServiceUnavailable = "The Dropbox service is unavailable; please try again later.";
+
 		public const string DVLSNotResponding = "The Remote Desktop Manager Server is not responding.";
 
 		public const string DaldevelServerWebApiRequirement = "This feature needs the web API of Daldevel Server. Please upgrade the server.";
@@ -120,6 +124,8 @@ namespace App.Connections
 		public const string DownloadingDocument = "Downloading the document...";
 
 		public const string EnterpriseAndProRDMODatabasesAreOnlySupportedInTheXEdition = "Enterprise and Professional Remote Desktop Manager Online databases are only supported in the {0} edition.";
+
+		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
 
 		public const string FIPSMustBeEnabled = "FIPS compliant algorithms must be enabled.";
 
@@ -145,11 +151,16 @@ namespace App.Connections
 
 		public const string LogErrorSilent = "An error occurred: ";
 
+		public const string MaximumNumberOfRetriesExceededConnectionAborted = "Maximum number of retries exceeded; connection aborted.";
+
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
 		public const string NullParameter = "The parameter is missing.";
+		public const string OverwriteTheFile = "Overwrite the file";
 
 		public const string PasswordFilledIn = "password filled in";
+
+		public const string PleaseCheckTheProvidedAWSCredentials = "Please check the provided AWS credentials.";
 
 		public const string PleaseInstallPowerShell = "Please install PowerShell.";
 
@@ -165,11 +176,31 @@ namespace App.Connections
 
 		public const string RepositoryDoesNotExist = "The repository does not exist.";
 
+		public const string S3BucketNotFound = "The S3 bucket was not found.";
+
+		public const string S3FileNotFoundDoYouWantUsToCreateIt = "The S3 file was not found. Do you want us to create it?";
+
 		public const string SavingOfflineFile = "Saving the offline file...";
 
 		public const string SchemaDumpFailedWithErrorXXY = "The schema dump failed with the error:{0}{1}";
 
 		public const string SecurityManagementSqlServerOnly = "Security management is only available with a SQL Server data source.";
+
+		public const string ServerCertificateDoesNotChainUpToATrustedRootAuthority = "The server certificate does not chain up to a trusted root authority.";
+
+		public const string ServerCertificateHasBeenRevoked = "The server certificate has been revoked.";
+
+		public const string ServerCertificateHasExpiredOrIsNotValidYet = "The server certificate has expired or is not valid yet.";
+
+		public const string ServerCertificateIsMalformed = "The server certificate is malformed.";
+
+		public const string ServerCertificateWasIssuedByAnUnknownAuthority = "The server certificate was issued by an unknown authority.";
+
+		public const string ServerCertificateWasIssuedByAnUntrustedAuthority = "The server certificate was issued by an untrusted authority.";
+
+		public const string ServerHostnameDoesNotMatchTheCertificate = "The server hostname does not match the certificate.";
+
+		public const string SkipTheFile = "Skip the file";
 
 		public const string TeamConnectionDataSourceDescriptionFormat = "{0} (user name: {1}, password: {2})";
 
@@ -180,6 +211,8 @@ namespace App.Connections
 		public const string TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode = "The data source is offline. Do you want to connect in offline mode?";
 
 		public const string TheDataSourceXCantBeLoadedWithAnExpiredTrial = "The data source {0} can't be loaded with an expired trial.";
+
+		public const string TheFileXAlreadyExistsInTheDestinationFolderWhatWillYouDoWithIt = "The file {0} already exists in the destination folder. What will you do with it?";
 
 		public const string TheRepositoryAlreadyExists = "The repository already exists.";
 
@@ -203,6 +236,8 @@ namespace App.Connections
 
 		public const string TwoFactorConfigurationSuccessed = "The two-factor authentication was configured successfully.";
 
+		public const string UnableConnectDropboxYourAccountMayNeedsBeValidateAgain = "Unable to connect to Dropbox; your account may need to be validated again.";
+
 		public const string UnableToAccessDatabaseCheckVPN = "Unable to access the database. Check your network or VPN connection.";
 
 		public const string UnableToAddTheSessionYouHaveReachedTheMaximumAllowedForYourSubscription = "Unable to add the session: you have reached the maximum allowed for your subscription.";
@@ -211,11 +246,15 @@ namespace App.Connections
 
 		public const string UnableToConnectGoOffline = "Unable to connect. Do you want to go offline?";
 
+		public const string UnableToConnectToDropboxPleaseVerifyYourEmailAndPassword = "Unable to connect to Dropbox; please verify your email and password.";
+
 		public const string UnableToConnectToTheDatabaseCrLfCrLf = "Unable to connect to the database.\r\n\r\n";
 
 		public const string UnableToConnectToTheSpecifiedURL = "Unable to connect to the specified URL.";
 
 		public const string UnableToDecryptTheData = "Unable to decrypt the data.";
+
+		public const string UnableToDeserializeTheDropboxContentCrLfX = "Unable to deserialize the Dropbox content:\r\n";
 
 		public const string UnableToDetectTheHostAvailability = "Unable to detect the host availability.";
 
@@ -247,6 +286,8 @@ namespace App.Connections
 
 		public const string UnableToRenameXList = "Unable to rename the list {0}.";
 
+		public const string UnableToRetrieveDatasourceInformationsFromDropBoxXY = "Unable to retrieve the data source information from Dropbox: {0}{1}\nTry again?";
+
 		public const string UnableToRetrieveX = "Unable to retrieve {0}.";
 
 		public const string UnableToSaveAccessDenied = "Unable to save: access denied.";
@@ -261,6 +302,8 @@ namespace App.Connections
 
 		public const string UnableToSaveLicenseExpired = "Unable to save: the licence is expired.";
 
+		public const string UnableToSaveLockedByAnotherProcess = "Unable to save: the file is locked by another process. Try again?";
+
 		public const string UnableToSaveNotFound = "Unable to save: the item was not found.";
 
 		public const string UnableToSavePersonalConnectionsCrLfCrLf = "Unable to save the personal entries.\r\n\r\n";
@@ -268,6 +311,8 @@ namespace App.Connections
 		public const string UnableToSaveTheDocumentErrorCode = "Unable to save the document. Error code: ";
 
 		public const string UnableToSaveTheDocumentMaximumAttachmentSizeReached = "Unable to save the document: the maximum attachment size is reached.";
+
+		public const string UnableToSaveTheFileDirectoryDoesNotExistCrLfCrLf = "Unable to save the file: the folder does not exist.\r\n\r\n";
 
 		public const string UnableToSaveTheUser = "Unable to save the user. ";
 

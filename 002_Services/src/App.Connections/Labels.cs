@@ -88,5 +88,11 @@ namespace App.Connections
 		public const string mnuCustomAppleScript = "Custom AppleScript";
 
 		public const string mnuMyDataSourceInfo = "My data source information";
+
+		public const string lblHost = "Host";
+
+		public const string lblRequiresPassword = "Requires password";
+
+		public const string lblSchema = "Schema";
 	}
 }

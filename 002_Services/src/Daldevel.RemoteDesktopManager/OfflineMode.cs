@@ -11,6 +11,7 @@ namespace Daldevel.RemoteDesktopManager
 	public enum OfflineMode
 	{
 		None = 0,
+		NoChange = None,
 		ReadOnly = 1,
 		ReadWrite = ReadOnly | 2,
 		NoSession = 4,
