@@ -563,7 +563,7 @@ namespace App.Connections
 		/// <summary>
 		/// Runs a server call through the login and retry of <see cref="InvokeWithRetry{K}"/>.
 		/// </summary>
-		private K Call<K>(Func<Daldevel.Server.ApiWrapper.RDMSWebClient, K> call) where K : BaseResultEntity
+		private K Call<K>(Func<Daldevel.Server.ApiWrapper.RDMSWebClient, K> call) where K : BaseResultEntity, new()
 		{
 			return InvokeWithRetry<K>(() => WithClient(call));
 		}

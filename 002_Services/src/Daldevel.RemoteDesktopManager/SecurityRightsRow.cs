@@ -28,10 +28,13 @@ namespace Daldevel.RemoteDesktopManager
 			set { Set("Name", value); }
 		}
 
+		/// <summary>
+		/// The full name of a user or the description of a role, kept in the FullName column of the security table.
+		/// </summary>
 		public string Description
 		{
-			get { return Get<string>("Description"); }
-			set { Set("Description", value); }
+			get { return Get<string>("FullName"); }
+			set { Set("FullName", value); }
 		}
 
 		public bool IsAdministrator

@@ -177,9 +177,9 @@ namespace App.Connections
         /// Manages post Retry and default behaviour.
         /// </summary>
         /// <param name="postFunc"></param>
-        private K InvokeWithRetry<K>(ApiRequest<K> postFunc) where K : BaseResultEntity
+        private K InvokeWithRetry<K>(ApiRequest<K> postFunc) where K : BaseResultEntity, new()
         {
-            if (IsCachingDisabled) return null;
+            if (IsCachingDisabled) return new K { Result = SaveResult.Error };
 
 
             string saveFuncName = "SaveConnection";
@@ -238,7 +238,7 @@ namespace App.Connections
                 }
 
 
-                if (IsCachingDisabled) return null;
+                if (IsCachingDisabled) return new K { Result = SaveResult.Error };
 
                 try
                 {
@@ -255,7 +255,7 @@ namespace App.Connections
                 catch (Exception ex)
                 {
                     bool bRetry = AppServices.ErrorLogger.CatchErrorAndAskRetry(ex);
-                    return null;
+                    return new K { Result = SaveResult.Error, ErrorMessage = ex.Message };
                 }
             }
         }

@@ -8,7 +8,7 @@ namespace App.Connections
     {
         public bool HasOnlineAccess
         {
-            get { return CloudAccount.IsOnlineBackupExpired; }
+            get { return !CloudAccount.IsOnlineBackupExpired; }
         }
 
         public bool IsSignedIn
