@@ -234,6 +234,8 @@ namespace App.Connections
 
 		public const string TrialExpireInXDaysTrayNotifier = "Your trial expires in {0} days.";
 
+		public const string UnableToFindTheEmbeddedX = "Unable to find the embedded resource {0}.";
+
 		public const string TwoFactorConfigurationSuccessed = "The two-factor authentication was configured successfully.";
 
 		public const string UnableConnectDropboxYourAccountMayNeedsBeValidateAgain = "Unable to connect to Dropbox; your account may need to be validated again.";
