@@ -16,6 +16,7 @@ namespace App.Connections.Tests
 	/// The server data sources and clients (Remote Desktop Manager Server and Online): their mapping and reports, and
 	/// their calls against a web API of the test on 127.0.0.1 or a closed port there.
 	/// </summary>
+	[Collection(InProcessCollection.Name)]
 	public class ServerTests
 	{
 		private static string ClosedServer
