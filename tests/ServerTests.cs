@@ -193,6 +193,7 @@ namespace App.Connections.Tests
 
 				program.Run("/DataSource:aaaaaaaa-0000-0000-0000-000000000002");
 
+				Assert.Equal(0, program.ExitCode);
 				Assert.DoesNotContain("The data source was not found.", program.Output);
 				Assert.Contains("This command can only be used with the Enterprise edition.", program.Error);
 				Assert.Contains("Waiting for the initial startup delay...", program.Output);

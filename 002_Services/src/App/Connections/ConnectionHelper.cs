@@ -213,7 +213,7 @@ namespace App.Connections
 
 		private static void WaitForStartup()
 		{
-			System.Windows.Forms.Application.DoEvents();
+			AppServices.Dialogs.DelayWithEvents(0);
 			AppServices.Dialogs
 				.DelayWithEvents(
 					AppConfig.ActionQueueSettings
@@ -272,7 +272,7 @@ namespace App.Connections
 
 		private static void PauseAtStartup()
 		{
-			System.Windows.Forms.Application.DoEvents();
+			AppServices.Dialogs.DelayWithEvents(0);
 			AppServices.Dialogs
 				.DelayWithEvents(
 					AppConfig.ActionQueueSettings
