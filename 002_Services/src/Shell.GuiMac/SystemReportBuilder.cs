@@ -4,10 +4,8 @@ namespace App.Connections
     using System.Net;
     using System.Runtime.CompilerServices;
     using System.Text;
-    using Core.Graphics;
-    using Core.Utility;
+    using System.Drawing.Imaging;
     using Daldevel.RemoteDesktopManager.Business;
-    using RemoteDesktopManager.Proxies;
 
     public static class SystemReportBuilder
     {
@@ -23,7 +21,7 @@ namespace App.Connections
 
         public static string ImageToHtml(ImageResource icon, string title)
         {
-            var image = AppServices.ImageEncoder.ResizeImage(icon, 24, 24);
+            var image = AppServices.ImageEncoder.Resize(icon, 24, 24);
             if (image != null)
             {
                 return string.Format(
@@ -217,7 +215,7 @@ namespace App.Connections
                 details = AppendDetail(details, Labels.lblSKUNumber, product.SKUNumber);
                 details = AppendDetail(details, Labels.lblInformationAbout, product.URLInfoAbout);
                 details = AppendDetail(details, Labels.lblUpdateInformation, product.URLUpdateInfo);
-                builder.Append(FormatRow(StringTable.ReadString(579086), product.Vendor, details));
+                builder.Append(FormatRow(StringTable.ReadString(579086), product.Vendor));
                 builder.Append(FormatRow(StringTable.ReadString(31100), product.Name, details));
                 builder.Append(FormatRow(StringTable.ReadString(579099), product.Version));
                 if (product.InstallDate != DateTime.MinValue)
