@@ -938,6 +938,38 @@ namespace App.Connections
 
 		#endregion
 
+		#region Date display
+
+		/// <summary>
+		/// How the dates of this data source's users are shown (HumanizeOptions gives its own).
+		/// </summary>
+		public virtual bool UseRelativeDates
+		{
+			get { return false; }
+		}
+
+		public virtual bool ShowSeconds
+		{
+			get { return false; }
+		}
+
+		public virtual bool UseLocalTime
+		{
+			get { return true; }
+		}
+
+		public virtual bool AllowNegativeSpans
+		{
+			get { return false; }
+		}
+
+		public virtual bool IncludeWeeks
+		{
+			get { return false; }
+		}
+
+		#endregion
+
 		#region Two-factor authentication
 
 		public virtual TwoFactorInfo GetTwoFactorInfo(Guid id)
