@@ -21,7 +21,9 @@ namespace App.Connections {
             if (certificates.Length == 0) {
                 return null;
             }
-            return null;
+            Rebex.Security.Certificates.CertificateChain chain = Rebex.Security.Certificates.CertificateChain.BuildFrom(certificates[0]);
+            selectedCertificates[hash] = chain;
+            return chain;
         }
     }
 }

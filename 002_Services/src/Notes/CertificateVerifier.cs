@@ -69,7 +69,7 @@ namespace App.Connections {
             if (acceptedCertificates.Contains(hash)) {
                 return Rebex.Net.TlsCertificateAcceptance.Accept;
             }
-            System.Windows.Forms.DialogResult answer = System.Windows.Forms.MessageBox.Show(message.ToString(), commonName, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning);
+            System.Windows.Forms.DialogResult answer = AppServices.Dialogs.AskQuestion(commonName + ":\n" + message, false) ? System.Windows.Forms.DialogResult.Yes : System.Windows.Forms.DialogResult.No;
             if (answer != System.Windows.Forms.DialogResult.Yes) {
                 return Rebex.Net.TlsCertificateAcceptance.Reject;
             }

@@ -131,7 +131,7 @@ namespace App.Connections {
             try {
                 System.IAsyncResult asyncResult = sftp.BeginConnect(connection.Host, connection.Port, null, null, null);
                 while (!asyncResult.IsCompleted) {
-                    System.Windows.Forms.Application.DoEvents();
+                    AppServices.Dialogs.DelayWithEvents(0);
                     System.Threading.Thread.Sleep(1);
                 }
                 sftp.EndConnect(asyncResult);

@@ -203,9 +203,9 @@ namespace Rebex.Security.Certificates
 
 		public Certificate[] FindCertificates(DistinguishedName[] issuers, CertificateFindOptions options)
 		{
-			store.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly);
 			try
 			{
+				store.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly);
 				return store.Certificates.Cast<X509Certificate2>()
 					.Where(c => issuers == null || issuers.Length == 0 || issuers.Any(i => new X500DistinguishedName(c.Issuer).Name == i.Name))
 					.Where(c => (options & CertificateFindOptions.IsTimeValid) == 0 || (c.NotBefore <= DateTime.Now && DateTime.Now <= c.NotAfter))

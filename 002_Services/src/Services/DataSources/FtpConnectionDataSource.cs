@@ -120,11 +120,28 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
 
             var index = DataSource2.FindConnectionIndex(dsConnections, connection);
+            dsConnections.Add(connection);
 
             var data = Json(dsConnections.ToArray());
 
             UploadData(data);
 
+            return true;
+        }
+
+        public override bool? RemoveConnection(Connection connection)
+        {
+            var dsConnections = new List<Connection>();
+
+            var connections = LoadConnections();
+            if (!ArrayUtils.IsNullOrEmpty(connections))
+            {
+                dsConnections.AddRange(connections);
+            }
+
+            DataSource2.RemoveConnectionFromList(dsConnections, connection);
+
+            UploadData(Json(dsConnections.ToArray()));
             return true;
         }
 
