@@ -54,9 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             bool insert = AddOrUpdateConnection(connections, connection);
 
-            PushRepositoryConnections(Serializer.Serialize(connections.ToArray()));
-
-            return true;
+            return PushRepositoryConnections(Serializer.Serialize(connections.ToArray()));
         }
 
         public override Connection[] LoadConnections()
@@ -285,7 +283,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return false;
         }
 
-        private void PushRepositoryConnections(string newContent)
+        private bool PushRepositoryConnections(string newContent)
         {
             amazonS3Client = this.GetAmazonS3Client();
 
@@ -298,6 +296,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 request.Key = KeyName;
 
                 PutObjectResponse response = amazonS3Client.PutObject(request);
+                return true;
             }
             catch (AmazonS3Exception exception)
             {
@@ -307,6 +306,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 ConnectionLogHelper.LogError(exception, true);
             }
+            return false;
         }
     }
 }
