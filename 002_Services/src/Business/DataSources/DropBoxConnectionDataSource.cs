@@ -566,8 +566,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 this.dropNetclient = new DropNetClient(TokenHelper.LeadingText, TokenHelper.TrailingText);
                 this.dropNetclient.UserLogin = new UserLogin
                     {
-                        Token = this.UserToken,
-                        Secret = this.UserSecret
+                        Token = loginWithDropBoxResult.Token,
+                        Secret = loginWithDropBoxResult.Secret
                     };
                 this.accountInfo = this.dropNetclient.AccountInfo();
 
