@@ -236,6 +236,65 @@ namespace App.Connections.Tests
 			}
 		}
 
+		[Fact]
+		public void AddOnDataSourceHandsItsEntriesToTheAddOnFoundByItsId()
+		{
+			AddOnConnectionDataSource missing = new AddOnConnectionDataSource { AddOnID = Guid.NewGuid() };
+			Assert.Equal("Unknown add-on", missing.TypeName);
+			Assert.Empty(missing.GetConnections());
+			Assert.Null(missing.SaveConnection(Entry("alpha")));
+
+			MemoryAddOn addOn = new MemoryAddOn();
+			DataSourceRegistry.RegisterAddOn(addOn, true);
+			AddOnConnectionDataSource dataSource = new AddOnConnectionDataSource { AddOnID = addOn.AddOnID, Properties = "memory" };
+			Connection entry = Entry("alpha");
+			Assert.True(dataSource.SaveConnection(entry));
+			Assert.Equal("memory", addOn.Store.Properties);
+			Assert.Equal("alpha", Names(dataSource));
+			Assert.True(dataSource.DeleteConnection(entry));
+			Assert.Equal(string.Empty, Names(dataSource));
+		}
+
+		/// <summary>
+		/// An add-on that keeps the entries of its data source in memory.
+		/// </summary>
+		private sealed class MemoryAddOn : RemoteDesktopManager.AddOn.ISessionDataSourceAddOn
+		{
+			public Guid AddOnID { get; } = Guid.NewGuid();
+
+			public string Name => "Memory";
+
+			public ImageResource LargeImage => null;
+
+			public ImageResource SmallImage => null;
+
+			public MemoryStore Store { get; private set; }
+
+			public RemoteDesktopManager.AddOn.ISessionDataSource CreateDataSource(Guid dataSourceId, string properties)
+			{
+				return Store = new MemoryStore { Properties = properties };
+			}
+		}
+
+		private sealed class MemoryStore : RemoteDesktopManager.AddOn.ISessionDataSource
+		{
+			private readonly System.Collections.Generic.Dictionary<Guid, string> entries = new System.Collections.Generic.Dictionary<Guid, string>();
+
+			public string Properties { get; set; }
+
+			public bool IsReadOnly => false;
+
+			public string[] GetConnections() => entries.Values.ToArray();
+
+			public bool? SaveConnection(Guid connectionId, string serializedConnection)
+			{
+				entries[connectionId] = serializedConnection;
+				return true;
+			}
+
+			public bool DeleteConnection(Guid connectionId) => entries.Remove(connectionId);
+		}
+
 		private static int FreePort()
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);

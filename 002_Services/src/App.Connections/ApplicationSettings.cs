@@ -56,6 +56,7 @@ namespace App.Connections
 			SafeRDMOPassword = string.Empty;
 			RDMOServiceType = RDMOServiceType.WebApi;
 			OfflineEngineType = OfflineEngineType.Standard;
+			UseSQLConnection = true;
 			OfflineSecurity = OfflineSecurity.None;
 			SafeOfflinePassword = string.Empty;
 			EnableOfflineReadWriteLocks = true;
@@ -220,6 +221,11 @@ namespace App.Connections
 		public bool DisableMultiThreadLoading { get; set; }
 
 		/// <summary>
+		/// SQL data sources open a connection of their own client library (MySQL) rather than OLE DB.
+		/// </summary>
+		public bool UseSQLConnection { get; set; }
+
+		/// <summary>
 		/// Files to delete the next time the program starts.
 		/// </summary>
 		public List<string> DeleteOnStartUp { get; set; }
@@ -266,6 +272,11 @@ namespace App.Connections
 		public WebBrowserApplication DefaultWebBrowserApplication { get; set; }
 
 		public bool EnableActionQueue { get; set; }
+
+		/// <summary>
+		/// Typing macros are typed key by key even into the sessions that can take the whole text at once.
+		/// </summary>
+		public bool DisableTypingMacroOptimization { get; set; }
 
 		/// <summary>
 		/// Seconds before a copied password is cleared from the clipboard.

@@ -30,6 +30,9 @@ namespace App.Connections
 	[XmlInclude(typeof(DropBoxConnectionDataSource))]
 	[XmlInclude(typeof(FtpConnectionDataSource))]
 	[XmlInclude(typeof(SFTPConnectionDataSource))]
+	[XmlInclude(typeof(AddOnConnectionDataSource))]
+	[XmlInclude(typeof(MySQLConnectionDataSource))]
+	[XmlInclude(typeof(MariaDBConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable
 	{
 		#region Constants
@@ -71,6 +74,7 @@ namespace App.Connections
 		private RepositoryBase todo;
 		private SecureString offlinePassword;
 		private List<string> enabledFeatures = new List<string>();
+		private int batchDepth;
 		private bool isLogged;
 		private string description;
 		private int databaseVersion = -1;
@@ -377,6 +381,12 @@ namespace App.Connections
 		public bool DisableLock { get; set; }
 
 		/// <summary>
+		/// Password kept in memory for the session (cleared with the credentials).
+		/// </summary>
+		[XmlIgnore]
+		public string CachedPassword { get; set; }
+
+		/// <summary>
 		/// Minutes between automatic refreshes (0: never).
 		/// </summary>
 		public int AutoRefreshInterval { get; set; }
@@ -475,6 +485,28 @@ namespace App.Connections
 
 		[XmlIgnore]
 		public bool IsGoingOnline { get; set; }
+
+		/// <summary>
+		/// A batch of changes to the entries is under way (OpenBatch ... CloseBatch, which may nest).
+		/// </summary>
+		[XmlIgnore]
+		public bool IsInBatch
+		{
+			get { return batchDepth > 0; }
+		}
+
+		public void OpenBatch()
+		{
+			batchDepth++;
+		}
+
+		public void CloseBatch()
+		{
+			if (batchDepth > 0)
+			{
+				batchDepth--;
+			}
+		}
 
 		[XmlIgnore]
 		public bool HasVerifiedPromptForOfflineMode { get; set; }
@@ -1276,6 +1308,19 @@ namespace App.Connections
 			}
 
 			return FromHex(Convert.ToString(value, CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>
+		/// Cache ID of a version number (a database subclass gives the byte order of its server).
+		/// </summary>
+		public virtual byte[] SerializeUInt64(object value)
+		{
+			return ToCacheID(value);
+		}
+
+		public virtual object DeserializeUInt64(byte[] value)
+		{
+			return value;
 		}
 
 		private static byte[] FromHex(string text)

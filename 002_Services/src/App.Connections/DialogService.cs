@@ -22,6 +22,7 @@ namespace App.Connections
 		private readonly FilterBarState filterBar;
 		private readonly ListViewRefresher listViewHelper = new ListViewRefresher();
 		private readonly RefreshTimer transactions;
+		private readonly ConnectionFilter mainForm = new ConsoleMainForm();
 		private string lastErrorMessage;
 
 		#endregion
@@ -35,11 +36,11 @@ namespace App.Connections
 		#region Properties
 
 		/// <summary>
-		/// The main window: none in the console form.
+		/// The main window: in the console form it writes what its tree would show.
 		/// </summary>
 		public ConnectionFilter MainForm
 		{
-			get { return null; }
+			get { return mainForm; }
 		}
 
 		/// <summary>
@@ -131,6 +132,11 @@ namespace App.Connections
 		}
 
 		public void InvokeOnMainAndWait(Action action)
+		{
+			MainThreadDispatcher.RunOnMainThread(action, false);
+		}
+
+		public void Invoke(Action action)
 		{
 			MainThreadDispatcher.RunOnMainThread(action, false);
 		}
@@ -362,6 +368,11 @@ namespace App.Connections
 			return ConsoleInteraction.Ask(question, defaultAnswer);
 		}
 
+		public bool Confirm(string question)
+		{
+			return ConsoleInteraction.Ask(question, false);
+		}
+
 		public bool ConfirmVpn(string question, bool defaultAnswer)
 		{
 			return ConsoleInteraction.Ask(question, defaultAnswer);
@@ -434,6 +445,14 @@ namespace App.Connections
 			return answer ?? string.Empty;
 		}
 
+		/// <summary>
+		/// The AppleScript of the custom AppleScript batch action, read as one line; null when none is given.
+		/// </summary>
+		public string GetAppleScriptTextFromUI()
+		{
+			return ConsoleInteraction.ReadValue("AppleScript", null);
+		}
+
 		public string GetDateTimeFormat(bool longDate, bool withSeconds)
 		{
 			return DateFormats.GetDateTimeFormat(longDate, withSeconds);
@@ -464,6 +483,20 @@ namespace App.Connections
 
 			result.Email = name;
 			result.Password = secret;
+			return result;
+		}
+
+		/// <summary>
+		/// Asks for the user name (when it may be changed) and password of a database; cancelled at the end of the input.
+		/// </summary>
+		public DatabaseCredentials ShowCredentialsDialog(string userName, bool userNameEditable, string database)
+		{
+			DatabaseCredentials result = new DatabaseCredentials();
+			string name = userNameEditable ? ConsoleInteraction.ReadValue("User name (" + database + ")", userName) : userName;
+			string secret = name == null ? null : ConsoleInteraction.ReadValue("Password (" + database + ")", string.Empty);
+			result.Cancel = secret == null;
+			result.UserName = name;
+			result.Password = Daldevel.Utils.StringUtils.ToSecureString(secret ?? string.Empty);
 			return result;
 		}
 
@@ -678,6 +711,28 @@ namespace App.Connections
 		#endregion
 
 		#region Screens
+
+		/// <summary>
+		/// The options screen of a batch action: the console writes that the batch action runs.
+		/// </summary>
+		public void ShowOptions(ActionOptions options)
+		{
+			ConsoleInteraction.WriteMessage("Batch action: the selected entries are processed.");
+		}
+
+		/// <summary>
+		/// Whether the options screen of a batch action closes once its sessions are opened; the console has no such screen.
+		/// </summary>
+		public void CloseSessionAfterConnect(bool close)
+		{
+		}
+
+		/// <summary>
+		/// Work to run when the options screen of a batch action closes; the console shows no such screen, so there is none.
+		/// </summary>
+		public void PostClose(ActionOptions options)
+		{
+		}
 
 		public RepositorySelectionResult SelectRepository(List<RepositoryEntity> repositories)
 		{

@@ -105,6 +105,8 @@ namespace App.Connections
 
 		public const string CredentialNotFound = "The credential was not found.";
 
+		public const string DbCreateNoAccess = "CREATE command denied";
+
 		public const string DropBoxServiceUnavailable = "The Dropbox service is unavailable; please try again later.";
 
 		public const string DVLSNotResponding = "The Remote Desktop Manager Server is not responding.";
@@ -127,6 +129,8 @@ namespace App.Connections
 
 		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
 
+		public const string FailedToCreateSchema = "Failed to create the schema: ";
+
 		public const string FIPSMustBeEnabled = "FIPS compliant algorithms must be enabled.";
 
 		public const string FatalError = "A fatal error occurred: {0}\r\n{1}";
@@ -145,6 +149,8 @@ namespace App.Connections
 
 		public const string InvalidOrDeletedDataSource = "The data source is invalid or was deleted.";
 
+		public const string InvalidPasswordEntered = "Invalid password entered.";
+
 		public const string InvalidUserNameOrPasswordPleaseVerifyYourCredentials = "Invalid user name or password. Please verify your credentials.";
 
 		public const string LoadingSessionsFromDataSource = "Loading the sessions from the data source";
@@ -153,8 +159,11 @@ namespace App.Connections
 
 		public const string MaximumNumberOfRetriesExceededConnectionAborted = "Maximum number of retries exceeded; connection aborted.";
 
+		public const string MySQLConnectionDataSourceDescriptionFormat = "{0} (database: {1}, user: {2})";
+
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
+		public const string NullParameter = "The parameter is missing.";
 		public const string OverwriteTheFile = "Overwrite the file";
 
 		public const string PasswordFilledIn = "password filled in";
@@ -205,6 +214,8 @@ namespace App.Connections
 
 		public const string TheCurrentDataSourceSubscriptionIsInvalid = "The subscription of the current data source is invalid or expired.";
 
+		public const string TheDatabaseUserOrPasswordIsInvalid = "The database user or password is invalid.";
+
 		public const string TheDataSourceIsOffline = "The data source is offline.";
 
 		public const string TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode = "The data source is offline. Do you want to connect in offline mode?";
@@ -231,6 +242,8 @@ namespace App.Connections
 
 		public const string TooManyUsersConfiguredForTheCurrentRemoteDesktopManagerOnlineSubscription = "Too many users are configured for the current Remote Desktop Manager Online subscription.";
 
+		public const string TrialExpireInXDaysTrayNotifier = "Your trial expires in {0} days.";
+
 		public const string TwoFactorConfigurationSuccessed = "The two-factor authentication was configured successfully.";
 
 		public const string UnableConnectDropboxYourAccountMayNeedsBeValidateAgain = "Unable to connect to Dropbox; your account may need to be validated again.";
@@ -255,7 +268,11 @@ namespace App.Connections
 
 		public const string UnableToDetectTheHostAvailability = "Unable to detect the host availability.";
 
+		public const string UnableToExecuteTheMacroCrLfCrLf = "Unable to execute the macro.\r\n\r\n";
+
 		public const string UnableToFindAValidSerialInTheOnlineSerialVault = "Unable to find a valid serial in the online serial vault.";
+
+		public const string UnableToFindAWindowContainingTheTitleX = "Unable to find a window containing the title \"{0}\". Try again?";
 
 		public const string UnableToFindCertificateThumbprint = "Unable to find the certificate with the thumbprint {0}.";
 
@@ -336,6 +353,8 @@ namespace App.Connections
 		public const string UploadingDocument = "Uploading the document...";
 
 		public const string UserXHasNotBeenGrantedAccessRightsToRepositoryYPleaseContactYourSystemAdministrator = "The user {0} has not been granted access rights to the repository {1}. Please contact your system administrator.";
+
+		public const string UsingConnectionStringX = "Using the connection string: {0}";
 
 		public const string XOfflineEditsFailedToSyncViewTheApplicationLogForMoreInformation = "{0} offline edit(s) failed to synchronize. View the application log for more information.";
 

@@ -17,6 +17,10 @@ namespace App.Connections
 
 		public const string BarclaysLarge = "BarclaysLarge";
 
+		public const string BatchActionCustomAppleScriptLarge = "BatchActionCustomAppleScriptLarge";
+
+		public const string BatchActionCustomAppleScriptSmall = "BatchActionCustomAppleScriptSmall";
+
 		public const string BloggerLarge = "BloggerLarge";
 
 		public const string CIBCLarge = "CIBCLarge";
@@ -37,6 +41,10 @@ namespace App.Connections
 
 		public const string DashboardFtpLarge = "DashboardFtpLarge";
 
+		public const string DashboardMariaDBLarge = "DashboardMariaDBLarge";
+
+		public const string DashboardMySQLLarge = "DashboardMySQLLarge";
+
 		public const string DashboardRDMOLarge = "DashboardRDMOLarge";
 
 		public const string DashboardRDMSLarge = "DashboardRDMSLarge";
@@ -54,6 +62,14 @@ namespace App.Connections
 		public const string DataSourceFtpLarge = "DataSourceFtpLarge";
 
 		public const string DataSourceFtpSmall = "DataSourceFtpSmall";
+
+		public const string DataSourceMariaDBLarge = "DataSourceMariaDBLarge";
+
+		public const string DataSourceMariaDBSmall = "DataSourceMariaDBSmall";
+
+		public const string DataSourceMySQLLarge = "DataSourceMySQLLarge";
+
+		public const string DataSourceMySQLSmall = "DataSourceMySQLSmall";
 
 		public const string DataSourceRDMOLarge = "DataSourceRDMOLarge";
 
@@ -142,6 +158,8 @@ namespace App.Connections
 		public const string RedditLarge = "RedditLarge";
 
 		public const string RegnowLarge = "RegnowLarge";
+
+		public const string RibbonEditBatchLarge = "RibbonEditBatchLarge";
 
 		public const string RoyalBankLarge = "RoyalBankLarge";
 
