@@ -41,6 +41,7 @@ namespace App.Connections
 		private static readonly StorageKeys storageKeys = new StorageKeys();
 		private static readonly UiStateService uiState = new UiStateService();
 		private static readonly VaultService vaultService = new VaultService();
+		private static readonly TerminalFactoryService terminalFactory = new TerminalFactoryService();
 
 		#endregion
 
@@ -236,6 +237,11 @@ namespace App.Connections
 		public static VaultService VaultService
 		{
 			get { return vaultService; }
+		}
+
+		public static TerminalFactoryService TerminalFactory
+		{
+			get { return terminalFactory; }
 		}
 
 		#endregion

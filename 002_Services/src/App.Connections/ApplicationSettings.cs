@@ -347,6 +347,33 @@ namespace App.Connections
 			get { return ExecutableOverrideList.ToArray(); }
 		}
 
+		/// <summary>
+		/// The saved smart searches.
+		/// </summary>
+		public List<SearchItemParameters> SavedSearchItemParametersList { get; set; } = new List<SearchItemParameters>();
+
+		[XmlIgnore]
+		public SearchItemParameters[] SavedSearchItemParametersArray
+		{
+			get { return SavedSearchItemParametersList.ToArray(); }
+		}
+
+		/// <summary>
+		/// The style sheets of the entry reports.
+		/// </summary>
+		public List<ReportSetting> Reports { get; set; } = new List<ReportSetting>();
+
+		[XmlIgnore]
+		public ReportSetting[] ReportsArray
+		{
+			get { return Reports.ToArray(); }
+		}
+
+		/// <summary>
+		/// Ids of the entry notifications the user ignores.
+		/// </summary>
+		public List<string> IgnoredNotificationList { get; set; } = new List<string>();
+
 		#endregion
 
 		#region Folders and proxy

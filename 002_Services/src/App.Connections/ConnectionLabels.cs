@@ -325,6 +325,33 @@ namespace App.Connections
 			};
 		}
 
+		/// <summary>The private key the entry holds itself, without following a link to another entry; null when it holds none.</summary>
+		public static DataPrivateKey TryFromConnectionOnly(Connection connection, bool replaceVariables)
+		{
+			if (connection == null || string.IsNullOrEmpty(connection.Credentials.PrivateKeyData))
+			{
+				return null;
+			}
+
+			return new DataPrivateKey
+			{
+				PrivateKey = connection.Credentials.PrivateKeyData,
+				PassPhrase = Expand(connection.Credentials.PrivateKeyPassPhrase, connection, replaceVariables)
+			};
+		}
+
+		/// <summary>Copies the private key (and its pass phrase) into the entry's own credentials.</summary>
+		public static void ApplyPrivateKey(Connection connection, DataPrivateKey privateKey)
+		{
+			if (connection == null || privateKey == null)
+			{
+				return;
+			}
+
+			connection.Credentials.PrivateKeyData = privateKey.PrivateKey;
+			connection.Credentials.PrivateKeyPassPhrase = privateKey.PassPhrase;
+		}
+
 		/// <summary>The connection string a credential entry holds; null when it holds none.</summary>
 		public static DataConnectionString GetDataConnectionString(Connection connection, bool replaceVariables)
 		{

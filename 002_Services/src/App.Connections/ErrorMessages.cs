@@ -125,7 +125,19 @@ namespace App.Connections
 
 		public const string EnterpriseAndProRDMODatabasesAreOnlySupportedInTheXEdition = "Enterprise and Professional Remote Desktop Manager Online databases are only supported in the {0} edition.";
 
+		public const string ErrorAnUnknownErrorHasOccuredWithTheDaldevelTerminal = "Error: an unknown error has occured with the Daldevel Terminal.";
+
+		public const string ErrorKeyFileNotFoundOrDenied = "Error: key file not found or denied.";
+
+		public const string ErrorPasswordAuthenticationDenied = "Error: password authentication denied.";
+
+		public const string ErrorUnableToEstablishTheConnectionPleaseMakeSureYourConnectionSettingsAreValid = "Error: unable to establish the connection. Please make sure your connection settings are valid.";
+
+		public const string ErrorUnableToEstablishTheTunnelConnectionPleaseMakeSureYourConnectionSettingsAreValid = "Error: unable to establish the tunnel connection. Please make sure your connection settings are valid.";
+
 		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
+
+		public const string FatalErrorPleaseMakeSureYourConnectionSettingsAreValid = "Fatal error. Please make sure your connection settings are valid.";
 
 		public const string FIPSMustBeEnabled = "FIPS compliant algorithms must be enabled.";
 
@@ -150,6 +162,8 @@ namespace App.Connections
 		public const string LoadingSessionsFromDataSource = "Loading the sessions from the data source";
 
 		public const string LogErrorSilent = "An error occurred: ";
+
+		public const string MacAddressCouldNotBeDetected = "The MAC address could not be detected.";
 
 		public const string MaximumNumberOfRetriesExceededConnectionAborted = "Maximum number of retries exceeded; connection aborted.";
 
@@ -213,6 +227,8 @@ namespace App.Connections
 		public const string TheDataSourceXCantBeLoadedWithAnExpiredTrial = "The data source {0} can't be loaded with an expired trial.";
 
 		public const string TheFileXAlreadyExistsInTheDestinationFolderWhatWillYouDoWithIt = "The file {0} already exists in the destination folder. What will you do with it?";
+
+		public const string TheNameXAlreadyExistsDoYouWantToOverrideIt = "The name {0} already exists. Do you want to override it?";
 
 		public const string TheRepositoryAlreadyExists = "The repository already exists.";
 
@@ -278,7 +294,13 @@ namespace App.Connections
 
 		public const string UnableToInitializeTheSecurityProvider = "Unable to initialize the security provider.";
 
+		public const string UnableToLoadOnePasswordEntryHasItBeenDeleted = "Unable to load the 1Password entry. Has it been deleted?";
+
+		public const string UnableToLoadTheData = "Unable to load the data.";
+
 		public const string UnableToOpenEncryptedFile = "Unable to open an encrypted file.";
+
+		public const string UnableToOpenOnePasswordDataFolder = "Unable to open the 1Password data folder.";
 
 		public const string UnableToOpenTheUrl = "Unable to open the URL: ";
 

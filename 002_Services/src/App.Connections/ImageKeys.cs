@@ -17,9 +17,21 @@ namespace App.Connections
 
 		public const string BarclaysLarge = "BarclaysLarge";
 
+		public const string BatchActionConvertDaldevelTerminalToPuttyRebexLarge = "BatchActionConvertDaldevelTerminalToPuttyRebexLarge";
+
+		public const string BatchActionConvertDaldevelTerminalToPuttyRebexSmall = "BatchActionConvertDaldevelTerminalToPuttyRebexSmall";
+
+		public const string BatchActionConvertPuttyRebexToDaldevelTerminalLarge = "BatchActionConvertPuttyRebexToDaldevelTerminalLarge";
+
+		public const string BatchActionConvertPuttyRebexToDaldevelTerminalSmall = "BatchActionConvertPuttyRebexToDaldevelTerminalSmall";
+
 		public const string BatchActionCustomAppleScriptLarge = "BatchActionCustomAppleScriptLarge";
 
 		public const string BatchActionCustomAppleScriptSmall = "BatchActionCustomAppleScriptSmall";
+
+		public const string BatchActionDetectMacAddressesLarge = "BatchActionDetectMacAddressesLarge";
+
+		public const string BatchActionDetectMacAddressesSmall = "BatchActionDetectMacAddressesSmall";
 
 		public const string BloggerLarge = "BloggerLarge";
 
@@ -174,6 +186,8 @@ namespace App.Connections
 		public const string SkypeLarge = "SkypeLarge";
 
 		public const string SkypeSmall = "SkypeSmall";
+
+		public const string StatusWarningLarge = "StatusWarningLarge";
 
 		public const string SteamLarge = "SteamLarge";
 

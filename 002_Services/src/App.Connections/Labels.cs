@@ -7,6 +7,12 @@ namespace App.Connections
 	{
 		public const string butBuy = "Buy";
 
+		public const string butNo = "No";
+
+		public const string butYes = "Yes";
+
+		public const string butYesToAll = "Yes to all";
+
 		public const string chkPromptForPassword = "Prompt for password";
 
 		public const string chkPromptForUserName = "Prompt for user name";
@@ -85,7 +91,13 @@ namespace App.Connections
 
 		public const string lblUsers = "Users";
 
+		public const string mnuConvertDaldevelTerminalToPuttyRebex = "Convert Daldevel Terminal to PuTTY/Rebex";
+
+		public const string mnuConvertPuttyRebexToDaldevelTerminal = "Convert PuTTY/Rebex to Daldevel Terminal";
+
 		public const string mnuCustomAppleScript = "Custom AppleScript";
+
+		public const string mnuDetectMacAddresses = "Detect MAC addresses";
 
 		public const string mnuMyDataSourceInfo = "My data source information";
 

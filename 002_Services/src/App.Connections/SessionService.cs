@@ -28,16 +28,22 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// The entry editor is a screen: the console writes which entry it would edit.
+		/// The entry editor is a screen: the console writes which entry it would edit and asks whether to keep the edit (OK).
 		/// </summary>
-		public void EditConnection(Connection connection, bool isNew, bool showSidebar, ConnectionEditMode mode)
+		public DialogResult EditConnection(Connection connection, bool isNew, bool showSidebar, ConnectionEditMode mode)
 		{
 			if (connection == null)
 			{
-				return;
+				return DialogResult.Cancel;
 			}
 
 			ConsoleInteraction.WriteMessage(string.Format("Edit entry: {0} ({1})", connection.Name, connection.ConnectionType));
+			return ConsoleInteraction.Ask("Save the entry?", false) ? DialogResult.OK : DialogResult.Cancel;
+		}
+
+		public bool CanConnect(Connection connection)
+		{
+			return ConnectionPermissions.CanConnect(connection);
 		}
 
 		/// <summary>

@@ -15,6 +15,14 @@ namespace App.Connections
 			get { return ConnectionHelper.CurrentDataSource; }
 		}
 
+		/// <summary>
+		/// The entries the connection list shows: those of the current data source.
+		/// </summary>
+		public Connection[] Connections
+		{
+			get { return ConnectionHelper.ActiveConnections; }
+		}
+
 		public Connection CloneConnection(Connection connection, bool keepIdentity, bool resolveCredentials, bool keepParent)
 		{
 			return connection == null ? null : connection.CloneUnsafe(null);

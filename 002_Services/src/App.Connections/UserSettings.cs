@@ -23,6 +23,9 @@ namespace App.Connections
 
 		public MyAccountSettings MyAccountSettings { get; set; }
 
+		/// <summary>Ids of the entries the user marked as favourites.</summary>
+		public List<Guid> UserFavorites { get; set; } = new List<Guid>();
+
 		internal void Normalize()
 		{
 			MRU = MRU ?? new List<MruList>();

@@ -167,6 +167,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// <summary>Id of the personal credential entry this entry uses.</summary>
 		public string PersonalConnectionID { get; set; } = string.Empty;
 
+		/// <summary>Id of the entry whose private key this entry uses; empty when it holds its own key.</summary>
+		public string PrivateKeyConnectionID { get; set; } = string.Empty;
+
 		public bool PromptCredentials { get; set; }
 
 		public bool DomainHostOverride { get; set; }
@@ -312,6 +315,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public VPNConnection VPN { get; set; } = new VPNConnection();
 
 		public PuttyConnection Putty { get; set; } = new PuttyConnection();
+
+		public TerminalConnection Terminal { get; set; } = new TerminalConnection();
 
 		public VNCConnection VNC { get; set; } = new VNCConnection();
 
@@ -610,6 +615,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			RDP = RDP ?? new RDPConnection();
 			VPN = VPN ?? new VPNConnection();
 			Putty = Putty ?? new PuttyConnection();
+			Terminal = Terminal ?? new TerminalConnection();
 			VNC = VNC ?? new VNCConnection();
 			Ftp = Ftp ?? new FtpConnection();
 			LogMeIn = LogMeIn ?? new LogMeInConnection();

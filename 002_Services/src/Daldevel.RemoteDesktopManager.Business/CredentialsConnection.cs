@@ -29,6 +29,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// <summary>The connection string of a connection string credential.</summary>
 		public string ConnectionString { get; set; } = string.Empty;
 
+		/// <summary>The 1Password data folder, its master password, and the name of the item the entry uses.</summary>
+		public string OnePasswordDatabase { get; set; } = string.Empty;
+
+		public string OnePasswordDatabasePassword { get; set; } = string.Empty;
+
+		public bool OnePasswordAlwaysPromptForPassword { get; set; }
+
+		public string OnePasswordName { get; set; } = string.Empty;
+
 		/// <summary>Take the AuthAnvil settings from the user's account settings.</summary>
 		public bool UseMyAccountSettings { get; set; }
 

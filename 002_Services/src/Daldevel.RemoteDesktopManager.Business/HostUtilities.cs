@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -107,6 +108,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 				return string.Empty;
 			}
 			return host.Substring(dot + 1);
+		}
+
+		/// <summary>The first MAC address (six hexadecimal pairs separated by colons or dashes) in a message, in the colon form; empty when it holds none.</summary>
+		public static string GetDetectedMacAddressFromMessage(string message)
+		{
+			Match match = Regex.Match(message ?? string.Empty, @"\b([0-9A-Fa-f]{2}[:-]){5}[0-9A-Fa-f]{2}\b");
+			return match.Success ? match.Value.Replace('-', ':').ToUpperInvariant() : string.Empty;
 		}
 
 		#endregion

@@ -7,6 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		Default,
 		Normal,
-		EditWindow
+		EditWindow,
+		AsNew
 	}
 }

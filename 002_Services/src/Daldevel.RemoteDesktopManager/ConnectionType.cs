@@ -68,8 +68,10 @@ namespace Daldevel.RemoteDesktopManager
 		VirtualBox = 86,
 		VMRC = 87,
 		XWindow = 88,
+		TerminalNone = 89,
 		ChromeRemoteDesktop = 90,
 		AnyDesk = 91,
+		FortinetSSLVPN = 92,
 		ParallelsRAS = 93,
 		Database = 94
 	}

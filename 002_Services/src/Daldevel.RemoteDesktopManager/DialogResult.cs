@@ -9,6 +9,9 @@ namespace Daldevel.RemoteDesktopManager
 		OK,
 		Cancel,
 		Yes,
-		No
+		No,
+		Button1,
+		Button2,
+		Button3
 	}
 }

@@ -32,7 +32,7 @@ namespace App.Connections {
 			if(!date.HasValue) {
 				return string.Empty;
 			}
-			return date.GetValueOrDefault().ToString(DateFormats.GetDateFormat(false));
+			return date.GetValueOrDefault().ToString(DateFormats.GetDatePattern(false));
 		}
 		public void AppendIfNotEmpty(global::System.Text.StringBuilder content, string title, string subtitle, global::System.Text.StringBuilder builder) {
 			if(content == null || string.IsNullOrEmpty(content.ToString())) {

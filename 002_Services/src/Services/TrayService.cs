@@ -1,7 +1,5 @@
 using Daldevel.RemoteDesktopManager.Business;
 using System.Linq;
-using Daldevel.Server.ApiWrapper.EntityModels;
-using Daldevel.RemoteDesktopManager.Tools.UpdatesAndFeedbacks;
 
 namespace App.Connections
 {

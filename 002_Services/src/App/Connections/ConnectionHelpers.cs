@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Business.FileTransfer;
 using System.Windows.Forms;
 
 namespace App.Connections
@@ -229,7 +228,7 @@ namespace App.Connections
             if (connection == null)
                 return false;
 
-            return connection.ConnectionType == ConnectionType.SshShell
+            return connection.ConnectionType == ConnectionType.SSHShell
                 || connection.ConnectionType == ConnectionType.Telnet
                 || (connection.ConnectionType == ConnectionType.Putty && connection.SubMode == 0);
         }

@@ -30,7 +30,7 @@ namespace App.Connections
         public override ActionOutcome Perform(Daldevel.RemoteDesktopManager.Business.Connection connection, BatchActionArgs data)
         {
             var result = new ActionOutcome { ConnectionId = connection.ID, Status = BatchActionResultStatus.Undefined };
-            ConnectionHelper.CurrentDataSource.PushProgress();
+            ConnectionHelper.CurrentDataSource.OpenBatch();
             try
             {
                 var resultLog = ConnectionHelper.GetDecryptedPassword(connection, true);
@@ -49,10 +49,10 @@ namespace App.Connections
             }
             finally
             {
-                ConnectionHelper.CurrentDataSource.PopProgress();
+                ConnectionHelper.CurrentDataSource.CloseBatch();
             }
 
-            ((ConnectionFilter)AppServices.Dialogs.MainWindow).UpdateUI(false);
+            AppServices.Dialogs.MainForm.Refresh(false);
             return result;
         }
 

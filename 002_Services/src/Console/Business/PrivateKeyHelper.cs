@@ -47,7 +47,7 @@ namespace App.Connections
                 return false;
             }
 
-            ConnectionAddOnEntry helper = ConnectionLabels.GetConnectionHelper(connection);
+            ConnectionAddOnEntry helper = ConnectionLabels.GetHandler(connection);
             if (helper.SupportPrivateKey)
             {
                 return true;

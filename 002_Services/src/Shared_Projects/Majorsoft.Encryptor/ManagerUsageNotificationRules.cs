@@ -124,7 +124,7 @@ namespace App.Connections
 				bool flag2 = descriptor == null || !descriptor.IsIgnorable;
 				if (!flag2)
 				{
-					AppConfig.Current.IgnoredNotificationList.Add(reference.DescriptorID);
+					AppConfig.ActionQueueSettings.IgnoredNotificationList.Add(reference.DescriptorID);
 					NotificationManager.RebuildPendingList();
 				}
 			}
@@ -140,7 +140,7 @@ namespace App.Connections
 			}
 			else
 			{
-				foreach (string text in AppConfig.Current.IgnoredNotificationList)
+				foreach (string text in AppConfig.ActionQueueSettings.IgnoredNotificationList)
 				{
 					bool flag2 = StringUtils.AreCaseInsensitiveEquals(text, reference.DescriptorID);
 					if (flag2)

@@ -5,14 +5,6 @@ namespace App.Connections
 	using System.Collections.Generic;
 	using Daldevel.RemoteDesktopManager;
 	using Daldevel.RemoteDesktopManager.Business;
-	using Daldevel.RemoteDesktopManager.Business.Plugins;
-	using Daldevel.RemoteDesktopManager.Data.DataSource;
-	using Daldevel.RemoteDesktopManager.Data.Platform.Shared;
-	using Daldevel.RemoteDesktopManager.DynamicList;
-	using Daldevel.RemoteDesktopManager.Localizer;
-	using Daldevel.RemoteDesktopManager.Service;
-	using Daldevel.SmartSearchs.Properties;
-	using Daldevel.Utils.Extension;
 	
 	public static class SavedSearchManager
 	{
@@ -77,7 +69,7 @@ namespace App.Connections
 			{
 				return;
 			}
-			Serializer.Serialize(fileName, parameters);
+			Serializer.SerializeToFile(fileName, parameters);
 		}
 		
 		public static ISearchItemHandler GetHandler(SearchItemType searchItemType)

@@ -33,7 +33,7 @@ namespace App.Connections
             k_result.Status = BatchActionResultStatus.Canceled;
 
 
-            ConnectionHelper.CurrentDataSource.StartFullRepositoryTransaction();
+            ConnectionHelper.CurrentDataSource.OpenBatch();
 
             try
             {
@@ -50,9 +50,9 @@ namespace App.Connections
 				switch (m_type)
 				{
 					case BatchActionDaldevelTerminalConnectionType.No_Protocol : c_connection.ConnectionType = ConnectionType.TerminalNone;break;
-					case BatchActionDaldevelTerminalConnectionType.Terminal_Telnet : c_connection.ConnectionType = ConnectionType.TerminelTEL;break;
-					case BatchActionDaldevelTerminalConnectionType.Terminal_SSH2 : c_connection.ConnectionType = ConnectionType.TerminalSSHShell;break;
-					case BatchActionDaldevelTerminalConnectionType.Terminal_RLogin : c_connection.ConnectionType = ConnectionType.TerminelRLogin;break;
+					case BatchActionDaldevelTerminalConnectionType.Terminal_Telnet : c_connection.ConnectionType = ConnectionType.Telnet;break;
+					case BatchActionDaldevelTerminalConnectionType.Terminal_SSH2 : c_connection.ConnectionType = ConnectionType.SSHShell;break;
+					case BatchActionDaldevelTerminalConnectionType.Terminal_RLogin : c_connection.ConnectionType = ConnectionType.RLogin;break;
 				}
 
                 ConnectionHelper.SaveConnection(ConnectionHelper.CurrentDataSource, c_connection, ConnectionDataSourceDestination.Default, true);
@@ -61,7 +61,7 @@ namespace App.Connections
             }
             finally
             {
-                ConnectionHelper.CurrentDataSource.CommitFullRepositoryTransaction();
+                ConnectionHelper.CurrentDataSource.CloseBatch();
             }
 
             AppServices.Dialogs.Flush(false);

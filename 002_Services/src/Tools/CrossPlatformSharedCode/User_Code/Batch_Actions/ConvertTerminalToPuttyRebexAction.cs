@@ -34,7 +34,7 @@ namespace App.Connections
             k_result.Status = BatchActionResultStatus.Canceled;
 
 
-            ConnectionHelper.CurrentDataSource.StartFullRepositoryTransaction();
+            ConnectionHelper.CurrentDataSource.OpenBatch();
 
             try
             {
@@ -62,7 +62,7 @@ namespace App.Connections
             }
             finally
             {
-                ConnectionHelper.CurrentDataSource.CommitFullRepositoryTransaction();
+                ConnectionHelper.CurrentDataSource.CloseBatch();
             }
 
             AppServices.Dialogs.Flush(false);

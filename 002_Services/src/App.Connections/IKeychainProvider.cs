@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// Opens the keychains of an outside password manager.
+	/// </summary>
+	public interface IKeychainProvider
+	{
+	}
+}

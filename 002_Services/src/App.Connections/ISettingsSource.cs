@@ -1,0 +1,9 @@
+namespace App.Connections
+{
+	/// <summary>
+	/// The pieces of the printable entry reports.
+	/// </summary>
+	public interface ISettingsSource
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using Daldevel.RemoteDesktopManager;
+
+namespace App.Connections
+{
+	/// <summary>
+	/// Smart search criterion on the Status of the entries.
+	/// </summary>
+	public class SearchItemHandler08 : SearchItemHandler
+	{
+		public SearchItemHandler08()
+			: base(SearchItemType.Status, c => c.Status)
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// What an import does with an item whose name already exists.
+	/// </summary>
+	public enum OverrideMessageAction
+	{
+		Ask,
+		Skip,
+		SkipAll,
+		DoNotAsk,
+		Cancel
+	}
+}

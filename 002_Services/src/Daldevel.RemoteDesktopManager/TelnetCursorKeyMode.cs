@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// Cursor keys of a PuTTY entry.
+	/// </summary>
+	public enum TelnetCursorKeyMode
+	{
+		Normal,
+		Application
+	}
+}
