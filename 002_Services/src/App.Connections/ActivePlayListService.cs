@@ -1,23 +1,28 @@
+using System.Linq;
 using Daldevel.RemoteDesktopManager;
 
 namespace App.Connections
 {
 	/// <summary>
-	/// The sessions opened in the tabs of the main window (AppServices.ActivePlayList). The console opens
-	/// sessions outside tabs, so the tab list stays empty.
+	/// The sessions opened in the tabs of the main window (AppServices.ActivePlayList): the native sessions
+	/// (SSH, Telnet, RDP) in the tabs of the session tab bar.
 	/// </summary>
 	public class ActivePlayListService
 	{
-		private static readonly ConnectionSlot[] NoSlots = new ConnectionSlot[0];
-
 		public ConnectionSlot[] OpenedDataSourceInfo
 		{
-			get { return NoSlots; }
+			get
+			{
+				return NativeSessions.Sessions.Select((session, index) => new ConnectionSlot { Connection = session.Connection, Index = index, OpenConnectionMode = OpenConnectionMode.Tab, DataSourceGuid = session.DataSourceID, VirtualConnectionId = session.ID, IsOpened = !session.IsClosed }).ToArray();
+			}
 		}
 
+		/// <summary>
+		/// The selected tabs: the console selects every opened tab.
+		/// </summary>
 		public ConnectionSlot[] SelectedSlots
 		{
-			get { return NoSlots; }
+			get { return OpenedDataSourceInfo; }
 		}
 
 		public bool HasSessionOpenned()
@@ -26,7 +31,7 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// The tick of the tick loop (TickScheduler): the sessions of the tabs would be checked here; the console opens no tabs.
+		/// The tick of the tick loop (TickScheduler): the native sessions report their state themselves.
 		/// </summary>
 		public void Tick()
 		{

@@ -741,7 +741,7 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// The entry editor: writes the entry it would show; the edit is not confirmed.
+		/// The entry editor: writes the entry it would show and asks whether to keep it as it is (no by default).
 		/// </summary>
 		public object ShowConnectionEditor(ConnectionEditRequest request)
 		{
@@ -751,7 +751,7 @@ namespace App.Connections
 				ShowMessage(string.Format("{0} entry: {1} ({2})", request.IsNew ? "New" : "Edit", request.Connection.Name, request.Connection.ConnectionType), false);
 			}
 
-			result.Edited = false;
+			result.Edited = ConsoleInteraction.Ask("Save the entry?", false);
 			return result;
 		}
 

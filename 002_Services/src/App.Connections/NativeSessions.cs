@@ -50,6 +50,20 @@ namespace App.Connections
 			get { return tabView; }
 		}
 
+		/// <summary>
+		/// The opened sessions, in the order of their tabs.
+		/// </summary>
+		public static NativeSession[] Sessions
+		{
+			get
+			{
+				lock (sessions)
+				{
+					return sessions.ToArray();
+				}
+			}
+		}
+
 		public static bool HasNativeView(ConnectionType connectionType)
 		{
 			return connectionType == ConnectionType.SSHShell || connectionType == ConnectionType.Telnet || connectionType == ConnectionType.RDPConfigured;
@@ -239,7 +253,7 @@ namespace App.Connections
 
 			public override void Error(int code)
 			{
-				session.Report(session.Status, "error " + code);
+				session.Report(session.Status, ConnectionHelpers.GetSshErrorMessage((SshTerminalConnectionEventCode)code, "error " + code));
 			}
 
 			public override void ServerMismatch(string fingerPrint)

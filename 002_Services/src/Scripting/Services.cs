@@ -18,6 +18,73 @@ namespace App.Connections
 
 		public static string CurrentVariable;
 
+		/// <summary>
+		/// Registers the variables the resolvers below give (the global ones need no entry) and the samples.
+		/// </summary>
+		static VariableExpander()
+		{
+			VariableMode[] all = new VariableMode[0];
+			AddGlobal("APPLICATION_PATH", "Folder of the application", ResolveApplicationPath);
+			AddGlobal("SCREEN_WIDTH", "Width of the screen", ResolveScreenWidth);
+			AddGlobal("SCREEN_HEIGHT", "Height of the screen", ResolveScreenHeight);
+			AddGlobal("WORKING_AREA_WIDTH", "Width of the working area of the screen", ResolveWorkingAreaWidth);
+			AddGlobal("WORKING_AREA_HEIGHT", "Height of the working area of the screen", ResolveWorkingAreaHeight);
+			AddGlobal("APPLICATION", "Name of the application", ResolveApplicationName);
+			AddGlobal("APPLICATION_VERSION", "Version of the application", ResolveApplicationVersion);
+			AddGlobal("DATA_SOURCE", "Name of the data source of the session", ResolveSessionDataSourceName);
+			AddGlobal("DATE", "Current date", ResolveDate);
+			AddGlobal("DATE_ENCODED", "Current date without separators", ResolveDateEncoded);
+			AddGlobal("TIME", "Current time", ResolveTime);
+			AddGlobal("TIME_ENCODED", "Current time without separators", ResolveTimeEncoded);
+			AddGlobal("TIME_WITH_SECONDS", "Current time with the seconds", ResolveTimeWithSeconds);
+			AddGlobal("TIME_SECONDS_ENCODED", "Current time with the seconds, without separators", ResolveTimeWithSecondsEncoded);
+			AddGlobal("COMPUTER_NAME", "Name of this computer", ResolveMachineName);
+			AddGlobal("DATASOURCE_USERNAME", "User name of the data source", ResolveDataSourceUserName);
+			AddGlobal("DATASOURCE_NAME", "Name of the data source", ResolveDataSourceName);
+			AddGlobal("DATASOURCE_DOMAIN", "Domain of the data source user", ResolveDataSourceDomain);
+			AddGlobal("DATASOURCE_PASSWORD", "Password of the data source user", ResolveDataSourcePassword);
+			AddGlobal("USER_EMAIL", "Email of the data source user", ResolveDataSourceUserEmail);
+			AddGlobal("FIRSTNAME", "First name of the data source user", ResolveDataSourceUserFirstName);
+			AddGlobal("LASTNAME", "Last name of the data source user", ResolveDataSourceUserLastName);
+			AddGlobal("PHONE", "Phone of the data source user", ResolveDataSourceUserPhone);
+			AddGlobal("CLIPBOARD", "Text of the clipboard", ResolveClipboard);
+			AddGlobal("LAST_ERROR", "Last error message", ResolveLastError);
+			AddVariable("NAME", "Name of the entry", string.Empty, all, ResolveName);
+			AddVariable("HOST", "Host of the entry", string.Empty, all, ResolveHost);
+			AddVariable("HOST_SHORT", "Host of the entry up to its first dot", string.Empty, all, ResolveHostShort);
+			AddVariable("HOST_WITH_PORT", "Host and port of the entry", string.Empty, all, ResolveHostWithPort);
+			AddVariable("PORT", "Port of the entry", string.Empty, all, ResolvePort);
+			AddVariable("IP", "IP address of the entry", string.Empty, all, ResolveIP);
+			AddVariable("IPV4", "IP address of the entry", string.Empty, all, ResolveIP);
+			AddVariable("MAC", "MAC address of the entry", string.Empty, all, ResolveMAC);
+			AddVariable("MACHINE_NAME", "Machine name of the entry", string.Empty, all, ResolveHostMachineName);
+			AddVariable("VIRTUAL_MACHINE_NAME", "Virtual machine name of the entry", string.Empty, all, ResolveVirtualMachineName);
+			AddVariable("SERIAL_NUMBER", "Serial number of the entry", string.Empty, all, ResolveSerialNumber);
+			AddVariable("SERVICE_TAG", "Service tag of the entry", string.Empty, all, ResolveServiceTag);
+			AddVariable("CUSTOM_FIELD1", "First custom field of the entry", string.Empty, all, ResolveCustomField1);
+			AddVariable("CUSTOM_FIELD2", "Second custom field of the entry", string.Empty, all, ResolveCustomField2);
+			AddVariable("CUSTOM_FIELD3", "Third custom field of the entry", string.Empty, all, ResolveCustomField3);
+			AddVariable("CUSTOM_FIELD4", "Fourth custom field of the entry", string.Empty, all, ResolveCustomField4);
+			AddVariable("CUSTOM_FIELD5", "Fifth custom field of the entry", string.Empty, all, ResolveCustomField5);
+			AddVariable("EMAIL", "Email of the entry", string.Empty, all, ResolveEmail);
+			AddVariable("COMPANY", "Company of the entry", string.Empty, all, ResolveCompany);
+			AddVariable("LOCATION", "Location of the entry", string.Empty, all, ResolveLocation);
+			AddVariable("CONTACT_NAME", "User name of the contact of the entry", string.Empty, all, ResolveContactName);
+			AddVariable("CONTACT_DOMAIN", "Domain of the contact of the entry", string.Empty, all, ResolveContactDomain);
+			AddVariable("CONTACT_PASSWORD", "Password of the contact of the entry", string.Empty, all, ResolveContactPassword);
+			AddVariable("VPN_USERNAME", "VPN user name of the entry", string.Empty, all, ResolveVpnUserName);
+			AddVariable("VPN_PASSWORD", "VPN password of the entry", string.Empty, all, ResolveVpnPassword);
+			AddVariable("VPN_DOMAIN", "VPN domain of the entry", string.Empty, all, ResolveVpnDomain);
+			AddVariable("VPN_NAME", "VPN name of the entry", string.Empty, all, ResolveVpnName);
+			AddVariable("MACRO_PASSWORD", "Password of the typing macro of the entry", string.Empty, all, ResolveTypingMacroPassword);
+			AddVariable("TOOLS_USERNAME", "User name of the tools of the entry", string.Empty, all, ResolveToolsUserName);
+			AddVariable("TOOLS_DOMAIN", "Domain of the tools of the entry", string.Empty, all, ResolveToolsDomain);
+			AddVariable("TOOLS_PASSWORD", "Password of the tools of the entry", string.Empty, all, ResolveToolsPassword);
+			AddVariable("SERVER_MANAGEMENT_URL", "Server management URL of the entry", string.Empty, all, ResolveServerManagementUrl);
+			AddVariable("SERVER_MANAGEMENT_HOST", "Host of the server management URL of the entry", string.Empty, all, ResolveServerManagementHostName);
+			InitializeSamples();
+		}
+
 		public static VariableSample[] Samples
 		{
 			get { return s_samples.ToArray(); }
@@ -294,7 +361,7 @@ namespace App.Connections
 			if (p_strText.Contains(StringTable.ReadString(31075)))
 				return true;
 
-			return !p_strText.Contains(StringTable.ReadString(31078));
+			return p_strText.Contains(StringTable.ReadString(31078));
 		}
 
 		public static string ReplaceCustomVariable(string p_strText, string p_strValue)
@@ -601,6 +668,11 @@ namespace App.Connections
 			}
 
 			return strNewValue;
+		}
+
+		private static void AddGlobal(string p_strName, string p_strDescription, VariableResolver p_oResolver)
+		{
+			AddVariable2(p_strName, p_strDescription, string.Empty, new VariableMode[0], p_oResolver, false, true);
 		}
 
 		private static void InitializeSamples()

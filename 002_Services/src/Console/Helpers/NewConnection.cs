@@ -30,7 +30,7 @@ namespace App.Connections
                     }
                 case "RDP":
                     {
-                        connection = ConnectionHelper.CreateConnection(ConnectionType.SSHShell, true);
+                        connection = ConnectionHelper.CreateConnection(ConnectionType.RDPConfigured, true);
                         break;
                     }
                 default:

@@ -214,6 +214,7 @@ namespace App.Connections
 		public static void Initialize(string[] args)
 		{
 			AppServices.Dialogs.Initialize();
+			PlayListManager.OpenDefaultPlayList();
 
 			if (!ScriptHost.IsPowerShell)
 			{
