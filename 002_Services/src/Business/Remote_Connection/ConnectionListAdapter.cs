@@ -30,7 +30,9 @@ namespace App.Connections
 
 		public bool Remove(Connection connection)
 		{
-			return FavoriteConnections.IsUserFavorite(connection);
+			bool removed = FavoriteConnections.IsUserFavorite(connection);
+			FavoriteConnections.RemoveFavorite(connection);
+			return removed;
 		}
 
 		public bool IsAvailable(Connection connection)
@@ -40,7 +42,7 @@ namespace App.Connections
 
 		public void Update(Connection connection)
 		{
-			FavoriteConnections.RemoveFavorite(connection);
+			// The favourites are kept by id: an updated entry stays a favourite.
 		}
 	}
 }

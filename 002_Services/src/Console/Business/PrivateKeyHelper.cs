@@ -48,7 +48,7 @@ namespace App.Connections
             }
 
             ConnectionAddOnEntry helper = ConnectionLabels.GetHandler(connection);
-            if (helper.SupportPrivateKey)
+            if (helper != null && helper.SupportPrivateKey)
             {
                 return true;
             }
