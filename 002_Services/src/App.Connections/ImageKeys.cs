@@ -53,6 +53,10 @@ namespace App.Connections
 
 		public const string DashboardFtpLarge = "DashboardFtpLarge";
 
+		public const string DashboardMariaDBLarge = "DashboardMariaDBLarge";
+
+		public const string DashboardMySQLLarge = "DashboardMySQLLarge";
+
 		public const string DashboardRDMOLarge = "DashboardRDMOLarge";
 
 		public const string DashboardRDMSLarge = "DashboardRDMSLarge";
@@ -70,6 +74,14 @@ namespace App.Connections
 		public const string DataSourceFtpLarge = "DataSourceFtpLarge";
 
 		public const string DataSourceFtpSmall = "DataSourceFtpSmall";
+
+		public const string DataSourceMariaDBLarge = "DataSourceMariaDBLarge";
+
+		public const string DataSourceMariaDBSmall = "DataSourceMariaDBSmall";
+
+		public const string DataSourceMySQLLarge = "DataSourceMySQLLarge";
+
+		public const string DataSourceMySQLSmall = "DataSourceMySQLSmall";
 
 		public const string DataSourceRDMOLarge = "DataSourceRDMOLarge";
 
@@ -164,6 +176,16 @@ namespace App.Connections
 		public const string RoyalBankLarge = "RoyalBankLarge";
 
 		public const string SalesforceLarge = "SalesforceLarge";
+
+		public const string SectionDriveLarge = "SectionDriveLarge";
+
+		public const string SectionHardwareLarge = "SectionHardwareLarge";
+
+		public const string SectionNetworkLarge = "SectionNetworkLarge";
+
+		public const string SectionSerialLarge = "SectionSerialLarge";
+
+		public const string SectionUserLarge = "SectionUserLarge";
 
 		public const string SecureCRTLarge = "SecureCRTLarge";
 
