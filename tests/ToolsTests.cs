@@ -50,13 +50,16 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
-		public void EditedDefaultPrivateKeyTemplateIsSavedOnlyWhenConfirmed()
+		public void EditedTemplatesAreSavedToTheirOwnFilesOnlyWhenConfirmed()
 		{
 			Answer("n\n", () => TemplateManager.EditDefaultPrivateKeyTemplate());
 			Assert.Null(TemplateManager.LoadDefaultPrivateKeyTemplate(true));
 
 			Assert.True(Answer("y\n", () => TemplateManager.EditDefaultPrivateKeyTemplate()));
 			Assert.Equal(CredentialResolverConnectionType.SshKey, TemplateManager.LoadDefaultPrivateKeyTemplate(true).Credentials.CredentialType);
+			Assert.True(Answer("y\n", () => TemplateManager.EditTemplate("Telnet", "Lab")));
+			Assert.True(TemplateManager.TemplateFileExists("Telnet", "Lab"));
+			Assert.False(TemplateManager.TemplateFileExists("Telnet", null));
 		}
 
 		[Fact]

@@ -354,7 +354,7 @@ namespace App.Connections
                 return false;
             }
 
-            SaveTemplate(typeId, local);
+            SaveTemplate(typeId, templateName, local);
 
             return true;
         }
@@ -563,10 +563,10 @@ namespace App.Connections
             return Path.Combine(AppPaths.BaseFolder, StringTable.ReadString(43172));
         }
 
-        private static void SaveTemplate(string typeId, Connection connection)
+        private static void SaveTemplate(string typeId, string templateName, Connection connection)
         {
             Connection[] result = new Connection[1] { connection };
-            ConnectionOperations.SaveToFile(GetTemplatePath(typeId, null), result, true, true, false, null, false);
+            ConnectionOperations.SaveToFile(GetTemplatePath(typeId, templateName), result, true, true, false, null, false);
         }
 
         private static void SaveDefaultTemplate(Connection connection)
