@@ -1,11 +1,14 @@
 using System;
+using System.Linq;
 using System.Text;
+using Daldevel.RemoteDesktopManager.Business;
 using Rebex.Net;
 
 namespace App.Connections
 {
 	/// <summary>
 	/// Loads the SSH private key of an entry: from its file when one is named, else from the key data kept in the entry.
+	/// Types the macros of an entry in typing mode: through its opened RDP view rather than as keystrokes of the system.
 	/// </summary>
 	public static class KeyLoader
 	{
@@ -28,6 +31,31 @@ namespace App.Connections
 				AppServices.ErrorLogger.LogError(ex);
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// True when the entry is opened in an RDP view, which types the macro into its session itself.
+		/// </summary>
+		public static bool SupportsTypingMode(Connection connection)
+		{
+			return GetTypingSession(connection) != null;
+		}
+
+		/// <summary>
+		/// Types the macros into the entry's RDP session.
+		/// </summary>
+		public static void SendMacroInTypingMode(Connection connection, string[] macros)
+		{
+			NativeSessions.NativeSession session = GetTypingSession(connection);
+			foreach (string macro in macros)
+			{
+				session.Rdp.SendKeystrokes(macro);
+			}
+		}
+
+		private static NativeSessions.NativeSession GetTypingSession(Connection connection)
+		{
+			return connection == null ? null : NativeSessions.Sessions.FirstOrDefault(session => session.Rdp != null && !session.IsClosed && session.Connection.ID == connection.ID);
 		}
 	}
 }

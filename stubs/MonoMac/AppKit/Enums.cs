@@ -7,7 +7,7 @@ namespace MonoMac.AppKit
 	public enum NSApplicationActivationOptions { ActivateAllWindows = 1, ActivateIgnoringOtherApps = 2 }
 
 	[Flags]
-	public enum NSEventModifierMask : uint { ShiftKeyMask = 131072, ControlKeyMask = 262144 }
+	public enum NSEventModifierMask : uint { ShiftKeyMask = 131072, ControlKeyMask = 262144, AlternateKeyMask = 524288, CommandKeyMask = 1048576 }
 }
 
 namespace MonoMac.AppKit

@@ -51,6 +51,19 @@ namespace MonoMac.AppKit
 			return running.ToArray();
 		}
 
+		/// <summary>The application of the process <paramref name="pid"/>; null when no such process runs.</summary>
+		public static NSRunningApplication GetRunningApplication(int pid)
+		{
+			try
+			{
+				return new NSRunningApplication(Process.GetProcessById(pid).Id);
+			}
+			catch (ArgumentException)
+			{
+				return null;
+			}
+		}
+
 		/// <summary>The windows of another process can't be brought forward here: activation has nothing to do and succeeds.</summary>
 		public bool Activate(NSApplicationActivationOptions options)
 		{
