@@ -1,7 +1,9 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using MonoMac.Foundation;
@@ -202,6 +204,58 @@ namespace App.Connections.Tests
 			Assert.Equal(IntPtr.Zero, Marshal.OffsetOf(typeof(EventDataUnion), "KeyboardData"));
 			Assert.Equal(IntPtr.Zero, Marshal.OffsetOf(typeof(EventDataUnion), "MouseData"));
 			Assert.Equal(0x0304, entry.Payload.KeyboardData.KeyCode);
+		}
+
+		[Fact]
+		public void AMacroWithItsTokensAndSubstitutionsBecomesTheKeysSent()
+		{
+			Connection connection = new Connection { Name = "vnc", ConnectionType = ConnectionType.VNC, Host = "127.0.0.1", HostUserName = "alice", HostDomain = "LAB", UserNameFormat = ConnectionUserNameFormat.Username, HostPassword = "p%s" };
+			connection.Events.AfterConnectionTypingMacroPassword = "mp";
+			string[] expected = { "sendKeys: LAB\\alice", "sendKey:modifiers:isDown: 48 0 True", "sendKey:modifiers:isDown: 48 0 False", "sendKeys: p", "sendKeys: %", "sendKeys: s", "sendKey:modifiers:isDown: 48 131072 True", "sendKey:modifiers:isDown: 48 131072 False", "sendKey:modifiers:isDown: 96 0 True", "sendKey:modifiers:isDown: 96 0 False", "sendKeys: mp", "sendKey:modifiers:isDown: 36 0 True", "sendKey:modifiers:isDown: 36 0 False" };
+
+			Assert.Equal(expected, RunMacro("$DOMAIN$\\$USERNAME${TAB}$PASSWORD$+{TAB}{F5}$MACRO_PASSWORD${ENTER}", connection, expected.Length));
+		}
+
+		[Fact]
+		public void AMacroWhoseWindowIsNotFoundAsksAndTypesTheRestWhereTheFocusIs()
+		{
+			TextReader input = Console.In;
+			Console.SetIn(new StringReader(string.Empty));
+			string[] sent = null;
+			string output = InProcess.CaptureOutput(() => sent = RunMacro("{WINDOW:Nowhere}x", null, 1));
+			Console.SetIn(input);
+
+			Assert.Contains(string.Format(ErrorMessages.UnableToFindAWindowContainingTheTitleX, "Nowhere"), output);
+			Assert.Equal(new[] { "sendKeys: x" }, sent);
+		}
+
+		[Fact]
+		public void AMacroOfAnEntryOpenedInTheRdpViewIsTypedByTheView()
+		{
+			Connection connection = new Connection { Name = "rdp", ConnectionType = ConnectionType.RDPConfigured, Host = "127.0.0.1", HostUserName = "bob" };
+			NativeSessions.NativeSession session = NativeSessions.Open(connection);
+			new ConnectionProxy().OpenConnection("$USERNAME${ENTER}", 0, 0, connection, true);
+			session.Close();
+
+			Assert.Contains("sendKeystrokes: bob{ENTER}", API.Messaging.SentTo(session.Rdp.Handle));
+		}
+
+		/// <summary>
+		/// Runs the macro of the entry as the program does, and gives the messages the native keystroke injector then received.
+		/// </summary>
+		private static string[] RunMacro(string macro, Connection connection, int count)
+		{
+			string unused = InProcess.Home;
+			IntPtr injector = ((KeyboardSender)TypingMacros.Keyboard).Helper.Handle;
+			int before = API.Messaging.SentTo(injector).Length;
+			new ConnectionProxy().OpenConnection(macro, 0, 0, connection, true);
+			for (int wait = 0; wait < 100 && API.Messaging.SentTo(injector).Length < before + count; wait++)
+			{
+				Thread.Sleep(50);
+			}
+
+			Thread.Sleep(100);
+			return API.Messaging.SentTo(injector).Skip(before).ToArray();
 		}
 	}
 }
