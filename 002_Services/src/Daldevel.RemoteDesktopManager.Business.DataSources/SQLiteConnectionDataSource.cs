@@ -9,7 +9,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	/// <summary>
 	/// A data source kept in a local SQLite database file (one user, no server).
-	/// The tables are created by the upgrade steps (Version, Connection, DataSourceSettings); entries are stored
+	/// The tables are created by the upgrade steps (Version, Connection, DataSourceSettings, documents, to-do items); entries are stored
 	/// as their serialized XML, encrypted by the active security provider.
 	/// </summary>
 	[Serializable]
@@ -193,6 +193,69 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				"created_by TEXT, " +
 				"modified_by TEXT)");
 			AddUpgradeStep("CREATE TABLE IF NOT EXISTS DataSourceSettings (ConnectionType TEXT NOT NULL PRIMARY KEY, Settings TEXT)");
+			AddUpgradeStep("CREATE TABLE IF NOT EXISTS Attach (" +
+				"ID TEXT NOT NULL COLLATE NOCASE PRIMARY KEY, " +
+				"ConnectionID TEXT COLLATE NOCASE, " +
+				"Data TEXT, " +
+				"LastModified DATETIME, " +
+				"ModifiedBy TEXT, " +
+				"Content BLOB, " +
+				"Size INTEGER, " +
+				"Flags INTEGER, " +
+				"GroupName TEXT, " +
+				"SecurityGroup TEXT COLLATE NOCASE, " +
+				"IsPrivate INTEGER, " +
+				"HistoryID TEXT, " +
+				"PrivateSubType TEXT)");
+			AddUpgradeStep("CREATE VIEW IF NOT EXISTS Attachments AS SELECT ID, ConnectionID, Data AS FileName, Content FROM Attach");
+			AddUpgradeStep("CREATE TABLE IF NOT EXISTS Todo (" +
+				"ID TEXT NOT NULL COLLATE NOCASE PRIMARY KEY, " +
+				"ConnectionID TEXT COLLATE NOCASE, " +
+				"Name TEXT, " +
+				"Description TEXT, " +
+				"Data TEXT, " +
+				"DueDate DATETIME, " +
+				"Priority INTEGER NOT NULL DEFAULT 0, " +
+				"CreationTime DATETIME, " +
+				"UpdateTime DATETIME, " +
+				"OwnerID TEXT, " +
+				"PrimaryTodoUsersID TEXT, " +
+				"CreatedBy TEXT, " +
+				"ModifiedBy TEXT, " +
+				"Active INTEGER NOT NULL DEFAULT 1)");
+			AddUpgradeStep("CREATE TABLE IF NOT EXISTS TodoUser (" +
+				"ID TEXT NOT NULL COLLATE NOCASE PRIMARY KEY, " +
+				"TodoID TEXT COLLATE NOCASE, " +
+				"ConnID TEXT COLLATE NOCASE, " +
+				"UserInfoID TEXT COLLATE NOCASE, " +
+				"Comment TEXT, " +
+				"Status INTEGER NOT NULL DEFAULT 0, " +
+				"CreationTime DATETIME, " +
+				"UpdateTime DATETIME)");
+			AddUpgradeStep("CREATE VIEW IF NOT EXISTS TodoList AS SELECT t.*, u.ID AS TodoUsersID, u.TodoID AS TodoUsersTodoID, " +
+				"u.ConnID AS TodoUsersConnectionID, u.UserInfoID AS TodoUsersUserInfoID, u.Comment AS TodoUsersComment, u.Status AS TodoUsersStatus, " +
+				"u.CreationTime AS TodoUsersCreationTime, u.UpdateTime AS TodoUsersUpdateTime FROM Todo t LEFT JOIN TodoUser u ON u.TodoID = t.ID");
+		}
+
+		/// <summary>
+		/// The documents of the entries (table Attach, read by SQLiteAttachmentDataSource through the view Attachments).
+		/// </summary>
+		protected override AttachmentDataSourceBase CreateSchemaBuilder()
+		{
+			return new SQLiteAttachmentDataSource();
+		}
+
+		/// <summary>
+		/// The to-do items of the entries (tables Todo and TodoUser, read through the view TodoList).
+		/// </summary>
+		protected override RepositoryBase CreateTypeMapper()
+		{
+			return new WebPage();
+		}
+
+		protected override CommandBuilder CreateCommandBuilder()
+		{
+			return new SqliteInfoReport();
 		}
 
 		/// <summary>

@@ -64,7 +64,7 @@ namespace App.Connections
                 {
                     parameters.Add(Database.CreateParameter(StringTable.ReadString(593719) + parameterCount.ToString(), Database.ToDbValue(x)));
                     parameterCount += 1;
-                    filterListID = filterListID == null ? StringTable.ReadString(6969) : filterListID + StringTable.ReadString(79961);
+                    filterListID = (filterListID == null ? string.Empty : filterListID + StringTable.ReadString(56572)) + parameters[parameters.Count - 1].ParameterName;
                 });
 
                 if (parameter.UserInfoID.Length == 1)
@@ -85,7 +85,7 @@ namespace App.Connections
                 {
                     parameters.Add(Database.CreateParameter(StringTable.ReadString(226336) + parameterCount.ToString(), x));
                     parameterCount += 1;
-                    filterListStatus = filterListStatus == null ? StringTable.ReadString(6969) : filterListStatus + StringTable.ReadString(79961);
+                    filterListStatus = (filterListStatus == null ? string.Empty : filterListStatus + StringTable.ReadString(56572)) + parameters[parameters.Count - 1].ParameterName;
                 });
 
                 if (parameter.Status.Length == 1)
