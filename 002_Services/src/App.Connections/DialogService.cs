@@ -44,11 +44,11 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// The window that flashes when the data source changed: none in the console form.
+		/// The window that flashes when the data source changed: the console form's one window (an entry saved offline refreshes it).
 		/// </summary>
 		public ConnectionFilter AlertWindow
 		{
-			get { return null; }
+			get { return mainForm; }
 		}
 
 		public bool IsMainWindowLoaded
@@ -816,7 +816,9 @@ namespace App.Connections
 			}
 
 			ShowMessage(string.Format("{0} offline change(s) to synchronize.", syncItems.Count), false);
-			return ConsoleInteraction.Ask("Apply the offline changes?", true);
+			bool apply = ConsoleInteraction.Ask("Apply the offline changes?", true);
+			syncItems.ForEach(item => item.Accept = apply);
+			return apply;
 		}
 
 		public void ShowSaveFileDialog(string filter, string fileName, bool overwritePrompt, bool addExtension, Action<string> onFileSelected, bool modal)

@@ -124,6 +124,21 @@ INSERT OR Ignore INTO OfflineContent(OfflineContentID, OfflineContentGenericData
 ");
 
             CacheQueries.Add("SELECT COUNT(*) FROM [OfflineConnection]");
+            CacheQueries.Add(@"
+CREATE VIEW IF NOT EXISTS [OfflineEntry] AS SELECT OfflineContentID AS ID FROM OfflineContent;
+CREATE TRIGGER IF NOT EXISTS [OfflineEntryDelete] INSTEAD OF DELETE ON [OfflineEntry]
+BEGIN
+      DELETE FROM OfflineContent WHERE OfflineContentID = old.ID;
+END
+");
+            CacheQueries.Add(@"
+CREATE VIEW IF NOT EXISTS [Revision] AS SELECT OfflineCacheVersion AS Version FROM OfflineCache WHERE OfflineCacheID = 'ConnectionRow';
+CREATE TRIGGER IF NOT EXISTS [RevisionInsert] INSTEAD OF INSERT ON [Revision]
+BEGIN
+      INSERT OR REPLACE INTO OfflineCache (OfflineCacheID, OfflineCacheVersion, OfflineCacheDate)
+      VALUES ('ConnectionRow', new.Version, (SELECT OfflineCacheDate FROM OfflineCache WHERE OfflineCacheID = 'ConnectionRow'));
+END
+");
         }
 
         private bool TryDeleteOfflineFile(Action<string> logMessage = null)
