@@ -29,6 +29,7 @@ namespace App.Connections
 		private static readonly CultureFormatService currentCulture = new CultureFormatService();
 		private static readonly DisplayService displayService = new DisplayService();
 		private static readonly EncryptionService encryption = new EncryptionService();
+		private static readonly CryptoService crypto = new CryptoService();
 		private static readonly ManagerService manager = new ManagerService();
 		private static readonly SecurityService security = new SecurityService();
 		private static readonly LicensingService licensing = new LicensingService();
@@ -41,6 +42,8 @@ namespace App.Connections
 		private static readonly StorageKeys storageKeys = new StorageKeys();
 		private static readonly UiStateService uiState = new UiStateService();
 		private static readonly VaultService vaultService = new VaultService();
+		private static readonly TerminalFactoryService terminalFactory = new TerminalFactoryService();
+		private static readonly ImageEncoderService imageEncoder = new ImageEncoderService();
 
 		#endregion
 
@@ -160,6 +163,11 @@ namespace App.Connections
 			get { return encryption; }
 		}
 
+		public static CryptoService Crypto
+		{
+			get { return crypto; }
+		}
+
 		public static IManagerService Manager
 		{
 			get { return manager; }
@@ -236,6 +244,16 @@ namespace App.Connections
 		public static VaultService VaultService
 		{
 			get { return vaultService; }
+		}
+
+		public static TerminalFactoryService TerminalFactory
+		{
+			get { return terminalFactory; }
+		}
+
+		public static ImageEncoderService ImageEncoder
+		{
+			get { return imageEncoder; }
 		}
 
 		#endregion

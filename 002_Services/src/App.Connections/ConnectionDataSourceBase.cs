@@ -296,6 +296,16 @@ namespace App.Connections
 			get { return !IsSecurityEnabled || SecurityContext.IsAdministrator; }
 		}
 
+		public bool AdministratorAccess
+		{
+			get { return HasManagementRights; }
+		}
+
+		public Guid? ActiveUserID
+		{
+			get { return SecurityContext.UserInfoID; }
+		}
+
 		public virtual bool CanAccessAll
 		{
 			get { return HasManagementRights; }
@@ -924,6 +934,38 @@ namespace App.Connections
 		public virtual SaveInfoItem[] SaveSettings(SubscriptionEntity[] selectedSubscriptions)
 		{
 			return new SaveInfoItem[0];
+		}
+
+		#endregion
+
+		#region Date display
+
+		/// <summary>
+		/// How the dates of this data source's users are shown (HumanizeOptions gives its own).
+		/// </summary>
+		public virtual bool UseRelativeDates
+		{
+			get { return false; }
+		}
+
+		public virtual bool ShowSeconds
+		{
+			get { return false; }
+		}
+
+		public virtual bool UseLocalTime
+		{
+			get { return true; }
+		}
+
+		public virtual bool AllowNegativeSpans
+		{
+			get { return false; }
+		}
+
+		public virtual bool IncludeWeeks
+		{
+			get { return false; }
 		}
 
 		#endregion

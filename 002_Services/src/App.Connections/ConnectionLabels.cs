@@ -306,6 +306,40 @@ namespace App.Connections
 			}
 		}
 
+		/// <summary>The port of the entry's host: the one set on the entry, else the default port of its type (0 when it has none).</summary>
+		public static int GetPortOrDefault(Connection connection)
+		{
+			if (connection == null)
+			{
+				return 0;
+			}
+
+			if (connection.HostPort > 0)
+			{
+				return connection.HostPort;
+			}
+
+			switch (connection.ConnectionType)
+			{
+				case ConnectionType.RDPConfigured:
+				case ConnectionType.RDPFilename:
+					return 3389;
+				case ConnectionType.VNC:
+				case ConnectionType.AppleRemoteDesktop:
+					return 5900;
+				case ConnectionType.SSHShell:
+				case ConnectionType.SFTP:
+				case ConnectionType.SCP:
+					return 22;
+				case ConnectionType.Telnet:
+					return 23;
+				case ConnectionType.FTP:
+					return 21;
+				default:
+					return 0;
+			}
+		}
+
 		/// <summary>The private key a credential entry holds; null when it holds none.</summary>
 		public static DataPrivateKey GetPrivateKey(Connection connection, bool replaceVariables)
 		{
@@ -323,6 +357,33 @@ namespace App.Connections
 				PrivateKey = connection.Credentials.PrivateKeyData,
 				PassPhrase = Expand(connection.Credentials.PrivateKeyPassPhrase, connection, replaceVariables)
 			};
+		}
+
+		/// <summary>The private key the entry holds itself, without following a link to another entry; null when it holds none.</summary>
+		public static DataPrivateKey TryFromConnectionOnly(Connection connection, bool replaceVariables)
+		{
+			if (connection == null || string.IsNullOrEmpty(connection.Credentials.PrivateKeyData))
+			{
+				return null;
+			}
+
+			return new DataPrivateKey
+			{
+				PrivateKey = connection.Credentials.PrivateKeyData,
+				PassPhrase = Expand(connection.Credentials.PrivateKeyPassPhrase, connection, replaceVariables)
+			};
+		}
+
+		/// <summary>Copies the private key (and its pass phrase) into the entry's own credentials.</summary>
+		public static void ApplyPrivateKey(Connection connection, DataPrivateKey privateKey)
+		{
+			if (connection == null || privateKey == null)
+			{
+				return;
+			}
+
+			connection.Credentials.PrivateKeyData = privateKey.PrivateKey;
+			connection.Credentials.PrivateKeyPassPhrase = privateKey.PassPhrase;
 		}
 
 		/// <summary>The connection string a credential entry holds; null when it holds none.</summary>

@@ -15,7 +15,7 @@ namespace App.Connections
 	/// (errors and warnings on the standard error), a question reads its answer from the standard input and takes
 	/// its default answer when there is none, a wait runs its work, and a screen writes what it would show.
 	/// </summary>
-	public class DialogService
+	public partial class DialogService
 	{
 		#region Fields
 
@@ -487,6 +487,20 @@ namespace App.Connections
 		}
 
 		/// <summary>
+		/// Asks for the user name (when it may be changed) and password of a database; cancelled at the end of the input.
+		/// </summary>
+		public DatabaseCredentials ShowCredentialsDialog(string userName, bool userNameEditable, string database)
+		{
+			DatabaseCredentials result = new DatabaseCredentials();
+			string name = userNameEditable ? ConsoleInteraction.ReadValue("User name (" + database + ")", userName) : userName;
+			string secret = name == null ? null : ConsoleInteraction.ReadValue("Password (" + database + ")", string.Empty);
+			result.Cancel = secret == null;
+			result.UserName = name;
+			result.Password = Daldevel.Utils.StringUtils.ToSecureString(secret ?? string.Empty);
+			return result;
+		}
+
+		/// <summary>
 		/// Asks for the credentials of a remote session.
 		/// </summary>
 		public CredentialResult PromptCredentials(string userName, string domain, string password)
@@ -741,7 +755,7 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// The entry editor: writes the entry it would show; the edit is not confirmed.
+		/// The entry editor: writes the entry it would show and asks whether to keep it as it is (no by default).
 		/// </summary>
 		public object ShowConnectionEditor(ConnectionEditRequest request)
 		{
@@ -751,7 +765,7 @@ namespace App.Connections
 				ShowMessage(string.Format("{0} entry: {1} ({2})", request.IsNew ? "New" : "Edit", request.Connection.Name, request.Connection.ConnectionType), false);
 			}
 
-			result.Edited = false;
+			result.Edited = ConsoleInteraction.Ask("Save the entry?", false);
 			return result;
 		}
 

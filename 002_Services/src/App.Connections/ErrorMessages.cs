@@ -105,6 +105,8 @@ namespace App.Connections
 
 		public const string CredentialNotFound = "The credential was not found.";
 
+		public const string DbCreateNoAccess = "CREATE command denied";
+
 		public const string DropBoxServiceUnavailable = "The Dropbox service is unavailable; please try again later.";
 
 		public const string DVLSNotResponding = "The Remote Desktop Manager Server is not responding.";
@@ -125,7 +127,21 @@ namespace App.Connections
 
 		public const string EnterpriseAndProRDMODatabasesAreOnlySupportedInTheXEdition = "Enterprise and Professional Remote Desktop Manager Online databases are only supported in the {0} edition.";
 
+		public const string ErrorAnUnknownErrorHasOccuredWithTheDaldevelTerminal = "Error: an unknown error has occured with the Daldevel Terminal.";
+
+		public const string ErrorKeyFileNotFoundOrDenied = "Error: key file not found or denied.";
+
+		public const string ErrorPasswordAuthenticationDenied = "Error: password authentication denied.";
+
+		public const string ErrorUnableToEstablishTheConnectionPleaseMakeSureYourConnectionSettingsAreValid = "Error: unable to establish the connection. Please make sure your connection settings are valid.";
+
+		public const string ErrorUnableToEstablishTheTunnelConnectionPleaseMakeSureYourConnectionSettingsAreValid = "Error: unable to establish the tunnel connection. Please make sure your connection settings are valid.";
+
 		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
+
+		public const string FatalErrorPleaseMakeSureYourConnectionSettingsAreValid = "Fatal error. Please make sure your connection settings are valid.";
+
+		public const string FailedToCreateSchema = "Failed to create the schema: ";
 
 		public const string FIPSMustBeEnabled = "FIPS compliant algorithms must be enabled.";
 
@@ -145,13 +161,19 @@ namespace App.Connections
 
 		public const string InvalidOrDeletedDataSource = "The data source is invalid or was deleted.";
 
+		public const string InvalidPasswordEntered = "Invalid password entered.";
+
 		public const string InvalidUserNameOrPasswordPleaseVerifyYourCredentials = "Invalid user name or password. Please verify your credentials.";
 
 		public const string LoadingSessionsFromDataSource = "Loading the sessions from the data source";
 
 		public const string LogErrorSilent = "An error occurred: ";
 
+		public const string MacAddressCouldNotBeDetected = "The MAC address could not be detected.";
+
 		public const string MaximumNumberOfRetriesExceededConnectionAborted = "Maximum number of retries exceeded; connection aborted.";
+
+		public const string MySQLConnectionDataSourceDescriptionFormat = "{0} (database: {1}, user: {2})";
 
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
@@ -206,6 +228,8 @@ namespace App.Connections
 
 		public const string TheCurrentDataSourceSubscriptionIsInvalid = "The subscription of the current data source is invalid or expired.";
 
+		public const string TheDatabaseUserOrPasswordIsInvalid = "The database user or password is invalid.";
+
 		public const string TheDataSourceIsOffline = "The data source is offline.";
 
 		public const string TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode = "The data source is offline. Do you want to connect in offline mode?";
@@ -213,6 +237,8 @@ namespace App.Connections
 		public const string TheDataSourceXCantBeLoadedWithAnExpiredTrial = "The data source {0} can't be loaded with an expired trial.";
 
 		public const string TheFileXAlreadyExistsInTheDestinationFolderWhatWillYouDoWithIt = "The file {0} already exists in the destination folder. What will you do with it?";
+
+		public const string TheNameXAlreadyExistsDoYouWantToOverrideIt = "The name {0} already exists. Do you want to override it?";
 
 		public const string TheRepositoryAlreadyExists = "The repository already exists.";
 
@@ -233,6 +259,8 @@ namespace App.Connections
 		public const string TooManyUsersConfiguredForTheCurrentRemoteDesktopManagerOnlineSubscription = "Too many users are configured for the current Remote Desktop Manager Online subscription.";
 
 		public const string TrialExpireInXDaysTrayNotifier = "Your trial expires in {0} days.";
+
+		public const string UnableToFindTheEmbeddedX = "Unable to find the embedded resource {0}.";
 
 		public const string TwoFactorConfigurationSuccessed = "The two-factor authentication was configured successfully.";
 
@@ -276,7 +304,13 @@ namespace App.Connections
 
 		public const string UnableToInitializeTheSecurityProvider = "Unable to initialize the security provider.";
 
+		public const string UnableToLoadOnePasswordEntryHasItBeenDeleted = "Unable to load the 1Password entry. Has it been deleted?";
+
+		public const string UnableToLoadTheData = "Unable to load the data.";
+
 		public const string UnableToOpenEncryptedFile = "Unable to open an encrypted file.";
+
+		public const string UnableToOpenOnePasswordDataFolder = "Unable to open the 1Password data folder.";
 
 		public const string UnableToOpenTheUrl = "Unable to open the URL: ";
 
@@ -343,6 +377,8 @@ namespace App.Connections
 		public const string UploadingDocument = "Uploading the document...";
 
 		public const string UserXHasNotBeenGrantedAccessRightsToRepositoryYPleaseContactYourSystemAdministrator = "The user {0} has not been granted access rights to the repository {1}. Please contact your system administrator.";
+
+		public const string UsingConnectionStringX = "Using the connection string: {0}";
 
 		public const string XOfflineEditsFailedToSyncViewTheApplicationLogForMoreInformation = "{0} offline edit(s) failed to synchronize. View the application log for more information.";
 
