@@ -10,12 +10,9 @@ namespace App.Connections.Tests
 	/// </summary>
 	public sealed class InProcessCleanup : IDisposable
 	{
-		/// <summary>
-		/// The home folder is shared by every test class of the run: it is deleted when the tests end (their application domain or process)
-		/// (deleting it after one class left the next ones without their settings).
-		/// </summary>
 		public void Dispose()
 		{
+			InProcess.DeleteHome();
 		}
 	}
 
@@ -44,8 +41,6 @@ namespace App.Connections.Tests
 						home = Path.Combine(Path.GetTempPath(), "rdm-inprocess-" + Guid.NewGuid().ToString("N"));
 						Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, "data"));
 						Environment.SetEnvironmentVariable("XDG_CACHE_HOME", Path.Combine(home, "cache"));
-						AppDomain.CurrentDomain.DomainUnload += (sender, e) => DeleteHome();
-						AppDomain.CurrentDomain.ProcessExit += (sender, e) => DeleteHome();
 						ApplicationHost.RunApplication(new string[0]);
 						ApplicationHost.Initialize(new string[0]);
 					}

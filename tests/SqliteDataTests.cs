@@ -15,6 +15,7 @@ namespace App.Connections.Tests
 	/// The SQLite side of the local data sources: schema and its upgrade, entries, documents and to-do items,
 	/// the application's log database, the offline cache, backups and the personal data source.
 	/// </summary>
+	[Collection(InProcessCollection.Name)]
 	public class SqliteDataTests
 	{
 		/// <summary>
