@@ -346,26 +346,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		#endregion
 
-		#region Entries
-
-		/// <summary>
-		/// Adds or updates the entry (DatabaseDataSource.RemoveConnection writes one entry: true when it existed).
-		/// </summary>
-		public override bool? SaveConnection(Connection connection)
-		{
-			return RemoveConnection(connection);
-		}
-
-		/// <summary>
-		/// Adds or updates the entries (DatabaseDataSource.DeleteConnections(Connection[]) writes them in one transaction).
-		/// </summary>
-		public override bool SaveConnections(Connection[] connections)
-		{
-			return DeleteConnections(connections);
-		}
-
-		#endregion
-
 		#region Data source settings
 
 		public override DataSourceSettings GetDataSourceSettings()
