@@ -30,7 +30,7 @@ namespace App.Connections
 		private static readonly DisplayService displayService = new DisplayService();
 		private static readonly EncryptionService encryption = new EncryptionService();
 		private static readonly CryptoService crypto = new CryptoService();
-		private static readonly ManagerService manager = new ManagerService();
+		private static readonly ManagerFacade2 manager = new ManagerFacade2();
 		private static readonly SecurityService security = new SecurityService();
 		private static readonly LicensingService licensing = new LicensingService();
 		private static readonly MailClientService mailClient = new MailClientService();

@@ -301,6 +301,14 @@ namespace App.Connections
 			get { return HasManagementRights; }
 		}
 
+		/// <summary>
+		/// The key of the current user's security record: his user id.
+		/// </summary>
+		public virtual string CurrentSecurityKey
+		{
+			get { return GetConnectionCurrentLoggedUserIDAsString(); }
+		}
+
 		public Guid? ActiveUserID
 		{
 			get { return SecurityContext.UserInfoID; }
@@ -873,7 +881,7 @@ namespace App.Connections
 			return repositories == null ? new string[0] : repositories.Select(r => r.Name).ToArray();
 		}
 
-		public SaveDataRowResult SaveRepository(RepositoryEntity repository)
+		public virtual SaveDataRowResult SaveRepository(RepositoryEntity repository)
 		{
 			return SaveConnectionsRepository(repository);
 		}

@@ -27,6 +27,14 @@ namespace App.Connections
 		/// </summary>
 		public static event Action<DataSource2, Connection[], int> ConnectionsChanged;
 
+		/// <summary>
+		/// The features of the licensed editions stay locked while the program is unlicensed (Edition).
+		/// </summary>
+		public static bool IsFeatureLocked
+		{
+			get { return !Edition.IsLicensed; }
+		}
+
 		public static bool OnBeforeOpen(Connection connection)
 		{
 			return Ask(BeforeOpen, connection);

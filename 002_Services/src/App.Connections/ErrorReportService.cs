@@ -65,6 +65,14 @@ namespace App.Connections
 		}
 
 		/// <summary>
+		/// Only some kinds of entry are available (the Password Vault Manager product).
+		/// </summary>
+		public bool IsRestricted
+		{
+			get { return IsMacPVM; }
+		}
+
+		/// <summary>
 		/// The features of the full product are on (the same as <see cref="IsUnrestricted"/>).
 		/// </summary>
 		public bool IsEnabled

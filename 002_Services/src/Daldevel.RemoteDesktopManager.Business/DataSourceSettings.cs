@@ -48,6 +48,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool HideRegistration { get; set; }
 
+		/// <summary>
+		/// Whether entries may hold sub connections (Default: as the product allows).
+		/// </summary>
+		public DefaultBoolean AllowSubConnection { get; set; }
+
 		#endregion
 
 		#region Security provider

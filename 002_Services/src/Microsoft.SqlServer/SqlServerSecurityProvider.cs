@@ -24,7 +24,7 @@ namespace App.Connections
         
         #region Properties
 
-        public override string LoginName
+        public string LoginName
         {
             get
             {
@@ -59,12 +59,12 @@ namespace App.Connections
             }
         }
 
-        public override bool SupportsLoginAccounts
+        public bool SupportsLoginAccounts
         {
             get { return true; }
         }
 
-        public override bool SupportsDatabaseRoles
+        public bool SupportsDatabaseRoles
         {
             get { return Database.DatabaseVersion >= 251; }
         }
@@ -87,22 +87,22 @@ namespace App.Connections
             }
         }
 
-        public override bool SupportsUserMapping
+        public bool SupportsUserMapping
         {
             get { return true; }
         }
 
-        public override bool SupportsRoles
+        public bool SupportsRoles
         {
             get { return true; }
         }
 
-        public override bool SupportsLoginCreation
+        public bool SupportsLoginCreation
         {
             get { return true; }
         }
 
-        public override bool IsServerSecurityAdmin
+        public bool IsServerSecurityAdmin
         {
             get
             {
@@ -126,12 +126,12 @@ namespace App.Connections
                 return isServerSecurityAdmin.GetValueOrDefault();
             }
         }
-        public override bool SupportsDefaultDatabase
+        public bool SupportsDefaultDatabase
         {
             get { return true; }
         }
 
-        public override bool SupportsSchemaOwnership
+        public bool SupportsSchemaOwnership
         {
             get
             {
@@ -142,7 +142,7 @@ namespace App.Connections
             }
         }
 
-        public override bool SupportsPasswordPolicy
+        public bool SupportsPasswordPolicy
         {
             get { return true; }
         }
@@ -158,22 +158,22 @@ namespace App.Connections
                 return cs.IsRDMSMode;
             }
         }
-        public override bool SupportsServerRoleAssignment
+        public bool SupportsServerRoleAssignment
         {
             get { return Database.DatabaseVersion >= 266; }
         }
 
-        public override bool SupportsUserDefaultSchema
+        public bool SupportsUserDefaultSchema
         {
             get { return true; }
         }
         
-        public override bool SupportsEncryptedPasswords
+        public bool SupportsEncryptedPasswords
         {
             get { return true; }
         }
 
-        public override bool IsDatabaseUser
+        public bool IsDatabaseUser
         {
             get
             {
@@ -197,34 +197,34 @@ namespace App.Connections
                 return isDatabaseUser.GetValueOrDefault();
             }
         }
-        public override bool SupportsSchemas
+        public bool SupportsSchemas
         {
             get { return Database.DatabaseVersion > 181; }
         }
 
-        public override bool SupportsContainedUsers
+        public bool SupportsContainedUsers
         {
             get { return Database.DatabaseVersion >= 244; }
         }
 
-        public override bool SupportsUserProfiles
+        public bool SupportsUserProfiles
         {
             get { return Database.DatabaseVersion > 93; }
         }
 
-        public override bool SupportsCustomRoles
+        public bool SupportsCustomRoles
         {
             get { return true; }
         }
 
-        public override bool SupportsRdmsSecurityAdmin
+        public bool SupportsRdmsSecurityAdmin
         {
             get
             {
                 return IsRdmsMode && Database.DatabaseVersion > 276;
             }
         }
-        public override bool IsOnPremises
+        public bool IsOnPremises
         {
             get
             {
@@ -274,7 +274,7 @@ namespace App.Connections
         #endregion
 
         #region User
-        public override bool ChangePassword(string oldPassword, string newPassword)
+        public bool ChangePassword(string oldPassword, string newPassword)
         {
             SQLServerConnectionDataSource cs = Database as SQLServerConnectionDataSource;
 
@@ -378,7 +378,7 @@ namespace App.Connections
             return true;
         }
 
-        public override bool SaveSecurityProviderSettings(IConnectionSerializer securityProvider, ConnectionSecurity security, Connection[] connections)
+        public bool SaveSecurityProviderSettings(IConnectionSerializer securityProvider, ConnectionSecurity security, Connection[] connections)
         {
             SQLServerConnectionDataSource cs = this.Parent as SQLServerConnectionDataSource;
 
@@ -418,7 +418,7 @@ namespace App.Connections
                 }
             }
         }
-        public override SecurityGroupRow CreateGroupEntity(string name, bool allowAll)
+        public SecurityGroupRow CreateGroupEntity(string name, bool allowAll)
         {
             SQLServerConnectionDataSource cs = Database as SQLServerConnectionDataSource;
 
@@ -455,7 +455,7 @@ namespace App.Connections
             return securityProviderDataRow;
         }
 
-        public override bool DeleteUserById(Guid userId)
+        public bool DeleteUserById(Guid userId)
         {
             using (IDbConnection conn = Database.OpenConnection(-1, false))
             {
@@ -507,7 +507,7 @@ namespace App.Connections
             }
         }
 
-        public override bool SaveGroupRecord(Guid roleId, Guid? defaultScopeId)
+        public bool SaveGroupRecord(Guid roleId, Guid? defaultScopeId)
         {
             using (IDbConnection conn = Database.OpenConnection(-1, false))
             {
@@ -717,14 +717,14 @@ namespace App.Connections
             }
         }
         
-        public override string GetServerLoginName()
+        public string GetServerLoginName()
         {
             IDbDataParameter[] paramsCol = new[] {
                 Database.CreateParameter(StringTable.Get(78956), base.CurrentUserId) };
             return Database.ExecuteScalar<string>(StringTable.Get(509518), paramsCol);
         }
 
-        public override UserEntity LoadCurrentUser()
+        public UserEntity LoadCurrentUser()
         {
             if (currentUser == null)
             {
@@ -769,7 +769,7 @@ namespace App.Connections
             return currentUser;
         }
 
-        public override int CountUserAccounts()
+        public int CountUserAccounts()
         {
             if (SupportsUserProfiles)
             {
@@ -781,7 +781,7 @@ namespace App.Connections
             }
         }
         
-        public override UserLoginData GetLoginData(string userName)
+        public UserLoginData GetLoginData(string userName)
         {
             using (IDbConnection conn = Database.OpenConnection(-1, false))
             {
@@ -815,7 +815,7 @@ namespace App.Connections
             return null;
         }
 
-        public override bool IsUserIdAvailable(Guid userId)
+        public bool IsUserIdAvailable(Guid userId)
         {
             SQLServerConnectionDataSource cs = Database as SQLServerConnectionDataSource;
 
@@ -830,12 +830,12 @@ namespace App.Connections
             return r == 0;
         }
 
-        public override void ClearCurrentUser()
+        public void ClearCurrentUser()
         {
             currentUser = null;
         }
 
-        public override bool SetUserPassword(UserEntity user, string newPassword)
+        public bool SetUserPassword(UserEntity user, string newPassword)
         {
             SQLServerConnectionDataSource cs = Database as SQLServerConnectionDataSource;
 
@@ -1069,7 +1069,7 @@ namespace App.Connections
             if (currentUser == null) return;
             currentUser.UserAccount.ConnectionOverrides = connectionOverrides;
         }
-        public override void SetUserEnabled(string userInfoId, bool value)
+        public void SetUserEnabled(string userInfoId, bool value)
         {
             var paramsCol = new List<IDbDataParameter>();
             paramsCol.Add(Database.CreateParameter(StringTable.Get(512224), value));
@@ -1099,7 +1099,7 @@ namespace App.Connections
             return cs.SecurityManagerOverride.GetServerUserTypes();
         }
 
-        public override SaveDataRowResult DeleteGroups(string[] groupNames)
+        public SaveDataRowResult DeleteGroups(string[] groupNames)
         {
             using (IDbConnection conn = Database.OpenConnection(-1, false))
             {
@@ -1128,7 +1128,7 @@ namespace App.Connections
             }
         }
 
-        public override bool CreateSqlLogin(UserEntity user)
+        public bool CreateSqlLogin(UserEntity user)
         {
             if (user == null)
             {

@@ -214,7 +214,7 @@ namespace App.Connections
 			return mConnectionDataSource.Security.CanUserAccess(user);
 		}
 
-		public DataTable GetSecurityTable()
+		public DataTable GetCurrentUserTable()
 		{
 			return mConnectionDataSource.Security.GetUsersTable();
 		}
@@ -234,7 +234,7 @@ namespace App.Connections
 			return mConnectionDataSource.GetDataSourceSettings();
 		}
 
-		public RepositoryEntity[] GetRepositories(bool includeShared = false)
+		public RepositoryEntity[] LoadRepositories(bool includeShared = false)
         {
 			return mConnectionDataSource.Security.GetRepositories(includeShared);
         }

@@ -14,7 +14,7 @@ namespace App.Connections
 		{
 			get
 			{
-				return ConnectionEvents.IsSubConnectionAllowed;
+				return SubConnectionPolicy.IsSubConnectionAllowed;
 			}
 		}
 

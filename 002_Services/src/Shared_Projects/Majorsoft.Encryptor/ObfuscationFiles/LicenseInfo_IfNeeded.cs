@@ -17,7 +17,7 @@ namespace App.Connections
 					Daldevel.RemoteDesktopManager.DefaultBoolean allowSubConnection = AppSettings.Settings.AllowSubConnection;
 					if (allowSubConnection != Daldevel.RemoteDesktopManager.DefaultBoolean.Default)
 					{
-						if (allowSubConnection != Daldevel.RemoteDesktopManager.DefaultBoolean.No)
+						if (allowSubConnection != Daldevel.RemoteDesktopManager.DefaultBoolean.False)
 						{
 							result = true;
 						}

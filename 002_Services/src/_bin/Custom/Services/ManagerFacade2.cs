@@ -2,12 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Text;
+using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace App.Connections
 {
+    /// <summary>
+    /// The program's manager service (AppServices.Manager): security of the current user, encryption of entry data
+    /// with a passphrase, and the user's own data (XML files per category in the user folder of the application folder).
+    /// </summary>
     public class ManagerFacade2 : IManagerService, INamed
     {
         public ManagerFacade2()
@@ -459,37 +465,37 @@ namespace App.Connections
 
         public bool HasUserAccess(Guid id)
         {
-            return SecurityContext.HasUserAccess(id);
+            return SecurityContext.HasUserId(id);
         }
 
         public bool CanAssignUserToRole(Guid userId, Guid? roleId)
         {
-            return SecurityContext.CanAssignUserToRole(userId, roleId);
+            return SecurityContext.IsUserInRepository(userId, roleId);
         }
 
         public bool CanDeleteRole(RoleEntity role)
         {
-            return SecurityContext.CanDeleteRole(role);
+            return SecurityContext.DeleteRole(role);
         }
 
         public bool CanDeleteUser(UserEntity user)
         {
-            return SecurityContext.CanDeleteUser(user);
+            return SecurityContext.DeleteUser(user);
         }
 
         public bool CanDuplicateConnection(Connection connection)
         {
-            return SecurityContext.CanDuplicateConnection(connection);
+            return SecurityContext.CanAddConnection(connection);
         }
 
         public bool CanRelocateConnection(Connection connection)
         {
-            return SecurityContext.CanRelocateConnection(connection);
+            return SecurityContext.CanDeleteConnection(connection);
         }
 
         public bool CanRemoveConnectionRecord(Connection connection)
         {
-            return SecurityContext.CanRemoveConnectionRecord(connection);
+            return SecurityContext.CanEditConnection(connection);
         }
 
         public string Encrypt(string source, string key)
@@ -514,7 +520,7 @@ namespace App.Connections
 
         public bool CanImpersonateUser(UserEntity user)
         {
-            return SecurityContext.CanImpersonateUser(user);
+            return SecurityContext.UpdateUser(user);
         }
 
         public byte[] GetLicenseKey()
@@ -713,6 +719,95 @@ namespace App.Connections
         public bool ValidateSession(string account, bool silent, bool force)
         {
             return SecurityContext.CheckTwoFactor(account, silent, force);
+        }
+
+        public string EncryptString(string value, string key, string salt)
+        {
+            return EncryptWithKey(value, key, salt ?? string.Empty);
+        }
+
+        public string DecryptString(string value, string key, string salt)
+        {
+            return DecryptWithKey(value, key, salt ?? string.Empty);
+        }
+
+        /// <summary>
+        /// Deterministic: the same text and key give the same cipher text on every machine (shared passphrase stamps rely on it).
+        /// </summary>
+        public string EncryptWithKey(string value, string key)
+        {
+            return EncryptWithKey(value, key, Guid.Empty.ToString());
+        }
+
+        public string DecryptWithKey(string value, string key)
+        {
+            return DecryptWithKey(value, key, Guid.Empty.ToString());
+        }
+
+        public bool SaveUserData(string id, string category, object data, string ownerId)
+        {
+            try
+            {
+                string path = GetUserDataPath(id, category);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                if (data == null)
+                {
+                    if (File.Exists(path))
+                    {
+                        File.Delete(path);
+                    }
+
+                    return true;
+                }
+
+                XmlSerializer serializer = new XmlSerializer(data.GetType());
+                using (StreamWriter writer = new StreamWriter(path, false, Encoding.UTF8))
+                {
+                    serializer.Serialize(writer, data);
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ConnectionLogHelper.LogError(ex, false);
+                return false;
+            }
+        }
+
+        public T LoadUserData<T>(string id, string category, string name) where T : class
+        {
+            string path = GetUserDataPath(id, category);
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            using (StreamReader reader = new StreamReader(path, Encoding.UTF8))
+            {
+                return (T)serializer.Deserialize(reader);
+            }
+        }
+
+        private static string GetUserDataPath(string id, string category)
+        {
+            return Path.Combine(Path.Combine(AppPaths.UserFolderPath, SafeName(category)), SafeName(id) + ".xml");
+        }
+
+        private static string SafeName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return "default";
+            }
+
+            foreach (char c in Path.GetInvalidFileNameChars())
+            {
+                name = name.Replace(c, '_');
+            }
+
+            return name;
         }
     }
 }

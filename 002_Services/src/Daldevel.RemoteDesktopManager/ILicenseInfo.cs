@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// The state of the program's licence.
+	/// </summary>
+	public interface ILicenseInfo
+	{
+	}
+}
