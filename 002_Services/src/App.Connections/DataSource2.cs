@@ -523,7 +523,7 @@ namespace App.Connections
 		public bool IsTwoFactorChecked { get; set; }
 
 		[XmlIgnore]
-		public TwoFactorInfo TwoFactorInfo { get; set; }
+		public TwoFactorInfo TwoFactorInfo { get; set; } = new TwoFactorInfo();
 
 		/// <summary>
 		/// Entry filters applied when the entries are loaded (the department given on the command line...).

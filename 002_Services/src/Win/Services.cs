@@ -254,6 +254,8 @@ namespace App.Connections
         public static void SetStamp(string value)
 		{
 			VersionStamp = SecurityContext.ComputeHash2(value);
+			if (AppConfig.ActionQueueSettings.DataSources.Length > 0)
+				AppConfig.ActionQueueSettings.DataSources[0].VersionStamp = VersionStamp;
 			AppConfig.Save(false);
 			_hasStamp = null;
 			_stampMatches = null;
@@ -330,6 +332,10 @@ namespace App.Connections
 
 			try
 			{
+				Daldevel.RemoteDesktopManager.Business.PasswordPromptResult result = AppServices.Dialogs.PromptForPassword(null, false);
+				if (result != null && !result.Canceled && IsStampCurrent(result.Password))
+					return true;
+
 				IsLocked = true;
 
 				return false;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Security.Cryptography;
@@ -114,7 +115,7 @@ namespace App.Connections
                 X500DistinguishedName dn = new X500DistinguishedName(distinguishedName);
                 return true;
             }
-            catch (CryptographicException ex)
+            catch (Exception ex) when (ex is CryptographicException || ex is System.FormatException)
             {
                 AppServices.Dialogs.ShowError(ex.Message);
             }

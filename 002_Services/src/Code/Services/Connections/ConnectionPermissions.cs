@@ -28,7 +28,7 @@ namespace App.Connections
             if (!IsSecurityEnabled)
                 return true;
 
-            return HasRight(connection, Daldevel.RemoteDesktopManager.SecurityRoleRight.EditConnection, true);
+            return HasRight(connection, Daldevel.RemoteDesktopManager.SecurityRoleRight.AddConnection, true);
         }
 
         public static bool CanConnectByName(string name)
@@ -47,7 +47,7 @@ namespace App.Connections
             if (!IsSecurityEnabled)
                 return true;
 
-            return HasRight(connection, Daldevel.RemoteDesktopManager.SecurityRoleRight.ExportCredential, true);
+            return HasRight(connection, Daldevel.RemoteDesktopManager.SecurityRoleRight.EditConnection, true);
         }
 
         public static bool CanEditByName(string name)
@@ -100,6 +100,8 @@ namespace App.Connections
                     return true;
                 case Daldevel.RemoteDesktopManager.SecurityRoleOverride.Custom:
                     return IsUserInRoles(connection.Security.ViewRoles, SecurityContext.UserInfoIdText, SecurityContext.CurrentDataSourceName);
+                case Daldevel.RemoteDesktopManager.SecurityRoleOverride.DenyAll:
+                    return false;
             }
 
             return true;
