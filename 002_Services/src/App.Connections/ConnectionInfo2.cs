@@ -27,6 +27,14 @@ namespace App.Connections
 		/// </summary>
 		public DataRow Row { get; private set; }
 
+		/// <summary>
+		/// The row holds the given version (Original: the group was read from the database and is being changed).
+		/// </summary>
+		public bool HasVersion(DataRowVersion version)
+		{
+			return Row != null && Row.HasVersion(version);
+		}
+
 		public Guid ID
 		{
 			get { return Get<Guid>("ID"); }

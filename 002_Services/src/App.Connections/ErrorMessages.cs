@@ -381,5 +381,23 @@ namespace App.Connections
 		public const string YourRemoteDesktopManagerServerSubscriptionIsExpiredYouAreInGracePeriod = "Your Remote Desktop Manager Server subscription is expired; you are in the grace period.";
 
 		public const string YourXSerialNumberIsNowApplied = "Your {0} serial number is now applied.";
+
+		public const string ASqlServerLoginExistsForThisUserDoWantTodeleteSqlLoginX = "A SQL Server login exists for this user. Do you want to delete the SQL login {0}?";
+
+		public const string TheGroupAlreadyExists = "The group already exists.";
+
+		public const string ThePasswordCantBeSetBecauseLoginAlreadyExistsButCreated = "The password can't be set because the login already exists, but the user was created.";
+
+		public const string ThePasswordCantBeSetLoginAlreadyExistsButCreated = "The password can't be set: the login already exists, but the user was created.";
+
+		public const string UnableToAddTheUserNoPasswordSpecified = "Unable to add the user: no password specified.";
+
+		public const string UnableToDeleteTheRoleCrLfCrLf = "Unable to delete the role.\r\n\r\n";
+
+		public const string UnableToDeleteTheUserCrLfCrLf = "Unable to delete the user.\r\n\r\n";
+
+		public const string UnableToDeleteTheUserX = "Unable to delete the user: {0}";
+
+		public const string UnableToSaveTheGroupCrLfCrLf = "Unable to save the group.\r\n\r\n";
 	}
 }

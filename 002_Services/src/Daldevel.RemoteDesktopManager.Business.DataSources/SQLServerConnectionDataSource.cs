@@ -32,6 +32,46 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		/// </summary>
 		public int Timeout { get; set; } = 15;
 
+		/// <summary>
+		/// The database is on Azure SQL (logins are user@server, no server roles).
+		/// </summary>
+		public bool SqlAzure { get; set; }
+
+		/// <summary>
+		/// The database of a Remote Desktop Manager Server instance, driven by its security manager.
+		/// </summary>
+		[XmlIgnore]
+		public bool IsRDMSMode { get; set; }
+
+		/// <summary>
+		/// A connection string that replaces the one made from the settings (a server instance's own).
+		/// </summary>
+		[XmlIgnore]
+		public string ForceConnectionString { get; set; }
+
+		/// <summary>
+		/// The password given for this session (when the data source always asks for it).
+		/// </summary>
+		[XmlIgnore]
+		public System.Security.SecureString ConnectionPassword { get; set; }
+
+		[XmlIgnore]
+		public string ConnectionUserName
+		{
+			get { return UserName; }
+		}
+
+		/// <summary>
+		/// The security manager of the server instance whose database this is; null for a plain SQL Server data source.
+		/// </summary>
+		[XmlIgnore]
+		public ISecurityManager SecurityManagerOverride { get; private set; }
+
+		public void SetSecurityManager(ISecurityManager securityManager)
+		{
+			SecurityManagerOverride = securityManager;
+		}
+
 		public override DataSourceType DataSourceType
 		{
 			get { return DataSourceType.SqlServer; }
@@ -61,6 +101,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			get
 			{
+				if (!string.IsNullOrEmpty(ForceConnectionString))
+				{
+					return ForceConnectionString;
+				}
+
 				SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
 				builder.DataSource = Server ?? string.Empty;
 				builder.InitialCatalog = Database ?? string.Empty;
@@ -69,7 +114,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				if (!IntegratedSecurity)
 				{
 					builder.UserID = UserName ?? string.Empty;
-					if (!string.IsNullOrEmpty(SafePassword))
+					if (ConnectionPassword != null)
+					{
+						builder.Password = Daldevel.Utils.StringUtils.FromSecureString(ConnectionPassword);
+					}
+					else if (!string.IsNullOrEmpty(SafePassword))
 					{
 						builder.Password = SecurityContext.DecryptString(SafePassword, ID.ToString());
 					}
@@ -104,6 +153,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			target.UserName = UserName;
 			target.SafePassword = SafePassword;
 			target.Timeout = Timeout;
+		}
+
+		protected override ConnectionDataSourceBase CreateLogger()
+		{
+			return new SqlServerSecurityProvider();
 		}
 
 		protected override IDbDataParameter CreateParameter()

@@ -53,6 +53,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// </summary>
 		public DefaultBoolean AllowSubConnection { get; set; }
 
+		/// <summary>
+		/// The second factor that new users of the data source get.
+		/// </summary>
+		public TwoFactorAuthenticationType DefaultTwoFactorAuthentication { get; set; }
+
 		#endregion
 
 		#region Security provider

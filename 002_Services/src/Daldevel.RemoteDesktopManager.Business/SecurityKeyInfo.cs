@@ -5,6 +5,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class SecurityKeyInfo
 	{
+		public string UserInfoID { get; set; }
+
 		public TwoFactorInfo TwoFactorInfo { get; set; }
+
+		public string Serialize()
+		{
+			return App.Connections.Serializer.Serialize(this);
+		}
 	}
 }

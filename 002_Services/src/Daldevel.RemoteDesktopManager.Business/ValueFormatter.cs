@@ -19,5 +19,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 			return value;
 		}
+
+		/// <summary>
+		/// The text cut to the length of its column (0: no limit), or DBNull for null or empty text.
+		/// </summary>
+		public static object Truncate(string value, int maxLength)
+		{
+			if (maxLength > 0 && value != null && value.Length > maxLength)
+			{
+				value = value.Substring(0, maxLength);
+			}
+
+			return Format(value);
+		}
 	}
 }

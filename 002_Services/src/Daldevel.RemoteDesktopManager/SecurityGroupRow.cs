@@ -12,6 +12,12 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
+		public bool CanView
+		{
+			get { return Get<bool>("CanView"); }
+			set { Set("CanView", value); }
+		}
+
 		public string Email
 		{
 			get { return Get<string>("Email"); }

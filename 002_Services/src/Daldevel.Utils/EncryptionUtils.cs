@@ -52,6 +52,20 @@ namespace Daldevel.Utils
 			}
 		}
 
+		/// <summary>
+		/// A new random salt of 16 bytes, in base 64 (for salted password hashes).
+		/// </summary>
+		public static string GenerateSalt()
+		{
+			byte[] salt = new byte[SaltSize];
+			using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+			{
+				random.GetBytes(salt);
+			}
+
+			return Convert.ToBase64String(salt);
+		}
+
 		#endregion
 
 		#region Encryption

@@ -21,6 +21,20 @@ namespace Daldevel.Utils
 			return value ?? string.Empty;
 		}
 
+		/// <summary>
+		/// The text before the first separator (all of it when there is none), e.g. the user of "user@server".
+		/// </summary>
+		public static string TrimAfter(string value, string separator, bool ignoreCase)
+		{
+			if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(separator))
+			{
+				return value;
+			}
+
+			int index = value.IndexOf(separator, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+			return index < 0 ? value : value.Substring(0, index);
+		}
+
 		public static bool IsNullOrEmpty(this SecureString value)
 		{
 			return value == null || value.Length == 0;

@@ -42,12 +42,12 @@ namespace App.Connections
                     {
 
                         if (OfflineManager.IsOffline)
-                            return SecurityContext.UserName2;
+                            return SecurityContext.WindowsUserName;
 
 
                         loginName = GetCurrentSqlLoginName();
                         if (String.IsNullOrEmpty(loginName))
-                            loginName = SecurityContext.UserName2;
+                            loginName = SecurityContext.WindowsUserName;
                     }
                     else
                     {
@@ -327,7 +327,7 @@ namespace App.Connections
                                 break;
                             case ServerUserType.Standard:
                                 string salt = Daldevel.Utils.EncryptionUtils.GenerateSalt();
-                                string hash = Daldevel.Utils.EncryptionUtils.HashPassword(newPassword, salt, StringTable.Get(232530));
+                                string hash = SecurityContext.ComputeSaltedHash(newPassword, salt, StringTable.Get(232530));
                                 var parameters = new IDbDataParameter[]
                                     {
                                         Database.CreateParameter(StringTable.Get(503216),
@@ -369,7 +369,7 @@ namespace App.Connections
 
             if (!cs.AlwaysAskForPassword)
             {
-                cs.Password = newPassword;
+                cs.SafePassword = SecurityContext.EncryptString(newPassword, cs.ID.ToString());
             }
 
             AppConfig.Save(false);
@@ -400,11 +400,11 @@ namespace App.Connections
                     {
                         bool securityIsChanged = securityProvider.ApplySecurity((DataSourceNode)this.Parent, security);
                         bool filesArChanged = cs.DeleteConnections(connections, tans, securityProvider);
-                        DataSourceSettings dataSourceSettings = cs.LoadSettings(tans) ?? new DataSourceSettings();
+                        DataSourceSettings dataSourceSettings = cs.LoadSettings() ?? new DataSourceSettings();
 
-                        dataSourceSettings.SecurityProviderName = securityProvider.Name;
+                        dataSourceSettings.SecurityProviderName = securityProvider.DisplayName;
                         dataSourceSettings.SecurityProviderSettings = security.Configuration;
-                        cs.SaveSettings(dataSourceSettings, tans);
+                        cs.SaveDataSourceSettings(dataSourceSettings);
 
                         tans.Commit();
                         return true;
@@ -487,7 +487,7 @@ namespace App.Connections
                         Database.CreateParameter(StringTable.Get(84893), userId),
                         Database.CreateParameter(StringTable.Get(504654), userId),
                         Database.CreateParameter(StringTable.Get(78847), DateTime.Now.ToUniversalTime()),
-                        Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.UserName2, 0)),
+                        Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.WindowsUserName, 0)),
                         Database.CreateParameter(StringTable.Get(78909), ValueFormatter.Truncate(SecurityContext.CurrentDataSourceName, 0)),
                         Database.CreateParameter(StringTable.Get(504681), userId)
                     };
@@ -519,7 +519,7 @@ namespace App.Connections
                 {
                     IDbDataParameter[] paramsCol = new[] {
                         Database.CreateParameter(StringTable.Get(78847), DateTime.Now.ToUniversalTime()),
-                        Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.UserName2, 0)),
+                        Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.WindowsUserName, 0)),
                         Database.CreateParameter(StringTable.Get(78909), ValueFormatter.Truncate(SecurityContext.CurrentDataSourceName, 0)),
                         Database.CreateParameter(StringTable.Get(504708), roleId),
                         Database.CreateParameter(StringTable.Get(504735), defaultScopeId.HasValue ? (object)defaultScopeId : DBNull.Value) };
@@ -561,7 +561,7 @@ namespace App.Connections
                             Database.CreateParameter(StringTable.Get(508685), role.UserAccount.ID),
                             Database.CreateParameter(StringTable.Get(508714), role.UserAccount.ID),
                             Database.CreateParameter(StringTable.Get(78847), DateTime.Now.ToUniversalTime()),
-                            Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.UserName2, 0)),
+                            Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.WindowsUserName, 0)),
                             Database.CreateParameter(StringTable.Get(78909), ValueFormatter.Truncate(SecurityContext.CurrentDataSourceName, 0)),
                             Database.CreateParameter(StringTable.Get(508745), role.UserAccount.ID) };
                         r = Database.ExecuteNonQuery(sql, trans, paramsCol, -1);
@@ -645,7 +645,7 @@ namespace App.Connections
                             Database.CreateParameter(StringTable.Get(508685), user.UserAccount.ID),
                             Database.CreateParameter(StringTable.Get(508714), user.UserAccount.ID),
                             Database.CreateParameter(StringTable.Get(78847), DateTime.Now.ToUniversalTime()),
-                            Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.UserName2, 0)),
+                            Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.WindowsUserName, 0)),
                             Database.CreateParameter(StringTable.Get(78909), ValueFormatter.Truncate(SecurityContext.CurrentDataSourceName, 0)),
                             Database.CreateParameter(StringTable.Get(508745), user.UserAccount.ID) };
                         r = Database.ExecuteNonQuery(sql, trans, paramsCol, -1);
@@ -720,7 +720,7 @@ namespace App.Connections
         public string GetServerLoginName()
         {
             IDbDataParameter[] paramsCol = new[] {
-                Database.CreateParameter(StringTable.Get(78956), base.CurrentUserId) };
+                Database.CreateParameter(StringTable.Get(78956), base.ActiveUserID) };
             return Database.ExecuteScalar<string>(StringTable.Get(509518), paramsCol);
         }
 
@@ -867,7 +867,7 @@ namespace App.Connections
                             return true;
                         case ServerUserType.Standard:
                             string salt = EncryptionUtils.GenerateSalt();
-                            string hash = EncryptionUtils.HashPassword(newPassword, salt, StringTable.Get(232530));
+                            string hash = SecurityContext.ComputeSaltedHash(newPassword, salt, StringTable.Get(232530));
                             var parameters = new IDbDataParameter[]
                             {
                                 Database.CreateParameter(StringTable.Get(503216), hash),
@@ -1601,7 +1601,7 @@ namespace App.Connections
                 Database.CreateParameter(StringTable.Get(84653), DateTime.Now.ToUniversalTime()),
                 Database.CreateParameter(StringTable.Get(78847), DateTime.Now.ToUniversalTime()),
                 Database.CreateParameter(StringTable.Get(516990), ValueFormatter.Truncate(SecurityContext.CurrentDataSourceName, 0)),
-                Database.CreateParameter(StringTable.Get(78909), ValueFormatter.Truncate(SecurityContext.UserName2, 0)) };
+                Database.CreateParameter(StringTable.Get(78909), ValueFormatter.Truncate(SecurityContext.WindowsUserName, 0)) };
             int r = Database.ExecuteNonQuery(sql, transaction, paramsCol, -1);
         }
 
@@ -1739,7 +1739,7 @@ namespace App.Connections
             if (!string.IsNullOrEmpty(password))
             {
                 protectedString = Daldevel.Utils.EncryptionUtils.GenerateSalt();
-                password = Daldevel.Utils.EncryptionUtils.HashPassword(password, protectedString, StringTable.Get(232530));
+                password = SecurityContext.ComputeSaltedHash(password, protectedString, StringTable.Get(232530));
             }
             else
             {
@@ -1884,7 +1884,7 @@ namespace App.Connections
             IDbDataParameter[] paramsCol = new[] {
                 Database.CreateParameter(StringTable.Get(84628), repository.Description),
                 Database.CreateParameter(StringTable.Get(78847), DateTime.Now.ToUniversalTime()),
-                Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.UserName2, 0)),
+                Database.CreateParameter(StringTable.Get(78874), ValueFormatter.Truncate(SecurityContext.WindowsUserName, 0)),
                 Database.CreateParameter(StringTable.Get(78909), ValueFormatter.Truncate(SecurityContext.CurrentDataSourceName, 0)), 
                 Database.CreateParameter(StringTable.Get(78956), repository.ID)};
 

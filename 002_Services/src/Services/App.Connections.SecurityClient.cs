@@ -182,22 +182,22 @@ namespace App.Connections
 
         public bool CheckPermission(Guid id)
         {
-			return mConnectionDataSource.Security.CheckPermission(id);
+			return mConnectionDataSource.Security.HasUserId(id);
         }
 
         public bool CheckPermissionForOwner(Guid dataSourceKey, Guid? repositoryKey)
         {
-			return mConnectionDataSource.Security.CheckPermissionForOwner(dataSourceKey, repositoryKey);
+			return mConnectionDataSource.Security.IsUserInRepository(dataSourceKey, repositoryKey);
         }
 
 		public bool CheckRolePermission(RoleEntity role)
 		{
-			return mConnectionDataSource.Security.CheckRolePermission(role);
+			return mConnectionDataSource.Security.DeleteRole(role);
 		}
 
 		public bool CheckUserPermission(UserEntity user)
 		{
-			return mConnectionDataSource.Security.CheckUserPermission(user);
+			return mConnectionDataSource.Security.DeleteUser(user);
 		}
 
 		public void Dispose()
@@ -211,22 +211,22 @@ namespace App.Connections
 
 		public bool CanUserAccess(UserEntity user)
 		{
-			return mConnectionDataSource.Security.CanUserAccess(user);
+			return mConnectionDataSource.Security.UpdateUser(user);
 		}
 
 		public DataTable GetCurrentUserTable()
 		{
-			return mConnectionDataSource.Security.GetUsersTable();
+			return mConnectionDataSource.Security.GetGroupTable();
 		}
 
 		public RoleEntity[] GetRoles()
 		{
-			return mConnectionDataSource.Security.GetAllRoles();
+			return mConnectionDataSource.Security.LoadRoles();
 		}
 
 		public UserEntity[] GetUsers(bool filterOutShadow = true)
 		{
-			return mConnectionDataSource.Security.GetAllUsers();
+			return mConnectionDataSource.Security.LoadUsers();
 		}
 
 		public DataSourceSettings GetDataSourceSettings()
@@ -241,7 +241,7 @@ namespace App.Connections
 
 		public DataTable GetLogMessages(LogMessageCategory? category, LogMessageType? type, DateTime? dateTime1, DateTime? dateTime2, string userName, string owner)
 		{
-			return mConnectionDataSource.Log.GetLogMessages(category, type, dateTime1, dateTime2, userName, owner);
+			return mConnectionDataSource.Log.GetLogs(category, type, dateTime1, dateTime2, userName, owner);
         }
 		
 		public SubscriptionEntity[] GetSubscriptions(Guid ownerId)
@@ -267,7 +267,7 @@ namespace App.Connections
 
 		public Guid[] GetLinkedIds(Guid userKey)
 		{
-			return mConnectionDataSource.Security.GetLinkedIds(userKey);
+			return mConnectionDataSource.Security.GetUserGroupIds(userKey);
 		}
 
 		public string[] GetUserNames()
@@ -277,7 +277,7 @@ namespace App.Connections
 
 		public bool CanManageGuid(Guid roleKey)
 		{
-			return mConnectionDataSource.Security.CanManageGuid(roleKey);
+			return mConnectionDataSource.Security.IsRepositoryAllowed(roleKey);
 		}
 
 		public void LogConnectionStarted(ConnectionInfo2 log)
@@ -287,9 +287,9 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.ConnectionStarted, log.UserName, null);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.ConnectionStarted, log.Name, null);
 			
-			mConnectionDataSource.Log.SaveLog(_log);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogConnectionEnded(ConnectionInfo2 log)
@@ -299,8 +299,8 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.ConnectionEnded, log.UserName, null);
-			mConnectionDataSource.Log.SaveLog(_log);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.ConnectionEnded, log.Name, null);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogConnectionFailed(ConnectionInfo2 log)
@@ -310,9 +310,9 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.ConnectionFailed, log.UserName, null);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.ConnectionFailed, log.Name, null);
 
-			mConnectionDataSource.Log.SaveLog(_log);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogRepositoryOpened(RepositoryEntity dataSource)
@@ -341,8 +341,8 @@ namespace App.Connections
 			{
 				return;
 			}
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.RoleCreated, roleEntity.UserSecurity.Name, null);
-			mConnectionDataSource.Log.SaveLog(_log);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.RoleCreated, roleEntity.UserSecurity.Name, null);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogRoleUpdated(RoleEntity roleEntity)
@@ -352,8 +352,8 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.RoleUpdated, roleEntity.UserSecurity.Name, null);
-			mConnectionDataSource.Log.SaveLog(_log);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.RoleUpdated, roleEntity.UserSecurity.Name, null);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogRoleDeleted(RoleEntity roleEntity)
@@ -363,8 +363,8 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.RoleDeleted, roleEntity.UserSecurity.Name, null);
-			mConnectionDataSource.Log.SaveLog(_log);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.RoleDeleted, roleEntity.UserSecurity.Name, null);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogUserCreated(UserEntity user, string info = null)
@@ -374,8 +374,8 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.UserCreated, user.UserSecurity.Name, info);
-			mConnectionDataSource.Log.SaveLog(_log);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.UserCreated, user.UserSecurity.Name, info);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogUserUpdated(UserEntity user)
@@ -385,8 +385,8 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.UserUpdated, user.UserSecurity.Name, null);
-			mConnectionDataSource.Log.SaveLog(_log);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.UserUpdated, user.UserSecurity.Name, null);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public void LogUserDeleted(UserEntity user)
@@ -396,18 +396,18 @@ namespace App.Connections
 				return;
 			}
 
-			LogMessage _log = new LogMessage(AppSettings.ApplicationName, ConnectionLogMessage.UserDeleted, user.UserSecurity.Name, null);
-			mConnectionDataSource.Log.SaveLog(_log);
+			LogMessage _log = new LogMessage(HostUtilities.ApplicationName, ConnectionLogMessage.UserDeleted, user.UserSecurity.Name, null);
+			mConnectionDataSource.Log.Write(_log);
 		}
 
 		public bool CheckUserPassword(UserEntity user, string password)
 		{
-			return mConnectionDataSource.Security.CheckUserPassword(user, password);
+			return mConnectionDataSource.Security.CheckUserSecurity(user, password);
 		}
 
 		public SaveDataRowResult SaveSecurityRow(ConnectionInfo2 info)
 		{
-			return mConnectionDataSource.Security.SaveSecurityRow(info);
+			return mConnectionDataSource.Security.SaveRecord(info);
 		}
 
         public SaveDataRowResult SaveRepository(RepositoryEntity dataSource)
@@ -438,7 +438,7 @@ namespace App.Connections
 
 		public void SetUserFlag(string roleKey, bool addToRole)
 		{
-			mConnectionDataSource.Security.SetUserFlag(roleKey, addToRole);
+			mConnectionDataSource.Security.SetUserOverride(roleKey, addToRole);
 		}
 
 		public ServerUserType[] GetServerUserTypes()
@@ -470,17 +470,17 @@ namespace App.Connections
 
         public SaveDataRowResult SaveUserNames(string[] users)
 		{
-			return mConnectionDataSource.Security.SaveUserNamesBatch(users);
+			return mConnectionDataSource.Security.SaveUserNames(users);
 		}
 
         public SaveDataRowResult SaveUserNamesBatch(string[] sUserKeys)
 		{
-			return mConnectionDataSource.Security.SaveUserNamesBatch(sUserKeys);
+			return mConnectionDataSource.Security.SaveUserNames(sUserKeys);
 		}
 
 		public Boolean IsUserActive(UserEntity user)
 		{
-			return mConnectionDataSource.Security.IsUserActive(user);
+			return mConnectionDataSource.Security.IsUserValid(user);
 		}
 
 		public Boolean ValidateLicense(string userName, bool useDomainUsage, bool isAdmin)
@@ -490,7 +490,7 @@ namespace App.Connections
 
 		private int GetUserCount()
 		{
-			return mConnectionDataSource.Security.GetUserCount();
+			return mConnectionDataSource.Security.LoadUsers().Length;
 		}
 
 		private void LogRepository(RepositoryEntity dataSource, ConnectionLogMessage conMessage)
@@ -500,8 +500,8 @@ namespace App.Connections
 				return;
 			}
 
-			var _log = new LogMessage(AppSettings.ApplicationName, conMessage, dataSource.Name, null);
-            mConnectionDataSource.Log.SaveLog(_log);
+			var _log = new LogMessage(HostUtilities.ApplicationName, conMessage, dataSource.Name, null);
+            mConnectionDataSource.Log.Write(_log);
 		}
 
 		private bool IsVersionCompatible(string siMinimumCompatible, bool siDefaultValueIfFails = false)

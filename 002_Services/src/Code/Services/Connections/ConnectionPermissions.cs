@@ -101,7 +101,7 @@ namespace App.Connections
                 case Daldevel.RemoteDesktopManager.SecurityRoleOverride.Custom:
                     return IsUserInRoles(connection.Security.ViewRoles, SecurityContext.UserInfoIdText, SecurityContext.CurrentDataSourceName);
                 case Daldevel.RemoteDesktopManager.SecurityRoleOverride.DenyAll:
-                    return false;
+                    return SecurityContext.IsAdministrator;
             }
 
             return true;

@@ -12,6 +12,15 @@ namespace App.Connections
 {
 	public class RdmsConnectionSecurity : ConnectionDataSourceBase
 	{
+		/// <summary>
+		/// The server licence check of a user: it verifies against the vendor's licence, which this program does not
+		/// hold, so every user is refused.
+		/// </summary>
+		public static bool CheckLicense(string userName, bool useDomainUsage, bool isAdmin)
+		{
+			return false;
+		}
+
 		        public override bool HasDomainName
         {
             get 
