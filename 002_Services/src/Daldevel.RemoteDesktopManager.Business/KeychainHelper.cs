@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 					}
 				}
 
-				return found.Count > 0 ? found[0] : null;
+				return found.Count > 0 ? WithPersistedKey(found[0]) : null;
 			}
 			catch (CryptographicException)
 			{
@@ -106,6 +106,25 @@ namespace Daldevel.RemoteDesktopManager.Business
 			finally
 			{
 				store.Close();
+			}
+		}
+
+		/// <summary>
+		/// Mono's store keeps only the certificate: its private key, when the user imported one, is the persisted key
+		/// pair whose container is named after the thumbprint (as Mono's certificate manager names it).
+		/// </summary>
+		private static X509Certificate2 WithPersistedKey(X509Certificate2 certificate)
+		{
+			CspParameters parameters = new CspParameters();
+			parameters.KeyContainerName = certificate.Thumbprint;
+			parameters.Flags = CspProviderFlags.UseExistingKey;
+			try
+			{
+				return certificate.CopyWithPrivateKey(new RSACryptoServiceProvider(parameters));
+			}
+			catch (CryptographicException)
+			{
+				return certificate;
 			}
 		}
 
