@@ -12,6 +12,7 @@ namespace App.Connections.Tests
 	/// The MySQL/MariaDB data sources on the MariaDB server that .ci/run starts on 127.0.0.1 (account rdm_test).
 	/// They sit behind the licence check that refuses advanced data sources, so they are driven directly.
 	/// </summary>
+	[Collection(InProcessCollection.Name)]
 	public class MariaDbTests
 	{
 		private const string ServerConnectionString = "Server=127.0.0.1;Database=rdm_test;Uid=rdm_test;Pwd=rdm_test";
