@@ -30,6 +30,7 @@ namespace App.Connections
 	[XmlInclude(typeof(DropBoxConnectionDataSource))]
 	[XmlInclude(typeof(FtpConnectionDataSource))]
 	[XmlInclude(typeof(SFTPConnectionDataSource))]
+	[XmlInclude(typeof(AddOnConnectionDataSource))]
 	[XmlInclude(typeof(MySQLConnectionDataSource))]
 	[XmlInclude(typeof(MariaDBConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable

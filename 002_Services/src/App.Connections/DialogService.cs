@@ -15,7 +15,7 @@ namespace App.Connections
 	/// (errors and warnings on the standard error), a question reads its answer from the standard input and takes
 	/// its default answer when there is none, a wait runs its work, and a screen writes what it would show.
 	/// </summary>
-	public class DialogService
+	public partial class DialogService
 	{
 		#region Fields
 
@@ -755,7 +755,7 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// The entry editor: writes the entry it would show; the edit is not confirmed.
+		/// The entry editor: writes the entry it would show and asks whether to keep it as it is (no by default).
 		/// </summary>
 		public object ShowConnectionEditor(ConnectionEditRequest request)
 		{
@@ -765,7 +765,7 @@ namespace App.Connections
 				ShowMessage(string.Format("{0} entry: {1} ({2})", request.IsNew ? "New" : "Edit", request.Connection.Name, request.Connection.ConnectionType), false);
 			}
 
-			result.Edited = false;
+			result.Edited = ConsoleInteraction.Ask("Save the entry?", false);
 			return result;
 		}
 
