@@ -233,6 +233,31 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void TheRootEntryOfAnIntelligentlyCachedDataSourceIsFoundAgainWhenItIsLoadedAgain()
+		{
+			DataSource2 current = ConnectionHelper.CurrentDataSource;
+			CachedDataSource cached = new CachedDataSource { ID = Guid.NewGuid(), Name = "Cached", SessionCachingType = SessionCachingType.Intelligent };
+			cached.Database = Path.Combine(InProcess.Home, "cached-" + cached.ID.ToString("N") + ".db");
+			cached.CreateDataSource();
+			try
+			{
+				for (int load = 0; load < 3; load++)
+				{
+					ConnectionHelper.CurrentDataSource = cached;
+					ConnectionHelper.RefreshDataSource();
+					ConnectionHelper.CurrentDataSource = current;
+					ConnectionHelper.RefreshDataSource();
+				}
+			}
+			finally
+			{
+				ConnectionHelper.CurrentDataSource = current;
+			}
+
+			Assert.Single(cached.GetConnections(), c => c.ConnectionType == ConnectionType.TemporaryConnectionRepresentative);
+		}
+
+		[Fact]
 		public void DataEntriesComeFromTheirTemplatesAndFallBackToTheirWebFields()
 		{
 			LoginTemplate template = ConnectionRegistry.LoginTemplates.First();
@@ -361,6 +386,14 @@ namespace App.Connections.Tests
 		{
 			ConnectionHelper.SaveConnection(ConnectionHelper.CurrentDataSource, entry, ConnectionDataSourceDestination.Default, true);
 			return entry;
+		}
+
+		private class CachedDataSource : SQLiteConnectionDataSource
+		{
+			public override bool SupportIntelligentCaching
+			{
+				get { return true; }
+			}
 		}
 
 		private class ExpiredDataSource : SQLiteConnectionDataSource

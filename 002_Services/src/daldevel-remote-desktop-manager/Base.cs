@@ -112,7 +112,7 @@ namespace App.Connections
 				ConnectionUpgrader.UpgradeConnectionTree(dataSource, connection);
 				connection.PrepareForLoad();
 
-				if (connection.ConnectionType == ConnectionType.Settings)
+				if (connection.ConnectionType == ConnectionType.TemporaryConnectionRepresentative)
 					CurrentConnectionState.CurrentConnection = connection;
 
 				if (connection.MetaInformation.IsExpired && ExpirationHelper.CanMarkExpired(connection))
@@ -126,7 +126,7 @@ namespace App.Connections
 					TemplateManager.AddSharedTemplate(connection, false);
 					OfflineManager.QueueConnectionUpdate(connection);
 				}
-				else if (connection.ConnectionType == ConnectionType.Settings)
+				else if (connection.ConnectionType == ConnectionType.TemporaryConnectionRepresentative)
 				{
 					CurrentConnectionState.CurrentConnection = connection;
 					OfflineManager.QueueConnectionUpdate(connection);
