@@ -104,7 +104,7 @@ namespace App.Connections.Tests
 			ConnectionOpenResult credentials = ConnectionHelper.GetCredentials(ConnectionHelper.FindConnectionById(linked.ID, null), true, true);
 
 			Assert.Equal("s3cret", credentials.Password);
-			Assert.Equal("CORP\\admin", credentials.UserName);
+			Assert.Equal("admin", credentials.UserName);
 			Assert.False(CredentialService.IsCredentialRepositorySupported(credential));
 		}
 
@@ -255,6 +255,16 @@ namespace App.Connections.Tests
 			}
 
 			Assert.Single(cached.GetConnections(), c => c.ConnectionType == ConnectionType.TemporaryConnectionRepresentative);
+		}
+
+		[Fact]
+		public void TheUserNameStaysApartFromTheDomainUnlessTheEntryAsksToJoinThem()
+		{
+			Connection entry = new Connection { ConnectionType = ConnectionType.SSHShell, Host = "127.0.0.1", HostUserName = "alice", HostDomain = "LAB" };
+			Assert.Equal("alice", ConnectionHelper.GetUserName(entry, true));
+
+			entry.UserNameFormat = ConnectionUserNameFormat.DomainBackSlashUsername;
+			Assert.Equal("LAB\\alice", ConnectionHelper.GetUserName(entry, true));
 		}
 
 		[Fact]

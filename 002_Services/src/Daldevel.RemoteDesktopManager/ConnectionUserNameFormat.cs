@@ -1,12 +1,12 @@
 namespace Daldevel.RemoteDesktopManager
 {
 	/// <summary>
-	/// How the user name and the domain are joined (DOMAIN\user, user@domain or the user name alone).
+	/// How the user name and the domain are joined: the user name alone (the default, the domain kept apart), DOMAIN\user or user@domain.
 	/// </summary>
 	public enum ConnectionUserNameFormat
 	{
+		Username,
 		DomainBackSlashUsername,
-		AtSignFormat,
-		Username
+		AtSignFormat
 	}
 }
