@@ -241,6 +241,18 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void RdmsReadAfterAFailedLoginGivesNoResultAfterTheMessage()
+		{
+			RDMSConnectionDataSource dataSource = RdmsDataSource(ClosedServer);
+			RDMOAttachmentItem[] attachments = new RDMOAttachmentItem[0];
+
+			string output = Run(() => attachments = dataSource.Client.GetAllAttachmentItems(Guid.NewGuid().ToString()), "\n\n");
+
+			Assert.Contains("The Remote Desktop Manager Server is not responding.", output);
+			Assert.Null(attachments);
+		}
+
+		[Fact]
 		public void RdmoDataSourceOnAClosedPortGivesTheConnectionError()
 		{
 			RDMOConnectionDataSource dataSource = RdmoDataSource(ClosedServer);

@@ -569,12 +569,12 @@ namespace App.Connections
 		}
 
 		/// <summary>
-		/// Makes a call with the web API client; null when there is no client.
+		/// Makes a call with the web API client (logged in by <see cref="ApiClient"/>); without a client the call fails
+		/// in <see cref="InvokeWithRetry{K}"/>, which gives its error result, as the calls of the server stub do.
 		/// </summary>
 		private K WithClient<K>(Func<Daldevel.Server.ApiWrapper.RDMSWebClient, K> call) where K : class
 		{
-			var client = ApiClient;
-			return client == null ? null : call(client);
+			return call(ApiClient);
 		}
 
 		private static SaveResult ResultOf(BaseResultEntity result)
