@@ -104,7 +104,7 @@ namespace App.Connections.Tests
 			ConnectionOpenResult credentials = ConnectionHelper.GetCredentials(ConnectionHelper.FindConnectionById(linked.ID, null), true, true);
 
 			Assert.Equal("s3cret", credentials.Password);
-			Assert.Equal("CORP\\admin", credentials.UserName);
+			Assert.Equal("admin", credentials.UserName);
 			Assert.False(CredentialService.IsCredentialRepositorySupported(credential));
 		}
 
@@ -230,6 +230,41 @@ namespace App.Connections.Tests
 			Connection loaded = ConnectionHelper.FindConnectionById(entry.ID, null);
 			Assert.Equal(ConnectionType.RDPConfigured, loaded.ConnectionType);
 			Assert.Equal("Legacy", loaded.Group);
+		}
+
+		[Fact]
+		public void TheRootEntryOfAnIntelligentlyCachedDataSourceIsFoundAgainWhenItIsLoadedAgain()
+		{
+			DataSource2 current = ConnectionHelper.CurrentDataSource;
+			CachedDataSource cached = new CachedDataSource { ID = Guid.NewGuid(), Name = "Cached", SessionCachingType = SessionCachingType.Intelligent };
+			cached.Database = Path.Combine(InProcess.Home, "cached-" + cached.ID.ToString("N") + ".db");
+			cached.CreateDataSource();
+			try
+			{
+				for (int load = 0; load < 3; load++)
+				{
+					ConnectionHelper.CurrentDataSource = cached;
+					ConnectionHelper.RefreshDataSource();
+					ConnectionHelper.CurrentDataSource = current;
+					ConnectionHelper.RefreshDataSource();
+				}
+			}
+			finally
+			{
+				ConnectionHelper.CurrentDataSource = current;
+			}
+
+			Assert.Single(cached.GetConnections(), c => c.ConnectionType == ConnectionType.TemporaryConnectionRepresentative);
+		}
+
+		[Fact]
+		public void TheUserNameStaysApartFromTheDomainUnlessTheEntryAsksToJoinThem()
+		{
+			Connection entry = new Connection { ConnectionType = ConnectionType.SSHShell, Host = "127.0.0.1", HostUserName = "alice", HostDomain = "LAB" };
+			Assert.Equal("alice", ConnectionHelper.GetUserName(entry, true));
+
+			entry.UserNameFormat = ConnectionUserNameFormat.DomainBackSlashUsername;
+			Assert.Equal("LAB\\alice", ConnectionHelper.GetUserName(entry, true));
 		}
 
 		[Fact]
@@ -361,6 +396,14 @@ namespace App.Connections.Tests
 		{
 			ConnectionHelper.SaveConnection(ConnectionHelper.CurrentDataSource, entry, ConnectionDataSourceDestination.Default, true);
 			return entry;
+		}
+
+		private class CachedDataSource : SQLiteConnectionDataSource
+		{
+			public override bool SupportIntelligentCaching
+			{
+				get { return true; }
+			}
 		}
 
 		private class ExpiredDataSource : SQLiteConnectionDataSource
