@@ -136,6 +136,12 @@ namespace App.Connections
 		/// </summary>
 		public static bool DisableRefresh { get; set; }
 
+		/// <summary>The user's own settings (AppConfig.UserSettings).</summary>
+		public static UserSettings Preferences
+		{
+			get { return AppConfig.UserSettings; }
+		}
+
 		/// <summary>
 		/// Name of the current data source; empty when there is none.
 		/// </summary>
@@ -191,6 +197,14 @@ namespace App.Connections
 		public static void ReloadSources()
 		{
 			AppConfig.LoadSettings();
+		}
+
+		/// <summary>
+		/// Writes the user's own settings (Preferences) to their file.
+		/// </summary>
+		public static void SavePreferences()
+		{
+			AppConfig.SaveSettings(false);
 		}
 
 		/// <summary>

@@ -459,6 +459,25 @@ namespace App.Connections
 
 		#endregion
 
+		#region Web browser extension
+
+		/// <summary>
+		/// The link with the web browser extension (Linker) is not started.
+		/// </summary>
+		public bool DisableHttpLinker { get; set; }
+
+		/// <summary>
+		/// The link offers the entries of the current data source only, not those of the private vault.
+		/// </summary>
+		public bool DisableHttpLinkerPrivateVault { get; set; }
+
+		/// <summary>
+		/// The port on 127.0.0.1 the link listens on.
+		/// </summary>
+		public int BrowserExtensionPort { get; set; } = 19443;
+
+		#endregion
+
 		#region Protection of stored passwords
 
 		internal static string ProtectValue(string value)

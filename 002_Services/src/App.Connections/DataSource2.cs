@@ -442,6 +442,19 @@ namespace App.Connections
 		/// </summary>
 		public string LastConnectionKey { get; set; }
 
+		/// <summary>
+		/// The web browser extensions paired with the program on this data source (Linker): each one's key and realm.
+		/// </summary>
+		public List<HttpBrowserLinkerInfo> HttpBrowserLinkerList { get; set; } = new List<HttpBrowserLinkerInfo>();
+
+		/// <summary>
+		/// The pairing with this id; null when there is none.
+		/// </summary>
+		public HttpBrowserLinkerInfo FindHttpBrowserLinkerInfo(Guid id)
+		{
+			return HttpBrowserLinkerList.FirstOrDefault(info => info.Id == id);
+		}
+
 		#endregion
 
 		#region Runtime state

@@ -15,7 +15,7 @@ namespace App.Connections
 	/// (errors and warnings on the standard error), a question reads its answer from the standard input and takes
 	/// its default answer when there is none, a wait runs its work, and a screen writes what it would show.
 	/// </summary>
-	public class DialogService
+	public partial class DialogService
 	{
 		#region Fields
 

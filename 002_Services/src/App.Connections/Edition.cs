@@ -55,6 +55,14 @@ namespace App.Connections
 			get { return "Enterprise"; }
 		}
 
+		/// <summary>
+		/// The edition that some features (Intel AMT) need.
+		/// </summary>
+		public static string UltimateName
+		{
+			get { return "Ultimate"; }
+		}
+
 		public static bool SupportsJump
 		{
 			get { return IsLicensed; }

@@ -43,9 +43,13 @@ namespace App.Connections
 
 		public const string AccessDenied = "Access denied.";
 
+		public const string AnUnexpectedErrorHasOccuredPleaseCheckTheExecutionLog = "An unexpected error has occurred. Please check the execution log.";
+
 		public const string ApplicationRequiredDotNetFramework46 = "The application requires the .NET Framework 4.6 or later.";
 
 		public const string BackupFailed = "The backup failed.";
+
+		public const string Cannot_access_a_Password_Box_vault_without_a_valid_password_box_session = "Cannot access a PasswordBox vault without a valid PasswordBox session.";
 
 		public const string CertificateFileDoesntExist = "The certificate file doesn't exist.";
 
@@ -103,7 +107,13 @@ namespace App.Connections
 
 		public const string ConsoleManagerUnableToFindTheTemplate = "Unable to find the template.";
 
+		public const string CouldNotFindTheControls = "Could not find the controls of the login form.";
+
+		public const string CouldNotLoadTheHTMLDocument = "Could not load the HTML document.";
+
 		public const string CredentialNotFound = "The credential was not found.";
+
+		public const string DoYouWantToUpdateTheInformationInXY = "Do you want to update the information of {0} ({1})?";
 
 		public const string DropBoxServiceUnavailable = "The Dropbox service is unavailable; please try again later.";
 
@@ -123,6 +133,8 @@ namespace App.Connections
 
 		public const string DownloadingDocument = "Downloading the document...";
 
+		public const string EmptyWebBrowserURL = "The URL of the web browser entry is empty.";
+
 		public const string EnterpriseAndProRDMODatabasesAreOnlySupportedInTheXEdition = "Enterprise and Professional Remote Desktop Manager Online databases are only supported in the {0} edition.";
 
 		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
@@ -141,6 +153,8 @@ namespace App.Connections
 
 		public const string InitializingDataSource = "Initializing the data source...";
 
+		public const string IntelAMTConnectingTo = "Intel AMT: connecting to {0}...";
+
 		public const string InvalidCertificate = "The certificate is invalid.";
 
 		public const string InvalidOrDeletedDataSource = "The data source is invalid or was deleted.";
@@ -157,6 +171,12 @@ namespace App.Connections
 
 		public const string NullParameter = "The parameter is missing.";
 		public const string OverwriteTheFile = "Overwrite the file";
+
+		public const string PasswordBoxExceptionMessage_FailedForAnUnknownReason = "The PasswordBox sign-in failed for an unknown reason.";
+
+		public const string PasswordBoxExceptionMessage_InvalidCredentials = "The PasswordBox account name or passphrase is invalid.";
+
+		public const string PasswordBoxExceptionMessage_InvalidResponse = "The PasswordBox service gave an invalid response.";
 
 		public const string PasswordFilledIn = "password filled in";
 
@@ -176,6 +196,8 @@ namespace App.Connections
 
 		public const string RepositoryDoesNotExist = "The repository does not exist.";
 
+		public const string RequestHandlerFailed = "The request of the web browser extension failed: ";
+
 		public const string S3BucketNotFound = "The S3 bucket was not found.";
 
 		public const string S3FileNotFoundDoYouWantUsToCreateIt = "The S3 file was not found. Do you want us to create it?";
@@ -185,6 +207,8 @@ namespace App.Connections
 		public const string SchemaDumpFailedWithErrorXXY = "The schema dump failed with the error:{0}{1}";
 
 		public const string SecurityManagementSqlServerOnly = "Security management is only available with a SQL Server data source.";
+
+		public const string SeeNameReturnTypeMessageFormat = "{0}.{1}: {2}";
 
 		public const string ServerCertificateDoesNotChainUpToATrustedRootAuthority = "The server certificate does not chain up to a trusted root authority.";
 
@@ -213,6 +237,12 @@ namespace App.Connections
 		public const string TheDataSourceXCantBeLoadedWithAnExpiredTrial = "The data source {0} can't be loaded with an expired trial.";
 
 		public const string TheFileXAlreadyExistsInTheDestinationFolderWhatWillYouDoWithIt = "The file {0} already exists in the destination folder. What will you do with it?";
+
+		public const string TheIntelAMTIsOnlyAvailableInTheXEdition = "Intel AMT is only available in the {0} edition.";
+
+		public const string TheNETHttpListenerIsDisabledInYourRDMOptions = "The link with the web browser extension (.NET HttpListener) is disabled in the options.";
+
+		public const string TheNETHttpListenerIsNotSupportedOnYourOS = "The link with the web browser extension (.NET HttpListener) is not supported on this system.";
 
 		public const string TheRepositoryAlreadyExists = "The repository already exists.";
 
@@ -278,9 +308,13 @@ namespace App.Connections
 
 		public const string UnableToInitializeTheSecurityProvider = "Unable to initialize the security provider.";
 
+		public const string UnableToLoadPasswordBoxEntryHasItBeenDeleted = "Unable to load the PasswordBox entry. Has it been deleted?";
+
 		public const string UnableToOpenEncryptedFile = "Unable to open an encrypted file.";
 
 		public const string UnableToOpenTheUrl = "Unable to open the URL: ";
+
+		public const string UnableToPprocessRequest = "Unable to process the request of the web browser extension: ";
 
 		public const string UnableToReadTheOldOfflineData = "Unable to read the old offline data.";
 
@@ -340,6 +374,8 @@ namespace App.Connections
 
 		public const string UnableToValidateYourYubikey = "Unable to validate your YubiKey.";
 
+		public const string UnknownBrackets = "[Unknown]";
+
 		public const string UpgradingDatabase = "Upgrading the database...";
 
 		public const string UploadingDocument = "Uploading the document...";
@@ -347,6 +383,8 @@ namespace App.Connections
 		public const string UserXHasNotBeenGrantedAccessRightsToRepositoryYPleaseContactYourSystemAdministrator = "The user {0} has not been granted access rights to the repository {1}. Please contact your system administrator.";
 
 		public const string XOfflineEditsFailedToSyncViewTheApplicationLogForMoreInformation = "{0} offline edit(s) failed to synchronize. View the application log for more information.";
+
+		public const string YouCantUpdateThisTypeOfCredentials = "You can't update this type of credentials.";
 
 		public const string YouHavePrivateVaultChangesInBothOfflineAndOnlineWouldYouLikeToOverrideYourOnlineChangesWithTheOfflineChanges = "You have private vault changes both offline and online. Would you like to override your online changes with the offline changes?";
 

@@ -17,6 +17,14 @@ namespace App.Connections
 
 		public const string BarclaysLarge = "BarclaysLarge";
 
+		public const string BatchActionAutoDiscoverAutofillWebLarge = "BatchActionAutoDiscoverAutofillWebLarge";
+
+		public const string BatchActionAutoDiscoverAutofillWebSmall = "BatchActionAutoDiscoverAutofillWebSmall";
+
+		public const string BatchActionAutomaticAutofillWebLarge = "BatchActionAutomaticAutofillWebLarge";
+
+		public const string BatchActionAutomaticAutofillWebSmall = "BatchActionAutomaticAutofillWebSmall";
+
 		public const string BatchActionCustomAppleScriptLarge = "BatchActionCustomAppleScriptLarge";
 
 		public const string BatchActionCustomAppleScriptSmall = "BatchActionCustomAppleScriptSmall";
@@ -84,6 +92,18 @@ namespace App.Connections
 		public const string DellLarge = "DellLarge";
 
 		public const string DiggLarge = "DiggLarge";
+
+		public const string DocumentOfficeLarge = "DocumentOfficeLarge";
+
+		public const string DocumentOfficeSmall = "DocumentOfficeSmall";
+
+		public const string DocumentPDFLarge = "DocumentPDFLarge";
+
+		public const string DocumentPDFSmall = "DocumentPDFSmall";
+
+		public const string DocumentVisioLarge = "DocumentVisioLarge";
+
+		public const string DocumentVisioSmall = "DocumentVisioSmall";
 
 		public const string DropBoxLarge = "DropBoxLarge";
 
@@ -167,6 +187,10 @@ namespace App.Connections
 
 		public const string SecureCRTSmall = "SecureCRTSmall";
 
+		public const string SessionAzureStorageLarge = "SessionAzureStorageLarge";
+
+		public const string SessionAzureStorageSmall = "SessionAzureStorageSmall";
+
 		public const string SessionExplorerLarge = "SessionExplorerLarge";
 
 		public const string SessionExplorerSmall = "SessionExplorerSmall";
@@ -178,6 +202,10 @@ namespace App.Connections
 		public const string SessionRDPLarge = "SessionRDPLarge";
 
 		public const string SessionRDPSmall = "SessionRDPSmall";
+
+		public const string SessionVMRCLarge = "SessionVMRCLarge";
+
+		public const string SessionVMRCSmall = "SessionVMRCSmall";
 
 		public const string ShareitLarge = "ShareitLarge";
 
@@ -196,6 +224,10 @@ namespace App.Connections
 		public const string TwitterLarge = "TwitterLarge";
 
 		public const string VimeoLarge = "VimeoLarge";
+
+		public const string VPNTheGreenBowVPNLarge = "VPNTheGreenBowVPNLarge";
+
+		public const string VPNTheGreenBowVPNSmall = "VPNTheGreenBowVPNSmall";
 
 		public const string WellsFargoLarge = "WellsFargoLarge";
 

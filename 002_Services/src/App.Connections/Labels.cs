@@ -187,6 +187,10 @@ namespace App.Connections
 
 		public const string lblWMIHelperGetRemoteSystemInformationHtmlDetails = "More information";
 
+		public const string mnuAutoDiscoverAutofillWeb = "Auto discover autofill";
+
+		public const string mnuAutomaticAutofillWeb = "Automatic autofill";
+
 		public const string mnuCustomAppleScript = "Custom AppleScript";
 
 		public const string mnuMyDataSourceInfo = "My data source information";

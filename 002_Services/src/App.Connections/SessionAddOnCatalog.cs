@@ -1,7 +1,12 @@
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using RemoteDesktopManager.AddOn.AzureStorageExplorerAddOn;
+using RemoteDesktopManager.AddOn.OfficeAddOn;
+using RemoteDesktopManager.AddOn.PDFAddOn;
 using RemoteDesktopManager.AddOn.SecureCRTAddOn;
+using RemoteDesktopManager.AddOn.VisioAddOn;
+using RemoteDesktopManager.AddOn.VmrcAddon;
 using RemoteDesktopManager.AddOn.WindowsExplorerAddOn;
 
 namespace App.Connections
@@ -25,7 +30,13 @@ namespace App.Connections
 						entries = new List<ConnectionAddOnEntry>
 						{
 							new SessionAddOnWrapper(new SecureCRTAddOn()),
-							new SessionAddOnWrapper(new WindowsExplorerAddOn())
+							new SessionAddOnWrapper(new WindowsExplorerAddOn()),
+							new SessionAddOnWrapper(new AzureStorageExplorerAddOn()),
+							new SessionAddOnWrapper(new OfficeAddOn()),
+							new SessionAddOnWrapper(new PDFAddOn()),
+							new SessionAddOnWrapper(new VisioAddOn()),
+							new SessionAddOnWrapper(new VMwareVmrcAddOn()),
+							new SessionAddOnWrapper(new GuidSubTypeAddOn())
 						};
 						foreach (ConnectionTypeInfo typeInfo in ConnectionLabels.ConnectionTypeDescriptors)
 						{

@@ -1,3 +1,4 @@
+using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace App.Connections
@@ -18,6 +19,11 @@ namespace App.Connections
 		public Connection CloneConnection(Connection connection, bool keepIdentity, bool resolveCredentials, bool keepParent)
 		{
 			return connection == null ? null : connection.CloneUnsafe(null);
+		}
+
+		public void SaveConnection(DataSource2 dataSource, Connection connection, ConnectionDataSourceDestination destination)
+		{
+			ConnectionHelper.SaveConnection(dataSource, connection, destination, true);
 		}
 	}
 }

@@ -19,12 +19,22 @@ namespace App.Connections
 			MyAccountSettings = new MyAccountSettings();
 		}
 
+		/// <summary>The user's Password Manager Pro auth tokens, of every workstation.</summary>
+		public List<PMProToken> PMProTokenList { get; set; } = new List<PMProToken>();
+
+		[XmlIgnore]
+		public PMProToken[] PMProTokenArray
+		{
+			get { return PMProTokenList.ToArray(); }
+		}
+
 		public List<MruList> MRU { get; set; }
 
 		public MyAccountSettings MyAccountSettings { get; set; }
 
 		internal void Normalize()
 		{
+			PMProTokenList = PMProTokenList ?? new List<PMProToken>();
 			MRU = MRU ?? new List<MruList>();
 			MyAccountSettings = MyAccountSettings ?? new MyAccountSettings();
 		}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager;
+using RemoteDesktopManager.AddOn.TheGreenBowVPNAddOn;
 using RemoteDesktopManager.AddOn.VPNAddOn;
 
 namespace App.Connections
@@ -22,7 +23,8 @@ namespace App.Connections
 					{
 						entries = new List<VpnAddOnEntry>
 						{
-							new VpnAddOnWrapper(VPNApplication.Cisco, new CiscoAnyConnectVPNAddOn())
+							new VpnAddOnWrapper(VPNApplication.Cisco, new CiscoAnyConnectVPNAddOn()),
+							new VpnAddOnWrapper(VPNApplication.TheGreenBow, new TheGreenBowVPNAddOn())
 						};
 					}
 

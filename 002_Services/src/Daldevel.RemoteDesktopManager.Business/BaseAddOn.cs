@@ -16,6 +16,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public abstract string Name { get; }
 
+		public virtual string AddOnVersion
+		{
+			get { return GetType().Assembly.GetName().Version.ToString(); }
+		}
+
 		public virtual string AddOnDescription
 		{
 			get { return string.Empty; }

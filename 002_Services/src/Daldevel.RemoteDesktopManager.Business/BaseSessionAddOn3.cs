@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Daldevel.RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

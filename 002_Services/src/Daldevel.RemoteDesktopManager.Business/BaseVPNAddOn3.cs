@@ -6,15 +6,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public abstract class BaseVPNAddOn3 : BaseAddOn
 	{
-		#region Properties
-
-		public virtual string AddOnVersion
-		{
-			get { return GetType().Assembly.GetName().Version.ToString(); }
-		}
-
-		#endregion
-
 		#region Methods
 
 		/// <summary>Opens the VPN; gives what is known of the opened VPN, or null when there is nothing to report.</summary>

@@ -335,6 +335,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public JumpConnection Jump { get; set; } = new JumpConnection();
 
+		public WebBrowserConnection Web { get; set; } = new WebBrowserConnection();
+
+		public IntelConnection Intel { get; set; } = new IntelConnection();
+
 		/// <summary>Data source wide settings, held by the settings entry of a data source.</summary>
 		public RootConnection Root { get; set; } = new RootConnection();
 
@@ -621,6 +625,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 			DataEntry = DataEntry ?? new DataEntryConnection();
 			Document = Document ?? new DocumentConnection();
 			Jump = Jump ?? new JumpConnection();
+			Web = Web ?? new WebBrowserConnection();
+			Intel = Intel ?? new IntelConnection();
 			Root = Root ?? new RootConnection();
 			Security = Security ?? new SecurityConnection();
 			JumpCommand = JumpCommand ?? new JumpCommand();

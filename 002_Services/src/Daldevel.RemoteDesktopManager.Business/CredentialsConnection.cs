@@ -48,5 +48,25 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		/// <summary>Id of the password record on the AuthAnvil password server.</summary>
 		public string AuthAnvilPasswordServerPasswordGuid { get; set; } = string.Empty;
+
+		/// <summary>The Password Manager Pro server (web URL and port), the auth token and the account the entry uses.</summary>
+		public string PMProWebUrl { get; set; } = string.Empty;
+
+		public int PMProPort { get; set; }
+
+		public string PMProAuthToken { get; set; } = string.Empty;
+
+		public string PMProResourceID { get; set; } = string.Empty;
+
+		public string PMProAccountID { get; set; } = string.Empty;
+
+		/// <summary>The PasswordBox account, its password, and the name of the vault item the entry uses.</summary>
+		public string PasswordBoxAccountName { get; set; } = string.Empty;
+
+		public string PasswordBoxPassword { get; set; } = string.Empty;
+
+		public bool PasswordBoxAlwaysPromptForPassword { get; set; }
+
+		public string PasswordBoxName { get; set; } = string.Empty;
 	}
 }

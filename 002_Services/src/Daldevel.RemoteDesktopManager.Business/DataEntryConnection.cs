@@ -51,11 +51,49 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string SoftwareSerials { get; set; } = string.Empty;
 
+		#region Web browser extension
+
+		/// <summary>The credentials of the entry (its user name and password) are offered to the web browser extension.</summary>
+		public bool EnableWebBrowserExtension { get; set; }
+
+		/// <summary>The web credentials of the entry (its web user name and password) are offered to the web browser extension.</summary>
+		public bool WebEnableWebBrowserExtension { get; set; }
+
+		/// <summary>The URL is a regular expression.</summary>
+		public bool UrlUseRegularExpression { get; set; }
+
+		public bool WebUrlUseRegularExpression { get; set; }
+
+		public BrowserExtensionLinkerCompareType BrowserExtensionLinkerCompareTypeAccount { get; set; }
+
+		public BrowserExtensionLinkerCompareType BrowserExtensionLinkerCompareTypeWeb { get; set; }
+
+		public string UsernameHtmlElementName { get; set; } = string.Empty;
+
+		public string PasswordHtmlElementName { get; set; } = string.Empty;
+
+		public string DomainHtmlElementName { get; set; } = string.Empty;
+
+		public string SubmitHtmlElementName { get; set; } = string.Empty;
+
+		public string WebUsernameHtmlElementName { get; set; } = string.Empty;
+
+		public string WebPasswordHtmlElementName { get; set; } = string.Empty;
+
+		public string WebDomainHtmlElementName { get; set; } = string.Empty;
+
+		public string WebSubmitHtmlElementName { get; set; } = string.Empty;
+
+		public string CustomJavaScript { get; set; } = string.Empty;
+
+		#endregion
+
 		/// <summary>Same list as <see cref="ConnectionTypes"/>.</summary>
 		[XmlIgnore]
-		public List<DataEntryConnectionTypeInfo> ConnectionTypeInfos
+		public DataEntryConnectionTypeInfo[] ConnectionTypeInfos
 		{
-			get { return ConnectionTypes; }
+			get { return ConnectionTypes == null ? new DataEntryConnectionTypeInfo[0] : ConnectionTypes.ToArray(); }
+			set { ConnectionTypes = new List<DataEntryConnectionTypeInfo>(value ?? new DataEntryConnectionTypeInfo[0]); }
 		}
 
 		public bool HasConnectionType(DataEntryConnectionType type)

@@ -19,6 +19,7 @@ namespace Daldevel.RemoteDesktopManager
 		Passport = 11,
 		DriverLicense = 12,
 		Membership = 13,
-		Identity = 14
+		Identity = 14,
+		Direct = 15
 	}
 }

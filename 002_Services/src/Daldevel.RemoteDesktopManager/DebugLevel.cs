@@ -30,6 +30,7 @@ namespace Daldevel.RemoteDesktopManager
 		MusicFile = 24,
 		Trace = 25,
 		Verbose = 30,
-		All = 31
+		All = 31,
+		Secure_Logging_Only = 32
 	}
 }

@@ -31,6 +31,31 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		/// <summary>
+		/// The number the text holds; the default value when it holds none.
+		/// </summary>
+		public static int ToInt32(string value, int defaultValue)
+		{
+			int result;
+			return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
+		}
+
+		/// <summary>
+		/// The base address of a web API: the scheme (https when the URL has none), host and port of the URL, with
+		/// the port given when it is positive.
+		/// </summary>
+		public static string GetApiBaseUrl(string webUrl, int port)
+		{
+			string url = (webUrl ?? string.Empty).Trim();
+			UriBuilder builder = new UriBuilder(url.IndexOf("://", StringComparison.Ordinal) < 0 ? "https://" + url : url);
+			if (port > 0)
+			{
+				builder.Port = port;
+			}
+
+			return builder.Uri.GetLeftPart(UriPartial.Authority);
+		}
+
+		/// <summary>
 		/// A relative '/'-separated path: backslashes become slashes, empty and "." segments go, ".." removes the
 		/// segment before it, and there is no leading or trailing slash.
 		/// </summary>

@@ -333,6 +333,38 @@ namespace Daldevel.Utils
 		}
 
 		/// <summary>
+		/// The bytes of the id (Guid.ToByteArray) as hexadecimal text.
+		/// </summary>
+		public static string ToHexString(Guid id)
+		{
+			return ByteArrayToHexString(id.ToByteArray());
+		}
+
+		/// <summary>
+		/// The bytes written as hexadecimal text (two digits a byte).
+		/// </summary>
+		public static byte[] HexStringToByteArray(string hex)
+		{
+			byte[] data = new byte[hex.Length / 2];
+			for (int i = 0; i < data.Length; i++)
+			{
+				data[i] = byte.Parse(hex.Substring(i * 2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+			}
+
+			return data;
+		}
+
+		public static string EncodeBase64(byte[] data)
+		{
+			return Convert.ToBase64String(data);
+		}
+
+		public static byte[] DecodeBase64(string text)
+		{
+			return Convert.FromBase64String(text);
+		}
+
+		/// <summary>
 		/// A stable 32-bit hash of the text (FNV-1a over its UTF-16 code units): the same in every process and
 		/// run, unlike string.GetHashCode, so it can be stored and compared later.
 		/// </summary>

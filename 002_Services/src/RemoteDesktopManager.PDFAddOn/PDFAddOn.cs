@@ -1,4 +1,5 @@
 using App.Connections;
+using Daldevel.RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
 using System;
 using System.Windows.Forms;

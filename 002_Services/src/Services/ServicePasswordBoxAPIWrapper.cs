@@ -172,7 +172,7 @@ namespace App.Connections
             if (!TryGetAccount(uuid, out account))
             {
                 WriteToErrorLog("Could not find matching password box entry for '" + entry.PasswordBoxName);
-                AppServices.Dialogs.ShowWarningMessage(ErrorMessages.UnableToLoadPasswordBoxEntryHasItBeenDeleted);
+                AppServices.Dialogs.ShowWarning(ErrorMessages.UnableToLoadPasswordBoxEntryHasItBeenDeleted);
                 return null;
             }
             WriteDebugLog("GetPasswordBoxAccount", "Exiting");
@@ -258,7 +258,7 @@ namespace App.Connections
                         WriteToErrorLog(innerException);
                     }
                 }
-                bool result = AppServices.Dialogs.ShowWarningDialog(ErrorMessages.AnUnexpectedErrorHasOccuredPleaseCheckTheExecutionLog, false);
+                bool result = AppServices.Dialogs.ShowWarning(ErrorMessages.AnUnexpectedErrorHasOccuredPleaseCheckTheExecutionLog, false);
             }
 
             return null;
@@ -359,7 +359,7 @@ namespace App.Connections
 
                         WriteToErrorLog(e.Reason.ToString());
                         string displayMessage = ConvertFromLoginException(e.Reason);
-                        bool result2 = AppServices.Dialogs.ShowWarningDialog(displayMessage, false);
+                        bool result2 = AppServices.Dialogs.ShowWarning(displayMessage, false);
                         return null;
                     }
                 }

@@ -18,3 +18,13 @@ namespace MonoMac.AppKit
 	[Flags]
 	public enum NSDragOperation : uint { None = 0, Copy = 1, Link = 2, Generic = 4, Private = 8, Move = 16, Delete = 32 }
 }
+
+namespace MonoMac.AppKit
+{
+	[Flags]
+	public enum NSWindowStyle : uint { Borderless = 0, Titled = 1, Closable = 2, Miniaturizable = 4, Resizable = 8 }
+
+	public enum NSBackingStore : uint { Retained = 0, Nonretained = 1, Buffered = 2 }
+
+	public enum NSRunResponse { Stopped = -1000, Aborted = -1001, Continues = -1002 }
+}

@@ -93,6 +93,14 @@ namespace MonoMac.AppKit
 
 	public class NSWindow : NSObject
 	{
+		public NSWindow(System.Drawing.RectangleF contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
+		{
+		}
+
+		public bool ReleasedWhenClosed { get; set; }
+
+		public NSView ContentView { get; set; }
+
 		public NSWindow(NSObjectFlag t)
 			: base(t)
 		{

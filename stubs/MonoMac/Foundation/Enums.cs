@@ -8,6 +8,8 @@ namespace MonoMac.Foundation
 	[Flags]
 	public enum NSSearchPathDomain { User = 1 }
 
+	public enum NSRunLoopMode { Default, Common, ConnectionReply, ModalPanel, EventTracking }
+
 	public enum NSStringEncoding { ASCIIStringEncoding = 1, UTF8 = 4, Unicode = 10 }
 
 	[Flags]

@@ -13,6 +13,12 @@ namespace MonoMac.Foundation
 			this.value = value.ToUniversalTime();
 		}
 
+		/// <summary>A moment in the far future (as in Cocoa, the year 4001).</summary>
+		public static NSDate DistantFuture
+		{
+			get { return new NSDate(new DateTime(4001, 1, 1, 0, 0, 0, DateTimeKind.Utc)); }
+		}
+
 		public override string ToString()
 		{
 			return value.ToString("yyyy-MM-dd HH:mm:ss +0000", CultureInfo.InvariantCulture);

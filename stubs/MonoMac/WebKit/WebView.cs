@@ -1,5 +1,6 @@
 // Stand-in for MonoMac's WebKit (WebView, WebFrame): macOS Cocoa is the host and is not rebuilt.
-// There is no browser engine here: a view loads nothing and runs no script; a frame holds the document and the child frames it is given.
+// There is no browser engine here: a view reads the page of its address as a tree of elements (HtmlPage) and runs no
+// script; a frame holds the document and the child frames it is given.
 using System.Collections.Generic;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
@@ -8,7 +9,26 @@ namespace MonoMac.WebKit
 {
 	public class WebView : NSView
 	{
-		public string MainFrameUrl { get; set; }
+		string mainFrameUrl;
+
+		/// <summary>The address of the page; setting it reads the page into the main frame (no document when it can't be read).</summary>
+		public string MainFrameUrl
+		{
+			get { return mainFrameUrl; }
+			set
+			{
+				mainFrameUrl = value;
+				MainFrame = new WebFrame(HtmlPage.Load(value), null);
+			}
+		}
+
+		public WebFrame MainFrame { get; set; }
+
+		/// <summary>A page is read at once when its address is set: the view is never still loading.</summary>
+		public bool IsLoading
+		{
+			get { return false; }
+		}
 
 		/// <summary>Runs no script: answers with an empty text, as WebKit does for a script without a result.</summary>
 		public string StringByEvaluatingJavaScriptFromString(string script)

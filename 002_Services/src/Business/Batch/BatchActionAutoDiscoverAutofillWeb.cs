@@ -50,7 +50,7 @@ namespace App.Connections
         public override ActionOutcome Perform(Daldevel.RemoteDesktopManager.Business.Connection connection, BatchActionArgs data)
         {
             var result = new ActionOutcome { ConnectionId = connection.ID, Status = BatchActionResultStatus.Undefined };
-            AppServices.UiState.UiUpdates.PushProgress();
+            AppServices.UiState.UiUpdates.OpenBatch();
             var view = new MonoMac.WebKit.WebView();
             var window = new NSWindow(new RectangleF(0, 0, 0, 0), NSWindowStyle.Borderless, NSBackingStore.Nonretained, false);
             try
@@ -96,9 +96,9 @@ namespace App.Connections
             }
             finally
             {
-                AppServices.UiState.UiUpdates.PopProgress();
+                AppServices.UiState.UiUpdates.CloseBatch();
             }
-            ((ConnectionFilter)AppServices.Dialogs.MainWindow).UpdateUI(false);
+            AppServices.Dialogs.MainForm.Refresh(false);
             return result;
         }
      

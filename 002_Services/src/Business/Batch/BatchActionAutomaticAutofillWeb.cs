@@ -50,7 +50,7 @@ namespace App.Connections
         public override ActionOutcome Perform(Daldevel.RemoteDesktopManager.Business.Connection connection, BatchActionArgs data)
         {
             var result = new ActionOutcome { ConnectionId = connection.ID, Status = BatchActionResultStatus.Undefined };
-            AppServices.UiState.UiUpdates.PushProgress();
+            AppServices.UiState.UiUpdates.OpenBatch();
             try
             {
                 connection.Web.UserNameControlId = StringTable.ReadString(560001);
@@ -61,9 +61,9 @@ namespace App.Connections
             }
             finally
             {
-                AppServices.UiState.UiUpdates.PopProgress();
+                AppServices.UiState.UiUpdates.CloseBatch();
             }
-            ((ConnectionFilter)AppServices.Dialogs.MainWindow).UpdateUI(false);
+            AppServices.Dialogs.MainForm.Refresh(false);
             return result;
         }
         #endregion

@@ -109,7 +109,7 @@ namespace App.Connections
 
 			if (conn == null)
 			{
-				return ArrayUtils.Empty<string>();
+				return ArrayUtils.Empty;
 			}
 
 			return new[] { ConnectionHelper.GetUserName(conn, true), ConnectionHelper.GetPassword(conn, true) };
@@ -132,7 +132,7 @@ namespace App.Connections
 
 		private static void HandlePasswordManagerEntry(Cmd cmd, Response response, Aes aesManaged)
 		{
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage("RequestTypeGetEntries");
 			}
@@ -144,7 +144,7 @@ namespace App.Connections
 
 			bool isUserConfirm = false;
 			MainThreadDispatcher.RunOnMainThread(
-				 () => { isUserConfirm = AppServices.Dialogs.ShowQuestion("A browser extension is requesting to be linked with this application. Do you want to allow it?", false); }, false);
+				 () => { isUserConfirm = AppServices.Dialogs.AskQuestion("A browser extension is requesting to be linked with this application. Do you want to allow it?", false); }, false);
 
 			if (!isUserConfirm)
 			{
@@ -164,7 +164,7 @@ namespace App.Connections
 
 			response.Id = id.ToString();
 			response.Success = true;
-			response.Version = ProcessProvider.HttpBrowserLinkerVersion;
+			response.Version = ProcessProvider.Version;
 
 			InitResponse(response, aesManaged);
 
@@ -194,7 +194,7 @@ namespace App.Connections
 
 		private static Connection[] GetConnections(Cmd cmd, Aes aesManaged)
 		{
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage("GetConnections");
 			}
@@ -224,7 +224,7 @@ namespace App.Connections
 				string host = GetHost(url);
 				int port = GetPortFromUri(url);
 
-				if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+				if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 				{
 					ConnectionLogHelper.LogMessage(string.Format("Url : {0}\nSubmitUrl : {1}\nPort : {2}", url, host, port));
 				}
@@ -238,7 +238,7 @@ namespace App.Connections
 			{
 				realm = DecryptStringFromBase64(cmd.Realm, aesManaged);
 
-				if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+				if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 				{
 					ConnectionLogHelper.LogMessage(string.Format("Realm : {0}", realm));
 				}
@@ -246,7 +246,7 @@ namespace App.Connections
 
 			list = GetConnections(url).ToList();
 
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage(string.Format("Num of matches : {0}", list.Count));
 			}
@@ -377,7 +377,7 @@ namespace App.Connections
 
 		private static void RefreshDataSource()
 		{
-			MainThreadDispatcher.RunOnMainThread(() => AppServices.Dialogs.RefreshDataSource(false), false);
+			MainThreadDispatcher.RunOnMainThread(() => AppServices.Dialogs.RefreshConnections(false), false);
 		}
 
 		private static bool VerifyMatch(Connection conn, string pattern, string url, string host)
@@ -395,7 +395,7 @@ namespace App.Connections
 		{
 			var conns = ConnectionHelper.FlattenedConnections.ToList();
 
-			if (!AppConfig.ActionQueueSettings.DisableHttpLinkerPrivateVault && AdminOverrides.IsPrivateVaultLoaded)
+			if (!AppConfig.ActionQueueSettings.DisableHttpLinkerPrivateVault && AdminOverrides.IsLoaded)
 			{
 				conns = conns.Concat(AdminOverrides.ActiveConnections).ToList();
 			}
@@ -432,7 +432,7 @@ namespace App.Connections
 
 		private static bool CheckRealm(Cmd cmd, Aes aesManaged, string realmKey)
 		{
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage("CheckRealm");
 			}
@@ -462,7 +462,7 @@ namespace App.Connections
 				}
 			}
 			
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage(string.Format("CrealRealmvalid : {0}", valid));
 			}
@@ -605,7 +605,7 @@ namespace App.Connections
 
 		private void HandleGetAllEntries(Cmd cmd, Response response, Aes aesManaged)
 		{
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage(StringTable.ReadString(65248));
 			}
@@ -696,7 +696,7 @@ namespace App.Connections
 
 		private void HandleGetConnections(Cmd cmd, Response response, Aes aesManaged)
 		{
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage(StringTable.ReadString(65287));
 			}
@@ -728,7 +728,7 @@ namespace App.Connections
 
 		private void HandleGetCredentials(Cmd cmd, Response response, Aes aesManaged)
 		{
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage(StringTable.ReadString(65330));
 			}
@@ -825,7 +825,7 @@ namespace App.Connections
 
 		private void HandleGetAllCredentials(Cmd cmd, Response response, Aes aesManaged)
 		{
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.WriteDebugLog(StringTable.ReadString(65363), DebugLevel.Verbose, false);
 			}
@@ -960,7 +960,7 @@ namespace App.Connections
 		{
 			if (!SecurityContext.CanAdd)
 			{
-				if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+				if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 				{
 					ConnectionLogHelper.WriteDebugLog(StringTable.ReadString(65437), DebugLevel.Verbose, false);
 				}
@@ -968,7 +968,7 @@ namespace App.Connections
 				return;
 			}
 
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.WriteDebugLog(RequestType.SaveCredentials, DebugLevel.Verbose, false);
 			}
@@ -1024,7 +1024,7 @@ namespace App.Connections
 				{
 					if (string.IsNullOrEmpty(conn.DataEntry.CredentialConnectionID))
 					{
-						bool isUserlConfirm = AppServices.Dialogs.ShowQuestion(string.Format(ErrorMessages.DoYouWantToUpdateTheInformationInXY, host, dbUserName), false);
+						bool isUserlConfirm = AppServices.Dialogs.AskQuestion(string.Format(ErrorMessages.DoYouWantToUpdateTheInformationInXY, host, dbUserName), false);
 
 						if (isUserlConfirm)
 						{
@@ -1112,11 +1112,11 @@ namespace App.Connections
 					RequestHandlerList.Add(RequestType.SaveCredentials, HandleSaveCredentials);
 
 					Listener = new HttpListener();
-					Listener.Prefixes.Add("http://127.0.0.1:" + ApplicationHost.AppInfoDetails.BrowserExtensionPort + "/");
+					Listener.Prefixes.Add("http://127.0.0.1:" + AppConfig.ActionQueueSettings.BrowserExtensionPort + "/");
 
 					Listener.Start();
 
-					if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+					if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 					{
 						ConnectionLogHelper.LogMessage(string.Format(
 							 "Url : {0}",
@@ -1126,7 +1126,7 @@ namespace App.Connections
 					ListenerThread = new Thread(ListenerThreadStart);
 					ListenerThread.Start();
 
-					if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+					if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 					{
 						ConnectionLogHelper.LogMessage("ListenerThreadStarted");
 					}
@@ -1148,7 +1148,7 @@ namespace App.Connections
 		{
 			if (!CheckLinkerRealm(cmd, aesManaged))
 			{
-				if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+				if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 				{
 					ConnectionLogHelper.LogMessage(StringTable.ReadString(65845));
 				}
@@ -1156,14 +1156,14 @@ namespace App.Connections
 				return;
 			}
 
-			if (AppConfig.ActionQueueSettings.IsDebugEnabled(DebugLevel.Verbose))
+			if (AppConfig.ActionQueueSettings.IsDebugLevelEnabled(DebugLevel.Verbose))
 			{
 				ConnectionLogHelper.LogMessage("GetInfo");
 			}
 
 			response.Success = true;
 			response.Id = cmd.Id;
-			response.Version = ProcessProvider.HttpBrowserLinkerVersion;
+			response.Version = ProcessProvider.Version;
 
 			InitResponse(response, aesManaged);
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Newtonsoft.Json;
 using RestSharp;
@@ -395,7 +396,7 @@ namespace App.Connections
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
             request.AddParameter("AccountID", accountId, ParameterType.UrlSegment);
             request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
-            request.AddParameter("REASON", AppServices.ErrorReporter.ApplicationNameAndVersion, ParameterType.UrlSegment);
+            request.AddParameter("REASON", AppServices.ErrorReporter.DataSourceManagerCopyright, ParameterType.UrlSegment);
             return request;
         }
 

@@ -1,4 +1,5 @@
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
 using RemoteDesktopManager.AddOn;
 using System;

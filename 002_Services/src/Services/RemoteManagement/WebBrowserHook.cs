@@ -72,10 +72,10 @@ namespace App.Connections
             }
             if (!String.IsNullOrEmpty(formLogin.DomainControlId))
             {
-                bool tryId = TryFillInputByAttribute(mainFrame, formLogin.DomainControlId, formLogin.DomainName, formLogin.FormId, "USERNAME");
+                bool tryId = TryFillInputByAttribute(mainFrame, formLogin.DomainControlId, formLogin.Domain, formLogin.FormId, "USERNAME");
                 if (!tryId)
                 {
-                    bool optc = TryFillInputByAttribute(mainFrame, formLogin.DomainControlId, formLogin.DomainName, formLogin.FormId, "password");
+                    bool optc = TryFillInputByAttribute(mainFrame, formLogin.DomainControlId, formLogin.Domain, formLogin.FormId, "password");
                 }
             }
             bool bWasFound = hasUsername || hasPassword;
@@ -195,7 +195,7 @@ namespace App.Connections
             }
             catch (Exception ex)
             {
-                AppServices.ErrorLogger.AddMessageStatic(ex);
+                AppServices.ErrorLogger.AddExceptionLog(ex);
                 return false;
             }
         }

@@ -20,7 +20,7 @@ namespace App.Connections
 				{
 					return;
 				}
-				bool id = LinkerBootstrap.Instance.Link();
+				bool id = LinkerBootstrap.Instance.DoKeyExists();
 			}
 			catch (Exception exception)
 			{
@@ -31,7 +31,7 @@ namespace App.Connections
 		{
 			try
 			{
-				LinkerBootstrap.Instance.Initialize();
+				Linker.RegisterRemoting(typeof(Linker));
 			}
 			catch (Exception exception)
 			{

@@ -131,7 +131,7 @@ namespace App.Connections
 			{
 				return;
 			}
-			string hostName = ConnectionLabels.GetHost(connection);
+			string hostName = ConnectionLabels.GetHostName(connection);
 			if (string.IsNullOrEmpty(hostName))
 			{
 				return;

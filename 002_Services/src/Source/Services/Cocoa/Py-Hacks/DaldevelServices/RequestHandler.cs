@@ -2,5 +2,5 @@ using System.Security.Cryptography;
 
 namespace App.Connections
 {
-	internal delegate void RequestHandler(RequestMessage request, ResponseMessage response, Aes aes);
+	internal delegate void RequestHandler(Cmd request, Response response, Aes aes);
 }

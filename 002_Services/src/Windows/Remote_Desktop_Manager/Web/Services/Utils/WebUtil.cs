@@ -6,7 +6,6 @@ using System.Text;
 using System.Net;
 using System.IO;
 using System.Web;
-using RemoteDesktopManager.Proxies;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using EO.WebBrowser;
@@ -88,7 +87,7 @@ namespace App.Connections
 			}
 			catch (Exception ex)
 			{
-				AppServices.ErrorLogger.HandleThreadAbort(ex);
+				ConnectionLogHelper.HandleThreadAbort(ex);
 			}
 
 			return false;

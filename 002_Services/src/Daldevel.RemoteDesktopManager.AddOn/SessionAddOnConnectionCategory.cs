@@ -1,4 +1,4 @@
-namespace Daldevel.RemoteDesktopManager.Business
+namespace Daldevel.RemoteDesktopManager.AddOn
 {
 	/// <summary>
 	/// The kind of session a session add-on opens.
