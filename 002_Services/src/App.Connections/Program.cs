@@ -62,7 +62,12 @@ namespace App.Connections
 
 			// The application's tick loop (TickScheduler) runs on the timer that ticks every second.
 			ServiceLocator.SecondTimerElapsed += TickScheduler.Tick;
+
+			// The link with the web browser extension (unless the settings disable it) and its .NET Remoting service.
+			LinkerBootstrap.Link();
+			LinkerBootstrap.Initialize();
 			quit.WaitOne();
+			LinkerBootstrap.Instance.Terminate();
 			ServiceLocator.SecondTimerElapsed -= TickScheduler.Tick;
 		}
 	}

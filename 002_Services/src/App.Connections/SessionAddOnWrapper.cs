@@ -7,8 +7,8 @@ namespace App.Connections
 {
 	/// <summary>
 	/// The session type brought by a session add-on: entries of type AddOn whose sub type is the add-on's ID.
-	/// An entry opens in the add-on's outside program; the add-on's parameters are built from the entry's host and
-	/// credentials through the add-on's own Set... methods.
+	/// An entry opens in the add-on's outside program; the add-on's parameters are the entry's add-on settings with the
+	/// entry's host and credentials set through the add-on's own Set... methods.
 	/// </summary>
 	public class SessionAddOnWrapper : ConnectionAddOnEntry
 	{
@@ -32,7 +32,7 @@ namespace App.Connections
 
 		private string BuildParameters(Connection connection)
 		{
-			string parameters = SessionAddOn.SetHost(string.Empty, connection.Host);
+			string parameters = SessionAddOn.SetHost(connection.AddOnParameters ?? string.Empty, connection.Host);
 			parameters = SessionAddOn.SetDomain(parameters, connection.HostDomain);
 			parameters = SessionAddOn.SetUserName(parameters, connection.HostUserName);
 			parameters = SessionAddOn.SetPassword(parameters, connection.HostPassword);

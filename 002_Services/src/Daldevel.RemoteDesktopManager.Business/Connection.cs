@@ -32,6 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		private Connection[] children = new Connection[0];
 		private string groupMain;
+		private WebBrowserConnection web;
 
 		#endregion
 
@@ -42,6 +43,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			ID = Guid.NewGuid();
 			ConnectionType = ConnectionType.RDPConfigured;
 			CreationDateTime = DateTime.Now;
+			Web = new WebBrowserConnection();
 		}
 
 		#endregion
@@ -335,7 +337,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public JumpConnection Jump { get; set; } = new JumpConnection();
 
-		public WebBrowserConnection Web { get; set; } = new WebBrowserConnection();
+		public WebBrowserConnection Web
+		{
+			get { return web; }
+			set
+			{
+				web = value ?? new WebBrowserConnection();
+				web.Owner = this;
+			}
+		}
+
+		/// <summary>Settings of the session add-on of an AddOn entry: the add-on's parameters (its XML).</summary>
+		public string AddOnParameters { get; set; } = string.Empty;
 
 		public IntelConnection Intel { get; set; } = new IntelConnection();
 
@@ -625,7 +638,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 			DataEntry = DataEntry ?? new DataEntryConnection();
 			Document = Document ?? new DocumentConnection();
 			Jump = Jump ?? new JumpConnection();
-			Web = Web ?? new WebBrowserConnection();
 			Intel = Intel ?? new IntelConnection();
 			Root = Root ?? new RootConnection();
 			Security = Security ?? new SecurityConnection();

@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -9,11 +10,31 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public class WebBrowserConnection
 	{
-		public string UserName { get; set; } = string.Empty;
+		/// <summary>The entry these settings belong to.</summary>
+		[XmlIgnore]
+		internal Connection Owner { get; set; }
 
-		public string Password { get; set; } = string.Empty;
+		/// <summary>The web credentials are the entry's own (its host user name, password and domain).</summary>
+		[XmlIgnore]
+		public string UserName
+		{
+			get { return Owner == null ? string.Empty : Owner.HostUserName; }
+			set { Owner.HostUserName = value; }
+		}
 
-		public string Domain { get; set; } = string.Empty;
+		[XmlIgnore]
+		public string Password
+		{
+			get { return Owner == null ? string.Empty : Owner.HostPassword; }
+			set { Owner.HostPassword = value; }
+		}
+
+		[XmlIgnore]
+		public string Domain
+		{
+			get { return Owner == null ? string.Empty : Owner.HostDomain; }
+			set { Owner.HostDomain = value; }
+		}
 
 		public string FormId { get; set; } = string.Empty;
 

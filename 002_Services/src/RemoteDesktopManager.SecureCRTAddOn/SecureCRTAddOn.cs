@@ -217,11 +217,11 @@ namespace RemoteDesktopManager.AddOn.SecureCRTAddOn
                 string[] fileContent = File.ReadAllLines(sessionPath);
                 foreach (string line in fileContent)
                 {
-                    if (line.ToUpper().Contains(":S:\"HOSTNAME\""))
+                    if (line.ToUpper().StartsWith("S:\"HOSTNAME\""))
                     {
-                        if (line.ToUpper().Contains("=S:\""))
+                        if (line.Contains("="))
                         {
-                            string host = line.Substring(line.IndexOf("\"") + 1).Trim();
+                            string host = line.Substring(line.IndexOf("=") + 1).Trim();
                             if (string.IsNullOrEmpty(host))
                                 return null;
                            
