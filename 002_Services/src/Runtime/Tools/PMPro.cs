@@ -382,7 +382,7 @@ namespace App.Connections
             RestRequest request = new RestRequest(Method.GET);
             request.Resource = "/passwordmanagerpro/api/resources/getResources";
 
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
            
 
             return request;
@@ -395,8 +395,8 @@ namespace App.Connections
 
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
             request.AddParameter("AccountID", accountId, ParameterType.UrlSegment);
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
-            request.AddParameter("REASON", AppServices.ErrorReporter.DataSourceManagerCopyright, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
+            request.AddParameter("REASON", AppServices.ErrorReporter.DataSourceManagerCopyright, ParameterType.QueryString);
             return request;
         }
 
@@ -407,7 +407,7 @@ namespace App.Connections
 
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
             request.AddParameter("AccountID", accountId, ParameterType.UrlSegment);
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
             return request;
         }
 
@@ -417,7 +417,7 @@ namespace App.Connections
             request.Resource = "/passwordmanagerpro/api/resources/{RESOURCEID}/accounts";
 
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
         
 
             return request;

@@ -59,7 +59,7 @@ namespace App.Connections
 
             if (!String.IsNullOrEmpty(formLogin.UserNameControlId))
             {
-                hasUsername = TryFillInputByAttribute(mainFrame, formLogin.UserNameControlId, formLogin.UserName, formLogin.FormId, "USERNAME");
+                hasUsername = TryFillInputByAttribute(mainFrame, formLogin.UserNameControlId, formLogin.UserName, formLogin.FormId, "text");
                 if (!hasUsername)
                     hasUsername = TryFillInputByAttribute(mainFrame, formLogin.UserNameControlId, formLogin.UserName, formLogin.FormId, "NEXTTEXT");
                 if (!hasUsername)
@@ -72,7 +72,7 @@ namespace App.Connections
             }
             if (!String.IsNullOrEmpty(formLogin.DomainControlId))
             {
-                bool tryId = TryFillInputByAttribute(mainFrame, formLogin.DomainControlId, formLogin.Domain, formLogin.FormId, "USERNAME");
+                bool tryId = TryFillInputByAttribute(mainFrame, formLogin.DomainControlId, formLogin.Domain, formLogin.FormId, "text");
                 if (!tryId)
                 {
                     bool optc = TryFillInputByAttribute(mainFrame, formLogin.DomainControlId, formLogin.Domain, formLogin.FormId, "password");
@@ -220,7 +220,7 @@ namespace App.Connections
             if (frame == null)
                 return false;
 
-            foreach (MonoMac.WebKit.DomHtmlInputElement cElementChromium in WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => elt.LocalName == "INPUT"))
+            foreach (MonoMac.WebKit.DomHtmlInputElement cElementChromium in WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => string.Equals(elt.LocalName, "INPUT", StringComparison.OrdinalIgnoreCase)))
             {
                 if (cElementChromium.GetAttribute("type") == "password")
                 {
@@ -238,7 +238,7 @@ namespace App.Connections
         {
             if (frame == null)
                 return false;
-            foreach (MonoMac.WebKit.DomHtmlInputElement cElementButtonElement in WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => elt.LocalName == "INPUT"))
+            foreach (MonoMac.WebKit.DomHtmlInputElement cElementButtonElement in WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => string.Equals(elt.LocalName, "INPUT", StringComparison.OrdinalIgnoreCase)))
             {
                 if (cElementButtonElement.GetAttribute("type") == "submit")
                 {
@@ -250,7 +250,7 @@ namespace App.Connections
                 }
             }
             //Not Found just submit form
-            foreach (MonoMac.WebKit.DomHtmlElement cElementButtonElement in WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => elt.LocalName == "BUTTON"))
+            foreach (MonoMac.WebKit.DomHtmlElement cElementButtonElement in WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => string.Equals(elt.LocalName, "BUTTON", StringComparison.OrdinalIgnoreCase)))
             {
                 if (cElementButtonElement.GetAttribute("type") == "submit")
                 {
@@ -274,7 +274,7 @@ namespace App.Connections
             if (frame == null)
                 return false;
 
-            var inputs = WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => elt.LocalName == "INPUT").ToList();
+            var inputs = WebExtensions.GetFrameElements<DomElement>(frame).Where(elt => string.Equals(elt.LocalName, "INPUT", StringComparison.OrdinalIgnoreCase)).ToList();
             for (int i = 1; i < inputs.Count; i++)
             {
                 var cInput = (MonoMac.WebKit.DomHtmlInputElement)inputs[i];

@@ -47,9 +47,6 @@ namespace App.Connections
                 try{
 	                if(string.Compare(element.LocalName, "input", StringComparison.OrdinalIgnoreCase) == 0)
 	                {
-	                    if(string.Compare(WebExtensions.GetInputValue(element), "submit", StringComparison.OrdinalIgnoreCase) == 0)
-	                        continue;
-	                    
 	                    string type = WebExtensions.GetInputValue(element);
 	                    if(type == "text" && userNameField == null)
 	                        userNameField = element;
