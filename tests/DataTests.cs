@@ -11,6 +11,7 @@ namespace App.Connections.Tests
 	/// <summary>
 	/// The local data sources: the XML-file data source, the catalogue of configured data sources, connection strings.
 	/// </summary>
+	[Collection(InProcessCollection.Name)]
 	public class DataTests
 	{
 		private static Connection Entry(Guid id, string name)

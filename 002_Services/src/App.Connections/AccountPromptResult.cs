@@ -1,12 +1,9 @@
 namespace App.Connections
 {
 	/// <summary>
-	/// Answer to the prompt for the vault account of a credential entry: the account's id, or canceled.
+	/// Answer to the prompt for the vault account of a credential entry: the account's id (the item picked), or canceled.
 	/// </summary>
-	public class AccountPromptResult
+	public class AccountPromptResult : ItemResult
 	{
-		public bool Canceled { get; set; }
-
-		public string UuId { get; set; }
 	}
 }

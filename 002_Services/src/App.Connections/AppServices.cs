@@ -29,7 +29,8 @@ namespace App.Connections
 		private static readonly CultureFormatService currentCulture = new CultureFormatService();
 		private static readonly DisplayService displayService = new DisplayService();
 		private static readonly EncryptionService encryption = new EncryptionService();
-		private static readonly ManagerService manager = new ManagerService();
+		private static readonly CryptoService crypto = new CryptoService();
+		private static readonly ManagerFacade2 manager = new ManagerFacade2();
 		private static readonly SecurityService security = new SecurityService();
 		private static readonly LicensingService licensing = new LicensingService();
 		private static readonly MailClientService mailClient = new MailClientService();
@@ -41,6 +42,7 @@ namespace App.Connections
 		private static readonly StorageKeys storageKeys = new StorageKeys();
 		private static readonly UiStateService uiState = new UiStateService();
 		private static readonly VaultService vaultService = new VaultService();
+		private static readonly TerminalFactoryService terminalFactory = new TerminalFactoryService();
 		private static readonly ImageEncoderService imageEncoder = new ImageEncoderService();
 
 		#endregion
@@ -161,6 +163,11 @@ namespace App.Connections
 			get { return encryption; }
 		}
 
+		public static CryptoService Crypto
+		{
+			get { return crypto; }
+		}
+
 		public static IManagerService Manager
 		{
 			get { return manager; }
@@ -237,6 +244,11 @@ namespace App.Connections
 		public static VaultService VaultService
 		{
 			get { return vaultService; }
+		}
+
+		public static TerminalFactoryService TerminalFactory
+		{
+			get { return terminalFactory; }
 		}
 
 		public static ImageEncoderService ImageEncoder

@@ -56,6 +56,7 @@ namespace App.Connections
 			SafeRDMOPassword = string.Empty;
 			RDMOServiceType = RDMOServiceType.WebApi;
 			OfflineEngineType = OfflineEngineType.Standard;
+			UseSQLConnection = true;
 			OfflineSecurity = OfflineSecurity.None;
 			SafeOfflinePassword = string.Empty;
 			EnableOfflineReadWriteLocks = true;
@@ -223,6 +224,11 @@ namespace App.Connections
 		public bool DisableMultiThreadLoading { get; set; }
 
 		/// <summary>
+		/// SQL data sources open a connection of their own client library (MySQL) rather than OLE DB.
+		/// </summary>
+		public bool UseSQLConnection { get; set; }
+
+		/// <summary>
 		/// Files to delete the next time the program starts.
 		/// </summary>
 		public List<string> DeleteOnStartUp { get; set; }
@@ -347,6 +353,33 @@ namespace App.Connections
 			get { return ExecutableOverrideList.ToArray(); }
 		}
 
+		/// <summary>
+		/// The saved smart searches.
+		/// </summary>
+		public List<SearchItemParameters> SavedSearchItemParametersList { get; set; } = new List<SearchItemParameters>();
+
+		[XmlIgnore]
+		public SearchItemParameters[] SavedSearchItemParametersArray
+		{
+			get { return SavedSearchItemParametersList.ToArray(); }
+		}
+
+		/// <summary>
+		/// The style sheets of the entry reports.
+		/// </summary>
+		public List<ReportSetting> Reports { get; set; } = new List<ReportSetting>();
+
+		[XmlIgnore]
+		public ReportSetting[] ReportsArray
+		{
+			get { return Reports.ToArray(); }
+		}
+
+		/// <summary>
+		/// Ids of the entry notifications the user ignores.
+		/// </summary>
+		public List<string> IgnoredNotificationList { get; set; } = new List<string>();
+
 		#endregion
 
 		#region Folders and proxy
@@ -453,7 +486,7 @@ namespace App.Connections
 		/// <summary>
 		/// The address of the update feed (a Sparkle appcast).
 		/// </summary>
-		public string UpdateFeedUrl { get; set; } = "https://updates.daldevel.com/RemoteDesktopManager/Mac/appcast.xml";
+		public string UpdateFeedUrl { get; set; }
 
 		public bool CheckForUpdateIncludeBeta { get; set; }
 

@@ -296,6 +296,24 @@ namespace App.Connections
 			get { return !IsSecurityEnabled || SecurityContext.IsAdministrator; }
 		}
 
+		public bool AdministratorAccess
+		{
+			get { return HasManagementRights; }
+		}
+
+		/// <summary>
+		/// The key of the current user's security record: his user id.
+		/// </summary>
+		public virtual string CurrentSecurityKey
+		{
+			get { return GetConnectionCurrentLoggedUserIDAsString(); }
+		}
+
+		public Guid? ActiveUserID
+		{
+			get { return SecurityContext.UserInfoID; }
+		}
+
 		public virtual bool CanAccessAll
 		{
 			get { return HasManagementRights; }
@@ -863,7 +881,7 @@ namespace App.Connections
 			return repositories == null ? new string[0] : repositories.Select(r => r.Name).ToArray();
 		}
 
-		public SaveDataRowResult SaveRepository(RepositoryEntity repository)
+		public virtual SaveDataRowResult SaveRepository(RepositoryEntity repository)
 		{
 			return SaveConnectionsRepository(repository);
 		}
@@ -924,6 +942,38 @@ namespace App.Connections
 		public virtual SaveInfoItem[] SaveSettings(SubscriptionEntity[] selectedSubscriptions)
 		{
 			return new SaveInfoItem[0];
+		}
+
+		#endregion
+
+		#region Date display
+
+		/// <summary>
+		/// How the dates of this data source's users are shown (HumanizeOptions gives its own).
+		/// </summary>
+		public virtual bool UseRelativeDates
+		{
+			get { return false; }
+		}
+
+		public virtual bool ShowSeconds
+		{
+			get { return false; }
+		}
+
+		public virtual bool UseLocalTime
+		{
+			get { return true; }
+		}
+
+		public virtual bool AllowNegativeSpans
+		{
+			get { return false; }
+		}
+
+		public virtual bool IncludeWeeks
+		{
+			get { return false; }
 		}
 
 		#endregion

@@ -30,6 +30,9 @@ namespace App.Connections
 	[XmlInclude(typeof(DropBoxConnectionDataSource))]
 	[XmlInclude(typeof(FtpConnectionDataSource))]
 	[XmlInclude(typeof(SFTPConnectionDataSource))]
+	[XmlInclude(typeof(AddOnConnectionDataSource))]
+	[XmlInclude(typeof(MySQLConnectionDataSource))]
+	[XmlInclude(typeof(MariaDBConnectionDataSource))]
 	public abstract class DataSource2 : DataSourceNode, IDisposable
 	{
 		#region Constants
@@ -378,6 +381,12 @@ namespace App.Connections
 		public bool DisableLock { get; set; }
 
 		/// <summary>
+		/// Password kept in memory for the session (cleared with the credentials).
+		/// </summary>
+		[XmlIgnore]
+		public string CachedPassword { get; set; }
+
+		/// <summary>
 		/// Minutes between automatic refreshes (0: never).
 		/// </summary>
 		public int AutoRefreshInterval { get; set; }
@@ -528,7 +537,7 @@ namespace App.Connections
 		public bool IsTwoFactorChecked { get; set; }
 
 		[XmlIgnore]
-		public TwoFactorInfo TwoFactorInfo { get; set; }
+		public TwoFactorInfo TwoFactorInfo { get; set; } = new TwoFactorInfo();
 
 		/// <summary>
 		/// Entry filters applied when the entries are loaded (the department given on the command line...).
@@ -1312,6 +1321,19 @@ namespace App.Connections
 			}
 
 			return FromHex(Convert.ToString(value, CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>
+		/// Cache ID of a version number (a database subclass gives the byte order of its server).
+		/// </summary>
+		public virtual byte[] SerializeUInt64(object value)
+		{
+			return ToCacheID(value);
+		}
+
+		public virtual object DeserializeUInt64(byte[] value)
+		{
+			return value;
 		}
 
 		private static byte[] FromHex(string text)

@@ -115,6 +115,8 @@ namespace App.Connections
 
 		public const string DoYouWantToUpdateTheInformationInXY = "Do you want to update the information of {0} ({1})?";
 
+		public const string DbCreateNoAccess = "CREATE command denied";
+
 		public const string DropBoxServiceUnavailable = "The Dropbox service is unavailable; please try again later.";
 
 		public const string DVLSNotResponding = "The Remote Desktop Manager Server is not responding.";
@@ -137,7 +139,21 @@ namespace App.Connections
 
 		public const string EnterpriseAndProRDMODatabasesAreOnlySupportedInTheXEdition = "Enterprise and Professional Remote Desktop Manager Online databases are only supported in the {0} edition.";
 
+		public const string ErrorAnUnknownErrorHasOccuredWithTheDaldevelTerminal = "Error: an unknown error has occured with the Daldevel Terminal.";
+
+		public const string ErrorKeyFileNotFoundOrDenied = "Error: key file not found or denied.";
+
+		public const string ErrorPasswordAuthenticationDenied = "Error: password authentication denied.";
+
+		public const string ErrorUnableToEstablishTheConnectionPleaseMakeSureYourConnectionSettingsAreValid = "Error: unable to establish the connection. Please make sure your connection settings are valid.";
+
+		public const string ErrorUnableToEstablishTheTunnelConnectionPleaseMakeSureYourConnectionSettingsAreValid = "Error: unable to establish the tunnel connection. Please make sure your connection settings are valid.";
+
 		public const string ErrorXxEncounteredWhileValidatingServerSCertificate = "Error {0:X} encountered while validating the server's certificate.";
+
+		public const string FatalErrorPleaseMakeSureYourConnectionSettingsAreValid = "Fatal error. Please make sure your connection settings are valid.";
+
+		public const string FailedToCreateSchema = "Failed to create the schema: ";
 
 		public const string FIPSMustBeEnabled = "FIPS compliant algorithms must be enabled.";
 
@@ -159,13 +175,19 @@ namespace App.Connections
 
 		public const string InvalidOrDeletedDataSource = "The data source is invalid or was deleted.";
 
+		public const string InvalidPasswordEntered = "Invalid password entered.";
+
 		public const string InvalidUserNameOrPasswordPleaseVerifyYourCredentials = "Invalid user name or password. Please verify your credentials.";
 
 		public const string LoadingSessionsFromDataSource = "Loading the sessions from the data source";
 
 		public const string LogErrorSilent = "An error occurred: ";
 
+		public const string MacAddressCouldNotBeDetected = "The MAC address could not be detected.";
+
 		public const string MaximumNumberOfRetriesExceededConnectionAborted = "Maximum number of retries exceeded; connection aborted.";
+
+		public const string MySQLConnectionDataSourceDescriptionFormat = "{0} (database: {1}, user: {2})";
 
 		public const string NoDataSourceConfigurationFoundToImport = "No data source configuration was found to import.";
 
@@ -230,6 +252,8 @@ namespace App.Connections
 
 		public const string TheCurrentDataSourceSubscriptionIsInvalid = "The subscription of the current data source is invalid or expired.";
 
+		public const string TheDatabaseUserOrPasswordIsInvalid = "The database user or password is invalid.";
+
 		public const string TheDataSourceIsOffline = "The data source is offline.";
 
 		public const string TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode = "The data source is offline. Do you want to connect in offline mode?";
@@ -243,6 +267,8 @@ namespace App.Connections
 		public const string TheNETHttpListenerIsDisabledInYourRDMOptions = "The link with the web browser extension (.NET HttpListener) is disabled in the options.";
 
 		public const string TheNETHttpListenerIsNotSupportedOnYourOS = "The link with the web browser extension (.NET HttpListener) is not supported on this system.";
+
+		public const string TheNameXAlreadyExistsDoYouWantToOverrideIt = "The name {0} already exists. Do you want to override it?";
 
 		public const string TheRepositoryAlreadyExists = "The repository already exists.";
 
@@ -310,7 +336,13 @@ namespace App.Connections
 
 		public const string UnableToLoadPasswordBoxEntryHasItBeenDeleted = "Unable to load the PasswordBox entry. Has it been deleted?";
 
+		public const string UnableToLoadOnePasswordEntryHasItBeenDeleted = "Unable to load the 1Password entry. Has it been deleted?";
+
+		public const string UnableToLoadTheData = "Unable to load the data.";
+
 		public const string UnableToOpenEncryptedFile = "Unable to open an encrypted file.";
+
+		public const string UnableToOpenOnePasswordDataFolder = "Unable to open the 1Password data folder.";
 
 		public const string UnableToOpenTheUrl = "Unable to open the URL: ";
 
@@ -382,6 +414,8 @@ namespace App.Connections
 
 		public const string UserXHasNotBeenGrantedAccessRightsToRepositoryYPleaseContactYourSystemAdministrator = "The user {0} has not been granted access rights to the repository {1}. Please contact your system administrator.";
 
+		public const string UsingConnectionStringX = "Using the connection string: {0}";
+
 		public const string XOfflineEditsFailedToSyncViewTheApplicationLogForMoreInformation = "{0} offline edit(s) failed to synchronize. View the application log for more information.";
 
 		public const string YouCantUpdateThisTypeOfCredentials = "You can't update this type of credentials.";
@@ -407,5 +441,23 @@ namespace App.Connections
 		public const string YourRemoteDesktopManagerServerSubscriptionIsExpiredYouAreInGracePeriod = "Your Remote Desktop Manager Server subscription is expired; you are in the grace period.";
 
 		public const string YourXSerialNumberIsNowApplied = "Your {0} serial number is now applied.";
+
+		public const string ASqlServerLoginExistsForThisUserDoWantTodeleteSqlLoginX = "A SQL Server login exists for this user. Do you want to delete the SQL login {0}?";
+
+		public const string TheGroupAlreadyExists = "The group already exists.";
+
+		public const string ThePasswordCantBeSetBecauseLoginAlreadyExistsButCreated = "The password can't be set because the login already exists, but the user was created.";
+
+		public const string ThePasswordCantBeSetLoginAlreadyExistsButCreated = "The password can't be set: the login already exists, but the user was created.";
+
+		public const string UnableToAddTheUserNoPasswordSpecified = "Unable to add the user: no password specified.";
+
+		public const string UnableToDeleteTheRoleCrLfCrLf = "Unable to delete the role.\r\n\r\n";
+
+		public const string UnableToDeleteTheUserCrLfCrLf = "Unable to delete the user.\r\n\r\n";
+
+		public const string UnableToDeleteTheUserX = "Unable to delete the user: {0}";
+
+		public const string UnableToSaveTheGroupCrLfCrLf = "Unable to save the group.\r\n\r\n";
 	}
 }

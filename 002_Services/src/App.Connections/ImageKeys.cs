@@ -25,9 +25,21 @@ namespace App.Connections
 
 		public const string BatchActionAutomaticAutofillWebSmall = "BatchActionAutomaticAutofillWebSmall";
 
+		public const string BatchActionConvertDaldevelTerminalToPuttyRebexLarge = "BatchActionConvertDaldevelTerminalToPuttyRebexLarge";
+
+		public const string BatchActionConvertDaldevelTerminalToPuttyRebexSmall = "BatchActionConvertDaldevelTerminalToPuttyRebexSmall";
+
+		public const string BatchActionConvertPuttyRebexToDaldevelTerminalLarge = "BatchActionConvertPuttyRebexToDaldevelTerminalLarge";
+
+		public const string BatchActionConvertPuttyRebexToDaldevelTerminalSmall = "BatchActionConvertPuttyRebexToDaldevelTerminalSmall";
+
 		public const string BatchActionCustomAppleScriptLarge = "BatchActionCustomAppleScriptLarge";
 
 		public const string BatchActionCustomAppleScriptSmall = "BatchActionCustomAppleScriptSmall";
+
+		public const string BatchActionDetectMacAddressesLarge = "BatchActionDetectMacAddressesLarge";
+
+		public const string BatchActionDetectMacAddressesSmall = "BatchActionDetectMacAddressesSmall";
 
 		public const string BloggerLarge = "BloggerLarge";
 
@@ -49,6 +61,10 @@ namespace App.Connections
 
 		public const string DashboardFtpLarge = "DashboardFtpLarge";
 
+		public const string DashboardMariaDBLarge = "DashboardMariaDBLarge";
+
+		public const string DashboardMySQLLarge = "DashboardMySQLLarge";
+
 		public const string DashboardRDMOLarge = "DashboardRDMOLarge";
 
 		public const string DashboardRDMSLarge = "DashboardRDMSLarge";
@@ -66,6 +82,14 @@ namespace App.Connections
 		public const string DataSourceFtpLarge = "DataSourceFtpLarge";
 
 		public const string DataSourceFtpSmall = "DataSourceFtpSmall";
+
+		public const string DataSourceMariaDBLarge = "DataSourceMariaDBLarge";
+
+		public const string DataSourceMariaDBSmall = "DataSourceMariaDBSmall";
+
+		public const string DataSourceMySQLLarge = "DataSourceMySQLLarge";
+
+		public const string DataSourceMySQLSmall = "DataSourceMySQLSmall";
 
 		public const string DataSourceRDMOLarge = "DataSourceRDMOLarge";
 
@@ -212,6 +236,8 @@ namespace App.Connections
 		public const string SkypeLarge = "SkypeLarge";
 
 		public const string SkypeSmall = "SkypeSmall";
+
+		public const string StatusWarningLarge = "StatusWarningLarge";
 
 		public const string SteamLarge = "SteamLarge";
 

@@ -48,6 +48,16 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool HideRegistration { get; set; }
 
+		/// <summary>
+		/// Whether entries may hold sub connections (Default: as the product allows).
+		/// </summary>
+		public DefaultBoolean AllowSubConnection { get; set; }
+
+		/// <summary>
+		/// The second factor that new users of the data source get.
+		/// </summary>
+		public TwoFactorAuthenticationType DefaultTwoFactorAuthentication { get; set; }
+
 		#endregion
 
 		#region Security provider

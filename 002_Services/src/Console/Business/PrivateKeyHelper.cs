@@ -47,8 +47,8 @@ namespace App.Connections
                 return false;
             }
 
-            ConnectionAddOnEntry helper = ConnectionLabels.GetConnectionHelper(connection);
-            if (helper.SupportPrivateKey)
+            ConnectionAddOnEntry helper = ConnectionLabels.GetHandler(connection);
+            if (helper != null && helper.SupportPrivateKey)
             {
                 return true;
             }
