@@ -195,6 +195,10 @@ namespace App.Connections
 
 		public const string lblWMIHelperGetRemoteSystemInformationHtmlDetails = "More information";
 
+		public const string mnuAutoDiscoverAutofillWeb = "Auto discover autofill";
+
+		public const string mnuAutomaticAutofillWeb = "Automatic autofill";
+
 		public const string mnuConvertDaldevelTerminalToPuttyRebex = "Convert Daldevel Terminal to PuTTY/Rebex";
 
 		public const string mnuConvertPuttyRebexToDaldevelTerminal = "Convert PuTTY/Rebex to Daldevel Terminal";

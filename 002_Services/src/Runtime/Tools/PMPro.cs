@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Newtonsoft.Json;
 using RestSharp;
@@ -381,7 +382,7 @@ namespace App.Connections
             RestRequest request = new RestRequest(Method.GET);
             request.Resource = "/passwordmanagerpro/api/resources/getResources";
 
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
            
 
             return request;
@@ -394,8 +395,8 @@ namespace App.Connections
 
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
             request.AddParameter("AccountID", accountId, ParameterType.UrlSegment);
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
-            request.AddParameter("REASON", AppServices.ErrorReporter.ApplicationNameAndVersion, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
+            request.AddParameter("REASON", AppServices.ErrorReporter.DataSourceManagerCopyright, ParameterType.QueryString);
             return request;
         }
 
@@ -406,7 +407,7 @@ namespace App.Connections
 
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
             request.AddParameter("AccountID", accountId, ParameterType.UrlSegment);
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
             return request;
         }
 
@@ -416,7 +417,7 @@ namespace App.Connections
             request.Resource = "/passwordmanagerpro/api/resources/{RESOURCEID}/accounts";
 
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
-            request.AddParameter("AUTHTOKEN", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AUTHTOKEN", authToken, ParameterType.QueryString);
         
 
             return request;
