@@ -86,6 +86,15 @@ namespace App.Connections.Tests
 		}
 
 		/// <summary>
+		/// Types a line on the standard input.
+		/// </summary>
+		public void Type(string line)
+		{
+			process.StandardInput.WriteLine(line);
+			process.StandardInput.Flush();
+		}
+
+		/// <summary>
 		/// Ends the standard input and waits for the program to end.
 		/// </summary>
 		public ProgramRunner End()

@@ -97,6 +97,38 @@ namespace App.Connections.Tests
 			}
 		}
 
+		[Fact]
+		public void QuestionOfTheRunningInstanceTakesTheAnswerTypedOnItsInput()
+		{
+			using (ProgramRunner running = new ProgramRunner().Start())
+			using (ProgramRunner second = new ProgramRunner())
+			{
+				Assert.True(running.WaitForOutput(Running));
+				string database = Path.Combine(running.Home, "old.db");
+				System.Data.SQLite.SQLiteConnection.CreateFile(database);
+				using (System.Data.SQLite.SQLiteConnection connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + database))
+				{
+					connection.Open();
+					new System.Data.SQLite.SQLiteCommand("CREATE TABLE Version (VersionNumber INTEGER NOT NULL); INSERT INTO Version VALUES (3); "
+						+ "CREATE TABLE Connection (ID TEXT NOT NULL PRIMARY KEY, data TEXT, SecurityGroup TEXT, name TEXT, connectionType INTEGER, connectionSubType TEXT, "
+						+ "groupName TEXT, status INTEGER NOT NULL DEFAULT 0, CreationDate DATETIME, LastModified DATETIME, created_by TEXT, modified_by TEXT); "
+						+ "CREATE TABLE DataSourceSettings (ConnectionType TEXT NOT NULL PRIMARY KEY, Settings TEXT)", connection).ExecuteNonQuery();
+				}
+
+				string settings = Path.Combine(running.DataFolder, "RemoteDesktopManager.cfg");
+				File.WriteAllText(settings, File.ReadAllText(settings).Replace("</DataSourceList>", "<DataSource2 xsi:type=\"SQLiteConnectionDataSource\">"
+					+ "<ID>dddddddd-0000-0000-0000-000000000001</ID><Name>Old</Name><Database>" + database + "</Database></DataSource2></DataSourceList>"));
+
+				second.Start("/DataSource:dddddddd-0000-0000-0000-000000000001");
+				Assert.True(running.WaitForOutput("Current version 3"));
+				running.Type("y");
+
+				Assert.Equal(0, second.End().ExitCode);
+				Assert.True(running.WaitForOutput("The database upgrade succeeded."));
+				running.End();
+			}
+		}
+
 		private static string WriteEntries(string folder)
 		{
 			string file = Path.Combine(folder, "servers.rdm");

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Threading;
 
 namespace App.Connections
 {
@@ -11,6 +13,53 @@ namespace App.Connections
 	internal static class ConsoleInteraction
 	{
 		private static readonly object syncRoot = new object();
+		private static BlockingCollection<string> answers;
+		private static int waitingQuestions;
+
+		/// <summary>
+		/// The running program's hold on the standard input: reads it until it ends; a line typed while a question
+		/// waits is its answer, other lines are ignored.
+		/// </summary>
+		public static void ReadInputUntilEnd()
+		{
+			answers = new BlockingCollection<string>();
+			string line;
+			while ((line = ReadInputLine()) != null)
+			{
+				if (waitingQuestions > 0)
+				{
+					answers.Add(line);
+				}
+			}
+
+			answers.CompleteAdding();
+		}
+
+		private static string ReadInputLine()
+		{
+			try
+			{
+				return Console.In.ReadLine();
+			}
+			catch (IOException)
+			{
+				return null;
+			}
+		}
+
+		private static string TakeAnswer()
+		{
+			Interlocked.Increment(ref waitingQuestions);
+			try
+			{
+				string answer;
+				return answers.TryTake(out answer, Timeout.Infinite) ? answer : null;
+			}
+			finally
+			{
+				Interlocked.Decrement(ref waitingQuestions);
+			}
+		}
 
 		public static void WriteMessage(string message)
 		{
@@ -48,15 +97,7 @@ namespace App.Connections
 					Console.Out.Flush();
 				}
 
-				string line;
-				try
-				{
-					line = Console.In.ReadLine();
-				}
-				catch (IOException)
-				{
-					line = null;
-				}
+				string line = answers != null ? TakeAnswer() : ReadInputLine();
 
 				if (line == null && !string.IsNullOrEmpty(prompt))
 				{

@@ -50,10 +50,7 @@ namespace App.Connections
 			};
 			Thread input = new Thread(() =>
 			{
-				while (Console.In.ReadLine() != null)
-				{
-				}
-
+				ConsoleInteraction.ReadInputUntilEnd();
 				quit.Set();
 			});
 			input.IsBackground = true;
