@@ -17,7 +17,7 @@ namespace App.Connections.Tests
 	{
 		private const string ServerConnectionString = "Server=127.0.0.1;Database=rdm_test;Uid=rdm_test;Pwd=rdm_test";
 
-		private static MariaDBConnectionDataSource DataSource(string password = "rdm_test")
+		internal static MariaDBConnectionDataSource DataSource(string password = "rdm_test")
 		{
 			string unused = InProcess.Home;
 			MariaDBConnectionDataSource dataSource = new MariaDBConnectionDataSource();
@@ -30,7 +30,7 @@ namespace App.Connections.Tests
 			return dataSource;
 		}
 
-		private static object Query(string sql)
+		internal static object Query(string sql)
 		{
 			using (MySqlConnection connection = new MySqlConnection(ServerConnectionString))
 			{
@@ -41,9 +41,9 @@ namespace App.Connections.Tests
 			}
 		}
 
-		private static MariaDBConnectionDataSource EmptyDatabase()
+		internal static MariaDBConnectionDataSource EmptyDatabase()
 		{
-			Query("DROP VIEW IF EXISTS TodoList; DROP TABLE IF EXISTS Version, Connection, History, Attach, Todo, TodoUser, RepositoryInfo, ConnectionSettings");
+			Query("DROP VIEW IF EXISTS TodoList, UserView; DROP TABLE IF EXISTS Version, Connection, History, Attach, Todo, TodoUser, RepositoryInfo, ConnectionSettings, UserAccount, UserSecurity, UserProfile, Repository, UserRepository");
 			return DataSource();
 		}
 

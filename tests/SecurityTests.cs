@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -384,6 +385,105 @@ namespace App.Connections.Tests
 			Assert.Throws<SqlException>(() => security.CountUserAccounts());
 			SecurityClient client = new SecurityClient(new ServerConfiguration { ConnectionString = dataSource.ConnectionString, Version = "2020.1" });
 			Assert.False(client.ValidateLicense("sa", false, false));
+		}
+
+		#endregion
+
+		#region Users, roles and repositories on MariaDB
+
+		/// <summary>
+		/// The users of a SQL data source with the save steps that the SQL Server security calls.
+		/// </summary>
+		private class SavingUserDataAccess : UserDataAccess
+		{
+			public bool Save(UserEntity user)
+			{
+				using (IDbConnection connection = Database.OpenConnection())
+				{
+					connection.Open();
+					IDbTransaction transaction = connection.BeginTransaction();
+					bool isNew = SaveUserAccount(user, transaction);
+					SaveUserLogin(user, transaction);
+					SaveUserProfile(user, transaction);
+					transaction.Commit();
+					return isNew;
+				}
+			}
+		}
+
+		private class SavingDataSource : MariaDBConnectionDataSource
+		{
+			protected override ConnectionDataSourceBase CreateLogger()
+			{
+				return new SavingUserDataAccess();
+			}
+		}
+
+		[Fact]
+		public void NewMariaDbDatabaseGetsItsAdministratorWhosePersonalEntriesAndCustomSecurityAreKept()
+		{
+			Assert.True(MariaDbTests.EmptyDatabase().Upgrade(true, null));
+			MariaDBConnectionDataSource dataSource = MariaDbTests.DataSource();
+			ConnectionDataSourceBase security = dataSource.Security;
+			Guid repository = Guid.NewGuid();
+			MariaDbTests.Query("INSERT INTO Repository (ID, Name) VALUES ('" + repository + "', 'Lab')");
+			try
+			{
+				Assert.False(security.IsSecurityEnabled);
+				Assert.True(security.InitializeAdministrator());
+
+				Assert.True(SecurityContext.LoadIntegratedUser(dataSource));
+				Assert.True(SecurityContext.IsAdministrator);
+				Assert.Equal(Assert.Single(security.GetUsers()).UserSecurity.ID, SecurityContext.UserInfoID);
+				Assert.Equal("Lab", security.GetRepository(repository.ToString()).Name);
+				Assert.True(security.EnsurePersonalConnections("<ArrayOfConnection />"));
+				Assert.Equal("<ArrayOfConnection />", MariaDbTests.Query("SELECT PersonalConnections FROM UserAccount"));
+				SecurityContext.CustomSecurity.DenyAdd = true;
+				security.EnsureCustomSecurity();
+				Assert.True(SecurityContext.LoadIntegratedUser(MariaDbTests.DataSource()));
+				Assert.True(SecurityContext.CustomSecurity.DenyAdd);
+			}
+			finally
+			{
+				SecurityContext.LoadIntegratedUser(ConnectionHelper.CurrentDataSource);
+			}
+		}
+
+		[Fact]
+		public void SavingAUserAgainUpdatesHisAccountAndARoleIsFoundAmongTheRoles()
+		{
+			Assert.True(MariaDbTests.EmptyDatabase().Upgrade(true, null));
+			SavingDataSource dataSource = new SavingDataSource { ID = Guid.NewGuid(), Host = "127.0.0.1", Database = "rdm_test", User = "rdm_test", Password = "rdm_test" };
+			SavingUserDataAccess security = (SavingUserDataAccess)dataSource.Security;
+			UserEntity user = UserEntity.Create();
+			user.UserSecurity.Name = "bob";
+			user.UserProfile.LastName = "Smith";
+			RoleEntity role = new RoleEntity();
+			role.UserAccount.ID = role.UserSecurity.ID = role.UserProfile.ID = role.UserProfile.UserID = Guid.NewGuid();
+			role.UserSecurity.Name = "Editors";
+
+			Assert.True(security.Save(user));
+			Assert.True(security.Save(role));
+			user.UserProfile.LastName = "Jones";
+			Assert.False(security.Save(user));
+
+			ConnectionDataSourceBase reopened = MariaDbTests.DataSource().Security;
+			Assert.Equal(2L, Convert.ToInt64(MariaDbTests.Query("SELECT COUNT(*) FROM UserAccount")));
+			Assert.Equal("Jones", Assert.Single(reopened.GetUsers()).UserProfile.LastName);
+			Assert.Equal("Editors", Assert.Single(reopened.GetRoles()).UserSecurity.Name);
+		}
+
+		[Fact]
+		public void NoAdministratorIsCreatedInADatabaseWithoutItsTables()
+		{
+			MariaDBConnectionDataSource dataSource = MariaDbTests.EmptyDatabase();
+			bool created = true;
+
+			string output = InProcess.CaptureOutput(() => created = dataSource.Security.InitializeAdministrator());
+
+			Assert.False(created);
+			Assert.Contains("Unable to save the user.", output);
+			Assert.False(dataSource.Security.IsSecurityEnabled);
 		}
 
 		#endregion

@@ -16,7 +16,39 @@ namespace App.Connections
         {
         }
 
+        private bool? hasUsers;
+
         public override bool SupportsUserStorage { get { return true; } }
+
+        public override bool SupportsUsers { get { return true; } }
+
+        /// <summary>
+        /// Security is on once the database of an advanced data source holds a user (InitializeAdministrator creates the first).
+        /// </summary>
+        public override bool IsSecurityEnabled
+        {
+            get
+            {
+                if (hasUsers == null && Database != null && Database.IsAdvancedDataSource)
+                {
+                    try
+                    {
+                        hasUsers = Database.ExecuteScalar("SELECT COUNT(*) FROM UserSecurity", null) > 0;
+                    }
+                    catch (Exception ex)
+                    {
+                        ConnectionLogHelper.HandleThreadAbort(ex);
+                    }
+                }
+
+                return hasUsers == true;
+            }
+        }
+
+        /// <summary>
+        /// Whoever opens a database that has no user yet owns it and becomes its administrator.
+        /// </summary>
+        public override bool IsDatabaseOwner { get { return !IsSecurityEnabled; } }
 
         protected DatabaseDataSource Database
         {
@@ -53,6 +85,7 @@ namespace App.Connections
                     InsertUserProfile(user, transaction);
 
                     transaction.Commit();
+                    hasUsers = true;
                     return true;
                 }
                 catch (Exception ex)
@@ -636,7 +669,7 @@ namespace App.Connections
                 Database.CreateParameter(StringTable.ReadString(78956), userId)
             };
 
-            return Database.ExecuteScalar<bool>(StringTable.ReadString(87894), parameters);
+            return Database.ExecuteScalar(StringTable.ReadString(87894), parameters) > 0;
         }
 
         protected virtual bool IsRoleAssigned(RoleEntity role, IDbTransaction transaction)
@@ -646,7 +679,7 @@ namespace App.Connections
                 Database.CreateParameter(StringTable.ReadString(78956), role.UserSecurity.ID),
             };
 
-            return Database.ExecuteScalar<bool>(StringTable.ReadString(88176), transaction, parameters);
+            return Database.ExecuteScalar(StringTable.ReadString(88176), transaction, parameters) > 0;
         }
 
         protected void UpdateGroup(ConnectionInfo2 groupInfo, IDbTransaction transaction)
@@ -855,7 +888,7 @@ namespace App.Connections
                     Database.CreateParameter(StringTable.ReadString(78956), user.UserAccount.ID),
             };
 
-            return Database.ExecuteScalar<bool>(StringTable.ReadString(90466), transaction, parameters);
+            return Database.ExecuteScalar(StringTable.ReadString(90466), transaction, parameters) > 0;
         }
 
         protected virtual bool ProfileExists(UserEntity user, IDbTransaction transaction)
@@ -865,7 +898,7 @@ namespace App.Connections
                     Database.CreateParameter(StringTable.ReadString(78956), user.UserProfile.ID),
             };
 
-            return Database.ExecuteScalar<bool>(StringTable.ReadString(90682), transaction, parameters);
+            return Database.ExecuteScalar(StringTable.ReadString(90682), transaction, parameters) > 0;
         }
 
         protected virtual bool LoginExists(UserEntity user, IDbTransaction transaction)
@@ -875,7 +908,7 @@ namespace App.Connections
                     Database.CreateParameter(StringTable.ReadString(79751), user.UserSecurity.Name),
             };
 
-            return Database.ExecuteScalar<bool>(StringTable.ReadString(90898), transaction, parameters);
+            return Database.ExecuteScalar(StringTable.ReadString(90898), transaction, parameters) > 0;
         }
 
         private RepositoryEntity[] GetRepositories(string repositoryKey)
@@ -902,7 +935,7 @@ namespace App.Connections
 
                 if (isGuid)
                 {
-                    parameters.Add(new SqlParameter(StringTable.ReadString(79968), System.Data.SqlDbType.UniqueIdentifier) { Value = new Guid(repositoryKey) });
+                    parameters.Add(Database.CreateParameter(StringTable.ReadString(79968), new Guid(repositoryKey)));
                 }
 
                 var dt = Database.ExecuteDataTable(sql, parameters.ToArray(), mainConnection);
