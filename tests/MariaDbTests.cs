@@ -43,7 +43,7 @@ namespace App.Connections.Tests
 
 		internal static MariaDBConnectionDataSource EmptyDatabase()
 		{
-			Query("DROP VIEW IF EXISTS TodoList, UserView; DROP TABLE IF EXISTS Version, Connection, History, Attach, Todo, TodoUser, RepositoryInfo, ConnectionSettings, UserAccount, UserSecurity, UserProfile, Repository, UserRepository");
+			Query("DROP VIEW IF EXISTS TodoList, UserView, UserInfo; DROP TABLE IF EXISTS Version, Connection, History, Attach, Todo, TodoUser, RepositoryInfo, ConnectionSettings, UserAccount, UserSecurity, UserProfile, Repository, UserRepository");
 			return DataSource();
 		}
 

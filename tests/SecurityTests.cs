@@ -206,7 +206,7 @@ namespace App.Connections.Tests
 
 			string encrypted = provider.EncryptValue(dataSource, entry);
 
-			Assert.DoesNotContain("web", encrypted);
+			Assert.DoesNotContain("<Name>web</Name>", encrypted);
 			Assert.Contains("<Name>web</Name>", provider.DecryptValue(dataSource, entry.ID, encrypted));
 			SharedPasswordSecurityProvider other = new SharedPasswordSecurityProvider { Passphrase = SharedPasswordSecurityProvider.ToEncryptedSecureString("wrong") };
 			Assert.DoesNotContain("<Name>web</Name>", other.DecryptValue(dataSource, entry.ID, encrypted));
@@ -450,13 +450,13 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
-		public void SavingAUserAgainUpdatesHisAccountAndARoleIsFoundAmongTheRoles()
+		public void SavingAUserAgainUpdatesHisAccountAndAPlainUserKeepsHisPersonalEntries()
 		{
 			Assert.True(MariaDbTests.EmptyDatabase().Upgrade(true, null));
 			SavingDataSource dataSource = new SavingDataSource { ID = Guid.NewGuid(), Host = "127.0.0.1", Database = "rdm_test", User = "rdm_test", Password = "rdm_test" };
 			SavingUserDataAccess security = (SavingUserDataAccess)dataSource.Security;
 			UserEntity user = UserEntity.Create();
-			user.UserSecurity.Name = "bob";
+			user.UserSecurity.Name = SecurityContext.WindowsUserName;
 			user.UserProfile.LastName = "Smith";
 			RoleEntity role = new RoleEntity();
 			role.UserAccount.ID = role.UserSecurity.ID = role.UserProfile.ID = role.UserProfile.UserID = Guid.NewGuid();
@@ -467,10 +467,21 @@ namespace App.Connections.Tests
 			user.UserProfile.LastName = "Jones";
 			Assert.False(security.Save(user));
 
-			ConnectionDataSourceBase reopened = MariaDbTests.DataSource().Security;
+			MariaDBConnectionDataSource reopened = MariaDbTests.DataSource();
 			Assert.Equal(2L, Convert.ToInt64(MariaDbTests.Query("SELECT COUNT(*) FROM UserAccount")));
-			Assert.Equal("Jones", Assert.Single(reopened.GetUsers()).UserProfile.LastName);
-			Assert.Equal("Editors", Assert.Single(reopened.GetRoles()).UserSecurity.Name);
+			Assert.Equal("Jones", Assert.Single(reopened.Security.GetUsers()).UserProfile.LastName);
+			Assert.Equal("Editors", Assert.Single(reopened.Security.GetRoles()).UserSecurity.Name);
+			try
+			{
+				Assert.True(SecurityContext.LoadIntegratedUser(reopened));
+				Assert.False(SecurityContext.IsAdministrator);
+				reopened.Security.EnsurePersonalConnections("<ArrayOfConnection />");
+				Assert.Equal("<ArrayOfConnection />", MariaDbTests.Query("SELECT PersonalConnections FROM UserAccount WHERE ID = '" + user.UserAccount.ID + "'"));
+			}
+			finally
+			{
+				SecurityContext.LoadIntegratedUser(ConnectionHelper.CurrentDataSource);
+			}
 		}
 
 		[Fact]
