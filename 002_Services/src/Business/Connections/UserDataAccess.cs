@@ -12,11 +12,11 @@ namespace App.Connections
 
     public class UserDataAccess : ConnectionDataSourceBase
     {
+        private bool? hasUsers;
+
         public UserDataAccess()
         {
         }
-
-        private bool? hasUsers;
 
         public override bool SupportsUserStorage { get { return true; } }
 
