@@ -55,7 +55,6 @@ namespace App.Connections
 			});
 			input.IsBackground = true;
 			input.Start();
-			ConsoleInteraction.WriteMessage("Remote Desktop Manager is running: press Ctrl-C or end the input (Ctrl-D) to quit.");
 
 			// The application's tick loop (TickScheduler) runs on the timer that ticks every second.
 			ServiceLocator.SecondTimerElapsed += TickScheduler.Tick;
@@ -63,6 +62,7 @@ namespace App.Connections
 			// The link with the web browser extension (unless the settings disable it) and its .NET Remoting service.
 			LinkerBootstrap.Link();
 			LinkerBootstrap.Initialize();
+			ConsoleInteraction.WriteMessage("Remote Desktop Manager is running: press Ctrl-C or end the input (Ctrl-D) to quit.");
 			quit.WaitOne();
 			LinkerBootstrap.Instance.Terminate();
 			ServiceLocator.SecondTimerElapsed -= TickScheduler.Tick;

@@ -5,6 +5,7 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
@@ -37,7 +38,12 @@ namespace Daldevel.Crypto
 
 			RsaKeyPairGenerator keyGenerator = new RsaKeyPairGenerator();
 			keyGenerator.Init(new KeyGenerationParameters(random, properties.KeyBitLength));
-			AsymmetricCipherKeyPair keyPair = keyGenerator.GenerateKeyPair();
+			AsymmetricCipherKeyPair keyPair;
+			do
+			{
+				keyPair = keyGenerator.GenerateKeyPair();
+			}
+			while (!HasFullLengthValues((RsaPrivateCrtKeyParameters)keyPair.Private));
 
 			X509Name name = new X509Name(properties.Name.Name);
 			X509V3CertificateGenerator generator = new X509V3CertificateGenerator();
@@ -57,6 +63,18 @@ namespace Daldevel.Crypto
 				store.Save(stream, password.ToCharArray(), random);
 				return new X509Certificate2(stream.ToArray(), password, X509KeyStorageFlags.Exportable);
 			}
+		}
+
+		/// <summary>
+		/// Mono's PKCS#12 export loses a private key whose D, DP, DQ or QInv is shorter than its full length (a leading
+		/// zero byte): such a key is drawn again, so that the certificate can be exported and read back with its key.
+		/// </summary>
+		private static bool HasFullLengthValues(RsaPrivateCrtKeyParameters key)
+		{
+			int length = (key.Modulus.BitLength + 7) / 8;
+			int half = (length + 1) / 2;
+			return (key.Exponent.BitLength + 7) / 8 == length && (key.DP.BitLength + 7) / 8 == half
+				&& (key.DQ.BitLength + 7) / 8 == half && (key.QInv.BitLength + 7) / 8 == half;
 		}
 
 		public void Dispose()
