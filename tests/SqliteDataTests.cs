@@ -225,6 +225,45 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void DeletePathRemovesTheEntryOnlineAndWhenAnOfflineDeleteIsSynced()
+		{
+			DataSource2 previous = ConnectionHelper.CurrentDataSource;
+			OfflineSqliteDataSource dataSource = Sqlite<OfflineSqliteDataSource>("deleted");
+			dataSource.OfflineMode = OfflineMode.Enabled;
+			dataSource.CreateDataSource();
+			Connection alpha = Entry("alpha");
+			Connection beta = Entry("beta");
+			dataSource.SaveConnections(new[] { alpha, beta, Entry("gamma") });
+			try
+			{
+				ConnectionHelper.CurrentDataSource = dataSource;
+				ConnectionHelper.RefreshDataSource();
+
+				Assert.True(ConnectionHelper.SaveConnection(dataSource, ConnectionHelper.FindConnectionById(alpha.ID, null), ConnectionDataSourceDestination.None));
+				ConnectionHelper.RefreshDataSource();
+				Assert.DoesNotContain("alpha", Names(dataSource.GetConnections()));
+				Assert.Contains("beta", Names(dataSource.GetConnections()));
+
+				dataSource.IsOffline = true;
+				ConnectionHelper.SaveConnection(dataSource, ConnectionHelper.FindConnectionById(beta.ID, null), ConnectionDataSourceDestination.None);
+				OfflineManager.GoOnline();
+				ConnectionHelper.RefreshDataSource();
+
+				Assert.DoesNotContain("beta", Names(dataSource.GetConnections()));
+				Assert.Contains("gamma", Names(dataSource.GetConnections()));
+			}
+			finally
+			{
+				dataSource.IsOffline = false;
+				if (previous != null)
+				{
+					ConnectionHelper.CurrentDataSource = previous;
+					ConnectionHelper.RefreshDataSource();
+				}
+			}
+		}
+
+		[Fact]
 		public void BackupOfTheCurrentDataSourceIsImportedIntoANewSqliteFile()
 		{
 			DataSource2 previous = ConnectionHelper.CurrentDataSource;

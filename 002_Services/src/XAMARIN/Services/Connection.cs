@@ -245,7 +245,7 @@ namespace App.Connections
                     break;
             }
 
-            var wasSuccess = dataSource.SaveConnection(connection);
+            var wasSuccess = dataSource.DeleteConnection(connection);
 
             if (wasSuccess != true)
                 return false;
