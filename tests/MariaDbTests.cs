@@ -133,6 +133,27 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void TodoAssignmentReadsBackWithAllItsFields()
+		{
+			MariaDBConnectionDataSource dataSource = UpgradedDatabase();
+			Connection entry = Entry("web");
+			dataSource.SaveConnection(entry);
+			TodoRecord todo = new TodoRecord { ConnectionID = entry.ID, Name = "patch" };
+			dataSource.Todo.SaveTodo(todo);
+			TodoAssignment assignment = new TodoAssignment { TodoID = todo.ID, ConnectionID = entry.ID, UserInfoID = Guid.NewGuid(), Comment = "tonight", Status = 2 };
+			dataSource.Todo.SaveTodoUsers(assignment);
+
+			TodoAssignment read = Assert.Single(Assert.Single(dataSource.Todo.GetTodos(new TodoFilter { ConnectionID = entry.ID })).Assignments);
+
+			Assert.Equal(assignment.ID, read.ID);
+			Assert.Equal(todo.ID, read.TodoID);
+			Assert.Equal(entry.ID, read.ConnectionID);
+			Assert.Equal(assignment.UserInfoID, read.UserInfoID);
+			Assert.Equal("tonight", read.Comment);
+			Assert.Equal(2, read.Status);
+		}
+
+		[Fact]
 		public void WrongPasswordGivesTheServersErrorAndNoVersion()
 		{
 			MariaDBConnectionDataSource dataSource = DataSource("wrong");

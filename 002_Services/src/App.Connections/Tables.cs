@@ -29,7 +29,7 @@ namespace App.Connections
 					" Description LONGTEXT, CreatedBy VARCHAR(255), ModifiedBy VARCHAR(255), UpdateTime DATETIME, OwnerID CHAR(36), Active TINYINT(1) NOT NULL DEFAULT 1);" +
 					" CREATE TABLE IF NOT EXISTS TodoUser (ID CHAR(36) NOT NULL PRIMARY KEY, TodoID CHAR(36), ConnID CHAR(36), UserInfoID CHAR(36), Comment LONGTEXT, Status INT," +
 					" CreationTime DATETIME, UpdateTime DATETIME);" +
-					" CREATE OR REPLACE VIEW TodoList AS SELECT Todo.*, TodoUser.UserInfoID AS TodoUsersUserInfoID, TodoUser.Status AS TodoUsersStatus FROM Todo LEFT JOIN TodoUser ON TodoUser.TodoID = Todo.ID;" +
+					" CREATE OR REPLACE VIEW TodoList AS SELECT Todo.*, TodoUser.ID AS TodoUsersID, TodoUser.TodoID AS TodoUsersTodoID, TodoUser.ConnID AS TodoUsersConnectionID, TodoUser.UserInfoID AS TodoUsersUserInfoID, TodoUser.Comment AS TodoUsersComment, TodoUser.Status AS TodoUsersStatus, TodoUser.CreationTime AS TodoUsersCreationTime, TodoUser.UpdateTime AS TodoUsersUpdateTime FROM Todo LEFT JOIN TodoUser ON TodoUser.TodoID = Todo.ID;" +
 					" CREATE TABLE IF NOT EXISTS RepositoryInfo (ID CHAR(36) NOT NULL PRIMARY KEY, Name VARCHAR(255), nextConnectionID INT);" +
 					" CREATE TABLE IF NOT EXISTS ConnectionSettings (ID VARCHAR(64) PRIMARY KEY, Value LONGTEXT, Type INT, SecurityGroupID CHAR(36), ConnectionType CHAR(36) DEFAULT (UUID())," +
 					" UType CHAR(36), Settings LONGTEXT AS (Value) VIRTUAL);");
