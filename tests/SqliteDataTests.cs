@@ -48,6 +48,24 @@ namespace App.Connections.Tests
 			return dataSource;
 		}
 
+		private static OfflineSqliteDataSource OfflineCapable(string name)
+		{
+			OfflineSqliteDataSource dataSource = Sqlite<OfflineSqliteDataSource>(name);
+			dataSource.OfflineMode = OfflineMode.Enabled;
+			dataSource.CreateDataSource();
+			return dataSource;
+		}
+
+		private static void Restore(DataSource2 previous, SQLiteConnectionDataSource dataSource)
+		{
+			dataSource.IsOffline = false;
+			if (previous != null)
+			{
+				ConnectionHelper.CurrentDataSource = previous;
+				ConnectionHelper.RefreshDataSource();
+			}
+		}
+
 		private static string[] Names(IEnumerable<Connection> connections)
 		{
 			return connections.Select(c => c.Name).OrderBy(n => n).ToArray();
@@ -191,9 +209,7 @@ namespace App.Connections.Tests
 		public void EditsMadeOfflineAreAppliedWhenTheDataSourceComesBackOnline()
 		{
 			DataSource2 previous = ConnectionHelper.CurrentDataSource;
-			OfflineSqliteDataSource dataSource = Sqlite<OfflineSqliteDataSource>("offline");
-			dataSource.OfflineMode = OfflineMode.Enabled;
-			dataSource.CreateDataSource();
+			OfflineSqliteDataSource dataSource = OfflineCapable("offline");
 			Connection edited = Entry("edited");
 			dataSource.SaveConnection(edited);
 			try
@@ -215,12 +231,7 @@ namespace App.Connections.Tests
 			}
 			finally
 			{
-				dataSource.IsOffline = false;
-				if (previous != null)
-				{
-					ConnectionHelper.CurrentDataSource = previous;
-					ConnectionHelper.RefreshDataSource();
-				}
+				Restore(previous, dataSource);
 			}
 		}
 
@@ -228,9 +239,7 @@ namespace App.Connections.Tests
 		public void DeletePathRemovesTheEntryOnlineAndWhenAnOfflineDeleteIsSynced()
 		{
 			DataSource2 previous = ConnectionHelper.CurrentDataSource;
-			OfflineSqliteDataSource dataSource = Sqlite<OfflineSqliteDataSource>("deleted");
-			dataSource.OfflineMode = OfflineMode.Enabled;
-			dataSource.CreateDataSource();
+			OfflineSqliteDataSource dataSource = OfflineCapable("deleted");
 			Connection alpha = Entry("alpha");
 			Connection beta = Entry("beta");
 			dataSource.SaveConnections(new[] { alpha, beta, Entry("gamma") });
@@ -254,12 +263,7 @@ namespace App.Connections.Tests
 			}
 			finally
 			{
-				dataSource.IsOffline = false;
-				if (previous != null)
-				{
-					ConnectionHelper.CurrentDataSource = previous;
-					ConnectionHelper.RefreshDataSource();
-				}
+				Restore(previous, dataSource);
 			}
 		}
 
