@@ -645,12 +645,11 @@ namespace NativeBindings {
 			}
 			[Export ("setDelegate:")]
 			set {
-				if (value == null)
-					throw new ArgumentNullException ("value");
+				IntPtr valueHandle = value == null ? IntPtr.Zero : value.Handle;
 				if (IsDirectBinding) {
-					API.Messaging.void_objc_msgSend_IntPtr (this.Handle, selSetDelegate_Handle, value.Handle);
+					API.Messaging.void_objc_msgSend_IntPtr (this.Handle, selSetDelegate_Handle, valueHandle);
 				} else {
-					API.Messaging.void_objc_msgSendSuper_IntPtr (this.SuperHandle, selSetDelegate_Handle, value.Handle);
+					API.Messaging.void_objc_msgSendSuper_IntPtr (this.SuperHandle, selSetDelegate_Handle, valueHandle);
 				}
 			}
 		}
