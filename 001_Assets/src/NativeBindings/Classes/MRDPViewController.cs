@@ -399,12 +399,13 @@ namespace NativeBindings
 			}
 			[Export ("setDelegate:", ArgumentSemantic.Assign)]
 			set {
-				if (value == null)
-					throw new ArgumentNullException ("value");
+				IntPtr valueHandle = IntPtr.Zero;
+				if (value != null)
+					valueHandle = value.Handle;
 				if (IsDirectBinding) {
-					global::API.Messaging.void_objc_msgSend_IntPtr (this.Handle, selSetDelegate_Handle, value.Handle);
+					global::API.Messaging.void_objc_msgSend_IntPtr (this.Handle, selSetDelegate_Handle, valueHandle);
 				} else {
-					global::API.Messaging.void_objc_msgSendSuper_IntPtr (this.SuperHandle, selSetDelegate_Handle, value.Handle);
+					global::API.Messaging.void_objc_msgSendSuper_IntPtr (this.SuperHandle, selSetDelegate_Handle, valueHandle);
 				}
 			}
 		}
