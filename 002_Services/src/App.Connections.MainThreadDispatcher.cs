@@ -57,7 +57,7 @@ namespace App.Connections
                     AppServices.ErrorLogger.LogError(exception);
                 }
             }
-            else if (AppConfig.ActionQueueSettings.EnableActionQueue)
+            else if (!NSThread.IsMain && AppConfig.ActionQueueSettings.EnableActionQueue)
             {
                 actionQueue.Enqueue(action);
                 while (actionQueue.ContainsAction(action))
@@ -96,6 +96,7 @@ namespace App.Connections
 
         private class ThreadActionQueue
         {
+            private static readonly object sync = new object();
             private readonly Action removeFromParent;
             private Thread workerThread;
             private readonly Dictionary<IntPtr, ThreadActionQueue> childQueues;
@@ -122,39 +123,45 @@ namespace App.Connections
 
             public bool ContainsAction(Action action)
             {
-                if (this.actions.Contains(action))
+                lock (sync)
                 {
-                    return true;
-                }
-                foreach (ThreadActionQueue child in this.childQueues.Values)
-                {
-                    if (child.ContainsAction(action))
+                    if (this.actions.Contains(action))
                     {
                         return true;
                     }
+                    foreach (ThreadActionQueue child in this.childQueues.Values)
+                    {
+                        if (child.ContainsAction(action))
+                        {
+                            return true;
+                        }
+                    }
+                    return false;
                 }
-                return false;
             }
 
             public void Enqueue(Action action)
             {
                 IntPtr handle = NSThread.Current.Handle;
-                if (handle == this.threadHandle)
+                lock (sync)
                 {
-                    this.actions.Enqueue(action);
-                    if (this.workerThread == null)
+                    if (handle == this.threadHandle)
                     {
-                        this.workerThread = new Thread(new ThreadStart(this.WorkerThreadStart));
-                        this.workerThread.Start();
+                        this.actions.Enqueue(action);
+                        if (this.workerThread == null)
+                        {
+                            this.workerThread = new Thread(new ThreadStart(this.WorkerThreadStart));
+                            this.workerThread.Start();
+                        }
                     }
-                }
-                else
-                {
-                    if (!this.childQueues.ContainsKey(handle))
+                    else
                     {
-                        this.childQueues.Add(handle, new ThreadActionQueue(handle, this));
+                        if (!this.childQueues.ContainsKey(handle))
+                        {
+                            this.childQueues.Add(handle, new ThreadActionQueue(handle, this));
+                        }
+                        this.childQueues[handle].Enqueue(action);
                     }
-                    this.childQueues[handle].Enqueue(action);
                 }
             }
 
@@ -169,7 +176,11 @@ namespace App.Connections
                     try
                     {
                         Action action;
-                        if ((action = this.actions.Peek()) != null)
+                        lock (sync)
+                        {
+                            action = this.actions.Peek();
+                        }
+                        if (action != null)
                         {
                             MainThreadDispatcher.invoker.InvokeOnMainThread(delegate {
                                 try
@@ -182,17 +193,29 @@ namespace App.Connections
                                 }
                             });
                         }
-                        this.actions.Dequeue();
+                        lock (sync)
+                        {
+                            this.actions.Dequeue();
+                        }
                     }
                     catch
                     {
                     }
                 }
-                if ((this.threadHandle != IntPtr.Zero) && (this.removeFromParent != null))
+                lock (sync)
                 {
-                    this.removeFromParent();
+                    if (this.actions.Count > 0)
+                    {
+                        this.workerThread = new Thread(new ThreadStart(this.WorkerThreadStart));
+                        this.workerThread.Start();
+                        return;
+                    }
+                    if ((this.threadHandle != IntPtr.Zero) && (this.removeFromParent != null))
+                    {
+                        this.removeFromParent();
+                    }
+                    this.workerThread = null;
                 }
-                this.workerThread = null;
             }
 
             private void WorkerThreadStart()
