@@ -119,18 +119,23 @@ namespace App.Connections
 				return null;
 			}
 
+			ConnectionAddOnEntry typeOnly = null;
 			foreach (ConnectionAddOnEntry entry in AppServices.SessionAddOns.Entries)
 			{
 				if (entry == null || entry.ConnectionType != connectionType)
 				{
 					continue;
 				}
-				if (string.IsNullOrEmpty(entry.ConnectionSubType) || string.Equals(entry.ConnectionSubType, subType ?? string.Empty, StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(entry.ConnectionSubType, subType ?? string.Empty, StringComparison.OrdinalIgnoreCase))
 				{
 					return entry;
 				}
+				if (string.IsNullOrEmpty(entry.ConnectionSubType) && typeOnly == null)
+				{
+					typeOnly = entry;
+				}
 			}
-			return null;
+			return typeOnly;
 		}
 
 		/// <summary>Same as <see cref="GetAddOn"/>.</summary>
