@@ -67,7 +67,7 @@ namespace App.Connections.Tests
 			Assert.Contains("setStringSettingForIdentifier:withValue: 20 127.0.0.1", sent);
 			Assert.Contains("setIntegerSettingForIdentifier:withValue: 19 3389", sent);
 			Assert.Contains("setBooleanSettingForIdentifier:withValue: 1090 True", sent);
-			Assert.Equal(new[] { "configure", "start", "stop" }, sent.Where(m => !m.Contains(":")).ToArray());
+			Assert.Equal(new[] { "configure", "start", "rdpView", "stop" }, sent.Where(m => !m.Contains(":")).ToArray());
 		}
 
 		[Fact]

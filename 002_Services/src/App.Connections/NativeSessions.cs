@@ -154,6 +154,7 @@ namespace App.Connections
 			session.RdpClipView = new MRDPCenteringClipView(new RectangleF(0, 0, 1024, 768));
 			controller.Configure();
 			controller.Start();
+			session.RdpClipView.DocumentView = controller.RDPView;
 			session.RdpClipView.CenterView();
 			return controller;
 		}

@@ -46,6 +46,8 @@ namespace MonoMac.AppKit
 			: base(handle)
 		{
 		}
+
+		public NSView DocumentView { get; set; }
 	}
 
 	public class NSBox : NSView
