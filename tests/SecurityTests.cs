@@ -179,11 +179,15 @@ namespace App.Connections.Tests
 		[Fact]
 		public void RightsOfAUserComeFromHisRolesOnTheFolderAboveTheEntry()
 		{
+			UserEntity dave = User("dave", false);
+			dave.Roles = null;
+			dave.UserSecurity.CustomSecurity = new CustomSecurity { CustomRoles = new[] { "Editors" } }.ToXmlString();
 			Assert.Equal(new[]
 			{
 				"bob: add=True edit=True delete=False open=True visible=Server,Team",
-				"carol: add=True edit=False delete=False open=False visible=Server,Team"
-			}, RightsOf(User("bob", false, "Editors"), User("carol", false, "Readers")));
+				"carol: add=True edit=False delete=False open=False visible=Server,Team",
+				"dave: add=True edit=True delete=False open=True visible=Server,Team"
+			}, RightsOf(User("bob", false, "Editors"), User("carol", false, "Readers"), dave));
 		}
 
 		[Fact]

@@ -1293,6 +1293,11 @@ namespace App.Connections
             }
 
             cachedUserTable = CurrentUserSecurity.GetUserTableFor(userId);
+            if (cachedUserTable == null)
+            {
+                return null;
+            }
+
             cachedUserTableKey = ConnectionHelper.CurrentDataSource.CacheKey;
             return cachedUserTable.Copy();
         }
@@ -2465,7 +2470,11 @@ namespace App.Connections
 
         static Daldevel.RemoteDesktopManager.Business.Entities.RoleEntity FindRoleById(string id, Daldevel.RemoteDesktopManager.Business.Entities.RoleEntity[] roles)
         {
-            var roleId = new System.Guid(id);
+            System.Guid roleId;
+            if (!System.Guid.TryParse(id, out roleId))
+            {
+                return roles.FirstOrDefault(role => string.Equals(role.UserSecurity.Name, id, System.StringComparison.OrdinalIgnoreCase));
+            }
 
             return roles.FirstOrDefault(role => role.UserSecurity.ID == roleId);
         }
