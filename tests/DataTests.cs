@@ -126,6 +126,7 @@ namespace App.Connections.Tests
 
 			Assert.Equal("db1", ConnectionStringHelper.GetFirstValue(connectionString, ConnectionStringHelper.ServerKeyNames));
 			Assert.Contains("Database=other", ConnectionStringHelper.BuildConnectionString(connectionString, ConnectionStringHelper.AlternateKeywords, "other", ConnectionStringDataProviderType.SqlClient));
+			Assert.Equal("Database=other", ConnectionStringHelper.BuildConnectionString(string.Empty, ConnectionStringHelper.AlternateKeywords, "other", ConnectionStringDataProviderType.SqlClient));
 			Assert.Equal(ConnectionStringDataProviderType.Odbc, ConnectionStringHelper.GetProviderType(ConnectionStringHelper.GetProviderDisplayName(ConnectionStringDataProviderType.Odbc)));
 		}
 	}

@@ -452,7 +452,7 @@ namespace App.Connections
 		{
 			if (string.IsNullOrEmpty(connectionString))
 			{
-				return string.Empty;
+				connectionString = string.Empty;
 			}
 			try
 			{
