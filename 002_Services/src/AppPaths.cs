@@ -540,8 +540,8 @@ namespace App.Connections
             
         private static string applicationFolderName;
 
-        public static string RoamingSettingsPath { get { return FileUtils.Combine(LocalAppDataFolder, SettingsFileName); } }
-        public static string LocalSettingsPath { get { return FileUtils.Combine(RoamingAppDataFolder, SettingsFileName); } }
+        public static string RoamingSettingsPath { get { return FileUtils.Combine(RoamingAppDataFolder, SettingsFileName); } }
+        public static string LocalSettingsPath { get { return FileUtils.Combine(LocalAppDataFolder, SettingsFileName); } }
 
         public static string ApplicationLogFilePath 
         { 
