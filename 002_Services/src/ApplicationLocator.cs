@@ -184,7 +184,7 @@ namespace App.Connections {
 						{
 							if (application.DefaultPaths != null)
 							{
-								string defaultPath = application.DefaultPaths.FirstOrDefault(Directory.Exists);
+								string defaultPath = application.DefaultPaths.Select(VariableExpander.ExpandPath).FirstOrDefault(Directory.Exists);
 
 								if (!string.IsNullOrEmpty(defaultPath))
 								{
@@ -203,7 +203,7 @@ namespace App.Connections {
 				{
 					if (application.DefaultPaths != null)
 					{
-						string defaultPath = application.DefaultPaths.FirstOrDefault(Directory.Exists);
+						string defaultPath = application.DefaultPaths.Select(VariableExpander.ExpandPath).FirstOrDefault(Directory.Exists);
 
 						if (!string.IsNullOrEmpty(defaultPath))
 						{
