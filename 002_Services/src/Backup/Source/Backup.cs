@@ -43,8 +43,12 @@ namespace App.Connections
             {
                 _startBackupTimer.Enabled = false;
 
-                var backups = _waitingBackup.ToArray();
-                _waitingBackup.Clear();
+                BackupDescriptorItem[] backups;
+                lock (_waitingBackup)
+                {
+                    backups = _waitingBackup.ToArray();
+                    _waitingBackup.Clear();
+                }
                 MainThreadDispatcher.RunOnMainThread(() =>
                 {
                     foreach (BackupDescriptorItem backup in backups)
@@ -179,25 +183,28 @@ namespace App.Connections
             bool alreadyBackupFords = false;
 
 
-            foreach (BackupDescriptorItem backup in _waitingBackup)
+            lock (_waitingBackup)
             {
-                if (backup.DataSourceID == dataSource.ID)
+                foreach (BackupDescriptorItem backup in _waitingBackup)
                 {
-                    if (backup.ManualBackup == false)
+                    if (backup.DataSourceID == dataSource.ID)
                     {
-                        alreadyBackupFords = true;
+                        if (backup.ManualBackup == false)
+                        {
+                            alreadyBackupFords = true;
 
-                        backup.Connections = connectionString;
-                        backup.EntryCount = nbEntry;
-                        backup.ItemCount = connectionToBackup.Length;
-                        break;
+                            backup.Connections = connectionString;
+                            backup.EntryCount = nbEntry;
+                            backup.ItemCount = connectionToBackup.Length;
+                            break;
+                        }
                     }
                 }
-            }
 
-            if (alreadyBackupFords == false)
-            {
-                _waitingBackup.Add(new BackupDescriptorItem(connectionString, dataSource, nbEntry, connectionToBackup.Length, false));
+                if (alreadyBackupFords == false)
+                {
+                    _waitingBackup.Add(new BackupDescriptorItem(connectionString, dataSource, nbEntry, connectionToBackup.Length, false));
+                }
             }
 
             _startBackupTimer.Start();
@@ -234,11 +241,16 @@ namespace App.Connections
 
         public static void PerformBackupWaitingBackup()
         {
-            foreach (BackupDescriptorItem backup in _waitingBackup)
+            BackupDescriptorItem[] backups;
+            lock (_waitingBackup)
+            {
+                backups = _waitingBackup.ToArray();
+                _waitingBackup.Clear();
+            }
+            foreach (BackupDescriptorItem backup in backups)
             {
                 DoBackupItem(backup);
             }
-            _waitingBackup.Clear();
         }
 
         #region Importing
@@ -289,6 +301,8 @@ namespace App.Connections
             }
 
             bool ok = completeCache.CreateDataSource();
+            if (!ok)
+                return false;
             AppConfig.ActionQueueSettings.DataSourceList.Add(completeCache);
             AppConfig.ResetDataSourceLists(false);
             AppServices.Dialogs.DataSource_Refresh();
