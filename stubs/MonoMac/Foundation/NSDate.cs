@@ -19,6 +19,11 @@ namespace MonoMac.Foundation
 			get { return new NSDate(new DateTime(4001, 1, 1, 0, 0, 0, DateTimeKind.Utc)); }
 		}
 
+		public static NSDate FromTimeIntervalSinceNow(double secs)
+		{
+			return new NSDate(DateTime.UtcNow.AddSeconds(secs));
+		}
+
 		public override string ToString()
 		{
 			return value.ToString("yyyy-MM-dd HH:mm:ss +0000", CultureInfo.InvariantCulture);

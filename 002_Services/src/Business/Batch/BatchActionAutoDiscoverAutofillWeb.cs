@@ -65,7 +65,7 @@ namespace App.Connections
                 while (this._ticksCount < 10 && view.IsLoading && response == NSRunResponse.Continues)
                 {
                     response = (NSRunResponse)NSApplication.SharedApplication.RunModalSession(runSession);
-                    NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
+                    NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.FromTimeIntervalSinceNow(this._webViewTimer.Interval / 1000));
                 }
                 this._webViewTimer.Stop();
                 var autoDiscoverResult = LoginFormLocator.FindLoginForm(view.MainFrame, connection, result, true);
@@ -78,7 +78,7 @@ namespace App.Connections
                     while (this._ticksCount < 5 && response == NSRunResponse.Continues)
                     {
                         response = (NSRunResponse)NSApplication.SharedApplication.RunModalSession(runSession);
-                        NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
+                        NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.FromTimeIntervalSinceNow(this._webViewTimer.Interval / 1000));
                     }
                     this._webViewTimer.Stop();
                     autoDiscoverResult = LoginFormLocator.FindLoginForm(view.MainFrame, connection, result, true);
