@@ -454,6 +454,28 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void CustomSecurityEnsuredBeforeAnyUserIsLoadedIsKeptForTheNewAdministrator()
+		{
+			Assert.True(MariaDbTests.EmptyDatabase().Upgrade(true, null));
+			MariaDBConnectionDataSource dataSource = MariaDbTests.DataSource();
+			try
+			{
+				Assert.True(SecurityContext.LoadIntegratedUser(dataSource));
+				Assert.Null(SecurityContext.UserInfoID);
+				SecurityContext.CustomSecurity.DenyAdd = true;
+				dataSource.Security.EnsureCustomSecurity();
+
+				Assert.True(SecurityContext.LoadIntegratedUser(MariaDbTests.DataSource()));
+				Assert.True(SecurityContext.IsAdministrator);
+				Assert.True(SecurityContext.CustomSecurity.DenyAdd);
+			}
+			finally
+			{
+				SecurityContext.LoadIntegratedUser(ConnectionHelper.CurrentDataSource);
+			}
+		}
+
+		[Fact]
 		public void SavingAUserAgainUpdatesHisAccountAndAPlainUserKeepsHisPersonalEntries()
 		{
 			Assert.True(MariaDbTests.EmptyDatabase().Upgrade(true, null));

@@ -245,7 +245,7 @@ namespace App.Connections
 
         public override UserEntity GetUser(Guid userId)
         {
-            return LoadEntities<UserEntity>((int)ServerUserType.User, userId).FirstOrDefault(user => user.UserSecurity.ID == userId);
+            return (LoadEntities<UserEntity>((int)ServerUserType.User, userId) ?? new UserEntity[0]).FirstOrDefault(user => user.UserSecurity.ID == userId);
         }
 
         public override Guid[] GetUserRepositoryIds(Guid userId)
@@ -309,15 +309,18 @@ namespace App.Connections
 
         public override void EnsureCustomSecurity()
         {
+            string customSecurity = SecurityContext.CustomSecurity.ToXmlString();
             if (!SecurityContext.UserInfoID.HasValue)
             {
                 if (!InitializeAdministrator())
                 {
                     return;
                 }
+
+                SecurityContext.LoadIntegratedUser(Database);
             }
 
-            SaveCustomSecurity();
+            SaveCustomSecurity(customSecurity);
         }
 
         public override ServerUserType[] GetServerUserTypes()
@@ -978,7 +981,7 @@ namespace App.Connections
             }
         }
 
-        private void SaveCustomSecurity()
+        private void SaveCustomSecurity(string customSecurity)
         {
             using (IDbConnection mainConnection = Database.OpenConnection())
             {
@@ -989,7 +992,7 @@ namespace App.Connections
                 {
                     var sql = StringTable.ReadString(91578);
                     sql = string.Format(sql, CanManageTemplates ? StringTable.ReadString(91673) : StringTable.ReadString(82709));
-                    string pwd = UserSecurityEntity.ProtectCustomSecurity(SecurityContext.UserInfoID.ToString(), SecurityContext.CustomSecurity.ToXmlString());
+                    string pwd = UserSecurityEntity.ProtectCustomSecurity(SecurityContext.UserInfoID.ToString(), customSecurity);
 
                     var rgb = Database.CreateParameter(StringTable.ReadString(85958), pwd);
                     var parameters = new[]
