@@ -306,7 +306,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         var connections = base.DeserializeConnections(dataString);
 
                         this.lastConnections = base.DeserializeConnections(dataString);
-                        this.buffer = null;
                         return connections;
                     }
                     catch (Exception e)
@@ -353,9 +352,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                                 throw;
                             default:
                                 string dropBoxContent = string.Empty;
-                                if (!string.IsNullOrEmpty(dropBoxRestException.Response.Content))
+                                if (dropBoxRestException.Response != null)
                                 {
-                                    if (dropBoxRestException.Response != null)
+                                    if (!string.IsNullOrEmpty(dropBoxRestException.Response.Content))
                                     {
                                         dropBoxContent = dropBoxRestException.Response.Content;
                                         dropBoxContent = HttpUtility.UrlDecode(dropBoxContent);
@@ -582,7 +581,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 DropboxRestException dropBoxRestException = ex as DropboxRestException;
                 if (dropBoxRestException != null)
                 {
-                    AppServices.ErrorLogger.LogError(dropBoxRestException.Response.ErrorException);
+                    if (dropBoxRestException.Response != null)
+                        AppServices.ErrorLogger.LogError(dropBoxRestException.Response.ErrorException);
                     return this.CantConnect();
                 }
                 ConnectionLogHelper.LogError(ex, true);
