@@ -125,10 +125,13 @@ namespace App.Connections
             if (attachmentItem == null)
                 return;
 
+            SaveResult status = SaveResult.Success;
             AppServices.Dialogs.ShowWaitProgress(ErrorMessages.UploadingDocument, () => 
                 {
-                    SaveResult status = RdmoParent.Client.SaveAttachment(ConvertToRDMOAttachmentItem(attachmentItem));
+                    status = RdmoParent.Client.SaveAttachment(ConvertToRDMOAttachmentItem(attachmentItem));
                 }, null);
+            if (status != SaveResult.Success)
+                AppServices.Dialogs.ShowMessageBox(ErrorMessages.UnableToSaveTheDocumentErrorCode + status, false);
         }
 
         public override void UploadAttachment(AttachmentItem attachmentItem, string fileName)
@@ -148,6 +151,11 @@ namespace App.Connections
             if (status == SaveResult.Success)
             {
                 var stat = RdmoParent.Client.SaveAttachmentDocument(attachmentItem.ConnectionID.ToString(), attachmentItem.ID.ToString(), content);
+                if (stat != SaveResult.Success)
+                {
+                    RdmoParent.Client.DeleteAttachment(ConvertToRDMOAttachmentItem(attachmentItem));
+                    AppServices.Dialogs.ShowMessageBox(ErrorMessages.UnableToSaveTheDocumentErrorCode + stat, false);
+                }
             }
             else if(status == SaveResult.AttachmentSizeExceeded)
             {
