@@ -228,6 +228,9 @@ namespace App.Connections
             }
 
 
+            if (info == null)
+                return null;
+
             switch (info.Result)
             {
                 case RDMOLoginResult.Success:
