@@ -75,10 +75,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             bool insert = AddOrUpdateConnection(connections, connection);
 
-            connections.Add(connection);
-            PushRepositoryConnections(Serializer.Serialize(connections.ToArray()));
-
-            return true;
+            return PushRepositoryConnections(Serializer.Serialize(connections.ToArray()));
         }
 
         public override void EnsureDefaults()
