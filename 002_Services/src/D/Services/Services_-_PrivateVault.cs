@@ -78,7 +78,7 @@ namespace App.Connections
 				props.Add("portName", "RemoteDesktopManager4-HttpBrowserLinkService");
 				props.Add("exclusiveAddressUse", "false");
 				props.Add("secure", true);
-				props["authorizedGroup"] = TokenImpersonationLevel.Impersonation;
+				props["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
 				props["impersonate"] = false;
 				props["strictBinding"] = false;
 
@@ -647,7 +647,7 @@ namespace App.Connections
 			foreach (Entry entry in response.Entries)
 			{
 				entry.Name = EncryptStringToBase64(entry.Name, aesManaged);
-				entry.Login = EncryptStringToBase64(entry.Login, aesManaged);
+				entry.Login = EncryptStringToBase64(entry.Login ?? string.Empty, aesManaged);
 				entry.Uuid = EncryptStringToBase64(entry.Uuid, aesManaged);
 			}
 		}
@@ -779,9 +779,9 @@ namespace App.Connections
 				foreach (Entry entry in response.Entries)
 				{
 					entry.Name = EncryptStringToBase64(entry.Name, aesManaged);
-					entry.Login = EncryptStringToBase64(entry.Login, aesManaged);
+					entry.Login = EncryptStringToBase64(entry.Login ?? string.Empty, aesManaged);
 					entry.Uuid = EncryptStringToBase64(entry.Uuid, aesManaged);
-					entry.Password = EncryptStringToBase64(entry.Password, aesManaged);
+					entry.Password = EncryptStringToBase64(entry.Password ?? string.Empty, aesManaged);
 				}
 			}
 		}
@@ -835,6 +835,11 @@ namespace App.Connections
 				return;
 			}
 
+			if (LockManager.IsLocked)
+			{
+				return;
+			}
+
 			var conns = GetConnections(cmd, aesManaged);
 
 			if (conns.Length > 0)
@@ -876,9 +881,9 @@ namespace App.Connections
 				foreach (Entry entry in response.Entries)
 				{
 					entry.Name = EncryptStringToBase64(entry.Name, aesManaged);
-					entry.Login = EncryptStringToBase64(entry.Login, aesManaged);
+					entry.Login = EncryptStringToBase64(entry.Login ?? string.Empty, aesManaged);
 					entry.Uuid = EncryptStringToBase64(entry.Uuid, aesManaged);
-					entry.Password = EncryptStringToBase64(entry.Password, aesManaged);
+					entry.Password = EncryptStringToBase64(entry.Password ?? string.Empty, aesManaged);
 				}
 			}
 		}
