@@ -153,6 +153,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			target.UserName = UserName;
 			target.SafePassword = SafePassword;
 			target.Timeout = Timeout;
+			target.SqlAzure = SqlAzure;
 		}
 
 		protected override ConnectionDataSourceBase CreateLogger()
