@@ -129,6 +129,22 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void AnExportedEntriesFileHoldsASubConnectionOnceUnderItsEntry()
+		{
+			Connection parent = ConnectionHelper.CreateConnection(ConnectionType.SSHShell);
+			parent.Name = "parent";
+			Connection child = ConnectionHelper.CreateConnection(ConnectionType.SSHShell);
+			child.Name = "child";
+			parent.Children = new[] { child };
+			string file = Path.Combine(InProcess.Home, "exported.rdm");
+
+			ConnectionOperations.ExportConnectionItems(new[] { parent }, file, "xml");
+
+			Connection exported = Assert.Single(ConnectionOperations.LoadConnections(file));
+			Assert.Equal("child", Assert.Single(exported.Children).Name);
+		}
+
+		[Fact]
 		public void ADataSourceThatNeedsALicenceIsRefusedWhileUnlicensed()
 		{
 			DataSource2 current = ConnectionHelper.CurrentDataSource;

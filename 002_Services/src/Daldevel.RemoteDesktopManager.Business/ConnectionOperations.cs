@@ -347,7 +347,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			ExportConnectionList(connections == null ? null : connections.ToArray(), fileName, format);
 		}
 
-		/// <summary>Same as <see cref="ExportConnectionList"/>, the sub connections listed after their entry.</summary>
+		/// <summary>Same as <see cref="ExportConnectionList"/>, the sub connections listed after their entry in a CSV list (an entries file nests them under it).</summary>
 		public static void ExportConnectionItems(Connection[] connections, string fileName, string format)
 		{
 			List<Connection> items = new List<Connection>();
@@ -356,7 +356,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 				if (connection != null)
 				{
 					items.Add(connection);
-					items.AddRange(connection.Children);
+					if (string.Equals(format, "csv", StringComparison.OrdinalIgnoreCase))
+					{
+						items.AddRange(connection.Children);
+					}
 				}
 			}
 			ExportConnectionList(items.ToArray(), fileName, format);
