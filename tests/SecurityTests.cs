@@ -327,6 +327,7 @@ namespace App.Connections.Tests
 
 			Assert.True(provider.IsValid(info, null));
 			Assert.False(provider.IsValid(new TwoFactorInfo { AuthenticationType = TwoFactorAuthenticationType.GoogleAuthenticator, IsConfigured = true, Key = "AB" }, null));
+			Assert.False(provider.IsValid(new TwoFactorInfo { AuthenticationType = TwoFactorAuthenticationType.Email, IsConfigured = true, AccountName = " " }, null));
 			Assert.False(TwoFactorRegistry.IsTwoFactorConfigured(new TwoFactorInfo { AuthenticationType = TwoFactorAuthenticationType.GoogleAuthenticator }));
 			TwoFactorProviderAdapter adapter = new TwoFactorProviderAdapter();
 			Assert.NotNull(adapter.Authenticate("bob", secret, OtpTools.ComputeTotp(secret, DateTime.UtcNow, 30, 6), info));

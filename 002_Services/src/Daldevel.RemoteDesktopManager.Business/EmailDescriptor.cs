@@ -29,6 +29,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 			{
 				return false;
 			}
+			catch (System.ArgumentException)
+			{
+				return false;
+			}
 		}
 	}
 }
