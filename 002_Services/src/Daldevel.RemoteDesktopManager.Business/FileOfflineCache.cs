@@ -177,7 +177,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 				content.SyncDate = null;
 				content.Version = null;
 				content.CacheID = Guid.Empty;
-			});
+			}, true);
 		}
 
 		public override void VerifyPassword(string connectionString, SecureString password)
@@ -220,11 +220,29 @@ namespace Daldevel.RemoteDesktopManager.Business
 			}
 		}
 
-		private void Update(Action<CacheFileContent> change)
+		private void Update(Action<CacheFileContent> change, bool resetUnreadable = false)
 		{
 			lock (fileLock)
 			{
-				CacheFileContent content = ReadContent();
+				CacheFileContent content;
+				try
+				{
+					content = File.Exists(CacheFilePath)
+						? App.Connections.SecurityContext.LoadEncrypted<CacheFileContent>(CacheFilePath, false, null) ?? new CacheFileContent()
+						: new CacheFileContent();
+				}
+				catch (Exception ex)
+				{
+					// Keep the file as it is when it cannot be read, unless it is reset.
+					ConnectionLogHelper.LogError(ex, true);
+					if (!resetUnreadable)
+					{
+						return;
+					}
+
+					content = new CacheFileContent();
+				}
+
 				change(content);
 				WriteContent(content);
 			}
