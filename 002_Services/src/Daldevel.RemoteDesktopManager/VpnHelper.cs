@@ -168,6 +168,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				return other.ID == connection.ID
 					|| (other.VPN.Application == connection.VPN.Application
+						&& !string.IsNullOrEmpty(connection.VPN.Name)
 						&& string.Equals(other.VPN.Name, connection.VPN.Name, StringComparison.OrdinalIgnoreCase));
 			}
 
