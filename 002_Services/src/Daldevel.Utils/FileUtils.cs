@@ -269,8 +269,14 @@ namespace Daldevel.Utils
 
 			bool result = true;
 			bool keptSomething = false;
+			string[] files = null;
+			string[] directories = null;
+			if (!TryDelete(() => { files = Directory.GetFiles(path); directories = Directory.GetDirectories(path); }, throwOnError))
+			{
+				return false;
+			}
 
-			foreach (string file in Directory.GetFiles(path))
+			foreach (string file in files)
 			{
 				if (IsExcluded(Path.GetFileName(file), excludedFiles))
 				{
@@ -289,7 +295,7 @@ namespace Daldevel.Utils
 				}, throwOnError);
 			}
 
-			foreach (string directory in Directory.GetDirectories(path))
+			foreach (string directory in directories)
 			{
 				if (!recursive || IsExcluded(Path.GetFileName(directory), excludedDirectories))
 				{
