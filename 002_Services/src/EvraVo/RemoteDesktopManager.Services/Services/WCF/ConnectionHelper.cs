@@ -470,7 +470,7 @@ namespace App.Connections
             }
             catch
             {
-                return true;
+                return false;
             }
         }
 
