@@ -76,11 +76,17 @@ namespace App.Connections
 		{
 			get
 			{
-				if (!File.Exists(SettingsFilePath))
+				if (!Directory.Exists(SettingsFilePath))
 				{
 					return string.Empty;
 				}
-				return FileVersionInfo.GetVersionInfo(SettingsFilePath).ProductVersion;
+				NSDictionary dictionary = NSDictionary.FromFile(SettingsFilePath + StringTable.ReadString(534266));
+				NSObject key;
+				if (dictionary == null || !dictionary.TryGetValue(new NSString(StringTable.ReadString(534412)), out key))
+				{
+					return string.Empty;
+				}
+				return key.ToString();
 			}
 		}
 		
