@@ -15,8 +15,14 @@ namespace App.Connections
 
             if (running.Length > 0)
             {
-                NSRunningApplication CurrentProcessIdentifier = running[0];
-                CurrentProcessIdentifier.Activate(NSApplicationActivationOptions.ActivateIgnoringOtherApps);
+                int ownId = System.Diagnostics.Process.GetCurrentProcess().Id;
+                foreach (NSRunningApplication CurrentProcessIdentifier in running)
+                {
+                    if (CurrentProcessIdentifier.ProcessIdentifier == ownId)
+                        continue;
+                    CurrentProcessIdentifier.Activate(NSApplicationActivationOptions.ActivateIgnoringOtherApps);
+                    break;
+                }
             }
         }
 
