@@ -1325,6 +1325,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private RDMSLoginInfo LoginOffline(string userName, string pwd)
         {
+            if (LoginInfo == null)
+                LoginInfo = new RDMSLoginInfo();
+
             if (!SecurityContext.IsOfflineLoginValid(userName, pwd))
             {
                 LoginInfo.Result = ServerLoginResult.NotRepository;
@@ -1517,7 +1520,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     TwoFactorServerInfo.Key = promptResult.ValidationCode;
                     TwoFactorInfo.ValidationCode = promptResult.ValidationCode;
-                    LoginInfo = LoginWithTwoFactor(username, pwd, promptResult.ValidationCode, TwoFactorInfo);
+                    LoginInfo = LoginWithTwoFactor(username, pwd, promptResult.ValidationCode, TwoFactorInfo) ?? LoginInfo;
 
                     if (LoginInfo.Result != ServerLoginResult.Ok)
                     {
@@ -1531,7 +1534,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     break;
                 }
 
-                if (promptResult.GoOffline)
+                if (promptResult != null && promptResult.GoOffline)
                     throw new CacheException();
 
                 LoginInfo.Result = ServerLoginResult.NotAuthorized;
@@ -1578,7 +1581,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 var para = new RDMOLoginParameters()
                 {
-                    Version = ApplicationHost.DataDirectory,
+                    Version = AppServices.AppInfo.Version,
+                    RepositoryID = RepositoryID,
                     Client = ApplicationHost.Application.CurrentProduct.ToString(),
                     Platform = ApplicationHost.Application.CurrentPlatform.ToString(),
                     SafePassword = TwoFactorService.EncryptPassword(StringUtils.FromSecureString(internalInfos.Password)),
@@ -1623,6 +1627,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (!dialogRes.Canceled)
             {
+                username = dialogRes.UserName;
+                pwd = dialogRes.Password;
+
                 if (OfflineManager.IsOnlineRequested)
                 {
                     this.LoginInfo = LoginOffline(SecurityContext.OfflineUserName, dialogRes.Password);
@@ -1632,9 +1639,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         HandleLoginInfoUpdate(username, pwd, saveConnectionInfo, true);
                     return;
                 }
-
-                username = dialogRes.UserName;
-                pwd = dialogRes.Password;
 
                 var para = new RDMOLoginParameters()
                 {
