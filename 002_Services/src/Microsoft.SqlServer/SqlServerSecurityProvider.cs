@@ -1239,7 +1239,7 @@ namespace App.Connections
                 if (IsEmailTaken(user.UserSecurity.ID.ToString(), user.UserSecurity.LoginEmail))
                 {
                     AppServices.Dialogs.ShowWarning(ErrorMessages.UnableToSaveUserDuplicateLoginEmail);
-                    return SaveDataRowResult.Saved;
+                    return SaveDataRowResult.Fail;
                 }
             }
 
@@ -1976,12 +1976,12 @@ namespace App.Connections
             if (RoleUserExists(role, transaction))
             {
                 UpdateUserSecurity(role, transaction);
-                return false;
+                return true;
             }
             else
             {
                 UpdateUserAccount(role, transaction);
-                return true;
+                return false;
             }
         }
         
