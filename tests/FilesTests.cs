@@ -110,7 +110,7 @@ namespace App.Connections.Tests
 				{
 					WaitForPort(port);
 					Rebex.Net.Sftp sftp = SftpHelper.ConnectSftp(connection, null);
-					SftpHelper.UploadFromStream(new MemoryStream(Encoding.UTF8.GetBytes("through the proxy")), path, sftp);
+					Assert.True(SftpHelper.UploadFromStream(new MemoryStream(Encoding.UTF8.GetBytes("through the proxy")), path, sftp));
 					Assert.Equal("through the proxy", Encoding.UTF8.GetString(SftpHelper.DownloadFileToStream(path, sftp).ToArray()));
 				}
 				finally

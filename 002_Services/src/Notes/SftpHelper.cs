@@ -120,7 +120,7 @@ namespace App.Connections {
             }
             try {
                 long transferred = sftp.PutFile(stream, remotePath);
-                return transferred == 0;
+                return transferred > 0;
             } catch (System.Exception ex) {
                 AppServices.ErrorLogger.LogException(ex);
                 return false;
