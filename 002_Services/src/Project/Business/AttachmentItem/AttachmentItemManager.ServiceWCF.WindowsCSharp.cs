@@ -18,6 +18,17 @@ namespace App.Connections
 				return;
 			
 			var result = DataSource.Client.SaveAttachment(ToRdmoAttachmentItem(item));
+			ShowSaveError(result);
+		}
+
+		private static void ShowSaveError(Daldevel.RemoteDesktopManager.SaveResult result)
+		{
+			if (result == Daldevel.RemoteDesktopManager.SaveResult.Success)
+				return;
+			if (result == Daldevel.RemoteDesktopManager.SaveResult.MaximumAttachmentSizeReached)
+				AppServices.Dialogs.ShowMessage(ErrorMessages.UnableToSaveTheDocumentMaximumAttachmentSizeReached, false);
+			else
+				AppServices.Dialogs.ShowErrorMessage(ErrorMessages.UnableToSaveTheDocumentErrorCode + result, false);
 		}
 
 		public override void AttachToConnection(Connection conn, object param)
@@ -78,10 +89,12 @@ namespace App.Connections
 			if(item == null)
 				return;
 
+			var result = Daldevel.RemoteDesktopManager.SaveResult.Success;
 			AppServices.Dialogs.ShowWaitProgress(ErrorMessages.UploadingDocument, () =>
 			{
-				var result = DataSource.Client.SaveAttachment(ToRdmoAttachmentItem(item));
+				result = DataSource.Client.SaveAttachment(ToRdmoAttachmentItem(item));
 			});
+			ShowSaveError(result);
 		}
 
 		public override void UploadAttachmentFromFile(AttachmentItem item, string filePath)
@@ -99,6 +112,7 @@ namespace App.Connections
 			if(result == Daldevel.RemoteDesktopManager.SaveResult.Success)
 			{
 				result = DataSource.Client.SaveAttachmentFile(item.ConnectionID.ToString(), item.ID.ToString(), fileContent);
+				ShowSaveError(result);
 			}else if (result == Daldevel.RemoteDesktopManager.SaveResult.MaximumAttachmentSizeReached)
 			{
 				AppServices.Dialogs.ShowMessage(ErrorMessages.UnableToSaveTheDocumentMaximumAttachmentSizeReached, false);
