@@ -199,7 +199,7 @@ namespace App.Connections
 
         public string GetConnectionCacheID()
         {
-            return PerformWebMethod(() => Service.GetConnectionOverridesHash());
+            return PerformWebMethod(() => Service.GetConnectionCacheID());
         }
 
         public UserEntity GetCurrentUser(string pwdHash)
