@@ -100,7 +100,11 @@ namespace RemoteDesktopManager.AddOn.SecureCRTAddOn
                 NSDictionary Protocols = NSDictionary.FromFile(path);
                 if (Protocols != null)
                 {
-                    return Protocols.ValueForKey((NSString)"User Profile Files").ToString();
+                    var profileFolder = Protocols.ValueForKey((NSString)"User Profile Files");
+                    if (profileFolder != null)
+                    {
+                        return profileFolder.ToString();
+                    }
                 }
                 return string.Empty;
             }
