@@ -207,10 +207,12 @@ namespace App.Connections
                 if (batch == null)
                     return false;
 
+                bool sameFile = string.Equals(fileName, newName, StringComparison.OrdinalIgnoreCase) && File.Exists(GetPlayListFileName(newName));
                 batch.Name = newName;
                 if (SavePlayList(batch, false))
                 {
-                    DeletePlayList(fileName);
+                    if (!sameFile)
+                        DeletePlayList(fileName);
                     return true;
                 }
 
