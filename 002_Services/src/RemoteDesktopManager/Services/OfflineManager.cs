@@ -1192,7 +1192,7 @@ namespace App.Connections
                     if (useOfflineOverrides)
                     {
                         offline.SetUserOverrides(userOverrides, userOverridesHash, userOverridesHash);
-                        offline.DataSource.SaveUserOverrides(onlineOverrides);
+                        offline.DataSource.SaveUserOverrides(userOverrides);
                     }
                     else
                     {
