@@ -300,7 +300,8 @@ namespace App.Connections.Tests
 			int port = FreePort();
 			using (Serve(port, r => r.QueryString["AUTHTOKEN"] != "tok" ? "{'operation':{'result':{'status':'Failed','message':'Invalid AUTHTOKEN'}}}"
 				: r.Url.AbsolutePath.EndsWith("/301/accounts") ? "{'operation':{'result':{'status':'Successful'},'details':{'accounts':[{'accountID':'601','accountName':'sa'}]}}}"
-				: "{'operation':{'result':{'status':'Successful'},'details':{'password':'Db-Pa55'}}}"))
+				: r.Url.AbsolutePath.EndsWith("/resources/301/accounts/601/password") ? "{'operation':{'result':{'status':'Successful'},'details':{'password':'Db-Pa55'}}}"
+				: "{'operation':{'result':{'status':'Failed','message':'No such resource'}}}"))
 			{
 				CredentialsConnection entry = new CredentialsConnection { PMProWebUrl = "http://127.0.0.1", PMProPort = port, PMProAuthToken = "tok", PMProResourceID = "301", PMProAccountID = "601" };
 				CredentialFacade facade = new CredentialFacade();

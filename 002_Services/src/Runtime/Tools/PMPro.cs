@@ -391,7 +391,7 @@ namespace App.Connections
         public static RestRequest BuildPasswordRequest(string resourceId, string accountId, string authToken)
         {
             RestRequest request = new RestRequest(Method.GET);
-            request.Resource = "/passwordmanagerpro/api/resources/accounts/{AccountID}/password";
+            request.Resource = "/passwordmanagerpro/api/resources/{RESOURCEID}/accounts/{AccountID}/password";
 
             request.AddParameter("RESOURCEID", resourceId, ParameterType.UrlSegment);
             request.AddParameter("AccountID", accountId, ParameterType.UrlSegment);
