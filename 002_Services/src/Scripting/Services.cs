@@ -380,7 +380,7 @@ namespace App.Connections
 
 				p_strFormula = ExpandParentVariables(p_strFormula, p_oConnection, oParent, p_bBeforeConnection, 0);
 
-				if (oParent != null && oParent.AllowPasswordVariable && !ConnectionHelper.Settings.DisablePasswordVariable)
+				if (oParent != null && oParent.AllowPasswordVariable && !ConnectionHelper.Settings.DisablePasswordVariable && !p_bBeforeConnection)
 				{
 					p_strFormula = ReplaceWith(p_strFormula, ProtectedPasswordVariable, () => ConnectionHelper.GetPassword(oParent, true));
 				}
@@ -493,7 +493,7 @@ namespace App.Connections
 			p_strFormula = ReplaceWith(p_strFormula, StringTable.ReadString(32042), () => p_oConnection.NameExpanded);
 			p_strFormula = ReplaceWith(p_strFormula, StringTable.ReadString(32182), () => p_oConnection.Group);
 			p_strFormula = ReplaceWith(p_strFormula, StringTable.ReadString(32326), () => p_oConnection.Host);
-			p_strFormula = ReplaceWith(p_strFormula, StringTable.ReadString(32466), () => p_oConnection.Group.Split(new char[] { '\\' })[0]);
+			p_strFormula = ReplaceWith(p_strFormula, StringTable.ReadString(32466), () => StringUtils.NullToEmpty(p_oConnection.Group).Split(new char[] { '\\' })[0]);
 
 			return p_strFormula;
 		}
@@ -1042,7 +1042,7 @@ namespace App.Connections
 
 		private static string ResolveToolsPassword(Connection p_oConnection, VariableMode p_eMode, bool p_bBeforeCredentials, bool p_bBeforeConnection)
 		{
-			if (!p_oConnection.AllowPasswordVariable)
+			if (!p_oConnection.AllowPasswordVariable || ConnectionHelper.Settings.DisablePasswordVariable || p_bBeforeConnection)
 				return StringTable.ReadString(35800);
 
 			p_oConnection = GetPreparedCredential(p_oConnection);
