@@ -88,7 +88,7 @@ namespace App.Connections
 			};
 			SecRecord newValue = new SecRecord(SecKind.GenericPassword)
 			{
-				Server = service,
+				Service = service,
 				Account = account,
 				ValueData = NSData.FromString(password)
 			};
