@@ -241,6 +241,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         AppServices.ErrorLogger.AddExceptionLog(ex);
                         throw new Exception( String.Format(Localization.GeneralStrings.LoadingDataFailure, ex.Message) );
                     }
+                    throw;
                 }
             }, null);
 
