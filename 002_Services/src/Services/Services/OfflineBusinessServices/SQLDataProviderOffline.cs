@@ -230,7 +230,7 @@ END
                 }
                 catch (SQLiteException)
                 {
-                    if (!RecreateDatabase() && logOnly)
+                    if (!RecreateDatabase() && !logOnly)
                     {
                         throw;
                     }
@@ -318,7 +318,7 @@ END
                 }
                 catch (SQLiteException)
                 {
-                    if (!RecreateDatabase() && logOnly)
+                    if (!RecreateDatabase() && !logOnly)
                     {
                         throw;
                     }
