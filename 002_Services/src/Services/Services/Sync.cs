@@ -255,7 +255,7 @@ namespace App.Connections
                 LoadOfflineDataSource(AppSettings.CurrentDataSource, true);
             }
 
-            if (refreshView)
+            if (refreshView && AppServices.Dialogs.AlertWindow != null)
             {
                 AppServices.Dialogs.AlertWindow.Refresh(true);
             }
