@@ -11,6 +11,9 @@ namespace App.Connections
     {
         private static string[] _domains = null;
 
+        [ThreadStatic]
+        private static HashSet<string> _groupsInProgress;
+
         /// <summary>
         /// Determines whether the specified value contains an active directory domain.
         /// </summary>
@@ -107,6 +110,11 @@ namespace App.Connections
 
             List<string> results = new List<string>();
 
+            if (_groupsInProgress == null)
+                _groupsInProgress = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            if (!_groupsInProgress.Add(group))
+                return results.ToArray();
+
             try
             {
                 using (var directoryEntry = new DirectoryEntry("LDAP://" + ldapServerPath, username, password))
@@ -147,6 +155,10 @@ namespace App.Connections
                 if (verbose)
                     AppServices.Dialogs.ShowMessage(ex.Message, false);
                 return null;
+            }
+            finally
+            {
+                _groupsInProgress.Remove(group);
             }
 
             return results.ToArray();
