@@ -70,7 +70,7 @@ namespace App.Connections
                     Business.Connection connection = info.Connection;
                     if (connection != null && info.IsOpened)
                     {
-                        if (!info.IsVpnOpened)
+                        if (info.IsVpnOpened)
                         {
                             continue;
                         }
