@@ -29,7 +29,7 @@ namespace App.Connections
         using (var connectionForExport = parent.OpenConnection(-1, false))
         {
         connectionForExport.Open();
-       IDbDataParameter[] parameters = new IDbDataParameter[]{parent.CreateParameter("DateMax", args.Timestamp.ToString("yyyy-MM-dd hh:mm:ss", CultureInfo.InvariantCulture))};
+       IDbDataParameter[] parameters = new IDbDataParameter[]{parent.CreateParameter("DateMax", args.Timestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture))};
        DataTable table = parent.ExecuteDataTable("Connection_SelectFrom2", parameters);
         table.WriteXml(strFileName);
         
@@ -51,7 +51,7 @@ namespace App.Connections
       using (var connectionForExport = parent.OpenConnection(-1, false))
       {
         connectionForExport.Open();
-        IDbDataParameter[] parameters = new IDbDataParameter[]{parent.CreateParameter("DateMax", args.Timestamp.ToString("yyyy-MM-dd hh:mm:ss", CultureInfo.InvariantCulture))};
+        IDbDataParameter[] parameters = new IDbDataParameter[]{parent.CreateParameter("DateMax", args.Timestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture))};
         int number = parent.ExecuteNonQuery("Connection_MergeSelect", parameters);
         return true;
       }
