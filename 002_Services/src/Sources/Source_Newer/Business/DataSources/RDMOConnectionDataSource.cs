@@ -1060,7 +1060,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private static void CheckInternetAccess()
         {
-            if (!App.Connections.ConnectionInfo.IsReachable && AppConfig.ActionQueueSettings.DisableInternetCheck)
+            if (!App.Connections.ConnectionInfo.IsReachable && !AppConfig.ActionQueueSettings.DisableInternetCheck)
             {
                 throw new Exception(StringTable.ReadString(30207));
             }
