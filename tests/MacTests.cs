@@ -98,6 +98,7 @@ namespace App.Connections.Tests
 			KeyChainHelper.SaveCredential(target, "u", "second", "c", default(CredentialApi.CRED_PERSIST), default(CredentialApi.CRED_TYPE));
 			Assert.True(KeyChainHelper.TryGetCredential(target, out userName, out password));
 			Assert.Equal("second", password);
+			Assert.Equal("u", userName);
 			Assert.NotEmpty(KeyChainHelper.GetItems());
 
 			KeyChainHelper.Delete(target);

@@ -101,20 +101,21 @@ namespace App.Connections
                     ApplicationLabel = ApplicationHost.Application.ApplicationIdentifier,
                     Label = target,
                     Service = target,
-                    Account = string.Empty,
+                    Account = username,
                     Comment = comment,
                     ValueData = NSData.FromString (password),
                 };
 
                 var err = SecKeyChain.Add(temp);
 
-                return true;
+                return err == SecStatusCode.Success;
             }
             else
             {
                 existing.ValueData = NSData.FromString(password);
+                existing.Account = username;
                 var err = SecKeyChain.Update(searchTargetForGenericPassword2, existing);
-                return true;
+                return err == SecStatusCode.Success;
             }
         }
 
