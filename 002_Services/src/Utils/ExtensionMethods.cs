@@ -19,7 +19,11 @@ public static partial class WebExtensions
 	{
 		using (NSData pngData = AsPngData(image))
 		{
-			return new System.Drawing.Bitmap(pngData.AsStream());
+			using (Stream pngStream = pngData.AsStream())
+			using (System.Drawing.Bitmap streamBitmap = new System.Drawing.Bitmap(pngStream))
+			{
+				return new System.Drawing.Bitmap(streamBitmap);
+			}
 		}
 	}
 
