@@ -322,7 +322,7 @@ namespace App.Connections
             if (OfflineManager.IsOffline)
                 return false;
 
-			if (ConnectionDataSource == null || !ConnectionDataSource.IsCachedPassword(userName))
+			if (ConnectionDataSource == null)
 				return false;
 
 			bool result = ConnectionDataSource.Client.Login(userName, password) == SaveResult.Successful;
@@ -736,7 +736,7 @@ namespace App.Connections
 			if(saveResult == SaveResult.DuplicateLoginEmail)
 			{
 				AppServices.Dialogs.ShowError(ErrorMessages.UnableToSaveUserDuplicateLoginEmail, false);
-				return SaveDataRowResult.CreateSuccess;
+				return SaveDataRowResult.Fail;
 			}
 			
 			AppServices.Dialogs.ShowError(ErrorMessages.UnableToSaveTheUser + EnumFormatter.GetResultErrorText<SaveResult>(saveResult) + (EnumFormatter.SelectedDatasources == StringTable.Get(25269) ? string.Empty : StringTable.Get(527275) + saveResult + StringTable.Get(527280)), false);
