@@ -366,6 +366,24 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void AnEnabledLockWithoutAStampRefreshesToNoStamp()
+		{
+			string unused = InProcess.Home;
+			LockManager.ClearStamps();
+			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ApplicationHost.Application.RegistryRoot).SetValue("EnableLock", 1);
+			try
+			{
+				Assert.True(LockManager.IsLockEnabled);
+				LockManager.RefreshStamp();
+				Assert.False(LockManager.HasStamp);
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ApplicationHost.Application.RegistryRoot).DeleteValue("EnableLock", false);
+			}
+		}
+
+		[Fact]
 		public void LicenceFacadesGiveTheUnlicensedAnswers()
 		{
 			LicenseFacade licence = new LicenseFacade();

@@ -158,7 +158,10 @@ namespace App.Connections
 		public static void RefreshStamp()
 		{
 			if (IsLockEnabled && string.IsNullOrEmpty(StoredStamp))
-				RefreshStampAgain();
+			{
+				_hasStamp = null;
+				_stampMatches = null;
+			}
 		}
 
 		public static void ClearStamps()
@@ -243,8 +246,11 @@ namespace App.Connections
 				return;
 
 			IsLocked = true;
-			ConnectionHelper.CurrentDataSource.UserCancelled = false;
-			ConnectionHelper.CurrentDataSource.Lock();
+			if (ConnectionHelper.CurrentDataSource != null)
+			{
+				ConnectionHelper.CurrentDataSource.UserCancelled = false;
+				ConnectionHelper.CurrentDataSource.Lock();
+			}
 			AppServices.Dialogs.CloseAll();
 		}
 
