@@ -284,7 +284,9 @@ namespace App.Connections.Tests
 				Assert.Equal(modified, last.ToUniversalTime());
 				Assert.Equal(HttpStatusCode.NotModified, second.HttpResponse.StatusCode);
 				Assert.Equal("content", LoginFormFiller2.DownloadString(url));
-				Assert.Equal(HttpStatusCode.OK, LoginFormFiller2.PostData(url, "a=1&b=2").StatusCode);
+				HttpWebResponse answer = LoginFormFiller2.PostData(url, "a=1&b=2");
+				Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+				Assert.Equal("ok", new StreamReader(answer.GetResponseStream()).ReadToEnd());
 				Assert.Equal(new[] { "a=1&b=2" }, posted);
 				Assert.Equal(-1, LoginFormFiller2.GetRemoteFileSize("http://127.0.0.1:" + FreePort() + "/"));
 			}

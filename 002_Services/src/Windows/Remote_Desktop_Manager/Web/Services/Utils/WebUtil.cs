@@ -215,6 +215,9 @@ namespace App.Connections
             WebBrowser webBrowser1 = new WebBrowser();
             webBrowser1.ScriptErrorsSuppressed = true;
             webBrowser1.Navigate("about:blank");
+            DateTime deadline = DateTime.Now.AddSeconds(10);
+            while (webBrowser1.ReadyState != WebBrowserReadyState.Complete && DateTime.Now < deadline)
+                Application.DoEvents();
 
             if (webBrowser1.Document != null)
             {
@@ -222,12 +225,14 @@ namespace App.Connections
             }
 
             HtmlDocument htmlDocument = webBrowser1.Document;
-            webBrowser1.Dispose();
 
             LoginFormConfig loginObject = credential;
             isSubmit = false;
             if (htmlDocument == null || loginObject == null)
+            {
+                webBrowser1.Dispose();
                 return;
+            }
 
             bool usernameInvokeSucess = false;
             bool passwordInvokeSucess = false;
@@ -257,6 +262,8 @@ namespace App.Connections
                     domainInvokeSucess = TrySetFieldValueWithScript(htmlDocument, loginObject.DomainControlId, loginObject.Domain, loginObject.FormId, "password", ref wbScreen);
                 }
             }
+
+            webBrowser1.Dispose();
 
             if (!string.IsNullOrEmpty(loginObject.SubmitControlId))
             {
@@ -377,7 +384,7 @@ namespace App.Connections
             }
         }
 
-        public static bool TrySetFieldValueWithScript(HtmlDocument doc, string targetAttributeValue, string value, string formId, string attribute, ref WebView wbScreen)
+        public static bool TrySetFieldValueWithScript(HtmlDocument doc, string targetAttributeValue, string value, string formId, string attribute, ref WebView wbScreen, string frame = "window")
         {
             string id = targetAttributeValue;
 
@@ -390,14 +397,23 @@ namespace App.Connections
 
                 if (id.ToUpper() == StringTable.ReadString(529325))
                 {
-                    if (IEDocumentInvokeMemberIlpOld(doc, value, formId))
+                    int idx = FindPasswordInputIndex(doc, formId, 0);
+                    if (idx >= 0)
+                    {
+                        wbScreen.EvalScript(frame + ".document.getElementsByTagName('INPUT')[" + idx + "].value='" + HttpUtility.JavaScriptStringEncode(value) + "'");
+                        wbScreen.EvalScript(frame + ".document.getElementsByTagName('INPUT')[" + idx + "].focus()");
                         return true;
+                    }
                 }
 
                 if (id.ToUpper() == StringTable.ReadString(529346))
                 {
-                    if (IEDocumentInvokeMemberIlpOldValue(doc, value, formId))
+                    int idx = FindPasswordInputIndex(doc, formId, 1);
+                    if (idx >= 1)
+                    {
+                        wbScreen.EvalScript(frame + ".document.getElementsByTagName('INPUT')[" + (idx - 1) + "].value='" + HttpUtility.JavaScriptStringEncode(value) + "'");
                         return true;
+                    }
                 }
 
                 List<HtmlElement> htmlElements = doc.All.Cast<HtmlElement>().Where(x => String.Compare(x.Id, id, StringComparison.InvariantCultureIgnoreCase) == 0
@@ -409,8 +425,8 @@ namespace App.Connections
 					if (IEElementValidationInvokeMemberElement(element, formId))
                     {
                         string elementId = HttpUtility.JavaScriptStringEncode(element.Id);
-                        string setValue = "document.getElementById('" + elementId + "').value='" + HttpUtility.JavaScriptStringEncode(value) + "'";
-                        string setAttribute = "document.getElementById('" + elementId + StringTable.ReadString(549331);
+                        string setValue = frame + ".document.getElementById('" + elementId + "').value='" + HttpUtility.JavaScriptStringEncode(value) + "'";
+                        string setAttribute = frame + ".document.getElementById('" + elementId + StringTable.ReadString(549331);
 
                         object val = wbScreen.EvalScript(setValue);
                         val = wbScreen.EvalScript(setAttribute);
@@ -428,8 +444,8 @@ namespace App.Connections
 					if (IEElementValidationInvokeMemberElement(element, formId))
                     {
                         string elementId = HttpUtility.JavaScriptStringEncode(element.Id);
-                        string setValue = "document.getElementById('" + elementId + "').value='" + HttpUtility.JavaScriptStringEncode(value) + "'";
-                        string setAttribute = "document.getElementById('" + elementId + StringTable.ReadString(549331);
+                        string setValue = frame + ".document.getElementById('" + elementId + "').value='" + HttpUtility.JavaScriptStringEncode(value) + "'";
+                        string setAttribute = frame + ".document.getElementById('" + elementId + StringTable.ReadString(549331);
 
                         object val = wbScreen.EvalScript(setValue);
                         val = wbScreen.EvalScript(setAttribute);
@@ -439,11 +455,11 @@ namespace App.Connections
 
                 if (doc.Window != null && doc.Window.Frames != null)
                 {
-                    foreach (HtmlWindow window in doc.Window.Frames)
+                    for (int i = 0; i < doc.Window.Frames.Count; i++)
                     {
                         try
                         {
-                            if (TrySetFieldValue(window.Document, targetAttributeValue, value, formId, attribute))
+                            if (TrySetFieldValueWithScript(doc.Window.Frames[i].Document, targetAttributeValue, value, formId, attribute, ref wbScreen, frame + ".frames[" + i + "]"))
                             {
                                 return true;
                             }
@@ -695,10 +711,19 @@ namespace App.Connections
             }
 
             // Get the response.
-            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            return response;
+        }
+
+        private static int FindPasswordInputIndex(HtmlDocument doc, string formId, int start)
+        {
+            HtmlElementCollection htmlInputTags = doc.GetElementsByTagName("INPUT");
+            for (int i = start; i < htmlInputTags.Count; i++)
             {
-                return response;
+                if (htmlInputTags[i].GetAttribute("type") == "password" && IEElementValidationInvokeMemberElement(htmlInputTags[i], formId))
+                    return i;
             }
+            return -1;
         }
 
         static HttpWebResponse CreateRequestGetResponse(string uri, DateTime lastModified)
