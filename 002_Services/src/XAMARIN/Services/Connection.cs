@@ -152,7 +152,7 @@ namespace App.Connections
         /// <returns></returns>
         public static Daldevel.RemoteDesktopManager.Business.Connection GetOrCreateGroupConnection(string groupName)
         {
-            var group = GetOrCreateConnection(groupName, string.Empty, Daldevel.RemoteDesktopManager.ConnectionType.Link);
+            var group = GetOrCreateConnection(groupName, string.Empty, Daldevel.RemoteDesktopManager.ConnectionType.Group);
             return group;
         }
 
