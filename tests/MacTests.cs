@@ -125,6 +125,20 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void ClipboardServiceLeavesWhatTheUserCopiedAfterTheSecret()
+		{
+			string unused = InProcess.Home;
+			ConnectionService clipboard = new ConnectionService();
+			AppConfig.ActionQueueSettings.ClearClipboardDelay = 1;
+
+			Assert.True(clipboard.IsReadOnly("secret"));
+			ClipboardHelper.CopyText("mine");
+			Thread.Sleep(700);
+			ClipboardHelper.Tick();
+			Assert.Equal("mine", ClipboardHelper.GetText());
+		}
+
+		[Fact]
 		public void TrialNotificationIsNotShownOutsideATrial()
 		{
 			string unused = InProcess.Home;

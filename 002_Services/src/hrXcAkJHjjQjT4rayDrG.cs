@@ -252,7 +252,19 @@ namespace App.Connections {
                     return;
                 }
  
-                var restored = SetPasteboardText(originalText);
+                var current = NSPasteboard.GeneralPasteboard.GetStringForType(StringPasteboardType);
+                if (current == originalText)
+                {
+                    return;
+                }
+
+                Dispose();
+
+                if (watcher == this)
+                {
+                    watcher = null;
+                    CurrentClearClipboardDelay = -1;
+                }
             }
         }
     }
