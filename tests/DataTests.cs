@@ -67,6 +67,8 @@ namespace App.Connections.Tests
 
 			Assert.Equal(destination, dataSource.FileName);
 			Assert.Contains("<Name>copied</Name>", File.ReadAllText(destination));
+			dataSource.SaveConnection(Entry(Guid.NewGuid(), "after the copy"));
+			Assert.Contains("<Name>after the copy</Name>", File.ReadAllText(destination));
 		}
 
 		[Fact]

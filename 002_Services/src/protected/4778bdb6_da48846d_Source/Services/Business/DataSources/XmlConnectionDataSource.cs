@@ -21,6 +21,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		private readonly FileSystemWatcher fileSystemWatcher = new FileSystemWatcher();
 		private string fullFileName = null;
+		[NonSerialized]
+		private string fullFileNameSource = null;
 		private List<Connection> batchConnections = new List<Connection>();
 
 		public XmlConnectionDataSource()
@@ -78,9 +80,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			get
 			{
-				if (string.IsNullOrEmpty(fullFileName))
+				if (string.IsNullOrEmpty(fullFileName) || fullFileNameSource != FileName)
 				{
 					fullFileName = AppPaths.GetFullPathSafe(FileName);
+					fullFileNameSource = FileName;
 				}
 
 				return fullFileName;
