@@ -67,6 +67,8 @@ namespace App.Connections.Tests
 
 			Assert.Equal(destination, dataSource.FileName);
 			Assert.Contains("<Name>copied</Name>", File.ReadAllText(destination));
+			dataSource.SaveConnection(Entry(Guid.NewGuid(), "after the copy"));
+			Assert.Contains("<Name>after the copy</Name>", File.ReadAllText(destination));
 		}
 
 		[Fact]
@@ -126,6 +128,7 @@ namespace App.Connections.Tests
 
 			Assert.Equal("db1", ConnectionStringHelper.GetFirstValue(connectionString, ConnectionStringHelper.ServerKeyNames));
 			Assert.Contains("Database=other", ConnectionStringHelper.BuildConnectionString(connectionString, ConnectionStringHelper.AlternateKeywords, "other", ConnectionStringDataProviderType.SqlClient));
+			Assert.Equal("Database=other", ConnectionStringHelper.BuildConnectionString(string.Empty, ConnectionStringHelper.AlternateKeywords, "other", ConnectionStringDataProviderType.SqlClient));
 			Assert.Equal(ConnectionStringDataProviderType.Odbc, ConnectionStringHelper.GetProviderType(ConnectionStringHelper.GetProviderDisplayName(ConnectionStringDataProviderType.Odbc)));
 		}
 	}

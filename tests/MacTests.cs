@@ -67,7 +67,7 @@ namespace App.Connections.Tests
 			Assert.Contains("setStringSettingForIdentifier:withValue: 20 127.0.0.1", sent);
 			Assert.Contains("setIntegerSettingForIdentifier:withValue: 19 3389", sent);
 			Assert.Contains("setBooleanSettingForIdentifier:withValue: 1090 True", sent);
-			Assert.Equal(new[] { "configure", "start", "stop" }, sent.Where(m => !m.Contains(":")).ToArray());
+			Assert.Equal(new[] { "configure", "start", "rdpView", "stop" }, sent.Where(m => !m.Contains(":")).ToArray());
 		}
 
 		[Fact]
@@ -98,6 +98,7 @@ namespace App.Connections.Tests
 			KeyChainHelper.SaveCredential(target, "u", "second", "c", default(CredentialApi.CRED_PERSIST), default(CredentialApi.CRED_TYPE));
 			Assert.True(KeyChainHelper.TryGetCredential(target, out userName, out password));
 			Assert.Equal("second", password);
+			Assert.Equal("u", userName);
 			Assert.NotEmpty(KeyChainHelper.GetItems());
 
 			KeyChainHelper.Delete(target);
@@ -121,6 +122,20 @@ namespace App.Connections.Tests
 			Assert.Equal("secret", ClipboardHelper.GetText());
 			ClipboardHelper.Tick();
 			Assert.True(string.IsNullOrEmpty(ClipboardHelper.GetText()));
+		}
+
+		[Fact]
+		public void ClipboardServiceLeavesWhatTheUserCopiedAfterTheSecret()
+		{
+			string unused = InProcess.Home;
+			ConnectionService clipboard = new ConnectionService();
+			AppConfig.ActionQueueSettings.ClearClipboardDelay = 1;
+
+			Assert.True(clipboard.IsReadOnly("secret"));
+			ClipboardHelper.CopyText("mine");
+			Thread.Sleep(700);
+			ClipboardHelper.Tick();
+			Assert.Equal("mine", ClipboardHelper.GetText());
 		}
 
 		[Fact]

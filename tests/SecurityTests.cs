@@ -179,11 +179,15 @@ namespace App.Connections.Tests
 		[Fact]
 		public void RightsOfAUserComeFromHisRolesOnTheFolderAboveTheEntry()
 		{
+			UserEntity dave = User("dave", false);
+			dave.Roles = null;
+			dave.UserSecurity.CustomSecurity = new CustomSecurity { CustomRoles = new[] { "Editors" } }.ToXmlString();
 			Assert.Equal(new[]
 			{
 				"bob: add=True edit=True delete=False open=True visible=Server,Team",
-				"carol: add=True edit=False delete=False open=False visible=Server,Team"
-			}, RightsOf(User("bob", false, "Editors"), User("carol", false, "Readers")));
+				"carol: add=True edit=False delete=False open=False visible=Server,Team",
+				"dave: add=True edit=True delete=False open=True visible=Server,Team"
+			}, RightsOf(User("bob", false, "Editors"), User("carol", false, "Readers"), dave));
 		}
 
 		[Fact]
@@ -323,6 +327,7 @@ namespace App.Connections.Tests
 
 			Assert.True(provider.IsValid(info, null));
 			Assert.False(provider.IsValid(new TwoFactorInfo { AuthenticationType = TwoFactorAuthenticationType.GoogleAuthenticator, IsConfigured = true, Key = "AB" }, null));
+			Assert.False(provider.IsValid(new TwoFactorInfo { AuthenticationType = TwoFactorAuthenticationType.Email, IsConfigured = true, AccountName = " " }, null));
 			Assert.False(TwoFactorRegistry.IsTwoFactorConfigured(new TwoFactorInfo { AuthenticationType = TwoFactorAuthenticationType.GoogleAuthenticator }));
 			TwoFactorProviderAdapter adapter = new TwoFactorProviderAdapter();
 			Assert.NotNull(adapter.Authenticate("bob", secret, OtpTools.ComputeTotp(secret, DateTime.UtcNow, 30, 6), info));
@@ -357,6 +362,24 @@ namespace App.Connections.Tests
 				Console.SetIn(input);
 				LockManager.ClearStamps();
 				LockManager.IsLocked = false;
+			}
+		}
+
+		[Fact]
+		public void AnEnabledLockWithoutAStampRefreshesToNoStamp()
+		{
+			string unused = InProcess.Home;
+			LockManager.ClearStamps();
+			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ApplicationHost.Application.RegistryRoot).SetValue("EnableLock", 1);
+			try
+			{
+				Assert.True(LockManager.IsLockEnabled);
+				LockManager.RefreshStamp();
+				Assert.False(LockManager.HasStamp);
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ApplicationHost.Application.RegistryRoot).DeleteValue("EnableLock", false);
 			}
 		}
 
@@ -441,6 +464,28 @@ namespace App.Connections.Tests
 				SecurityContext.CustomSecurity.DenyAdd = true;
 				security.EnsureCustomSecurity();
 				Assert.True(SecurityContext.LoadIntegratedUser(MariaDbTests.DataSource()));
+				Assert.True(SecurityContext.CustomSecurity.DenyAdd);
+			}
+			finally
+			{
+				SecurityContext.LoadIntegratedUser(ConnectionHelper.CurrentDataSource);
+			}
+		}
+
+		[Fact]
+		public void CustomSecurityEnsuredBeforeAnyUserIsLoadedIsKeptForTheNewAdministrator()
+		{
+			Assert.True(MariaDbTests.EmptyDatabase().Upgrade(true, null));
+			MariaDBConnectionDataSource dataSource = MariaDbTests.DataSource();
+			try
+			{
+				Assert.True(SecurityContext.LoadIntegratedUser(dataSource));
+				Assert.Null(SecurityContext.UserInfoID);
+				SecurityContext.CustomSecurity.DenyAdd = true;
+				dataSource.Security.EnsureCustomSecurity();
+
+				Assert.True(SecurityContext.LoadIntegratedUser(MariaDbTests.DataSource()));
+				Assert.True(SecurityContext.IsAdministrator);
 				Assert.True(SecurityContext.CustomSecurity.DenyAdd);
 			}
 			finally
