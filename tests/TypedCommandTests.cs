@@ -9,7 +9,7 @@ namespace App.Connections.Tests
 	/// <summary>
 	/// The typed commands, run from the program's start under Mono as a user runs them.
 	/// </summary>
-	public class StartJobsTests
+	public class TypedCommandTests
 	{
 		// Main ends with -1 for a refused command; the system reports it as 255.
 		private const int Refused = 255;
