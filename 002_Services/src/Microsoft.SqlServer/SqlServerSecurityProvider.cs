@@ -321,7 +321,7 @@ namespace App.Connections
 
                                 var rec = cs.ExecuteNonQuery(
                                     string.Format(
-                                        StringTable.Get(503088), username, newPassword.Replace(StringTable.Get(91967), StringTable.Get(503211)), oldPassword.Replace(StringTable.Get(91967), StringTable.Get(503211))),
+                                        StringTable.Get(503088), username.Replace("]", "]]"), newPassword.Replace(StringTable.Get(91967), StringTable.Get(503211)), oldPassword.Replace(StringTable.Get(91967), StringTable.Get(503211))),
                                     trans);
 
                                 break;
@@ -665,7 +665,7 @@ namespace App.Connections
 
                     if (DatabaseUserExists(roleName, trans, null))
                     {
-                        sql = string.Format(StringTable.Get(509454), roleName);
+                        sql = string.Format(StringTable.Get(509454), roleName.Replace("]", "]]"));
                         r = Database.ExecuteNonQuery(sql, trans, null, -1);
                     }
                     
@@ -689,7 +689,7 @@ namespace App.Connections
 
                                     if (deleteSqlLogin == Daldevel.RemoteDesktopManager.DefaultBoolean.True)
                                     {
-                                        sql = string.Format(StringTable.Get(509485), roleName);
+                                        sql = string.Format(StringTable.Get(509485), roleName.Replace("]", "]]"));
                                         r = Database.ExecuteNonQuery(sql, sqlTrans, null, -1);
                                     }
                                 }
@@ -860,7 +860,7 @@ namespace App.Connections
                             if (((CustomSecurityBase)user.UserSecurity.GetCustomSecurityObject()).IntegratedSecurity)
                                 return false;
                         
-                            string challenge = string.Format(StringTable.Get(511703), user.UserSecurity.Name, newPassword.Replace(StringTable.Get(91967), StringTable.Get(503211)));
+                            string challenge = string.Format(StringTable.Get(511703), user.UserSecurity.Name.Replace("]", "]]"), newPassword.Replace(StringTable.Get(91967), StringTable.Get(503211)));
                             var record = cs.ExecuteNonQuery(challenge, trans);
 
                             trans.Commit();
@@ -1154,7 +1154,7 @@ namespace App.Connections
                     string roleName = Database.ExecuteScalar<string>(StringTable.Get(512489), trans, paramsCol);
                     if (user.UserSecurity.ServerUserType == ServerUserType.Windows)
                     {
-                        string sql = string.Format(StringTable.Get(512935), roleName, user.UserSecurity.Name);
+                        string sql = string.Format(StringTable.Get(512935), roleName.Replace("]", "]]"), user.UserSecurity.Name.Replace("]", "]]"));
                         var rr = Database.ExecuteNonQuery(sql, trans);
                     }
                     
@@ -1210,11 +1210,11 @@ namespace App.Connections
             string sql;
             if (integratedSecurity)
             {
-                sql = string.Format(StringTable.Get(514149), userName);
+                sql = string.Format(StringTable.Get(514149), userName.Replace("]", "]]"));
             }
             else
             {
-                sql = string.Format(StringTable.Get(514214), userName, (password ?? string.Empty).Replace("'", "''"));
+                sql = string.Format(StringTable.Get(514214), userName.Replace("]", "]]"), (password ?? string.Empty).Replace("'", "''"));
             }
             if (transaction == null)
             {
@@ -1467,7 +1467,7 @@ namespace App.Connections
         {
             string sql = StringTable.Get(514297);
             string permission = add ? StringTable.Get(514427) : StringTable.Get(514438);
-            return string.Format(sql, permission, roleSuffix, userName);
+            return string.Format(sql, permission, roleSuffix, userName.Replace("'", "''"));
         }
 
         private string GetCurrentSqlLoginName()
@@ -1503,7 +1503,7 @@ namespace App.Connections
             {
                 string sql = StringTable.Get(514550);
                 string permission = user.UserSecurity.IsAdministrator ? StringTable.Get(514629) : StringTable.Get(514636);
-                sql = string.Format(sql, permission, user.UserSecurity.Name);
+                sql = string.Format(sql, permission, user.UserSecurity.Name.Replace("]", "]]"));
                 var rr = Database.ExecuteNonQuery(sql, transaction);
             }
             catch (Exception ex)
@@ -1515,7 +1515,7 @@ namespace App.Connections
                         sqlConnection.Open();
                         string sql = StringTable.Get(514645);
                         string permission = user.UserSecurity.IsAdministrator ? StringTable.Get(514766) : StringTable.Get(514799);
-                        sql = string.Format(sql, permission, user.UserSecurity.Name);
+                        sql = string.Format(sql, permission, user.UserSecurity.Name.Replace("]", "]]"));
 
                         var rr = Database.ExecuteNonQuery(sql, sqlConnection, null, -1);
                     }
@@ -1557,7 +1557,7 @@ namespace App.Connections
         {
             try
             {
-                var sql = string.Format(StringTable.Get(515067), userName);
+                var sql = string.Format(StringTable.Get(515067), userName.Replace("'", "''"));
                 var recordsAffected = Database.ExecuteNonQuery(sql, transaction);
             }
             catch (Exception ex)
@@ -1574,13 +1574,13 @@ namespace App.Connections
                 if (user.UserSecurity.IsAdministrator)
                 {
                     sql = StringTable.Get(515225) + (SupportsSchemas ? StringTable.Get(515715) : string.Empty);
-                    sql = string.Format(sql, userName);
+                    sql = string.Format(sql, userName.Replace("]", "]]"));
                     var rr = Database.ExecuteNonQuery(sql, transaction);
                 }
                 else
                 {
                     sql = StringTable.Get(515826) + (SupportsSchemas ? StringTable.Get(516522) : string.Empty);
-                    sql = string.Format(sql, userName);
+                    sql = string.Format(sql, userName.Replace("]", "]]"));
                     var rr = Database.ExecuteNonQuery(sql, transaction);
                 }
             }
@@ -1608,7 +1608,7 @@ namespace App.Connections
         private void CreateDatabaseUser(string userName, IDbConnection connection, IDbTransaction transaction = null)
         {
             string sql;
-            sql = string.Format(StringTable.Get(517025), userName);
+            sql = string.Format(StringTable.Get(517025), userName.Replace("]", "]]"));
 
             if (transaction == null)
             {
@@ -1699,7 +1699,7 @@ namespace App.Connections
 
         private void DropLogin(string userName, IDbTransaction transaction)
         {
-            string sql = string.Format(StringTable.Get(518839), userName);
+            string sql = string.Format(StringTable.Get(518839), userName.Replace("]", "]]"));
             int r = Database.ExecuteNonQuery(sql, transaction);
         }
         
@@ -1816,7 +1816,7 @@ namespace App.Connections
                         {
                             CreateDatabaseUser(loginName, sqlConnection);
                         }
-                        sql = string.Format(StringTable.Get(519914), user.UserSecurity.IsAdministrator ? StringTable.Get(514427) : StringTable.Get(514438), user.UserSecurity.Name, user.UserSecurity.IsAdministrator ? StringTable.Get(519977) : StringTable.Get(520014));
+                        sql = string.Format(StringTable.Get(519914), user.UserSecurity.IsAdministrator ? StringTable.Get(514427) : StringTable.Get(514438), user.UserSecurity.Name.Replace("]", "]]"), user.UserSecurity.IsAdministrator ? StringTable.Get(519977) : StringTable.Get(520014));
                         var r = Database.ExecuteNonQuery(sql, sqlConnection, null, -1);
                     }
 
@@ -1833,12 +1833,12 @@ namespace App.Connections
 
                         if (user.UserSecurity.IsAdministrator)
                         {
-                            sql = string.Format(StringTable.Get(520031), user.UserSecurity.IsAdministrator ? StringTable.Get(514427) : StringTable.Get(514438), loginName, user.UserSecurity.IsAdministrator ? StringTable.Get(519977) : StringTable.Get(520014));
+                            sql = string.Format(StringTable.Get(520031), user.UserSecurity.IsAdministrator ? StringTable.Get(514427) : StringTable.Get(514438), loginName.Replace("]", "]]"), user.UserSecurity.IsAdministrator ? StringTable.Get(519977) : StringTable.Get(520014));
                             var r = Database.ExecuteNonQuery(sql, sqlConnection, null, -1);
                         }
                         if (user.UserSecurity.IsAdministrator)
                         {
-                            sql = string.Format(StringTable.Get(520205), user.UserSecurity.IsAdministrator ? StringTable.Get(514629) : StringTable.Get(514636), loginName);
+                            sql = string.Format(StringTable.Get(520205), user.UserSecurity.IsAdministrator ? StringTable.Get(514629) : StringTable.Get(514636), loginName.Replace("]", "]]"));
                             var r = Database.ExecuteNonQuery(sql, sqlConnection, null, -1);
                         }
 
@@ -1847,7 +1847,7 @@ namespace App.Connections
 
                     if (user.UserSecurity.IsAdministrator)
                     {
-                        sql = string.Format(StringTable.Get(520375), user.UserSecurity.IsAdministrator ? StringTable.Get(514427) : StringTable.Get(514438), user.UserSecurity.Name, user.UserSecurity.IsAdministrator ? StringTable.Get(519977) : StringTable.Get(520014));
+                        sql = string.Format(StringTable.Get(520375), user.UserSecurity.IsAdministrator ? StringTable.Get(514427) : StringTable.Get(514438), user.UserSecurity.Name.Replace("]", "]]"), user.UserSecurity.IsAdministrator ? StringTable.Get(519977) : StringTable.Get(520014));
                         var r = Database.ExecuteNonQuery(sql, sqlConnection, null, -1);
                     }
                 }
