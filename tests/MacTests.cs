@@ -110,6 +110,17 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void IdentityPanelIsGivenItsTrustPoliciesAsAnArray()
+		{
+			SFChooseIdentityPanel panel = new SFChooseIdentityPanel();
+			NSMutableArray policies = new NSMutableArray();
+
+			panel.Policies = policies;
+
+			Assert.Contains("setPolicies: " + policies, API.Messaging.SentTo(panel.Handle));
+		}
+
+		[Fact]
 		public void ClipboardServiceCopiesTextAndClearsItAfterTheDelay()
 		{
 			string unused = InProcess.Home;

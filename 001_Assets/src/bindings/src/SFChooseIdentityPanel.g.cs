@@ -230,26 +230,24 @@ namespace NativeBindings {
 			}
 		}
 		
-		public virtual string Policies {
+		public virtual MonoMac.Foundation.NSObject Policies {
 			[MonoMac.Foundation.Export ("policies")]
 			get {
 				if (IsDirectBinding) {
-					return MonoMac.Foundation.NSString.FromHandle (API.Messaging.IntPtr_objc_msgSend (this.Handle, selPoliciesHandle));
+					return MonoMac.ObjCRuntime.Runtime.GetNSObject (API.Messaging.IntPtr_objc_msgSend (this.Handle, selPoliciesHandle));
 				} else {
-					return MonoMac.Foundation.NSString.FromHandle (API.Messaging.IntPtr_objc_msgSendSuper (this.SuperHandle, selPoliciesHandle));
+					return MonoMac.ObjCRuntime.Runtime.GetNSObject (API.Messaging.IntPtr_objc_msgSendSuper (this.SuperHandle, selPoliciesHandle));
 				}
 			}
 			[MonoMac.Foundation.Export ("setPolicies:")]
 			set {
 				if (value == null)
 					throw new System.ArgumentNullException ("value");
-				IntPtr arg0 = MonoMac.Foundation.NSString.CreateNative (value);
 				if (IsDirectBinding) {
-					API.Messaging.void_objc_msgSend_IntPtr (this.Handle, selSetPolicies_Handle, arg0);
+					API.Messaging.void_objc_msgSend_IntPtr (this.Handle, selSetPolicies_Handle, value.Handle);
 				} else {
-					API.Messaging.void_objc_msgSendSuper_IntPtr (this.SuperHandle, selSetPolicies_Handle, arg0);
+					API.Messaging.void_objc_msgSendSuper_IntPtr (this.SuperHandle, selSetPolicies_Handle, value.Handle);
 				}
-				MonoMac.Foundation.NSString.ReleaseNative (arg0);
 			}
 		}
 		
