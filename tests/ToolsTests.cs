@@ -228,16 +228,18 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
-		public void DetectedMacAddressIsSavedInTheMetaInformation()
+		public void DetectedMacAddressOfTheHostIsSavedInTheMetaInformation()
 		{
-			Connection entry = New(ConnectionType.SSHShell, "nas", "127.0.0.1");
+			string[] neighbour = File.ReadAllLines("/proc/net/arp").Skip(1).Select(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).First(parts => parts[2] != "0x0");
+			Connection entry = New(ConnectionType.SSHShell, "gateway", neighbour[0]);
 			entry.HostPassword = "wake 00-1a-2b-3c-4d-5e";
 			Connection none = New(ConnectionType.SSHShell, "no mac", "127.0.0.1");
+			none.HostPassword = "wake 00-1a-2b-3c-4d-5e";
 			DetectMacAddressesAction action = new DetectMacAddressesAction();
 
 			Assert.Equal(BatchActionResultStatus.Success, Answer(string.Empty, () => action.Perform(Save(entry), null)).Status);
 			Assert.Equal(BatchActionResultStatus.SuccessWithWarning, Answer(string.Empty, () => action.Perform(Save(none), null)).Status);
-			Assert.Equal("00:1A:2B:3C:4D:5E", Reload(entry).MetaInformation.MAC);
+			Assert.Equal(neighbour[3].ToUpperInvariant(), Reload(entry).MetaInformation.MAC);
 		}
 
 		[Fact]
@@ -320,6 +322,11 @@ namespace App.Connections.Tests
 			Assert.Equal("pw", item.Password);
 			credentials.OnePasswordDatabase = Path.Combine(InProcess.Home, "missing");
 			Assert.Null(Answer(string.Empty, () => new OnePasswordKeychainProvider().GetKeychainItem(credentials)));
+
+			string later = Path.Combine(InProcess.Home, "later.agilekeychain");
+			Assert.Null(Answer("typed\n", () => OnePasswordKeychainCache.OpenKeychain(later)));
+			Directory.CreateDirectory(Path.Combine(later, "data", "default"));
+			Assert.Null(Answer(string.Empty, () => OnePasswordKeychainCache.OpenKeychain(later)));
 		}
 
 		private static Connection New(ConnectionType type, string name, string host = "")

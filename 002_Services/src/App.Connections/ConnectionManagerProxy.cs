@@ -88,9 +88,7 @@ namespace App.Connections {
             PassphraseResult passphraseResult = AppServices.Dialogs.PromptForPassphrase(path);
             if(passphraseResult.Canceled){return null;}
             
-            StorePassword(path, Daldevel.Utils.StringUtils.ToSecureString(passphraseResult.Passphrase));
-            
-            try { return new OnePasswordManagement.Keychain(path, passphraseResult.Passphrase);}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;}
+            try { OnePasswordManagement.Keychain keychain = new OnePasswordManagement.Keychain(path, passphraseResult.Passphrase); StorePassword(path, Daldevel.Utils.StringUtils.ToSecureString(passphraseResult.Passphrase)); return keychain;}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;}
         }
         
         public static OnePasswordManagement.Keychain OpenKeychain(CredentialsConnection connection) {

@@ -1,6 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -110,11 +112,38 @@ namespace Daldevel.RemoteDesktopManager.Business
 			return host.Substring(dot + 1);
 		}
 
-		/// <summary>The first MAC address (six hexadecimal pairs separated by colons or dashes) in a message, in the colon form; empty when it holds none.</summary>
+		/// <summary>The first MAC address (six hexadecimal parts of one or two digits, as the Mac's arp writes them, separated by colons or dashes) in a message, in the colon form; empty when it holds none.</summary>
 		public static string GetDetectedMacAddressFromMessage(string message)
 		{
-			Match match = Regex.Match(message ?? string.Empty, @"\b([0-9A-Fa-f]{2}[:-]){5}[0-9A-Fa-f]{2}\b");
-			return match.Success ? match.Value.Replace('-', ':').ToUpperInvariant() : string.Empty;
+			Match match = Regex.Match(message ?? string.Empty, @"\b([0-9A-Fa-f]{1,2}[:-]){5}[0-9A-Fa-f]{1,2}\b");
+			return match.Success ? string.Join(":", match.Value.Split(':', '-').Select(part => part.PadLeft(2, '0'))).ToUpperInvariant() : string.Empty;
+		}
+
+		/// <summary>What the ARP table of this computer (arp -n) says of the address of a host, after a ping that brings the host into it; empty when the host can't be resolved or the table read.</summary>
+		public static string GetArpMessage(string host)
+		{
+			IPAddress address = ResolveAddress(host);
+			if (address == null)
+			{
+				return string.Empty;
+			}
+
+			PingHost(address.ToString());
+			try
+			{
+				ProcessStartInfo info = new ProcessStartInfo("arp", "-n " + address) { UseShellExecute = false, RedirectStandardOutput = true, CreateNoWindow = true };
+				using (Process process = Process.Start(info))
+				{
+					string output = process.StandardOutput.ReadToEnd();
+					process.WaitForExit();
+					return output;
+				}
+			}
+			catch (Win32Exception ex)
+			{
+				Trace.WriteLine(ex.Message);
+				return string.Empty;
+			}
 		}
 
 		#endregion

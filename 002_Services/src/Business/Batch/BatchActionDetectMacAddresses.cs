@@ -33,7 +33,7 @@ namespace App.Connections
             ConnectionHelper.CurrentDataSource.OpenBatch();
             try
             {
-                var resultLog = ConnectionHelper.GetDecryptedPassword(connection, true);
+                var resultLog = HostUtilities.GetArpMessage(connection.Host);
                 var mac = HostUtilities.GetDetectedMacAddressFromMessage(resultLog);
                 if (!string.IsNullOrEmpty(mac))
                 {
