@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -8,7 +9,7 @@ using System.Threading;
 namespace App.Connections.Tests
 {
 	/// <summary>
-	/// A web API on 127.0.0.1 for the server clients: it notes each operation called (the last part of the path)
+	/// A web API on 127.0.0.1 for the server clients: it notes each operation called (the last part of the path) and what it sent,
 	/// and answers with the next of the answers given for it (the last one repeats), by default a successful envelope.
 	/// An answer that is a number is an HTTP status without content.
 	/// </summary>
@@ -17,6 +18,7 @@ namespace App.Connections.Tests
 		private readonly HttpListener listener = new HttpListener();
 		private readonly Dictionary<string, Queue<string>> answers = new Dictionary<string, Queue<string>>(StringComparer.OrdinalIgnoreCase);
 		private readonly List<string> calls = new List<string>();
+		private readonly List<string> bodies = new List<string>();
 
 		public ApiServer()
 		{
@@ -35,6 +37,20 @@ namespace App.Connections.Tests
 				lock (calls)
 				{
 					return calls.ToArray();
+				}
+			}
+		}
+
+		/// <summary>
+		/// What each call sent, in the order of <see cref="Calls"/>.
+		/// </summary>
+		public string[] Bodies
+		{
+			get
+			{
+				lock (calls)
+				{
+					return bodies.ToArray();
 				}
 			}
 		}
@@ -84,6 +100,7 @@ namespace App.Connections.Tests
 				lock (calls)
 				{
 					calls.Add(operation);
+					bodies.Add(new StreamReader(context.Request.InputStream).ReadToEnd());
 				}
 
 				string content = "{\"Result\":1}";

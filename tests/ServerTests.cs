@@ -182,6 +182,24 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void ClosingAnRdmsLogEntrySendsItsEndAndComment()
+		{
+			using (ApiServer server = new ApiServer())
+			{
+				RDMSConnectionDataSource dataSource = RdmsDataSource(server.Url);
+				dataSource.Client.EnsureWebClient();
+				dataSource.IsLogged = true;
+				ILogEndEvent end = new ILogEndEvent(Guid.NewGuid().ToString(), dataSource.ID.ToString(), new Connection(), null, 60);
+
+				dataSource.Client.RecordConnectionEnd(end, new DateTime(2026, 12, 1, 10, 30, 0), "closed for the night");
+
+				Assert.Equal(new[] { "UpdateLogEntryEnd" }, server.Calls);
+				Assert.Contains("closed for the night", server.Bodies[0]);
+				Assert.Contains("2026-12-01T10:30:00", server.Bodies[0]);
+			}
+		}
+
+		[Fact]
 		public void ServerDataSourceFromTheSettingsIsRefusedWithoutLicence()
 		{
 			using (ProgramRunner program = new ProgramRunner().Run())
@@ -266,6 +284,16 @@ namespace App.Connections.Tests
 
 			Assert.False(dataSource.IsLogged);
 			Assert.Contains("Connecting to Remote Desktop Manager Online...", output);
+		}
+
+		[Fact]
+		public void RdmoCallAfterACanceledSignInIsCanceled()
+		{
+			RDMOWebApiClient client = new RDMOWebApiClient(RdmoDataSource(ClosedServer));
+			client.PrepareLogin();
+			client.UserCanceled = true;
+
+			Assert.Throws<CancelledException>(() => client.AddLogEntry(new RDMOLogEntry()));
 		}
 
 		[Fact]

@@ -242,6 +242,8 @@ namespace App.Connections
         public Daldevel.RemoteDesktopManager.SaveResult SaveEvent(ILogEndEvent logEntryEnd, System.DateTime date, string message)
         {
             LogEntryEndContext request = new LogEntryEndContext();
+            logEntryEnd.EndDateTime = date;
+            logEntryEnd.ClosePrompt = message;
             request.LogEntryEnd = logEntryEnd;
             request.Owner = this;
             return ((Daldevel.RemoteDesktopManager.Business.Entities.BaseResultEntity)this.InvokeWithRetry<Daldevel.RemoteDesktopManager.Business.Entities.SaveInfoEntity>(new ApiRequest<Daldevel.RemoteDesktopManager.Business.Entities.SaveInfoEntity>(request.Execute))).Result;

@@ -949,7 +949,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
         {
             if (UserCanceled)
             {
-                return null;
+                throw new CancelledException();
             }
 
             string label = "RDMOWebApiClient - ";
@@ -1008,7 +1008,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
                 if (UserCanceled)
                 {
-                    return null;
+                    throw new CancelledException();
                 }
 
                 return RetryAction(action, label);
