@@ -141,6 +141,8 @@ namespace App.Connections.Tests
 			AttachmentItem stored = Assert.Single(store.GetByConnection(entry));
 			Assert.Equal("document.txt", stored.Filename);
 			Assert.Equal("second", Encoding.UTF8.GetString(store.GetContent(stored)));
+			Assert.Equal(stored.ID, store.GetByName(entry.ID.ToString(), "document.txt").ID);
+			Assert.Null(store.GetByName(entry.ID.ToString(), "Document.txt"));
 
 			TodoRecord todo = new TodoRecord { ConnectionID = entry.ID, Name = "patch" };
 			dataSource.Todo.SaveTodo(todo);

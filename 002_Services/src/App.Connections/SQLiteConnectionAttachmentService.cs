@@ -70,16 +70,20 @@ namespace App.Connections
 
         public override AttachmentItem GetByName(string ID, string FileName)
         {
-            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.ToDbValue(ID)), this.ParentDataSource.CreateParameter("filename", FileName) };
+            var parameters = new IDbDataParameter[] { this.ParentDataSource.CreateParameter("id", this.ParentDataSource.ToDbValue(ID)) };
 
-            string str = this.ParentDataSource.ExecuteScalar<string>("SELECT FileName FROM Attachments WHERE ConnectionID = @id AND FileName = @filename COLLATE BINARY", parameters);
+            var data = this.ParentDataSource.ExecuteDataTable("SELECT FileName FROM Attachments WHERE ConnectionID = @id", parameters);
 
-            if (string.IsNullOrEmpty(str))
+            foreach (DataRow row in data.Rows)
             {
-                return null;
+                AttachmentItem item = Serializer.Deserialize<AttachmentItem>(row["FileName"].ToString(), false);
+                if (item != null && item.Filename == FileName)
+                {
+                    return item;
+                }
             }
 
-            return Serializer.Deserialize<AttachmentItem>(str, false);
+            return null;
         }
     }
 }
