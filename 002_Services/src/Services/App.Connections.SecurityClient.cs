@@ -190,12 +190,12 @@ namespace App.Connections
 			return mConnectionDataSource.Security.IsUserInRepository(dataSourceKey, repositoryKey);
         }
 
-		public bool CheckRolePermission(RoleEntity role)
+		public bool DeleteRole(RoleEntity role)
 		{
 			return mConnectionDataSource.Security.DeleteRole(role);
 		}
 
-		public bool CheckUserPermission(UserEntity user)
+		public bool DeleteUser(UserEntity user)
 		{
 			return mConnectionDataSource.Security.DeleteUser(user);
 		}
@@ -209,7 +209,7 @@ namespace App.Connections
 			}
 		}
 
-		public bool CanUserAccess(UserEntity user)
+		public bool UpdateUser(UserEntity user)
 		{
 			return mConnectionDataSource.Security.UpdateUser(user);
 		}
