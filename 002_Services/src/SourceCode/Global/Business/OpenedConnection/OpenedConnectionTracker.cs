@@ -372,7 +372,7 @@ namespace App.Connections
 
         static void ConnectionRemover_Elapsed(object sender, EventArgs e)
         {
-            CleanupClosedConnections();
+            MainThreadDispatcher.RunOnMainThread(CleanupClosedConnections);
         }
 
         public static void CleanupClosedConnections()
