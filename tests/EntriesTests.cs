@@ -71,6 +71,24 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
+		public void DeletingAnEntryFromTheRemoteDestinationDeletesItFromTheCurrentDataSource()
+		{
+			Connection entry = Save(ConnectionType.SSHShell, "remote");
+			AdminOverrides.LocalDataSource = new XmlConnectionDataSource { ID = Guid.NewGuid(), FileName = Path.Combine(InProcess.Home, "local-store.xml") };
+			try
+			{
+				Assert.True(ConnectionHelper.SaveConnection(ConnectionHelper.CurrentDataSource, entry, ConnectionDataSourceDestination.Remote));
+			}
+			finally
+			{
+				AdminOverrides.LocalDataSource = null;
+			}
+
+			ConnectionHelper.RefreshDataSource();
+			Assert.Null(ConnectionHelper.FindConnectionById(entry.ID, null));
+		}
+
+		[Fact]
 		public void CloneTakesANewIdAndASnapshotRestoresTheFields()
 		{
 			Connection entry = ConnectionHelper.CreateConnection(ConnectionType.SSHShell);

@@ -241,7 +241,7 @@ namespace App.Connections
                     break;
                     // Remote
                 case Daldevel.RemoteDesktopManager.ConnectionDataSourceDestination.Remote:
-                    dataSource = AdminOverrides.LocalDataSource;
+                    dataSource = CurrentDataSource;
                     break;
             }
 
