@@ -154,13 +154,27 @@ namespace App.Connections.Tests
 		}
 
 		[Fact]
-		public void WrongPasswordGivesTheServersErrorAndNoVersion()
+		public void WrongPasswordGivesTheServersErrorAndNoVersionUntilTheRightOneIsTyped()
 		{
+			UpgradedDatabase();
 			MariaDBConnectionDataSource dataSource = DataSource("wrong");
 
 			Assert.Contains("Access denied", MySQLConnectionDataSource.GetConnectionError(dataSource.ConnectionString));
 			Assert.Equal(-1, dataSource.DatabaseVersion);
 			Assert.False(dataSource.IsUpgradeRequired);
+
+			TextReader input = Console.In;
+			Console.SetIn(new StringReader("rdm_test\n"));
+			try
+			{
+				InProcess.CaptureOutput(() => Assert.True(dataSource.AskPassword()));
+			}
+			finally
+			{
+				Console.SetIn(input);
+			}
+
+			Assert.Equal(dataSource.UpgradeStepCount, dataSource.DatabaseVersion);
 		}
 
 		[Fact]

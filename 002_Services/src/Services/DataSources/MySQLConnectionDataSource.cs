@@ -618,6 +618,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (CheckConnection(param.UserName, param.Password.FromSecureString(), out var error))
             {
+                ConnectionUserName = param.UserName;
+                ConnectionPassword = param.Password;
                 IsLocked = false;
                 return true;
             }
