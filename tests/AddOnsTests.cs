@@ -327,7 +327,7 @@ namespace App.Connections.Tests
 			string output = WithInput("typed passphrase\n", () => vault.OpenVault(entry));
 
 			Assert.False(vault.IsVaultLoaded);
-			Assert.Equal("typed passphrase", entry.PasswordBoxPassword);
+			Assert.True(string.IsNullOrEmpty(entry.PasswordBoxPassword));
 			Assert.Contains(ErrorMessages.PasswordBoxExceptionMessage_InvalidResponse, output);
 			Account account;
 			Assert.Throws<InvalidOperationException>(() => vault.TryGetAccount("id", out account));

@@ -348,8 +348,8 @@ namespace App.Connections
                     WriteDebugLog("GetPasswordBoxVaultWithCredentials", "Loging prompt getting prompted ");
                     try
                     {
-                        credentialsConnection.PasswordBoxPassword = result.Passphrase;
                         _selectedVaultAccount = CreatePasswordBoxVaultAndAddItToPreferredVault(credentialsConnection.PasswordBoxAccountName, result.Passphrase);
+                        credentialsConnection.PasswordBoxPassword = result.Passphrase;
                         StorePassword(credentialsConnection.PasswordBoxAccountName, StringUtils.ToSecureString(result.Passphrase));
                         return _selectedVaultAccount;
                     }
