@@ -81,20 +81,21 @@ namespace App.Connections {
             try { return new OnePasswordManagement.Keychain(expandedPath, password);}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;}
         }
         public static OnePasswordManagement.Keychain OpenKeychain(string path) {
+            string expandedPath = VariableExpander.ExpandPath(path);
             if(HasStoredPassword(path)){
-                try { return new OnePasswordManagement.Keychain(path, Daldevel.Utils.StringUtils.SecureStringToString(storedPasswords[path]));}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;} 
+                try { return new OnePasswordManagement.Keychain(expandedPath, Daldevel.Utils.StringUtils.SecureStringToString(storedPasswords[path]));}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;} 
             }
             
             PassphraseResult passphraseResult = AppServices.Dialogs.PromptForPassphrase(path);
             if(passphraseResult.Canceled){return null;}
             
-            try { OnePasswordManagement.Keychain keychain = new OnePasswordManagement.Keychain(path, passphraseResult.Passphrase); StorePassword(path, Daldevel.Utils.StringUtils.ToSecureString(passphraseResult.Passphrase)); return keychain;}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;}
+            try { OnePasswordManagement.Keychain keychain = new OnePasswordManagement.Keychain(expandedPath, passphraseResult.Passphrase); StorePassword(path, Daldevel.Utils.StringUtils.ToSecureString(passphraseResult.Passphrase)); return keychain;}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;}
         }
         
         public static OnePasswordManagement.Keychain OpenKeychain(CredentialsConnection connection) {
             if(string.IsNullOrEmpty(connection.OnePasswordDatabase)){return null;}
             if(connection.OnePasswordAlwaysPromptForPassword || string.IsNullOrEmpty(connection.OnePasswordDatabasePassword)){return OpenKeychain(connection.OnePasswordDatabase);}
-            try { return new OnePasswordManagement.Keychain(connection.OnePasswordDatabase, connection.OnePasswordDatabasePassword);}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;}
+            try { return new OnePasswordManagement.Keychain(VariableExpander.ExpandPath(connection.OnePasswordDatabase), connection.OnePasswordDatabasePassword);}catch(System.ArgumentException ex){AppServices.ErrorLogger.LogError(ex);return null;}
         }
         
         public static bool HasStoredPassword(string path) { return storedPasswords.ContainsKey(path); }
