@@ -164,7 +164,16 @@ namespace App.Connections
 
 			ConnectionHelper.ConnectionSnapshot oSnapshot = new ConnectionHelper.ConnectionSnapshot(p_oConnection);
 
-			strTypingForumla = ExpandVariables(strTypingForumla, p_bBeforeCredentials, p_bBeforeConnection, p_oConnection, p_nLevel + 1, true, false);
+			bool bXmlText = s_bXmlText;
+			s_bXmlText = true;
+			try
+			{
+				strTypingForumla = ExpandVariables(strTypingForumla, p_bBeforeCredentials, p_bBeforeConnection, p_oConnection, p_nLevel + 1, true, false);
+			}
+			finally
+			{
+				s_bXmlText = bXmlText;
+			}
 
 			Connection oTypingConnection = Serializer.Deserialize<Connection>(strTypingForumla, false);
 
@@ -711,7 +720,7 @@ namespace App.Connections
 			if (string.IsNullOrEmpty(p_strKey) || !p_strText.Contains(p_strKey))
 				return p_strText;
 
-			return p_strText.Replace(p_strKey, StringUtils.XmlEncode(p_oProvider()));
+			return p_strText.Replace(p_strKey, EncodeValue(p_oProvider()));
 		}
 
 		private static string ReplaceWith(string p_strText, string p_strKey, VariableResolver p_oResolver, Connection p_oConnection, VariableMode p_eMode, bool p_bBeforeCredentials, bool p_bBeforeConnection, int p_nLevel)
@@ -719,7 +728,7 @@ namespace App.Connections
 			if (string.IsNullOrEmpty(p_strKey) || !p_strText.Contains(p_strKey))
 				return p_strText;
 
-			string strValue = StringUtils.XmlEncode(p_oResolver(p_oConnection, p_eMode, p_bBeforeCredentials, p_bBeforeConnection));
+			string strValue = EncodeValue(p_oResolver(p_oConnection, p_eMode, p_bBeforeCredentials, p_bBeforeConnection));
 
 			if (!string.IsNullOrEmpty(strValue) && strValue.Contains(StringTable.ReadString(31075)))
 			{
@@ -727,6 +736,11 @@ namespace App.Connections
 			}
 
 			return p_strText.Replace(p_strKey, strValue);
+		}
+
+		private static string EncodeValue(string p_strValue)
+		{
+			return s_bXmlText ? StringUtils.XmlEncode(p_strValue) : p_strValue;
 		}
 
 		private static string NormalizeVariables(string p_strText)
@@ -1149,6 +1163,10 @@ namespace App.Connections
 		private static readonly List<VariableSample> s_samples = new List<VariableSample>();
 
 		private static readonly List<VariableDefinition> s_variableDefinitions = new List<VariableDefinition>();
+
+		/// <summary>Set while the XML form of an entry is expanded (<see cref="ExpandConnection"/>): the values put in it are XML-encoded.</summary>
+		[ThreadStatic]
+		private static bool s_bXmlText;
 
 		#endregion
 	}
