@@ -157,12 +157,12 @@ namespace App.Connections.Tests
 			Connection child = New(ConnectionType.SSHShell, "web01", "$NAME$.lab.test");
 			child.Name = "web01";
 			child.HostUserName = "alice";
-			child.MetaInformation.CustomField1Value = "rack 4";
+			child.MetaInformation.CustomField1Value = "rack 4 & 5";
 			parent.Children = new[] { child };
 			Save(parent);
 			child = ConnectionHelper.FindConnectionById(parent.ID, null).Children[0];
 
-			Assert.Equal("alice@web01.lab.test rack 4 gateway.lab.test " + Environment.GetEnvironmentVariable("HOME"),
+			Assert.Equal("alice@web01.lab.test rack 4 & 5 gateway.lab.test " + Environment.GetEnvironmentVariable("HOME"),
 				VariableExpander.ExpandVariables("$USERNAME$@$HOST$ $CUSTOM_FIELD1$ $PARENT_HOST$ %HOME%", false, false, child));
 			Assert.True(VariableExpander.ContainsAnyVariable("%HOME%"));
 			Assert.False(VariableExpander.ContainsAnyVariable("plain text"));
@@ -327,6 +327,11 @@ namespace App.Connections.Tests
 			Assert.Null(Answer("typed\n", () => OnePasswordKeychainCache.OpenKeychain(later)));
 			Directory.CreateDirectory(Path.Combine(later, "data", "default"));
 			Assert.Null(Answer(string.Empty, () => OnePasswordKeychainCache.OpenKeychain(later)));
+
+			credentials.OnePasswordDatabase = "%XDG_DATA_HOME%/../1Password.agilekeychain";
+			Assert.Equal("alice", Answer(string.Empty, () => new OnePasswordKeychainProvider().GetKeychainItem(credentials)).UserName);
+			credentials.OnePasswordAlwaysPromptForPassword = true;
+			Assert.Equal("alice", Answer("master\n", () => new OnePasswordKeychainProvider().GetKeychainItem(credentials)).UserName);
 		}
 
 		private static Connection New(ConnectionType type, string name, string host = "")
