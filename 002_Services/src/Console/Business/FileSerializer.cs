@@ -7,11 +7,11 @@ namespace App.Connections
     {
         public static T Load<T>()
         {
-            if (File.Exists(AppPaths.LogFilePath))
+            if (File.Exists(AppPaths.ApplicationDataFile))
             {
                 try
                 {
-                    return (T)Serializer.DeserializeFromFile(AppPaths.LogFilePath, typeof(T));
+                    return (T)Serializer.DeserializeFromFile(AppPaths.ApplicationDataFile, typeof(T));
                 }
                 catch (Exception exception)
                 {
@@ -26,7 +26,7 @@ namespace App.Connections
         {
             try
             {
-                Serializer.SerializeToFile(AppPaths.LogFilePath, value);
+                Serializer.SerializeToFile(AppPaths.ApplicationDataFile, value);
             }
             catch (Exception exception)
             {
