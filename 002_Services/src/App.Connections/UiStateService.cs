@@ -26,7 +26,16 @@ namespace App.Connections
 
 		public Connection CloneConnection(Connection connection, bool keepIdentity, bool resolveCredentials, bool keepParent)
 		{
-			return connection == null ? null : connection.CloneUnsafe(null);
+			Connection copy = connection == null ? null : connection.Clone(keepIdentity);
+			if (copy != null && resolveCredentials)
+			{
+				CredentialResolver.ResolveCredentials(copy, copy.CredentialConnectionID, CredentialRepositoryDestination.Default, null, CredentialResolveMode.FileSystem);
+			}
+			if (copy != null && !keepParent)
+			{
+				copy.Parent = null;
+			}
+			return copy;
 		}
 
 		public void SaveConnection(DataSource2 dataSource, Connection connection, ConnectionDataSourceDestination destination)
